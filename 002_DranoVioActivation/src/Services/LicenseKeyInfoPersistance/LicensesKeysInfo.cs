@@ -1,0 +1,28 @@
+using DranoVio.Repositories;
+using DranoVio.Repositories.Serialization;
+using Valreno.MsiAppInstaller;
+using Valreno.MsiAppInstaller.Models;
+using Valreno.T4RDock.Models;
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace DranoVio.Activation.Services.LicenseKeyInfoPersistance
+{
+    public class LicensesKeysInfo
+    {
+        /// <summary>
+        /// The file sits under the install root, the dock tools folder and the current Revit
+        /// version, so each version keeps its own key list.
+        /// </summary>
+        public static Repositories.IRepository<LicensesKeysInfo> ConstructRepository()
+        {
+            var rootFolder = AppInstallConstants.GetRootFolderForInstall(SettingsModel.InstallAppsInProgramData, Environment.SpecialFolderOption.Create);
+            var licenseKeyFile = Path.Combine(rootFolder, AppInstallConstants.FolderDockTools, AppInstallConstants.CurrentRevitVersion, "LocalLicenseKeysInformation.xml");
+            IXmlReader<LicensesKeysInfo> reader = new XmlFullReader<LicensesKeysInfo>(licenseKeyFile);
+            return new XmlFileRepository<LicensesKeysInfo>(licenseKeyFile, reader);
+        }
+
+        public List<MaintenanceLicenseModel> LicsKeysInfos { get; set; } = new List<MaintenanceLicenseModel>();
+    }
+}

@@ -1,0 +1,78 @@
+using DranoVio.Repositories;
+using DranoVio.Repositories.Serialization;
+using Ac21.MsiAppInstaller;
+using System;
+using System.IO;
+
+namespace DranoVio.Data.DataProviders
+{
+    /// <summary>
+    /// Maps each app to an int used to order recently used apps.
+    /// </summary>
+    public class RecentlyUsedAppsOrderProvider
+    {
+        /// <summary>
+        /// The dictionary starts empty, not null, so an app with no entry has no recorded use.
+        /// </summary>
+        public SerializableDictionary<AppNameAndGuid, int> RecentlyUsedApps { get; set; }
+        public RecentlyUsedAppsOrderProvider()
+        {
+            RecentlyUsedApps = new SerializableDictionary<AppNameAndGuid, int>();
+        }
+
+        /// <summary>
+        /// The order is kept per program version.
+        /// </summary>
+        public static IRepository<RecentlyUsedAppsOrderProvider> ConstructRepository()
+        {
+            var filePath = Path.Combine(
+      AppInstallConstants.GetRootFolderForInstall(Ac21.MsiAppInstaller.Models.SettingsModel.InstallAppsInProgramData, Environment.SpecialFolderOption.Create),
+      AppInstallConstants.FolderDockTools,
+      AppInstallConstants.CurrentRevitVersion,
+      "RecentlyUsedAppsOrder.xml");
+
+
+            IXmlReader<RecentlyUsedAppsOrderProvider> reader = new XmlFullReader<RecentlyUsedAppsOrderProvider>(filePath);
+            IFactory<RecentlyUsedAppsOrderProvider> factory = new DefaultRecentlyUsedAppsOrderFactory();
+
+            return new XmlFileRepository<RecentlyUsedAppsOrderProvider>(filePath, reader, factory);
+        }
+    }
+
+    public class DefaultRecentlyUsedAppsOrderFactory : IFactory<RecentlyUsedAppsOrderProvider>
+    {
+
+        public RecentlyUsedAppsOrderProvider Construct()
+        {
+            return new RecentlyUsedAppsOrderProvider();
+        }
+    }
+
+    /// <summary>
+    /// Key for RecentlyUsedApps. It holds two strings and shows no equality override.
+    /// </summary>
+    public class AppNameAndGuid
+    {
+        public string Name { get; set; }
+        public string Guid { get; set; }
+
+
+        /// <summary>
+        /// Public parameterless constructor, required by XML serialization.
+        /// </summary>
+        public AppNameAndGuid()
+        {
+
+        }
+
+        /// <summary>
+        /// Takes the guid first and the name second, the reverse of the property order.
+        /// </summary>
+        public AppNameAndGuid(string guid, string name)
+        {
+            Guid = guid;
+            Name = name;
+        }
+    }
+
+}

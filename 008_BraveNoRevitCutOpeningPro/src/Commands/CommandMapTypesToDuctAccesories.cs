@@ -1,0 +1,37 @@
+using Ac.Products;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.Attributes;
+
+namespace BraveNo.Revit.CutOpeningPro.Commands
+{
+    [Transaction(TransactionMode.Manual)]
+    public class CommandMapTypesToDuctAccesories : IExternalCommand, IExternalCommandAvailability
+    {
+        /// <summary>
+        /// Forwards to Core and returns the message and result that Core sets.
+        /// </summary>
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            Core _core = new Core();
+            _core.uiApp = commandData.Application;
+            _core.message = message;
+            _core.elements = elements;
+
+            // Dispatch key for Core. It must match Core's spelling exactly, including
+            // "Accesories".
+            _core.action = "commandMapTypesToDuctAccesories";
+            _core.actionParam = string.Empty;
+
+            _core.Start();
+
+            message = _core.message;
+            return _core.Result;
+        }
+
+        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories)
+        {
+            return true;
+        }
+    }
+}

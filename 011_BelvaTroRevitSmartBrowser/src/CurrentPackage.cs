@@ -1,0 +1,38 @@
+using Ac.Products;
+using System;
+using System.Reflection;
+
+namespace BelvaTro.Revit.SmartBrowser
+{
+    internal class CurrentPackage
+    {
+        public static Package Package;
+        public static InstalledPackageBase InstalledPackage;
+
+        /// <summary>
+        /// Package must load before the installed copy can be found from this assembly's location.
+        /// Any throw here makes the type unusable for the rest of the process.
+        /// </summary>
+        static CurrentPackage()
+        {
+            CurrentPackage.Package = Package.Load();
+
+            if (CurrentPackage.Package == null)
+                throw new Exception("Failed to load product information for software '" + CurrentComponentId.Id + "')");
+
+            CurrentPackage.InstalledPackage = InstalledPackageAnalizer.GetInstalledPackage(CurrentPackage.Package, Assembly.GetExecutingAssembly().Location);
+
+            if (CurrentPackage.InstalledPackage == null)
+                throw new Exception("Failed to load installed product information for software '" + CurrentComponentId.Id + "')");
+        }
+
+        /// <summary>
+        /// This relies on the static constructor having succeeded, because otherwise the first
+        /// access throws.
+        /// </summary>
+        public static bool CheckLicence()
+        {
+            return Ac.Products.Licence.Manager.CheckLicence(CurrentPackage.Package, CurrentPackage.InstalledPackage, CurrentComponentId.Id);
+        }
+    }
+}

@@ -1,0 +1,78 @@
+namespace BelvaTro.SmartBrowser.DAL.XmlLibraryReaders
+{
+    using BelvaTro.Common.ValueProviders.Interfaces;
+    using BelvaTro.Utilities;
+    using BelvaTro.Utilities.XMLUtils;
+    using System;
+    using System.Collections.Generic;
+    using System.IO;
+    using System.Linq;
+    using System.Text;
+    using System.Xml;
+
+    public class XmlRootAndExternalFoldersReader : IValueProvider<string, List<RootAndExternalDir>>
+    {
+        /// <summary>
+        /// Returns null, not an empty list, when the file cannot be opened or read.
+        /// </summary>
+        public List<RootAndExternalDir> Provide(string fullPath)
+        {
+            List<RootAndExternalDir> outputList = new List<RootAndExternalDir>();
+            try
+            {
+                outputList = ReadXml(fullPath);
+            }
+            catch (Exception )
+            {
+                return null;
+            }
+
+            return outputList;
+        }
+
+        private List<RootAndExternalDir> ReadXml(string fullPath)
+        {
+            List<RootAndExternalDir> outputList = new List<RootAndExternalDir>();
+            using (Stream stream = File.OpenRead(fullPath))
+            {
+                byte[] bt = null;
+                bt = new byte[stream.Length];
+                stream.Read(bt, 0, bt.Length);
+                // Bytes are decoded with the system ANSI code page and CheckCharacters is off, so
+                // files with characters invalid in XML can still be read.
+                StringReader sr = new StringReader(Encoding.Default.GetString(bt));
+                XmlReaderSettings settings = new XmlReaderSettings();
+                settings.CheckCharacters = false;
+                using (XmlReader Reader = XmlReader.Create(sr, settings))
+                {
+                    Reader.MoveToContent();
+                    while (Reader.ReadToFollowing("Family"))
+                    {
+                        try
+                        {
+                            string rootFolder = XMLReader.ReadToFollowingAndGetValue(Reader, "RootFolder");
+                            string pngPath = XMLReader.ReadToFollowingAndGetValue(Reader, "PNGPath");
+                            string dwfxPath = XMLReader.ReadToFollowingAndGetValue(Reader, "DWFXPath");
+                            // Falls back to the DWFX path when no PNG path is given, so External
+                            // comes from whichever exists.
+                            if(string.IsNullOrWhiteSpace(pngPath))
+                            {
+                                pngPath = dwfxPath;
+                            }
+                            outputList.Add(new() 
+                            { Root = rootFolder,  External = Path.GetDirectoryName(pngPath)});
+                        }
+                        catch (Exception )
+                        {                          
+                        }
+                    }
+                }
+            }
+            // Drops entries whose root is null or missing on disk, then keeps one entry per
+            // distinct root and external pair.
+            outputList = outputList.Where(p => p.Root != null && InputOutputUtilities.DirectoryExists(p.Root)).GroupBy(p => new {p.Root, p.External })
+                                                                       .Select(grp => grp.First()).ToList();
+            return outputList;
+        }
+    }
+}

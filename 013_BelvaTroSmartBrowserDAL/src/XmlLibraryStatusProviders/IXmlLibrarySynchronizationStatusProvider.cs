@@ -1,0 +1,17 @@
+namespace BelvaTro.SmartBrowser.DAL.XmlLibraryStatusProviders
+{
+    using BelvaTro.Common.ValueProviders.Interfaces;
+    using BelvaTro.SmartBrowser.Models;
+
+    /// <summary>
+    /// Provides library synchronization state.
+    /// </summary>
+    public interface IXmlLibrarySynchronizationStatusProvider
+        : IValueProvider<LibraryStatusProviderArgs, LibraryStatus>
+    {
+        /// <summary>
+        /// Clear cache
+        /// </summary>
+        void ResetCache();
+    }
+}

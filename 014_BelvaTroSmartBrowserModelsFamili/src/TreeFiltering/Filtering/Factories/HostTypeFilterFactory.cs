@@ -1,0 +1,25 @@
+using System;
+using System.Collections.Generic;
+using BelvaTro.Repository.Data.Factory.Interfaces;
+using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Filters;
+using BelvaTro.SmartBrowser.Models.FamilyLibrary;
+using static BelvaTro.SmartBrowser.Models.FamilyLibrary.oFamily;
+
+namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Factories {
+    /// <summary>
+    /// One filter per family, keyed by host type; a blank value becomes "Empty".
+    /// </summary>
+    public class HostTypeFilterFactory : IFilterFactory<oFamily> {
+        /// <summary>
+        /// Unused; Construct reads HostType directly.
+        /// </summary>
+        private static readonly Func<oFamily, string> _valueProvider = (f) => f.HostType;
+
+        public List<ITreeFilter<oFamily>> Construct(oFamily item) {
+            List<ITreeFilter<oFamily>> filters = new List<ITreeFilter<oFamily>> {
+                 new StringFilter<oFamily>(item.HostType)
+            };
+            return filters;
+        }
+    }
+}

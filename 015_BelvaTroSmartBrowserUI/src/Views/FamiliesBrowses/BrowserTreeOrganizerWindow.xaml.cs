@@ -1,0 +1,72 @@
+using BelvaTro.Revit.WPFStyles.Base;
+using BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer;
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace BelvaTro.SmartBrowser.UI.Views.FamiliesBrowses
+{
+	/// <summary>   Interaction logic for BrowserTreeOrganizerWindow.xaml. </summary>
+
+	public partial class BrowserTreeOrganizerWindow : Window
+	{
+		/// <summary>   Constructor. </summary>
+		///
+		/// <param name="viewModel">    The view model. </param>
+
+		public BrowserTreeOrganizerWindow(BrowserTreeOrganizerViewModel viewModel)
+		{
+			InitializeComponent();
+
+			if (viewModel != null)
+			{
+				// The window keeps this subscription until CloseView or the Closed handler removes
+				// it.
+				DataContext = viewModel; viewModel.Close += CloseView;
+			}
+			Loaded += OptionsMainView_Loaded;
+			Closed += OptionsMainView_Closed;
+		}
+
+		/// <summary>   Options main view loaded. </summary>
+		///
+		/// <param name="sender">   Source of the event. </param>
+		/// <param name="e">        Event information. </param>
+
+		private void OptionsMainView_Loaded(object sender, RoutedEventArgs e)
+		{
+			(DataContext as ViewModelBase)?.ViewLoaded();
+
+			// Loaded can fire again if the window is re-parented; unhooking makes ViewLoaded run
+			// only once.
+			Loaded -= OptionsMainView_Loaded;
+		}
+
+		/// <summary>   Closes the view. </summary>
+		///
+		/// <param name="okOrCancel">   The ok or cancel. </param>
+
+		private void CloseView(bool okOrCancel)
+		{
+			// Setting DialogResult closes a window shown with ShowDialog, so Close afterwards
+			// covers windows shown without it.
+			DialogResult = okOrCancel;
+			if (DataContext is ViewModelBase dc) dc.Close -= CloseView;
+			// The Close subscription is removed just above, so the Closed handler is detached to
+			// avoid a second unsubscribe.
+			Closed -= OptionsMainView_Closed;
+			Close();
+		}
+
+		/// <summary>   Releases the CloseView Action. </summary>
+		///
+		/// <param name="sender">   Source of the event. </param>
+		/// <param name="e">        Event information. </param>
+
+		private void OptionsMainView_Closed(object sender, EventArgs e)
+		{
+			// Handles closing by the title bar or Escape, where CloseView never ran.
+			if (DataContext is ViewModelBase dc) dc.Close -= CloseView;
+		}
+	}
+}

@@ -1,0 +1,28 @@
+using BraveNo.Common.ValueProviders.Interfaces;
+using Autodesk.Revit.DB;
+using System.Collections.Generic;
+
+namespace BraveNo.BimCore.Services.FamilySymbolProviders
+{
+    /// <summary>
+    /// Lazily yields the types of a family; a null family gives an empty sequence.
+    /// </summary>
+    public class FamilySymbolsProviderLazy
+        : IValueProvider<Family, IEnumerable<FamilySymbol>>
+    {
+        public IEnumerable<FamilySymbol>
+            Provide(Family f)
+        {
+            var familySymbols = f?.GetFamilySymbolIds();
+            if (familySymbols != null)
+            {
+                foreach (var gotIdsToFs in familySymbols)
+                {
+                    // An id that does not resolve to a FamilySymbol yields a null entry rather
+                    // than being skipped.
+                    yield return (f.Document.GetElement(gotIdsToFs) as FamilySymbol);
+                }
+            }
+        }
+    }
+}

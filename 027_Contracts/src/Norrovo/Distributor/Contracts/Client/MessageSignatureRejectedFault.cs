@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace Norrovo.Distributor.Contracts.Client
+{
+    [DataContract(Namespace = "http://srv.licensing.example/Norrovo.Distributor")]
+    public class MessageSignatureRejectedFault
+    {
+    }
+}

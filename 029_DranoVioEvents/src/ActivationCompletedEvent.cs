@@ -1,0 +1,23 @@
+using Valreno.T4RDock.Models;
+using Prism.Events;
+
+namespace DranoVio.Events
+{
+    /// <summary>
+    /// Lives in ActivationCompletedEvent.cs; opens product details once activation completes.
+    /// </summary>
+    public class OpenProductDetailsFromActivationEvent : PubSubEvent<OpenProductDetailsFromActivationEventArgs>
+    {
+
+    }
+
+    public class OpenProductDetailsFromActivationEventArgs
+    {
+        public ProductModel Product { get; set; }
+        /// <summary>
+        /// The license chosen during activation, passed so the details view need not look it up
+        /// again.
+        /// </summary>
+        public LicenseListItemModel License { get; set; }
+    }
+}

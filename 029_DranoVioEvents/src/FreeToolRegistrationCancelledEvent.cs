@@ -1,0 +1,9 @@
+using Prism.Events;
+
+namespace DranoVio.Events
+{
+    public class FreeToolRegistrationCancelledEvent : PubSubEvent
+    {
+
+    }
+}

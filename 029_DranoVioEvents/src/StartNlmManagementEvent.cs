@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace DranoVio.Events
+{
+    /// <summary>
+    /// Signal-only event with no payload.
+    /// </summary>
+    public class StartNlmManagementEvent : PubSubEvent
+    {
+    }
+}

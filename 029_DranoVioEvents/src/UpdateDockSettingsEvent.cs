@@ -1,0 +1,8 @@
+using Prism.Events;
+
+namespace DranoVio.Events
+{
+    public class UpdateDockSettingsEvent : PubSubEvent
+    {
+    }
+}

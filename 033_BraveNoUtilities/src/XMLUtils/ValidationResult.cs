@@ -1,0 +1,13 @@
+using System.Xml.Schema;
+
+namespace BraveNo.Utilities.XMLUtils
+{
+	/// <summary>
+	/// Outcome of an XML validation. Success is 0, the default of the type.
+	/// </summary>
+	public enum ValidationResult
+	{
+		Success,
+		Failed
+	}
+}
