@@ -107,31 +107,16 @@ namespace BraveNo.Revit.WPFStyles.Base
     /// <summary>
     /// A RelayCommand whose enabled state is asked again whenever the UI asks (RequerySuggested).
     /// </summary>
-    public class RelayCommandWithRS : ICommand
+    public class RelayCommandWithRS : RelayCommand, ICommand
     {
-        private readonly Action<object> _execute;
-        private readonly Predicate<object> _canExecute;
-
-        public RelayCommandWithRS(Action<object> execute, Predicate<object> canExecute = null)
+        public RelayCommandWithRS(Action<object> execute, Predicate<object> canExecute = null) : base(execute, canExecute)
         {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
         }
 
-        public event EventHandler CanExecuteChanged
+        public new event EventHandler CanExecuteChanged
         {
             add { CommandManager.RequerySuggested += value; }
             remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return _canExecute == null || _canExecute(parameter);
-        }
-
-        public void Execute(object parameter)
-        {
-            _execute(parameter);
         }
     }
 }
