@@ -5,11 +5,11 @@
     using System.Reflection;
     using Ac.Mui;
     using BraveNo.Revit.Extentions.AppVerCheckUtils;
-    using BraveNo.Revit.MenuBuilder;
+    using EldeMex.Menu;
     using BraveNo.Utilities;
     using BraveNo.Revit.CutOpeningPro.Commands;
     using Autodesk.Revit.UI;
-    using Panel = BraveNo.Revit.MenuBuilder.Panel;
+    using Panel = EldeMex.Menu.Panel;
 
     namespace BraveNo.Revit.CutOpeningPro.Menu
     {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using BraveNo.Revit.CutOpeningPro.Persistance.MepOpeningFamilies;
-using Tallenex.Mui;
+using Ac.Mui;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.Controllers
 {

@@ -4,7 +4,6 @@ using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.Extentions.Base;
 using BraveNo.Revit.Extentions.Base.AwareCollections;
 using BraveNo.Revit.Extentions.Utilities;
-using BraveNo.Revit.MenuBuilder.Helpers;
 using BraveNo.Revit.WPFStyles.Base;
 using BraveNo.Revit.WPFStyles.Converters;
 using Autodesk.Revit.DB;
