@@ -7,7 +7,6 @@ using System.Windows.Input;
 using System.Collections.ObjectModel;
 using BraveNo.Repository.Common;
 using BraveNo.Repository.Repositories.Interfaces;
-using Ac.Mui.Controls;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.Events;
 using System.Windows;
 using System.Collections.Generic;

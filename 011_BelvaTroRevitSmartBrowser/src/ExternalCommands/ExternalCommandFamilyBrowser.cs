@@ -3,7 +3,6 @@ using System.IO;
 using System.Diagnostics;
 
 using BelvaTro.Common;
-using Ac.Tools.Utility;
 using Ac.Mui;
 
 using BelvaTro.Revit.SmartBrowser;

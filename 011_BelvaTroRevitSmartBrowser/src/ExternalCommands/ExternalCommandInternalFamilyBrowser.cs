@@ -11,7 +11,6 @@ using Autodesk.Revit.UI.Events;
 using BelvaTro.Revit.SmartBrowser.SubCategoryManager;
 using BelvaTro.Common;
 
-using Ac.Tools.Utility;
 
 using BelvaTro.Revit.SmartBrowser;
 

@@ -5,7 +5,6 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Ac.Gui.ExForms;
 using BelvaTro.ElementExtentions;
 using BelvaTro.Revit.Extentions.Common;
 using BelvaTro.Revit.Extentions.Common.Controls;

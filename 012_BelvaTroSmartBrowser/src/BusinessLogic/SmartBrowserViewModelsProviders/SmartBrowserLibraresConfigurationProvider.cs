@@ -1,4 +1,3 @@
-using Ac.AppApi.Controllers.UiActions;
 using BelvaTro.Common.ValueProviders.Interfaces;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.Repository.Repositories.Interfaces;

@@ -7,7 +7,6 @@ using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation;
 using BelvaTro.SmartBrowser.UI.Views.LibraryInformation;
-using Ac.AppApi.Controllers.UiActions;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.Common.ValueProviders.Interfaces;
 using BelvaTro.SmartBrowser.Common;
