@@ -17,7 +17,7 @@ using DranoVio.Activation.Services;
 using DranoVio.Data.DataProviders;
 using DranoVio.Data.Interfaces;
 using DranoVio.Events;
-using DranoVio.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Models.BaseClasses;
 using Ac21.T4RDock.Models.ExtensionMethods;

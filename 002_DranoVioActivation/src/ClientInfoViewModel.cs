@@ -11,7 +11,7 @@ using System.Linq;
 using System.Windows.Input;
 using DranoVio.Activation.Events;
 using DranoVio.Data.DataProviders;
-using DranoVio.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 
 namespace DranoVio.Activation
 {

@@ -57,7 +57,7 @@ namespace BelvaTro.Revit.SmartBrowser
                 {
                     string imageFullFileName = System.IO.Path.Combine(dir, imageFileName);
 
-                    if (BelvaTro.Utilities.InputOutputUtilities.FileExists(imageFullFileName))
+                    if (BraveNo.Utilities.InputOutputUtilities.FileExists(imageFullFileName))
                     {
                         // A Bitmap made from a file keeps that file open while the bitmap lives.
                         System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(imageFullFileName);
@@ -76,7 +76,7 @@ namespace BelvaTro.Revit.SmartBrowser
                 try
                 {
 					System.Drawing.Image image = mainButton.LargeImage;
-                    Utilities.ImageUtils.AddUpdateImage(ref image, Properties.Resources.RecommendedUpdate32);
+                    BraveNo.Utilities.ImageUtils.AddUpdateImage(ref image, Properties.Resources.RecommendedUpdate32);
                     
 					mainButton.LargeImage = new System.Drawing.Bitmap(image);
                     update = true;

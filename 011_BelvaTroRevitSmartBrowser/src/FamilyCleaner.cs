@@ -8,7 +8,7 @@ using System.Text;
 using System.Windows.Forms;
 using BelvaTro.ElementUtils;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 
 /// <summary>
 /// Deletes materials, fill patterns, line patterns and subcategories from a family document. When
@@ -49,7 +49,7 @@ public class FamilyCleaner
         // untouched.
         if (!familyDoc.IsFamilyDocument)
         {
-            System.Windows.Forms.MessageBox.Show(Localization.GetString("message002"), BelvaTro.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(),
+            System.Windows.Forms.MessageBox.Show(Localization.GetString("message002"), BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(),
                     MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             return;
         }
@@ -86,7 +86,7 @@ public class FamilyCleaner
         // One outer transaction wraps every deletion, so an unexpected failure below rolls back
         // all changes at once.
         Transaction trans = new Transaction(familyDoc);
-        trans.Start(BelvaTro.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName());
+        trans.Start(BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName());
 
         try
         {
@@ -294,7 +294,7 @@ public class FamilyCleaner
                 Ac.ProgressBar.Progress.Hide(true);
             }
             System.Windows.Forms.MessageBox.Show(Localization.GetString("messageCleanFamilyFail") + e.Message,
-                BelvaTro.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
             trans.RollBack();
         }
     }

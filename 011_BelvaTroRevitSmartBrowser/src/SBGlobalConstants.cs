@@ -4,7 +4,7 @@ using Autodesk.Revit.DB;
 
 using Ac.Mui;
 using BelvaTro.Revit.SmartBrowser.Properties;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 
 using StringDictionary = System.Collections.Generic.Dictionary<string, string>;
 
@@ -374,7 +374,7 @@ namespace BelvaTro.Revit.SmartBrowser
 		/// This is resolved once at type setup, and if it throws, the static fields of this class
 		/// stay unusable for the rest of the process.
 		/// </summary>
-		public static string InitialDirectory = BelvaTro.Utilities.AppDomainUtils.ApplicationData.GetFolderPath(Properties.Resources.ApplicationData_ProductC70, Properties.Resources.ApplicationData_SubProductC70);
+		public static string InitialDirectory = BraveNo.Utilities.AppDomainUtils.ApplicationData.GetFolderPath(Properties.Resources.ApplicationData_ProductC70, Properties.Resources.ApplicationData_SubProductC70);
 
 		public static string ParameterName_Manufacturer = "Manufacturer";
 		public static string ParameterName_Version = "SmartRevit_Versie";
@@ -467,9 +467,9 @@ namespace BelvaTro.Revit.SmartBrowser
 		/// </summary>
 		public static string folderPath = ApplicationDataPath;
 
-		public static string fullPathTemplateToCopy = BelvaTro.Utilities.AppDomainUtils.ApplicationData.GetFilePath("tmpForLoading.rvt");
+		public static string fullPathTemplateToCopy = BraveNo.Utilities.AppDomainUtils.ApplicationData.GetFilePath("tmpForLoading.rvt");
 
-		public static string logFile = BelvaTro.Utilities.AppDomainUtils.ApplicationData.GetFilePath(Resources.SmartBrowser_LogFile);
+		public static string logFile = BraveNo.Utilities.AppDomainUtils.ApplicationData.GetFilePath(Resources.SmartBrowser_LogFile);
 
         #endregion
 
@@ -490,7 +490,7 @@ namespace BelvaTro.Revit.SmartBrowser
 
 				// The file check runs only when one of these two tests holds.
 				if (geoID == 176 || languageSet == "nl")
-					if (Utilities.InputOutputUtilities.FileExists(System.IO.Path.Combine(directory, "SubCategories.nl.txt")))
+					if (BraveNo.Utilities.InputOutputUtilities.FileExists(System.IO.Path.Combine(directory, "SubCategories.nl.txt")))
 						val = "SubCategories.nl.txt";
 			}
 			catch

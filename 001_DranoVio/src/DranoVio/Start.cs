@@ -6,7 +6,7 @@ using DranoVio.Data.DataProviders;
 using DranoVio.Data.Entities;
 using DranoVio.Data.Interfaces;
 using DranoVio.Data.Repositories;
-using DranoVio.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using DranoVio.Themes;
 using DranoVio.UI;
 using DranoVio.UI.AppExternalBehaviour;

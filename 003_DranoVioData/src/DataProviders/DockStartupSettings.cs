@@ -1,5 +1,8 @@
-using DranoVio.Repositories;
-using DranoVio.Repositories.Serialization;
+using BraveNo.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Repositories.Implementations;
+using BraveNo.Repository.Data.Xml.Implemantations;
+using BraveNo.Repository.Data.Xml.Interfaces;
 using Ac21.MsiAppInstaller;
 using System;
 using System.IO;

@@ -13,7 +13,7 @@ using DranoVio.Data.DataProviders.RemoteLicenseServer.Responses;
 using DranoVio.Data.Interfaces;
 using DranoVio.Data.LocalXmlData;
 using DranoVio.Events;
-using DranoVio.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using DranoVio.Themes;
 using DranoVio.UI.Controllers;
 using DranoVio.UI.ViewModels.Notification;

@@ -6,7 +6,7 @@ using Prism.Events;
 using Ac21.T4RDock.Models.BaseClasses;
 using Ac21.T4RDock.Services.WebServices;
 using System.Windows.Threading;
-using DranoVio.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using DranoVio.Data.DataProviders;
 using DranoVio.Events;
 using Ac21.T4RDock.Services.Logger;

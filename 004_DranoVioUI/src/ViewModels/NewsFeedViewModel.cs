@@ -1,6 +1,6 @@
 using DranoVio.Data.DataProviders;
 using DranoVio.Events;
-using DranoVio.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using DranoVio.Themes;
 using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Models.BaseClasses;

@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using BraveNo.Repository.Configuration.Interfaces;
 using BraveNo.Utilities;
 using BraveNo.Repository.Repositories.Interfaces;
-using BraveNo.Repository.Data.Interfaces;
 using BraveNo.Common.ValueProviders.Interfaces;
 using System.IO;
 using BraveNo.Repository.Repositories;

@@ -1,4 +1,3 @@
-using BraveNo.Repository.DataL;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using Autodesk.Revit.DB;
 

@@ -4,8 +4,8 @@ using Ac.Gui.Controls;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BelvaTro.Repository;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Repository;
+using BraveNo.Utilities.AppDomainUtils;
 using BelvaTro.Revit.SmartBrowser.Applications;
 
 namespace BelvaTro.Revit.SmartBrowser.Commands

@@ -1,7 +1,7 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BelvaTro.Repository;
+using BraveNo.Repository;
 using Ac.AppApi.Controllers.Interfaces;
 using BelvaTro.Revit.SmartBrowser.Core;
 

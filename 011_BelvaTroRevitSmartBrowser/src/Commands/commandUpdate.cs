@@ -3,7 +3,7 @@ using Ac.AppApi.Controllers.Interfaces;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BelvaTro.Repository;
+using BraveNo.Repository;
 
 namespace BelvaTro.Revit.SmartBrowser.Commands
 {

@@ -5,7 +5,7 @@ using Ac.Mui;
 using Ac.ProgressBar;
 using BelvaTro.Revit.SmartBrowser.Properties;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities.StorageClasses;
+using BraveNo.Utilities.StorageClasses;
 
 namespace BelvaTro.Revit.SmartBrowser.DwfxManager
 {
@@ -24,7 +24,7 @@ namespace BelvaTro.Revit.SmartBrowser.DwfxManager
         {
             try
             {
-                var saver = Utilities.SerializationUtils.Serializer.DeserializeFromToolAppFolder(typeof(BooleanValue), "DWFXViewerStatus.xml",
+                var saver = BraveNo.Utilities.SerializationUtils.Serializer.DeserializeFromToolAppFolder(typeof(BooleanValue), "DWFXViewerStatus.xml",
                     Resources.ApplicationData_ProductC70,
                     Resources.ApplicationData_SubProductC70) as BooleanValue;
 
@@ -154,7 +154,7 @@ namespace BelvaTro.Revit.SmartBrowser.DwfxManager
                 // An explicit DWFXPath wins. Otherwise Path plus ".dwfx" is passed only when that
                 // file exists, and with neither, no main file argument is added.
                 if (!string.IsNullOrEmpty(SelectedFamily.DWFXPath) || 
-                    (string.IsNullOrEmpty(SelectedFamily.DWFXPath) && Utilities.InputOutputUtilities.FileExists(SelectedFamily.Path + ".dwfx")))
+                    (string.IsNullOrEmpty(SelectedFamily.DWFXPath) && BraveNo.Utilities.InputOutputUtilities.FileExists(SelectedFamily.Path + ".dwfx")))
                 {
                     if (!string.IsNullOrEmpty(SelectedFamily.DWFXPath))
                     {

@@ -7,13 +7,12 @@ using System.Windows.Forms;
 using AcTools.Common;
 
 using BelvaTro.Revit.SmartBrowser;
-using BelvaTro.Common;
+using BraveNo.Common;
 using BelvaTro.Revit.SmartBrowser.Applications;
 using BelvaTro.Revit.SmartBrowser.Properties;
-using BelvaTro.Utilities.ResourcesUtils;
 using BelvaTro.Revit.SmartBrowser.SubCategory;
-using BelvaTro.Utilities.AppDomainUtils;
-using BelvaTro.Utilities;
+using BraveNo.Utilities.AppDomainUtils;
+using BraveNo.Utilities;
 using BelvaTro.Revit.SmartBrowser.SubCategoryManager;
 
 namespace BelvaTro.Revit.SmartBrowser.ExternalCommands

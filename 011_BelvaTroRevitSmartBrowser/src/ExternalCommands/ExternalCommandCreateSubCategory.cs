@@ -4,10 +4,10 @@ using Autodesk.Revit.UI;
 using System;
 using System.Windows.Forms;
 using BelvaTro.Revit.SmartBrowser;
-using BelvaTro.Common;
+using BraveNo.Common;
 using BelvaTro.Revit.SmartBrowser.Properties;
 using BelvaTro.Revit.SmartBrowser.SubCategory;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 using BelvaTro.Revit.SmartBrowser.SubCategoryManager;
 
 namespace BelvaTro.Revit.SmartBrowser.ExternalCommands

@@ -4,10 +4,10 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using BelvaTro.Common;
+using BraveNo.Common;
 
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities;
+using BraveNo.Utilities.AppDomainUtils;
 
 using BelvaTro.Revit.SmartBrowser;
 

@@ -2,12 +2,12 @@ using System;
 using System.IO;
 using System.Diagnostics;
 
-using BelvaTro.Common;
+using BraveNo.Common;
 using Ac.Mui;
 
 using BelvaTro.Revit.SmartBrowser;
 
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 
 using BelvaTro.Revit.SmartBrowser.Forms;
 using BelvaTro.Revit.SmartBrowser.Properties;

@@ -1,9 +1,8 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using BelvaTro.Common.CustomAttributes;
 using Ac;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 using BelvaTro.Revit.Extentions;
 using BelvaTro.Revit.Extentions.Utilities;
 using System.Windows.Forms;

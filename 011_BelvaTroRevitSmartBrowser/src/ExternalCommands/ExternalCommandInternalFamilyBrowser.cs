@@ -9,7 +9,7 @@ using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 
 using BelvaTro.Revit.SmartBrowser.SubCategoryManager;
-using BelvaTro.Common;
+using BraveNo.Common;
 
 
 using BelvaTro.Revit.SmartBrowser;
@@ -21,7 +21,7 @@ using BelvaTro.Revit.SmartBrowser.Properties;
 
 using Ac.Mui;
 
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 using BelvaTro.Revit.SmartBrowser.Core;
 
 namespace BelvaTro.Revit.SmartBrowser.ExternalCommands

@@ -4,12 +4,12 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using BelvaTro.Common;
+using BraveNo.Common;
 
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 using BelvaTro.Revit.SmartBrowser.Applications;
 using BelvaTro.Revit.SmartBrowser.Core;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 
 using BelvaTro.Revit.RatingControl;
 using BelvaTro.Revit.SmartBrowser.RatingControler;

@@ -5,7 +5,7 @@ using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.Revit.SmartBrowser.Forms;
 using Ac.Mui;
 
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 
 namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
 {

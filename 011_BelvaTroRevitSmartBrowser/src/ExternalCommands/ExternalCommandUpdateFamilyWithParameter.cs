@@ -8,10 +8,10 @@ using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 
-using BelvaTro.Common;
+using BraveNo.Common;
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.Revit.SmartBrowser.ParameterUtils;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 using Ac.Mui;
 using System.IO;
 

@@ -24,8 +24,8 @@ using System.Data.Common;
 using static BelvaTro.Revit.Extentions.Common.Controls.DataSerializations.DataSerialize;
 using BelvaTro.Revit.Extentions.Common.Controls;
 using BelvaTro.Revit.Extentions.Common.Controls.DataSerializations;
-using BelvaTro.Utilities;
-using ApplicationData = BelvaTro.Utilities.AppDomainUtils.ApplicationData;
+using BraveNo.Utilities;
+using ApplicationData = BraveNo.Utilities.AppDomainUtils.ApplicationData;
 using DeserializeProcedure = BelvaTro.Revit.Extentions.Common.Controls.DataSerializations.DataSerialize.DeserializeProcedure;
 
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager

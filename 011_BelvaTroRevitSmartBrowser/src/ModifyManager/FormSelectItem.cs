@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using BelvaTro.Repository;
+using BraveNo.Repository;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 {

@@ -1,7 +1,7 @@
 using BelvaTro.Revit.SmartBrowser.ModifyManager;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Common;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -12,7 +12,7 @@ using BelvaTro.Revit.Extentions.Utilities;
 using BelvaTro.Revit.SmartBrowser.CommonFunctions;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using BelvaTro.Utilities.AdvancedDataGridView;
 using BelvaTro.Utilities.StringFormat;
 #endregion

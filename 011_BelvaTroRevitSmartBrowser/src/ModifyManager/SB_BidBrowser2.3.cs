@@ -9,7 +9,7 @@ using BelvaTro.Revit.SmartBrowser.CgTraderWeb;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Common;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure.StructuralSections;
 using Ac.Gui;

@@ -18,7 +18,7 @@ using BelvaTro.Revit.SmartBrowser.WebBrowser;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.Revit.UnitUtilities;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using Autodesk.Revit.UI;
 using Ac.Mui;
 using Ac.ProgressBar;

@@ -12,7 +12,7 @@ using BelvaTro.Revit.Extentions.Schedule;
 using BelvaTro.Revit.UnitUtilities;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.ElementExtentions;
 using Autodesk.Revit.DB;

@@ -5,8 +5,8 @@ using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
 using BelvaTro.Revit.SmartBrowser.ThumbnailCreator;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities;
+using BraveNo.Utilities.AppDomainUtils;
 using Ac.Mui;
 using Ac.ProgressBar;
 using Autodesk.Revit.DB;
@@ -278,7 +278,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                 // Fallback used when the compound storage gives no value starting
                                 // with "20". It takes the first four characters of the last write
                                 // time as formatted by the current culture.
-                                DateTime value = BelvaTro.Utilities.InputOutputUtilities.GetLastWriteTime(autoElem);
+                                DateTime value = BraveNo.Utilities.InputOutputUtilities.GetLastWriteTime(autoElem);
 
                                 dateCreated = value.ToString().Substring(0, 4);
                             }
@@ -360,7 +360,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                             }
 
                             ///We add the date modified
-                            family.DateModified = BelvaTro.Utilities.InputOutputUtilities.GetLastWriteTime(RfaFilePaths.ElementAt(i)).ToString();
+                            family.DateModified = BraveNo.Utilities.InputOutputUtilities.GetLastWriteTime(RfaFilePaths.ElementAt(i)).ToString();
 
                             // The path is stored exactly as given, which is what later runs
                             // compare against to skip this file.

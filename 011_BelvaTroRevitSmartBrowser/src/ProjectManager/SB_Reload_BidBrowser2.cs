@@ -4,7 +4,7 @@ using BelvaTro.Revit.SmartBrowser.Common;
 using BelvaTro.Revit.SmartBrowser.ModifyManager;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using Autodesk.Revit.UI;
 using Jalvavel.Agent;
 using System;

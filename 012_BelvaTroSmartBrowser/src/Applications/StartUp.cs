@@ -5,7 +5,7 @@ namespace BelvaTro.SmartBrowser.Applications
     using BelvaTro.SmartBrowser.Menu;
     using Autodesk.Revit.Attributes;
     using Autodesk.Revit.UI;
-    using BelvaTro.Utilities;
+    using BraveNo.Utilities;
     using BelvaTro.Revit.SmartBrowser;
 
 

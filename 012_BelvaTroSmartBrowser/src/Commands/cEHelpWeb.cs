@@ -16,7 +16,7 @@ using BelvaTro.Revit.Extentions;
 using BelvaTro.SmartBrowser.Models;
 using Ac.Gui.Controls;
 using Ac.AppApi.Controllers.Interfaces;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 
 
 

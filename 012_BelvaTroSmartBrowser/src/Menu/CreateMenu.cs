@@ -19,11 +19,11 @@ namespace BelvaTro.SmartBrowser.Menu
     using BelvaTro.SmartBrowser.UI;
     using BelvaTro.SmartBrowser.UI.Views.FamiliesBrowses;
     using Autodesk.Revit.UI;
-    using BelvaTro.Utilities;
+    using BraveNo.Utilities;
     using BelvaTro.TreeListViewControl;
     using System.Windows.Forms;
     using BelvaTro.SmartBrowser.Models;
-    using BelvaTro.Common.Excecutors.Implementations;
+    using BraveNo.Common.Excecutors.Implementations;
     using EldeMex.Menu;
 
     /// <summary>

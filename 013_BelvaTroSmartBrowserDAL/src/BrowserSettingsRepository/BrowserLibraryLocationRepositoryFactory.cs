@@ -2,19 +2,18 @@ namespace BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository
 {
     using System.Collections.Generic;
 
-    using BelvaTro.Common.ValueProviders.Interfaces;
-    using BelvaTro.Repository.Data.Factory.Interfaces;
-    using BelvaTro.Repository.Data.Xml.DataTransferObjects;
-    using BelvaTro.Repository.Data.Xml.Implemantations;
-    using BelvaTro.Repository.Data.Xml.Interfaces;
-    using BelvaTro.Repository.Repositories;
-    using BelvaTro.Repository.Repositories.Implementations;
-    using BelvaTro.Repository.Repositories.Interfaces;
+    using BraveNo.Common.ValueProviders.Interfaces;
+    using BraveNo.Repository.Data.Factory.Interfaces;
+    using BraveNo.Repository.Data.Xml.Implemantations;
+    using BraveNo.Repository.Data.Xml.Interfaces;
+    using BraveNo.Repository.Repositories;
+    using BraveNo.Repository.Repositories.Implementations;
+    using BraveNo.Repository.Repositories.Interfaces;
     using BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository.MigrationReaders;
     using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
     using BelvaTro.SmartBrowser.Models;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
-    using BelvaTro.Utilities.AppDomainUtils;
+    using BraveNo.Utilities.AppDomainUtils;
 
     /// <summary>
     /// Browser location repository factory

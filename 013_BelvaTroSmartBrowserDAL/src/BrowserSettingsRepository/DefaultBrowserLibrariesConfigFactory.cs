@@ -1,6 +1,6 @@
 namespace BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository
 {
-    using BelvaTro.Repository.Data.Factory.Interfaces;
+    using BraveNo.Repository.Data.Factory.Interfaces;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
 
     /// <summary>

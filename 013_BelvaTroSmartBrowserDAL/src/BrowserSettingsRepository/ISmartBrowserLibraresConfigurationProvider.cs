@@ -1,7 +1,7 @@
 namespace BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository
 {
-    using BelvaTro.Common.ValueProviders.Interfaces;
-    using BelvaTro.Repository.Repositories.Interfaces;
+    using BraveNo.Common.ValueProviders.Interfaces;
+    using BraveNo.Repository.Repositories.Interfaces;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
 
     /// <summary>

@@ -1,11 +1,11 @@
-using BelvaTro.Repository.Data.Factory.Interfaces;
-using BelvaTro.Repository.Data.Xml.Implemantations;
-using BelvaTro.Repository.Data.Xml.Interfaces;
-using BelvaTro.Repository.Repositories.Implementations;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Data.Xml.Implemantations;
+using BraveNo.Repository.Data.Xml.Interfaces;
+using BraveNo.Repository.Repositories.Implementations;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Dto;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Repositories;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using System.Collections.Generic;
 namespace BelvaTro.SmartBrowser.DAL.FamiliesTreeRepositories
 {

@@ -2,7 +2,7 @@ namespace BelvaTro.SmartBrowser.DAL.FamilyManagers
 {
     using System.Threading.Tasks;
 
-    using BelvaTro.Repository.Repositories.Interfaces;
+    using BraveNo.Repository.Repositories.Interfaces;
     using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 
     /// <summary>

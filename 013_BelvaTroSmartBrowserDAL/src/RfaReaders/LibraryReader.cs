@@ -1,13 +1,13 @@
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.ElementExtentions;
-using BelvaTro.Repository.Repositories;
+using BraveNo.Repository.Repositories;
 using BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader;
 using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Mui;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 
 namespace BelvaTro.SmartBrowser.DAL.RfaReaders
 {
@@ -48,7 +48,7 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders
                 // the storage location.
                 XmlInformation librarySettings = _xmlInfoFiller.Provide(new XmlInformationProviderArgs(
                     args.LibLocation.StorageLocation,
-                    Utilities.InputOutputUtilities.FileExists(args.LibLocation.StorageLocation) ? Global.FormState.New : Global.FormState.Add,
+                    BraveNo.Utilities.InputOutputUtilities.FileExists(args.LibLocation.StorageLocation) ? Global.FormState.New : Global.FormState.Add,
                     RepositoryMode.Xml));
 
                 // With no header information there is nothing to read against, and the result

@@ -4,7 +4,7 @@ namespace BelvaTro.SmartBrowser.DAL.Services
     using BelvaTro.ElementUtils.TypeCatalogUtilities;
     using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
     using BelvaTro.Revit.SmartBrowser.ParameterUtils;
-    using BelvaTro.Utilities;
+    using BraveNo.Utilities;
     using System;
     using BelvaTro.SmartBrowser.Mui;
 

@@ -1,6 +1,6 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlInformationReaders
 {
-    using BelvaTro.Repository.Data.Factory.Interfaces;
+    using BraveNo.Repository.Data.Factory.Interfaces;
     using BelvaTro.Revit.SmartBrowser;
     using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 

@@ -1,7 +1,7 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlInformationReaders
 {
     using BelvaTro.Global;
-    using BelvaTro.Repository.Repositories;
+    using BraveNo.Repository.Repositories;
     using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 
     /// <summary>

@@ -1,10 +1,10 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlLibraryReaders
 {
-    using BelvaTro.Repository.Data.Factory.Interfaces;
-    using BelvaTro.Repository.Data.Xml.Implemantations;
-    using BelvaTro.Repository.Data.Xml.Interfaces;
-    using BelvaTro.Repository.Repositories.Implementations;
-    using BelvaTro.Repository.Repositories.Interfaces;
+    using BraveNo.Repository.Data.Factory.Interfaces;
+    using BraveNo.Repository.Data.Xml.Implemantations;
+    using BraveNo.Repository.Data.Xml.Interfaces;
+    using BraveNo.Repository.Repositories.Implementations;
+    using BraveNo.Repository.Repositories.Interfaces;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
     using BelvaTro.SmartBrowser.Models.FamilyLibrary;
     using System.Collections.Generic;

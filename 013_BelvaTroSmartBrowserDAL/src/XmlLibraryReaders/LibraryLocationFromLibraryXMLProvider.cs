@@ -1,10 +1,10 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlLibraryReaders
 {
-    using BelvaTro.Common.ValueProviders.Interfaces;
+    using BraveNo.Common.ValueProviders.Interfaces;
     using BelvaTro.CommonControls.UI.DialogService;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
-    using BelvaTro.Utilities;
-    using BelvaTro.Utilities.AppDomainUtils;
+    using BraveNo.Utilities;
+    using BraveNo.Utilities.AppDomainUtils;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;

@@ -1,8 +1,8 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlLibraryReaders
 {
-    using BelvaTro.Common.ValueProviders.Interfaces;
-    using BelvaTro.Utilities;
-    using BelvaTro.Utilities.XMLUtils;
+    using BraveNo.Common.ValueProviders.Interfaces;
+    using BraveNo.Utilities;
+    using BraveNo.Utilities.XMLUtils;
     using System;
     using System.Collections.Generic;
     using System.IO;

@@ -1,6 +1,6 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlLibraryStatusProviders
 {
-    using BelvaTro.Common.ValueProviders.Interfaces;
+    using BraveNo.Common.ValueProviders.Interfaces;
     using BelvaTro.SmartBrowser.Models;
 
     /// <summary>

@@ -1,15 +1,14 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlLibraryStatusProviders
 {
-    using BelvaTro.Common.ValueProviders.Interfaces;
+    using BraveNo.Common.ValueProviders.Interfaces;
     using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
     using BelvaTro.SmartBrowser.Models;
-    using BelvaTro.Utilities;
+    using BraveNo.Utilities;
     using System;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
     using BelvaTro.Revit.SmartBrowser.CommonFunctions;
-    using BelvaTro.Utilities.Extensions;
 
     public class XmlLibrarySynchronizationStatusProvider : IXmlLibrarySynchronizationStatusProvider
     {

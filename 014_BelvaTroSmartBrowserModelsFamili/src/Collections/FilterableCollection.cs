@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering;
 using System.Collections;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 
 namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Collections {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using System.Web.UI;
 using BraveNo.Utilities.SerializationUtils;
 using BraveNo.Utilities;
 using BraveNo.Utilities.Properties;
@@ -44,7 +43,19 @@ namespace BraveNo.Utilities.AppDomainUtils
 			/// Never deletes. Returns the first free indexed name, e.g. data1.xml when data.xml
 			/// exists.
 			/// </summary>
-			AddIndex = 3
+			AddIndex = 3,
+			/// <summary>
+			/// Keeps the existing file and returns its path unchanged, as None.
+			/// </summary>
+			Version = 4,
+			/// <summary>
+			/// The existing file is not kept: it is deleted, as Delete.
+			/// </summary>
+			NoKeep = 5,
+			/// <summary>
+			/// As None, but a path that cannot be resolved gives null instead of an exception.
+			/// </summary>
+			ReturnNull = 6
 		}
 		
 		/// <summary>
@@ -165,6 +176,11 @@ namespace BraveNo.Utilities.AppDomainUtils
 		/// <returns>full path of file name in AppData folder</returns>
 		public static string GetFileName(string FileName, FileExistsAction fileExistsAction)
 		{
+			if (fileExistsAction == FileExistsAction.ReturnNull)
+			{
+				try { return GetFileName(FileName, FileExistsAction.None); }
+				catch { return null; }
+			}
 			// The name is prepared before any path is built, so the indexed names below also use
 			// the prepared name.
 			FileName = StringUtils.PrepareFileName(FileName);
@@ -211,6 +227,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 				switch(fileExistsAction)
 				{
 					case FileExistsAction.Delete :
+					case FileExistsAction.NoKeep :
 						InputOutputUtilities.DeleteFile(outputFilePath);
 						break;
 					case FileExistsAction.DeleteOrAddIndex :

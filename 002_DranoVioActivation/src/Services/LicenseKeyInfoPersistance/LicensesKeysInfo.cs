@@ -1,5 +1,7 @@
-using DranoVio.Repositories;
-using DranoVio.Repositories.Serialization;
+using BraveNo.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories.Implementations;
+using BraveNo.Repository.Data.Xml.Implemantations;
+using BraveNo.Repository.Data.Xml.Interfaces;
 using Valreno.MsiAppInstaller;
 using Valreno.MsiAppInstaller.Models;
 using Valreno.T4RDock.Models;

@@ -20,7 +20,6 @@ using BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper;
 using BraveNo.Revit.Extentions.BIDGUI.Interfaces;
 using BraveNo.Revit.CutOpeningPro.Models.CuttingElements;
 using BraveNo.Revit.Extentions.Common.Forms;
-using BraveNo.Repository.Emails.EmailTemplates;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
 {

@@ -5,7 +5,7 @@ using System.Text;
 
 using Microsoft.VisualBasic;
 
-using BelvaTro.Common.Filtering.Interfaces;
+using BraveNo.Common.Filtering.Interfaces;
 using BelvaTro.CommonControls.Filtering.Implementations.Persistance;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.CommonControls.UI.Progress;
@@ -19,8 +19,8 @@ using BelvaTro.SmartBrowser.Models.Services.FilterByProviders;
 
 using BelvaTro.SmartBrowser.Mui;
 
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.Comparers;
+using BraveNo.Utilities;
+using BraveNo.Utilities.Comparers;
 using BelvaTro.Revit.UnitUtilities;
 
 

@@ -7,7 +7,7 @@ using Autodesk.Revit.UI;
 
 using Ac.AppApi;
 
-using BelvaTro.Common;
+using BraveNo.Common;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.ElementExtentions;
 using BelvaTro.ElementExtentions.FamilyLoaderOptions;
@@ -18,7 +18,7 @@ using BelvaTro.Revit.SmartBrowser.Applications;
 using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
 using BelvaTro.SmartBrowser.DAL.FamilyManagers;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 
 using BelvaTro.SmartBrowser.Mui;
 
@@ -287,7 +287,7 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamilyLoadManagers
 		{
 			// Checks only that the file exists; every public entry point shows the message and
 			// skips the family on failure.
-			if (!BelvaTro.Utilities.InputOutputUtilities.FileExists(model.Path))
+			if (!BraveNo.Utilities.InputOutputUtilities.FileExists(model.Path))
 			{
 				_messenger.ShowOkDialog(ConfigAppDomain.GetComponentDisplayName(), SmartBrowserMui.GetString("messageFileDoesntExistAnymore","Family file doesn't exist anymore."), MessageDialogResult.Cancel);
 				return false;

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
-using BelvaTro.Common.Excecutors.Interfaces;
+using BraveNo.Common.Excecutors.Interfaces;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.CommonControls.UI.GetValueViews;
 using BelvaTro.CommonControls.UI.Progress;
 using BelvaTro.ElementExtentions;
 using BelvaTro.Global;
-using BelvaTro.Repository.Repositories;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.Revit.Extentions.Common.Forms;
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.Revit.SmartBrowser.CommonFunctions;
@@ -24,8 +24,8 @@ using BelvaTro.SmartBrowser.Models.BrowserSettings;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary.Comparers;
 using BelvaTro.SmartBrowser.Mui;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities;
+using BraveNo.Utilities.AppDomainUtils;
 using Prism.Events;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.ModifyFamiliesInvokers {
@@ -163,7 +163,7 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.ModifyFamiliesInvokers {
                             // is only extended and serialized when the name is new.
                             if (isJobNameNewName) {
                                 savedJobsData.SavedJobs.Add(savedJob);
-                                BelvaTro.Utilities.AppDomainUtils.ApplicationData.SerializeXml(savedJobsData, SBGlobalConstants.File_SavedJobs);
+                                BraveNo.Utilities.AppDomainUtils.ApplicationData.SerializeXml(savedJobsData, SBGlobalConstants.File_SavedJobs);
                             }
 
                             bool isMultiConfig = false;

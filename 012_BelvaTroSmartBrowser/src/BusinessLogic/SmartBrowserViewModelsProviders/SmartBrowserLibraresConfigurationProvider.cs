@@ -1,6 +1,6 @@
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryStatusProviders;
@@ -9,7 +9,7 @@ using BelvaTro.SmartBrowser.Models.BrowserSettings;
 using BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel;
 using BelvaTro.SmartBrowser.UI.Views;
 using BelvaTro.SmartBrowser.UI.Views.OptionsMenu;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using System.Windows;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewModelsProviders

@@ -1,12 +1,12 @@
 using EldeMex.Menu;
-using BelvaTro.Common.Excecutors.Interfaces;
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.Excecutors.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.CommonControls.UI.Progress;
 using BelvaTro.ElementExtentions;
-using BelvaTro.Repository.Data.Xml.Implemantations;
-using BelvaTro.Repository.Repositories.Implementations;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Data.Xml.Implemantations;
+using BraveNo.Repository.Repositories.Implementations;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.BusinessLogic.XmlInformationProviders;
 using BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewModelsProviders;
 using BelvaTro.SmartBrowser.BusinessLogic.FamilyLoadManagers;

@@ -1,17 +1,17 @@
 using BelvaTro.Global;
-using BelvaTro.Repository.Data.Xml.Implemantations;
-using BelvaTro.Repository.Data.Xml.Interfaces;
-using BelvaTro.Repository.Repositories.Implementations;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Data.Xml.Implemantations;
+using BraveNo.Repository.Data.Xml.Interfaces;
+using BraveNo.Repository.Repositories.Implementations;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation;
 using BelvaTro.SmartBrowser.UI.Views.LibraryInformation;
 using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.SmartBrowser.Common;
 using BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewModelsProviders;
-using BelvaTro.Common.Excecutors.Interfaces;
+using BraveNo.Common.Excecutors.Interfaces;
 using BelvaTro.Revit.WPFStyles.WraperBase;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.XmlInformationProviders

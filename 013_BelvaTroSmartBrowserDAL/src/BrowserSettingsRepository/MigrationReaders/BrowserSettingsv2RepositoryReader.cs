@@ -2,13 +2,12 @@ namespace BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository.MigrationReaders
 {
     using System.Linq;
 
-    using BelvaTro.Repository.Data.Xml.Implemantations;
-    using BelvaTro.Repository.Data.Xml.Interfaces;
+    using BraveNo.Repository.Data.Xml.Implemantations;
+    using BraveNo.Repository.Data.Xml.Interfaces;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
     using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
-    using BelvaTro.Utilities.AppDomainUtils;
-    using BelvaTro.Utilities.CollectionUtils;
-    using BelvaTro.Utilities.InputOutputUtilities;
+    using BraveNo.Utilities.AppDomainUtils;
+    using BraveNo.Utilities;
 
     /// <summary>
     /// Browser settings XML repository reader

@@ -2,15 +2,14 @@ namespace BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository.MigrationReaders
 {
     using System.Linq;
 
-    using BelvaTro.Common.ValueProviders.Interfaces;
-    using BelvaTro.Repository.Data.Xml.Implemantations;
-    using BelvaTro.Repository.Data.Xml.Interfaces;
+    using BraveNo.Common.ValueProviders.Interfaces;
+    using BraveNo.Repository.Data.Xml.Implemantations;
+    using BraveNo.Repository.Data.Xml.Interfaces;
     using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
     using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
-    using BelvaTro.Utilities.AppDomainUtils;
-    using BelvaTro.Utilities.CollectionUtils;
-    using BelvaTro.Utilities.InputOutputUtilities;
+    using BraveNo.Utilities.AppDomainUtils;
+    using BraveNo.Utilities;
 
     /// <summary>
     /// Data load configuration repository reader.

@@ -1,11 +1,11 @@
 namespace BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository.MigrationReaders
 {
-    using BelvaTro.Repository.Data.Xml.Implemantations;
-    using BelvaTro.Repository.Data.Xml.Interfaces;
+    using BraveNo.Repository.Data.Xml.Implemantations;
+    using BraveNo.Repository.Data.Xml.Interfaces;
     using BelvaTro.SmartBrowser.Models;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
     using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
-    using BelvaTro.Utilities.AppDomainUtils;
+    using BraveNo.Utilities.AppDomainUtils;
 
     /// <summary>
     /// XML Location XML repository reader

@@ -1,6 +1,6 @@
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.Comparers;
+using BraveNo.Utilities;
+using BraveNo.Utilities.Comparers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Models.Services.FilterByProviders;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.Comparers;
+using BraveNo.Utilities;
+using BraveNo.Utilities.Comparers;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,7 +7,7 @@ using BelvaTro.Revit.SmartBrowser.ParameterUtils;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Mui;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using Autodesk.Revit.UI.Events;
 using System;
 using System.Collections.Generic;

@@ -5,8 +5,8 @@ using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities;
+using BraveNo.Utilities.AppDomainUtils;
 using System;
 using System.Collections.Generic;
 using System.IO;

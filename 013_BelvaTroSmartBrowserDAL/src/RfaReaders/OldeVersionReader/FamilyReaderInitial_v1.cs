@@ -5,8 +5,8 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders.OldeVersionReader
     using BelvaTro.Revit.SmartBrowser.ParameterUtils;
     using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
     using BelvaTro.Revit.SmartBrowser.CommonFunctions;
-    using BelvaTro.Utilities.AppDomainUtils;
-    using BelvaTro.Utilities;
+    using BraveNo.Utilities.AppDomainUtils;
+    using BraveNo.Utilities;
     using System.Collections.Generic;
     using BelvaTro.ElementExtentions;
     using BelvaTro.SmartBrowser.Mui;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BelvaTro.CollectionExtensions;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.Mui;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.ModelValueGetters;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BelvaTro.CollectionExtensions;
 using BelvaTro.Common.Filtering.Implementations;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters.TextFilters;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters.CombinedFilters;

@@ -2,13 +2,13 @@ using System;
 using BelvaTro.CommonControls.MessageFileBrowser;
 using BelvaTro.CommonControls.TaskDialog;
 using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.Repository.Data.Factory.Interfaces;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.Revit.WPFStyles.Base;
 using BelvaTro.Revit.WPFStyles.ValidationBase;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.Wrappers;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities.AppDomainUtils;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation
 {

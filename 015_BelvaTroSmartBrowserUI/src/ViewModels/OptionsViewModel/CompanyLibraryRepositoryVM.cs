@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.Repository.Repositories;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.Models.BrowserSettings;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.AppDomainUtils;
+using BraveNo.Utilities;
+using BraveNo.Utilities.AppDomainUtils;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
 {

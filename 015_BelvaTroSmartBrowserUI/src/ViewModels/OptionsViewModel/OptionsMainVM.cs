@@ -13,15 +13,14 @@ using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryStatusProviders;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.BrowserSettings;
-using BelvaTro.Repository.Repositories;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.Global;
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader;
 using BelvaTro.SmartBrowser.Mui;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.AppDomainUtils;
-using BelvaTro.Utilities.Extensions;
+using BraveNo.Utilities;
+using BraveNo.Utilities.AppDomainUtils;
 
 using Binding = Autodesk.Revit.DB.Binding;
 

@@ -1,7 +1,7 @@
 using BelvaTro.CollectionExtensions;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

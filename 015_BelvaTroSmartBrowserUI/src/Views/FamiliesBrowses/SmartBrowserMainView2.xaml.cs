@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;

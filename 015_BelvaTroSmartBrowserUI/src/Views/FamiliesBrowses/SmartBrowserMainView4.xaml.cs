@@ -1,4 +1,4 @@
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;

@@ -14,7 +14,6 @@ using System.Runtime.Remoting.Contexts;
 using System.Windows.Input;
 using System.Xml.Serialization;
 using BraveNo.Revit.ElementExtentions.Parameters;
-using BraveNo.Repository.RepositoryPad.Helpers;
 using System.Windows.Forms;
 using BraveNo.Revit.ElementExtentions;
 using BraveNo.ElementExtentions;

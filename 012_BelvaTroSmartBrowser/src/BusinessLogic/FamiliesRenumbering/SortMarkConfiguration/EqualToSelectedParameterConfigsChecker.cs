@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using BelvaTro.Common.ValueProviders.Interfaces;
-using BelvaTro.Repository.Common;
+using BraveNo.Common.ValueProviders.Interfaces;
+using BraveNo.Repository.Common;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration
 {

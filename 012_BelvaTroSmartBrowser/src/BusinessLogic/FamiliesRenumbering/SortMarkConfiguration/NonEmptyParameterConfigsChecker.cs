@@ -1,7 +1,7 @@
 using System.Collections.Generic;
-using BelvaTro.Common.ValueProviders.Interfaces;
-using BelvaTro.Repository.Common;
-using BelvaTro.Utilities;
+using BraveNo.Common.ValueProviders.Interfaces;
+using BraveNo.Repository.Common;
+using BraveNo.Utilities;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration
 {

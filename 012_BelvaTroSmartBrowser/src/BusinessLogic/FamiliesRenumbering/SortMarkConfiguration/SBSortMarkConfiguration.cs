@@ -8,20 +8,20 @@ using BelvaTro.CommonControls.Services;
 using BelvaTro.CommonControls.UI.RepositoriesUI.RepositoryManager.Services;
 using BelvaTro.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels;
 using BelvaTro.Common.UI;
-using BelvaTro.Common.ValueProviders.Interfaces;
-using BelvaTro.Repository.Common;
-using BelvaTro.Repository.Configuration;
-using BelvaTro.Repository.Configuration.Interfaces;
-using BelvaTro.Repository.Data.Factory.Implemantations;
-using BelvaTro.Repository.Data.Factory.Interfaces;
-using BelvaTro.Repository.Repositories.Implementations;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
+using BraveNo.Repository.Common;
+using BraveNo.Repository.Configuration;
+using BraveNo.Repository.Configuration.Interfaces;
+using BraveNo.Repository.Data.Factory.Implemantations;
+using BraveNo.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Repositories.Implementations;
+using BraveNo.Repository.Repositories.Interfaces;
 
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Mui;
 using BelvaTro.SmartBrowser.Models.Services.FilterByProviders;
 using BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration.Views;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using Prism.Events;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using BelvaTro.ElementExtentions;
 using BelvaTro.ElementUtils;
-using BelvaTro.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Data.Factory.Interfaces;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Filters;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using Autodesk.Revit.DB;
-using BelvaTro.Utilities.Extensions;
+using BraveNo.Utilities;
 using System;
 using static BelvaTro.SmartBrowser.Models.FamilyLibrary.oFamily;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using BelvaTro.ElementExtentions;
-using BelvaTro.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Data.Factory.Interfaces;
 using BelvaTro.Revit.SmartBrowserDock.Common.Construction;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters.CombinedFilters;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters.TextFilters;

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using BelvaTro.ElementExtentions;
-using BelvaTro.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Data.Factory.Interfaces;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Filters;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 using static BelvaTro.SmartBrowser.Models.FamilyLibrary.oFamily;
 
 namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Factories {

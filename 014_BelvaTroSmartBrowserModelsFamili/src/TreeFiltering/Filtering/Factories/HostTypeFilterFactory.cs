@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BelvaTro.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Data.Factory.Interfaces;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Filters;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using static BelvaTro.SmartBrowser.Models.FamilyLibrary.oFamily;

@@ -1,10 +1,10 @@
-using BelvaTro.Common.Excecutors.Interfaces;
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.Excecutors.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.CommonControls.UI.Progress;
 using BelvaTro.CollectionExtensions;
 using BelvaTro.ElementExtentions;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.Revit.WPFStyles.Base;
 using BelvaTro.Revit.WPFStyles.ObservableCollections;
 using BelvaTro.SmartBrowser.DAL.FamiliesTreeRepositories;
@@ -19,7 +19,7 @@ using Prism.Events;
 using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
 {

@@ -1,5 +1,5 @@
 using BelvaTro.GlobalConstants.Bxxx.SmartBrowser;
-using BelvaTro.Repository.Data.Factory.Interfaces;
+using BraveNo.Repository.Data.Factory.Interfaces;
 using BelvaTro.Revit.WPFStyles.Base;
 using BelvaTro.Revit.WPFStyles.Controls.TreeViews;
 using BelvaTro.SmartBrowser.Models;
@@ -17,10 +17,10 @@ using Autodesk.Revit.DB;
 
 using BelvaTro.ElementExtentions;
 using BelvaTro.Logs.Logging.Interfaces;
-using BelvaTro.Common.Excecutors.Interfaces;
+using BraveNo.Common.Excecutors.Interfaces;
 using BelvaTro.CommonControls.UI.DialogService;
 using BelvaTro.CommonControls.UI.Progress;
-using BelvaTro.Utilities;
+using BraveNo.Utilities;
 
 using System;
 using System.Collections.Generic;

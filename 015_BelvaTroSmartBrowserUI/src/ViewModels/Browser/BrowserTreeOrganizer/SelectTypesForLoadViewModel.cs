@@ -6,8 +6,8 @@ using BelvaTro.Revit.WPFStyles.Base;
 using BelvaTro.Revit.WPFStyles.Collections;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser.HelperViewModels;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.Comparers;
+using BraveNo.Utilities;
+using BraveNo.Utilities.Comparers;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
 {

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BelvaTro.Repository.Repositories;
-using BelvaTro.Repository.Repositories.Interfaces;
+using BraveNo.Repository.Repositories;
+using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.BrowserSettings;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
-using BelvaTro.Utilities.FileUtils;
+using BraveNo.Utilities.FileUtils;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.HelperViewModels
 {

@@ -1,5 +1,4 @@
 using BraveNo.Common.ValueProviders.Interfaces;
-using BraveNo.Repository.Data.Provider.Interfaces;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Models;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Providers

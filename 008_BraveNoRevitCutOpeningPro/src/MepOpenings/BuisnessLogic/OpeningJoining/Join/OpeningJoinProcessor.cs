@@ -3,7 +3,6 @@ using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Geometry;
-using BraveNo.Repository.Logger;
 using BraveNo.Utilities;
 using System.Collections.Generic;
 using System.Linq;

@@ -3,7 +3,6 @@ using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
-using BraveNo.Repository.Logger;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.Chain;
 using BraveNo.Utilities;
 

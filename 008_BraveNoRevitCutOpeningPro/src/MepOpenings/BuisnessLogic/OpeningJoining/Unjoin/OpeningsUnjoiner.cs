@@ -5,7 +5,6 @@ using BraveNo.Repository.Data.Factory.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
 using BraveNo.Utilities;
-using BraveNo.Repository.Logger;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.ElementUtils;
 using BraveNo.Revit.UnitUtilities;

@@ -4,7 +4,6 @@ using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using System.Collections.Generic;
 using BraveNo.Utilities;
-using BraveNo.Repository.Logger;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.ElementUtils;
 using BraveNo.Revit.UnitUtilities;

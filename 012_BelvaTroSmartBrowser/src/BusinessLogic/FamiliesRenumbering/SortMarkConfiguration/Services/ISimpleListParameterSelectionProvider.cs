@@ -1,6 +1,6 @@
 namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration.Services
 {
-    using BelvaTro.Common.Model;
+    using BraveNo.Common.Model;
     using System.Collections.Generic;
 
     /// <summary>

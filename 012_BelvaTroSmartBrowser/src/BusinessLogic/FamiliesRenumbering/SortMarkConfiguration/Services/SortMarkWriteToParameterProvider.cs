@@ -1,4 +1,4 @@
-using BelvaTro.Common.Model;
+using BraveNo.Common.Model;
 using BelvaTro.CommonControls.Services;
 using BelvaTro.CommonControls.UI.GetValueViews;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;

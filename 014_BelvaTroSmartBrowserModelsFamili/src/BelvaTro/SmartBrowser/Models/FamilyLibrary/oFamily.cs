@@ -1,7 +1,7 @@
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching;
 using BelvaTro.Revit.WPFStyles.Base;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.SerializationUtils;
+using BraveNo.Utilities;
+using BraveNo.Utilities.SerializationUtils;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,14 +1,13 @@
-using BelvaTro.Common.ValueProviders.Interfaces;
+using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.ElementExtentions;
-using BelvaTro.Repository.Repository.Base;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Dto;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Factories;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser.HelperViewModels;
-using BelvaTro.Utilities;
-using BelvaTro.Utilities.Comparers;
+using BraveNo.Utilities;
+using BraveNo.Utilities.Comparers;
 using System.Collections.Generic;
 using System.Linq;
 

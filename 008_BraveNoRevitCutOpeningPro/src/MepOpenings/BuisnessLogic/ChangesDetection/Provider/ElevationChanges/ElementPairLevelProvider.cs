@@ -2,7 +2,6 @@ using BraveNo.ElementExtentions;
 using BraveNo.ElementUtils;
 using BraveNo.ElementUtils.Comparers;
 using BraveNo.Geometry;
-using BraveNo.Repository.MepRepository;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Utilities;
