@@ -52,11 +52,38 @@ namespace Autodesk.Revit.DB
         public bool FacingFlipped { get; set; }
         public bool HandFlipped { get; set; }
 
-        private XYZ BaseHand => Location is LocationCurve curve ? (curve.Curve.GetEndPoint(1) - curve.Curve.GetEndPoint(0)).Normalize()
-            : new XYZ(Math.Cos((Location as LocationPoint)?.Rotation ?? 0), Math.Sin((Location as LocationPoint)?.Rotation ?? 0), 0);
+        /// <summary>Stand-in: the host face's normal, the Z axis of an instance placed on a face (null: placed upright).</summary>
+        public XYZ HostFaceNormal { get; set; }
+
+        /// <summary>Stand-in: the direction given when placed on a face, its X axis before rotation.</summary>
+        public XYZ ReferenceDirection { get; set; }
+
+        private XYZ Normal => HostFaceNormal ?? XYZ.BasisZ;
+
+        private XYZ BaseHand
+        {
+            get
+            {
+                if (Location is LocationCurve curve) return (curve.Curve.GetEndPoint(1) - curve.Curve.GetEndPoint(0)).Normalize();
+                double rotation = (Location as LocationPoint)?.Rotation ?? 0;
+                if (HostFaceNormal == null) return new XYZ(Math.Cos(rotation), Math.Sin(rotation), 0);
+                return Transform.CreateRotation(HostFaceNormal, rotation).OfVector(ReferenceDirection ?? Plane.CreateByNormalAndOrigin(HostFaceNormal, XYZ.Zero).XVec);
+            }
+        }
 
         public XYZ HandOrientation => HandFlipped ? BaseHand.Negate() : BaseHand;
-        public XYZ FacingOrientation => FacingFlipped ? XYZ.BasisZ.CrossProduct(BaseHand).Negate() : XYZ.BasisZ.CrossProduct(BaseHand);
+        public XYZ FacingOrientation => FacingFlipped ? Normal.CrossProduct(BaseHand).Negate() : Normal.CrossProduct(BaseHand);
+
+        /// <summary>An instance on a face keeps its rotation about the face normal and turns its axes instead.</summary>
+        internal override void ApplyTransform(Transform transform)
+        {
+            double rotation = (Location as LocationPoint)?.Rotation ?? 0;
+            base.ApplyTransform(transform);
+            if (HostFaceNormal == null) return;
+            ((LocationPoint)Location).Rotation = rotation;
+            HostFaceNormal = transform.OfVector(HostFaceNormal);
+            if (ReferenceDirection != null) ReferenceDirection = transform.OfVector(ReferenceDirection);
+        }
 
         public bool flipFacing()
         {
@@ -75,7 +102,7 @@ namespace Autodesk.Revit.DB
         public override Transform GetTransform()
         {
             Transform transform = base.GetTransform();
-            return new Transform(transform.Origin, HandOrientation, FacingOrientation, XYZ.BasisZ);
+            return new Transform(transform.Origin, HandOrientation, FacingOrientation, Normal);
         }
     }
 
