@@ -61,6 +61,7 @@ namespace Autodesk.Revit.DB
                 read.Add(Tuple.Create(element, node));
             }
             foreach (var pair in read) ReadElement(pair.Item1, pair.Item2);
+            foreach (var pair in read) ReadProperties(pair.Item1, pair.Item2);
             if (document.IsFamilyDocument) ReadFamily(document.FamilyManager, root);
             document.nextId = Math.Max(document.nextId, (int?)root.Attribute("nextId") ?? 0);
             document.IsModified = false;
@@ -86,12 +87,6 @@ namespace Autodesk.Revit.DB
                 Parameter parameter = element.AddParameter(definition, (string)p.Attribute("value"));
                 parameter.IsReadOnly = (bool?)p.Attribute("readOnly") ?? false;
             }
-            foreach (XElement p in node.Elements("property"))
-            {
-                PropertyInfo property = element.GetType().GetProperty((string)p.Attribute("name"))
-                    ?? throw new InvalidDataException(element.GetType().Name + " has no property " + (string)p.Attribute("name") + ".");
-                property.SetValue(element, ParseValue(property.PropertyType, (string)p.Attribute("value"), element.Document));
-            }
             XElement location = node.Element("location")?.Elements().FirstOrDefault();
             if (location != null) element.Location = ReadLocation(location);
             if (node.Element("box") != null) element.boundingBox = ReadBox(node.Element("box"));
@@ -107,6 +102,17 @@ namespace Autodesk.Revit.DB
             }
             if (element is Family family && node.Element("family") != null)
                 family.familyModel = node.Element("family").Elements().First().ToString();
+        }
+
+        /// <summary>Class properties, once every element has its name (they may point at other elements).</summary>
+        private static void ReadProperties(Element element, XElement node)
+        {
+            foreach (XElement p in node.Elements("property"))
+            {
+                PropertyInfo property = element.GetType().GetProperty((string)p.Attribute("name"))
+                    ?? throw new InvalidDataException(element.GetType().Name + " has no property " + (string)p.Attribute("name") + ".");
+                property.SetValue(element, ParseValue(property.PropertyType, (string)p.Attribute("value"), element.Document));
+            }
         }
 
         private static Schema ReadSchema(Guid guid, XElement entity)
