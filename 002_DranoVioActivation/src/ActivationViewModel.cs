@@ -437,12 +437,12 @@ namespace DranoVio.Activation
         }
 
         /// <summary>
-        /// Only Pack and Suite products are handled. A suite goes one level down into its
+        /// Only Product and ProductGroup products are handled. A group goes one level down into its
         /// sub-products, and any other product type is left unchanged.
         /// </summary>
         public void SetAppActivationStatus(ProductModel product)
         {
-            if (product.Type == ProductType.Pack)
+            if (product.Type == ProductType.Product)
             {
                 foreach (AppModel app in product.Features)
                 {
@@ -453,7 +453,7 @@ namespace DranoVio.Activation
                 _nlm.UpdateProductNetworkActivationStatus(product);
             }
 
-            else if (product.Type == ProductType.Suite)
+            else if (product.Type == ProductType.ProductGroup)
             {
                 foreach (ProductModel subProduct in product.Products)
                 {
@@ -558,7 +558,7 @@ namespace DranoVio.Activation
             List<string> activatedFeatures = new List<string>();
             LoggerInternal.WriteLine("Activating apps");
             ActivationByKeyResult result = await _activationByKeyService.ActivateAppsAsync(ActivationKey);
-            if (result.State == ActivationResult.ResultType.Failure)
+            if (result.State == ActivationResult.Failed)
             {
                 _eventAggregator.GetEvent<ErrorOccuredEvent>()
                     .Publish(new ErrorOccuredEventArgs() { Message = result.Message });
@@ -789,7 +789,7 @@ namespace DranoVio.Activation
                             trialRequest.RequestedFeaturesProductGuid = _packToBeActivatedGuid;
                         }
 
-                        string trialEndPointUrl = "https://api.vendor.example/public/trials";
+                        string trialEndPointUrl = VendorWebService.Redirect("https://api.vendor.example/public/trials");
 
                         WebRequestService serviceTwo = new WebRequestService();
                         LoggerInternal.WriteLine("ACTIVATION: Sending client info.");
@@ -828,7 +828,7 @@ namespace DranoVio.Activation
                                 if (requestSuccessful)
                                 {
                                     TrialConfirmationVisible = true;
-                                    _eventAggregator.GetEvent<TrialCompleteEvent>().Publish(new TrialCompleteEventArgs() { CompletionStatus = TrialCompletionStatus.Success });
+                                    _eventAggregator.GetEvent<TrialCompleteEvent>().Publish(new TrialCompleteEventArgs() { CompletionStatus = TrialCompletionStatus.CompletedWithConfirmation });
                                     success = true;
                                 }
                                 else
@@ -877,7 +877,7 @@ namespace DranoVio.Activation
         {
             _eventAggregator.GetEvent<TrialCompleteEvent>().Publish(new TrialCompleteEventArgs()
             {
-                CompletionStatus = TrialCompletionStatus.Cancellation
+                CompletionStatus = TrialCompletionStatus.Cancelled
             });
             IsTrialMode = false;
         }

@@ -1,8 +1,8 @@
-using Valreno.MsiAppInstaller;
-using Valreno.MsiAppInstaller.Controllers;
-using Valreno.MsiAppInstaller.Models;
-using Valreno.T4RDock.Models.BaseClasses;
-using Valreno.Utilities.EnumExtensions;
+using Ac21.MsiAppInstaller;
+using Ac21.MsiAppInstaller.Controllers;
+using Ac21.MsiAppInstaller.Models;
+using Ac21.T4RDock.Models.BaseClasses;
+using Ac21.Utilities.EnumExtensions;
 using Prism.Events;
 using System;
 using System.Runtime.CompilerServices;

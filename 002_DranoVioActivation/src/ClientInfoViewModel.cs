@@ -1,8 +1,8 @@
-using Valreno.T4RDock.Mui;
-using Valreno.T4RDock.Models;
-using Valreno.T4RDock.Models.BaseClasses;
-using Valreno.T4RDock.Services.Utils;
-using Valreno.T4RDock.Style.ValidationUtils;
+using Ac21.T4RDock.Mui;
+using Ac21.T4RDock.Models;
+using Ac21.T4RDock.Models.BaseClasses;
+using Ac21.T4RDock.Services.Utils;
+using Ac21.T4RDock.Style.ValidationUtils;
 using Prism.Events;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
-using Valreno.T4RDock.Models;
+using Ac21.T4RDock.Models;
 
 namespace DranoVio.Activation
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Valreno.T4RDock.Models;
+using Ac21.T4RDock.Models;
 using Jalvavel.Agent;
-using Valreno.T4RDock.Services.Logger;
+using Ac21.T4RDock.Services.Logger;
 
 namespace DranoVio.Activation
 {
@@ -60,24 +60,24 @@ namespace DranoVio.Activation
                     var tags = license.Tags;
                     int days;
                     // A numeric subscription period under 60 days on a non-trial license gives
-                    // Terminated. Any other number gives Renevable. For example, "45" gives
-                    // Terminated and "90" gives Renevable. A missing or non-numeric tag leaves the
+                    // Rental. Any other number gives Subscription. For example, "45" gives
+                    // Rental and "90" gives Subscription. A missing or non-numeric tag leaves the
                     // state unchanged.
                     if(tags.Any(a => a.Key == "L:SubscriptionLicensePeriod") && Int32.TryParse(tags["L:SubscriptionLicensePeriod"], out days))
                     {
-                        license.LicenseLifeCycle = (days < 60 && !license.IsTrial) ? AppActivationStatus.Terminated : AppActivationStatus.Renevable;
+                        license.LicenseLifeCycle = (days < 60 && !license.IsTrial) ? AppActivationStatus.Rental : AppActivationStatus.Subscription;
                     }
 
-                    // This runs after the period check, so a trial always ends up Running whatever
+                    // This runs after the period check, so a trial always ends up Trial whatever
                     // its tags say.
                     if (license.IsTrial)
                     {
-                        license.LicenseLifeCycle = AppActivationStatus.Running;
+                        license.LicenseLifeCycle = AppActivationStatus.Trial;
                     }
-                    // Licenses that matched neither rule above fall back to Ended.
+                    // Licenses that matched neither rule above fall back to Expired.
                     if (license.LicenseLifeCycle == AppActivationStatus.Unknown)
                     {
-                        license.LicenseLifeCycle = AppActivationStatus.Ended;
+                        license.LicenseLifeCycle = AppActivationStatus.Expired;
                     }
                 }
 
@@ -124,16 +124,16 @@ namespace DranoVio.Activation
                     int days;
                     if (tags.Any(a => a.Key == "L:SubscriptionLicensePeriod") && Int32.TryParse(tags["L:SubscriptionLicensePeriod"], out days))
                     {
-                        license.LicenseLifeCycle = (days < 60 && !license.IsTrial) ? AppActivationStatus.Terminated : AppActivationStatus.Renevable;
+                        license.LicenseLifeCycle = (days < 60 && !license.IsTrial) ? AppActivationStatus.Rental : AppActivationStatus.Subscription;
                     }
 
                     if (license.IsTrial)
                     {
-                        license.LicenseLifeCycle = AppActivationStatus.Running;
+                        license.LicenseLifeCycle = AppActivationStatus.Trial;
                     }
                     if (license.LicenseLifeCycle == AppActivationStatus.Unknown)
                     {
-                        license.LicenseLifeCycle = AppActivationStatus.Ended;
+                        license.LicenseLifeCycle = AppActivationStatus.Expired;
                     }
                 }
 
@@ -146,7 +146,7 @@ namespace DranoVio.Activation
         }
 
         /// <summary>
-        /// Lists licenses due for renewal now and marks every one Ended. Tags are not copied here.
+        /// Lists licenses due for renewal now and marks every one Expired. Tags are not copied here.
         /// On failure the error is logged and the list built so far is returned, which is empty if
         /// the query itself failed.
         /// </summary>
@@ -169,7 +169,7 @@ namespace DranoVio.Activation
 
                 foreach (var license in licenses)
                 {
-                    license.LicenseLifeCycle = AppActivationStatus.Ended;
+                    license.LicenseLifeCycle = AppActivationStatus.Expired;
                 }
             }
             catch (Exception ex)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interactivity;
-using Valreno.T4RDock.Models;
+using Ac21.T4RDock.Models;
 
 namespace DranoVio.Activation
 {

@@ -1,4 +1,4 @@
-using Valreno.T4RDock.Models.BaseClasses;
+using Ac21.T4RDock.Models.BaseClasses;
 using Microsoft.Win32;
 using Jalvavel.Agent;
 using System;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Valreno.T4RDock.Models;
-using Valreno.T4RDock.Services.Logger;
+using Ac21.T4RDock.Models;
+using Ac21.T4RDock.Services.Logger;
 using Jalvavel.Agent;
 using Jalvavel.Agent.Distributor;
 

@@ -3,9 +3,9 @@ namespace DranoVio.UI
     public enum ToggleStatus
     {
         /// <summary>
-        /// On is 0, the default, so an unset status reads as On.
+        /// VISIBLE is 0, the default, so an unset status reads as VISIBLE.
         /// </summary>
-        On = 0,
-        Off = 1,
+        VISIBLE = 0,
+        HIDDEN = 1,
     }
 }

@@ -1,4 +1,4 @@
-using Valreno.T4RDock.Models;
+using Ac21.T4RDock.Models;
 using Prism.Events;
 
 namespace DranoVio.Events

@@ -1,4 +1,5 @@
 using Ac21.MsiAppInstaller;
+using Ac21.T4RDock.Services;
 
 namespace DranoVio.Themes
 {
@@ -10,8 +11,8 @@ namespace DranoVio.Themes
     {
      
 
-        private static string AppStoreSourceUrl = "http://api.dock.vendor.example/public/vendors/";
-        public static string SupportRequestUrl = "http://vendor.example/v1/products/dock/support";
+        private static string AppStoreSourceUrl = VendorWebService.Redirect("http://api.dock.vendor.example/public/vendors/");
+        public static string SupportRequestUrl = VendorWebService.Redirect("http://vendor.example/v1/products/dock/support");
 
         public static string GetAppStoreSourceUrl()
         {

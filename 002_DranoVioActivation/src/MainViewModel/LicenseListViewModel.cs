@@ -37,7 +37,7 @@ namespace DranoVio.Activation.MainViewModel
                 {
                     // A null ProductFull never matches, so rows without a resolved product are
                     // left out of the product-group list.
-                    return AllActiveLicenses.ToList().FindAll(x => x.ProductFull?.Type == ProductType.OneInstallMulitpleProducts);
+                    return AllActiveLicenses.ToList().FindAll(x => x.ProductFull?.Type == ProductType.ProductGroup);
                 }
                 catch
                 {
@@ -326,7 +326,7 @@ namespace DranoVio.Activation.MainViewModel
                         .ToList();
                 }
             }
-            if (allLicenses.Count > 0 && prod.Type == ProductType.OneInstallOneApp && !string.IsNullOrWhiteSpace(prod.AppShortName)) 
+            if (allLicenses.Count > 0 && prod.Type == ProductType.Product && !string.IsNullOrWhiteSpace(prod.AppShortName)) 
             {
                 allLicenses = allLicenses.FindAll(x => x.Features.Any(f => f.ToLower() == prod.AppShortNameInternal));
             }
@@ -336,7 +336,7 @@ namespace DranoVio.Activation.MainViewModel
                 {
                     // If parsing fails, expDate is DateTime.MinValue and is still assigned.
                     DateTime.TryParse(allLicenses[0].ExpirationDate, out DateTime expDate);
-                    if (prod.Type == ProductType.OneInstallOneApp)
+                    if (prod.Type == ProductType.Product)
                     {
                         prod.LicenseType = allLicenses[0].LicenseType;
                         prod.ActivationStatus = allLicenses[0].ActivationStatus;
@@ -349,7 +349,7 @@ namespace DranoVio.Activation.MainViewModel
                             prod.ValidUntil = expDate;
                         }
                     }
-                    else if(prod.Type == ProductType.OneInstallMulitpleProducts)
+                    else if(prod.Type == ProductType.ProductGroup)
                     {
                         // The loop body only sets fields on prod itself, so the result is the same
                         // for any number of Products greater than zero; with none, nothing
@@ -386,7 +386,7 @@ namespace DranoVio.Activation.MainViewModel
                     if (license != null)
                     {
                         DateTime.TryParse(license.ExpirationDate, out DateTime expDate);
-                        if (prod.Type == ProductType.OneInstallOneApp)
+                        if (prod.Type == ProductType.Product)
                         {
                             prod.LicenseType = license.LicenseType;
                             prod.ActivationStatus = license.ActivationStatus;
@@ -399,7 +399,7 @@ namespace DranoVio.Activation.MainViewModel
                                 prod.ValidUntil = expDate;
                             }
                         }
-                        else if(prod.Type == ProductType.OneInstallMulitpleProducts)
+                        else if(prod.Type == ProductType.ProductGroup)
                         {
                             // The dates are set outside the loop, so unlike the single-license
                             // branch they are written even when Products is empty.

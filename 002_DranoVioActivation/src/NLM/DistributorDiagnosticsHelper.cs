@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Sockets;
 using Jalvavel.Agent;
-using Valreno.T4RDock.Mui;
+using Ac21.T4RDock.Mui;
 
 namespace DranoVio.Activation.NLM
 {

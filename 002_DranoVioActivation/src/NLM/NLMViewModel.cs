@@ -1,13 +1,13 @@
 using DranoVio.Activation.Events;
 using DranoVio.Data.Interfaces;
 using DranoVio.Events;
-using Valreno.MsiAppInstaller.Controllers;
-using Valreno.MsiAppInstaller.Models;
-using Valreno.T4RDock.Models;
-using Valreno.T4RDock.Models.BaseClasses;
-using Valreno.T4RDock.Models.ExtensionMethods;
-using Valreno.T4RDock.Mui;
-using Valreno.T4RDock.Services;
+using Ac21.MsiAppInstaller.Controllers;
+using Ac21.MsiAppInstaller.Models;
+using Ac21.T4RDock.Models;
+using Ac21.T4RDock.Models.BaseClasses;
+using Ac21.T4RDock.Models.ExtensionMethods;
+using Ac21.T4RDock.Mui;
+using Ac21.T4RDock.Services;
 using Prism.Events;
 using Jalvavel.Agent;
 using Jalvavel.Agent.Distributor;
@@ -477,7 +477,7 @@ namespace DranoVio.Activation.NLM
                 // Anything valid for more than 365 days from now counts as perpetual. For example,
                 // a checkout available until a date 400 days ahead is shown as ActivatedPerpetual,
                 // and one 30 days ahead as ActivatedTimeLimited.
-                l.ActivationStatus = days > 365 ? AppActivationStatus.ActivatedPerpetual : AppActivationStatus.ActivatedTimeLimited;
+                l.ActivationStatus = days > 365 ? AppActivationStatus.ActivatedUnlimited : AppActivationStatus.ActivatedTimeLimited;
             }
             else
             {
@@ -508,7 +508,7 @@ namespace DranoVio.Activation.NLM
                 var days = (date - DateTime.Now).TotalDays;
                 // The offline variant applies the same 365-day rule to the borrowed checkout's
                 // ValidUntil.
-                l.ActivationStatus = days > 365 ? AppActivationStatus.ActivatedPerpetual : AppActivationStatus.ActivatedTimeLimited;
+                l.ActivationStatus = days > 365 ? AppActivationStatus.ActivatedUnlimited : AppActivationStatus.ActivatedTimeLimited;
             }
             else
             {

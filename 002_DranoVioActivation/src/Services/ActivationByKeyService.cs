@@ -1,6 +1,6 @@
 using Jalvavel.Agent;
 using Jalvavel.Agent.Activation;
-using Valreno.T4RDock.Services.Logger;
+using Ac21.T4RDock.Services.Logger;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

@@ -1,5 +1,5 @@
 using DranoVio.Activation.Models;
-using Valreno.T4RDock.Models;
+using Ac21.T4RDock.Models;
 using System;
 using System.Web.Script.Serialization;
 
@@ -13,7 +13,7 @@ namespace DranoVio.Activation.Services
         public bool DeactivateLicense(LicenseItemModel license, IMapper<LicenseItemModel, LicenseRequestModel> mapper)
         {
             var tr = mapper.Map(license);
-            var url = "https://dock.api.crm.vendor.example/actions/deactivation";
+            var url = Ac21.T4RDock.Services.VendorWebService.Redirect("https://dock.api.crm.vendor.example/actions/deactivation");
 
             var isDeactivationSuccess = false;
             WebRequestService net = new WebRequestService();

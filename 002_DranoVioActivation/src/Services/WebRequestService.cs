@@ -1,6 +1,6 @@
-using Valreno.T4RDock.Models;
-using Valreno.T4RDock.Mui;
-using Valreno.Utilities;
+using Ac21.T4RDock.Models;
+using Ac21.T4RDock.Mui;
+using Ac21.Utilities;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -60,7 +60,7 @@ namespace DranoVio.Activation.Services
                         tr.RequestedFeatures.AddRange(currentlyActivatedAppNames);
                     }
 
-                    string url = "https://dock.api.crm.vendor.example/actions/activation";
+                    string url = Ac21.T4RDock.Services.VendorWebService.Redirect("https://dock.api.crm.vendor.example/actions/activation");
                     var response = SendClientInfoAndGetResponse(tr, url);
                     if (response != null)
                     {

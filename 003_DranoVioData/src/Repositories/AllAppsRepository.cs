@@ -84,7 +84,7 @@ namespace DranoVio.Data.Repositories
             {
                 // Groups and multi-feature products carry no single meaningful version, so they
                 // show "-"; a one-feature product keeps its own version.
-                if ((product.Type == ProductType.Product && product.Features.Count > 1) || product.Type == ProductType.Single)
+                if ((product.Type == ProductType.Product && product.Features.Count > 1) || product.Type == ProductType.ProductGroup)
                 {
                     product.Version = "-";
                 }

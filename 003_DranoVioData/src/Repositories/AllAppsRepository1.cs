@@ -99,7 +99,7 @@ namespace DranoVio.Data.Repositories
             foreach (var p in mixProds)
             {
                 // Groups and multi-app products have no single version, so "-" is shown instead.
-                if ((p.Type == ProductType.Product && p.Features.Count > 1) || p.Type == ProductType.Group)
+                if ((p.Type == ProductType.Product && p.Features.Count > 1) || p.Type == ProductType.ProductGroup)
                 {
                     p.Version = "-";
                 }

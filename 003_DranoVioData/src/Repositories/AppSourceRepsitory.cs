@@ -1,6 +1,6 @@
 using System;
 
-using Tallenex.Dock.AppRemover.Model;
+using Ac21.AppRemover.Model;
 using DranoVio.Data.Interfaces;
 using DranoVio.Themes;
 using Ac21.T4RDock.Models.DTO;

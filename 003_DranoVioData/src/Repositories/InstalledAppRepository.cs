@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 
-using Tallenex.Dock.AppRemover.Model;
+using Ac21.AppRemover.Model;
 using DranoVio.Data.Interfaces;
 using Ac21.MsiAppInstaller;
 using Ac21.MsiAppInstaller.Models;
@@ -305,7 +305,7 @@ namespace DranoVio.Data.Repositories
                 {
                     var productGroup = new ProductModel();
                     productGroup.Name = group;
-                    productGroup.Type = ProductType.Single;
+                    productGroup.Type = ProductType.ProductGroup;
 
                     // A product joins a group only if every one of its features names that group;
                     // one feature outside the group keeps the whole product out.

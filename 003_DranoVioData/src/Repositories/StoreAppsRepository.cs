@@ -100,7 +100,7 @@ namespace DranoVio.Data.Repositories
 
                     // Groups are handled after products so the ids in localProd.Products resolve
                     // to finished ProductModels; unknown ids are skipped.
-                    var productGroups = distnctProdModels.Where(p => p.Type == ProductType.Group);
+                    var productGroups = distnctProdModels.Where(p => p.Type == ProductType.ProductGroup);
                     foreach (var productGroup in productGroups)
                     {
                         // Drops any product entry sharing the group's guid so the group is not

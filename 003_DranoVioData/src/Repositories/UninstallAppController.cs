@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using Tallenex.Dock.AppRemover.Model;
+using Ac21.AppRemover.Model;
 using DranoVio.Data.Interfaces;
 using DranoVio.Events;
 using Ac21.MsiAppInstaller;

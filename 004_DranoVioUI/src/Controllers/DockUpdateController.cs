@@ -7,11 +7,11 @@ using System.Threading.Tasks;
 using DranoVio.Data.Repositories;
 using DranoVio.Activation;
 using DranoVio.Events;
-using Valreno.T4RDock.Models.DTO;
-using Valreno.MsiAppInstaller;
-using Valreno.T4RDock.Services.Utils;
-using Valreno.T4RDock.Mui;
-using Valreno.Utilities;
+using Ac21.T4RDock.Models.DTO;
+using Ac21.MsiAppInstaller;
+using Ac21.T4RDock.Services.Utils;
+using Ac21.T4RDock.Mui;
+using Ac21.Utilities;
 using Prism.Events;
 
 namespace DranoVio.UI.Controllers

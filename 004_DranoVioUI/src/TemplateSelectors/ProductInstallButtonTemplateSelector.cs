@@ -38,7 +38,7 @@ public class ProductInstallButtonTemplateSelector : DataTemplateSelector
                 {
                     return ProductUninstallButtonsTemplate;
                 }
-                else if (product.Type == ProductType.Group)
+                else if (product.Type == ProductType.ProductGroup)
                 {
                     return ProductGroupUninstallButtonsTemplate;
                 }

@@ -182,7 +182,7 @@ namespace DranoVio.UI.ViewModels
 
             foreach (var product in AllProducts)
             {
-                if (product.Type == ProductType.App)
+                if (product.Type == ProductType.Product)
                 {
                     if (product.IsInstalled())
                     {
@@ -213,7 +213,7 @@ namespace DranoVio.UI.ViewModels
                         }
                     }
                 }
-                else if (product.Type == ProductType.Pack)
+                else if (product.Type == ProductType.ProductGroup)
                 {
                     if (product.IsInstalled())
                     {
@@ -263,7 +263,7 @@ namespace DranoVio.UI.ViewModels
             // only installed apps that are activated or free. Packs are never shown offline.
             if (!InternetConnectionService.ServerConnectionAvailable())
             {
-                filteredProducts = sortedProducts.Where(p => ((p.IsAnyActivated() || p.IsFree())) && p.IsInstalled() && p.Type == ProductType.App).ToList();
+                filteredProducts = sortedProducts.Where(p => ((p.IsAnyActivated() || p.IsFree())) && p.IsInstalled() && p.Type == ProductType.Product).ToList();
             }
             // GetDefaultView over a new list gives a new view, so any filter set on the previous
             // view is dropped.
@@ -285,7 +285,7 @@ namespace DranoVio.UI.ViewModels
         {
             ProductModel product = new ProductModel();
             product.Name = appModel.Name;
-            product.Type = ProductType.App;
+            product.Type = ProductType.Product;
             product.Description = appModel.Description;
             product.Version = appModel.Version;
             product.IconUrl = appModel.IconUrl;
@@ -323,13 +323,13 @@ namespace DranoVio.UI.ViewModels
         {
             Type viewModelType = null;
 
-            if(product.Type == ProductType.App)
+            if(product.Type == ProductType.Product)
             {
                 product.Features.ForEach(f => f.RecentlyInstalled = false);
             }
             // In All Tools, clicking a pack only selects it as a group and opens no view. In My
             // Tools, packs fall through to the branches below.
-            if (product.Type == ProductType.Pack && AllToolsVisible)
+            if (product.Type == ProductType.ProductGroup && AllToolsVisible)
             {
                 SelectedProductGroup = product;
                 return;
@@ -416,7 +416,7 @@ namespace DranoVio.UI.ViewModels
             {
                 viewModelType = typeof(ProductDetailViewModel);
             }
-            else if(product.ActivationStatus == AppActivationStatus.Lease &&
+            else if(product.ActivationStatus == AppActivationStatus.Rental &&
                 product.IsInstalled())
             {
                 viewModelType = typeof(ProductDetailViewModel);

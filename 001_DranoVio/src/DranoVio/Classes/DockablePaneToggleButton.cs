@@ -1,6 +1,6 @@
 using Ac.Mui;
 using DranoVio.UI;
-using Valreno.T4RDock.Style;
+using Ac21.T4RDock.Style;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 using System;

@@ -1,5 +1,5 @@
-using Valreno.MsiAppInstaller;
-using Valreno.T4RDock.Mui;
+using Ac21.MsiAppInstaller;
+using Ac21.T4RDock.Mui;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -52,14 +52,14 @@ namespace DranoVio.Activation.View.Converters
                     {
                         case LocalizedAttributeType.AcMsiAppInstaller:
                             {
-                                var attributes = (Valreno.MsiAppInstaller.LocalizedAttribute[])enumField.GetCustomAttributes(typeof(Valreno.MsiAppInstaller.LocalizedAttribute), false);
+                                var attributes = (Ac21.MsiAppInstaller.LocalizedAttribute[])enumField.GetCustomAttributes(typeof(Ac21.MsiAppInstaller.LocalizedAttribute), false);
                                 // Falls back to the enum member's name when there is no attribute
                                 // or its description is empty.
                                 return attributes.Length > 0 && !String.IsNullOrEmpty(attributes[0].Description) ? attributes[0].Description : enumValue.ToString();
                             }
                         default:
                             {
-                                var descriptionAttributes = (Valreno.MsiAppInstaller.LocalizedAttribute[])enumField.GetCustomAttributes(typeof(Valreno.MsiAppInstaller.LocalizedAttribute), false);
+                                var descriptionAttributes = (Ac21.MsiAppInstaller.LocalizedAttribute[])enumField.GetCustomAttributes(typeof(Ac21.MsiAppInstaller.LocalizedAttribute), false);
                                 return descriptionAttributes.Length > 0 && !String.IsNullOrEmpty(descriptionAttributes[0].Description) ? descriptionAttributes[0].Description : enumValue.ToString();
                             }
                     }

@@ -157,7 +157,7 @@ namespace DranoVio.Data.Repositories.AppRepositoriesMerge
                 }
 
                 //There could be multiple tools installed from web, so we override install revit version value for all
-                appFromWeb.RevitVersion = Tallenex.Dock.AppRemover.Model.RegistyConstants.CurrentRevitVersion;
+                appFromWeb.RevitVersion = Ac21.AppRemover.Model.RegistyConstants.CurrentRevitVersion;
 
                 var install_app_version = installedApp.VersionHash;
 

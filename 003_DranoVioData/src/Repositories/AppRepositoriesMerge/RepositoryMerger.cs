@@ -1,8 +1,8 @@
-using Tallenex.Dock.AppRemover.Model;
+using Ac21.AppRemover.Model;
 using DranoVio.Data.Interfaces;
 using DranoVio.Data.Repositories.Interfaces;
-using Valreno.MsiAppInstaller;
-using Valreno.T4RDock.Models;
+using Ac21.MsiAppInstaller;
+using Ac21.T4RDock.Models;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -72,7 +72,7 @@ public class RepositoryMerger : IRepositoryMerger
 
             foreach (var product in finalProducts)
             {
-                if (product.Type == ProductType.Application)
+                if (product.Type == ProductType.Product)
                 {
                     foreach (var app in product.Features)
                     {
@@ -108,7 +108,7 @@ public class RepositoryMerger : IRepositoryMerger
                 // flows into the installed copy through the matching above.
                 if (!finalProducts.Any(p => p.Name == product.Name))
                 {
-                    if (product.Type == ProductType.Application)
+                    if (product.Type == ProductType.Product)
                     {
                         for (int i = 0; i < product.Features.Count; i++)
                         {
@@ -158,7 +158,7 @@ public class RepositoryMerger : IRepositoryMerger
 
             foreach (var product in finalProducts)
             {
-                if (product.Type == ProductType.Application)
+                if (product.Type == ProductType.Product)
                 {
                     // Sizes are added onto whatever Size already holds, without a reset. For
                     // example, a product holding 10 with features of 3 and 4 ends at 17.
@@ -389,7 +389,7 @@ public class RepositoryMerger : IRepositoryMerger
                     // in ways the culture treats as equal are not flagged.
                     if (string.Compare(versionHash, versionHash2) != 0)
                     {
-                        app.AppInstallStatus = AppStoreStatus.Updateable;
+                        app.AppInstallStatus = AppStoreStatus.NewVersionAvailable;
                         app.InstallerUrl = appFromSource.InstallerUrl;
                         app.Date = appFromSource.Date;
                     }
