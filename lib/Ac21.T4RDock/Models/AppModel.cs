@@ -85,6 +85,37 @@ namespace Ac21.T4RDock.Models
         }
 
         /// <summary>
+        /// Installed and not marked for uninstall.
+        /// </summary>
+        public bool IsInstalled()
+        {
+            return (AppInstallStatus == AppStoreStatus.Installed || AppInstallStatus == AppStoreStatus.NewVersionAvailable) && !Uninstall;
+        }
+
+        public bool IsFree()
+        {
+            return AppCommerceType == AppCommercialType.StandaloneFree;
+        }
+
+        /// <summary>
+        /// Holds a licence in force.
+        /// </summary>
+        public bool IsActivated() => IsActivatedStatus(ActivationStatus);
+
+        public bool IsNetworkLicense() => IsNetworkType(LicenseType);
+
+        internal static bool IsActivatedStatus(AppActivationStatus status)
+        {
+            return status == AppActivationStatus.Trial || status == AppActivationStatus.Subscription || status == AppActivationStatus.Rental
+                || status == AppActivationStatus.ActivatedTimeLimited || status == AppActivationStatus.ActivatedUnlimited;
+        }
+
+        internal static bool IsNetworkType(LicenseType type)
+        {
+            return type == LicenseType.Network || type == LicenseType.SubscriptionNetwork || type == LicenseType.Perpetual;
+        }
+
+        /// <summary>
         /// Loads the tool's assembly from its install folder; a failure leaves Assembly null.
         /// </summary>
         public void LoadAssembly()

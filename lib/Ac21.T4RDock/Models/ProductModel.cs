@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using Ac21.T4RDock.Models.BaseClasses;
 using Ac21.T4RDock.Models.DTO;
+using Ac21.T4RDock.Models.ExtensionMethods;
+using System.Linq;
 
 namespace Ac21.T4RDock.Models
 {
@@ -76,6 +78,39 @@ namespace Ac21.T4RDock.Models
             IsRootProduct = description.IsRoot;
             ProductCommerceType = description.CommerceType;
             TrialType = description.TrialType;
+        }
+
+        /// <summary>
+        /// Every app of the product (or group) is installed.
+        /// </summary>
+        public bool IsInstalled()
+        {
+            var apps = this.GetSingleApps();
+            return apps.Count > 0 && apps.All(a => a.IsInstalled());
+        }
+
+        public bool IsAnyInstalled()
+        {
+            return this.GetSingleApps().Any(a => a.IsInstalled());
+        }
+
+        /// <summary>
+        /// The product, or one of its apps, holds a licence in force.
+        /// </summary>
+        public bool IsAnyActivated()
+        {
+            return AppModel.IsActivatedStatus(ActivationStatus) || this.GetSingleApps().Any(a => a.IsActivated());
+        }
+
+        public bool IsFree()
+        {
+            var apps = this.GetSingleApps();
+            return ProductCommerceType == AppCommercialType.StandaloneFree || (apps.Count > 0 && apps.All(a => a.IsFree()));
+        }
+
+        public bool IsNetworkLicense()
+        {
+            return AppModel.IsNetworkType(LicenseType) || this.GetSingleApps().Any(a => a.IsNetworkLicense());
         }
     }
 }
