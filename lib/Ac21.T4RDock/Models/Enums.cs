@@ -1,12 +1,14 @@
 namespace Ac21.T4RDock.Models
 {
     /// <summary>
-    /// A product holds apps (Features); a product group holds products (Products).
+    /// A product holds apps (Features); a product group holds products (Products); a catalogue
+    /// entry of type Feature is an app that products list among their Features.
     /// </summary>
     public enum ProductType
     {
         Product,
-        ProductGroup
+        ProductGroup,
+        Feature
     }
 
     public enum AppCommercialType
