@@ -12,7 +12,7 @@ namespace Autodesk.Revit.ApplicationServices
         public Application() { }
 
         public DocumentSet Documents => new DocumentSet(documents);
-        public double ShortCurveTolerance => 1.0 / 256;
+        public double ShortCurveTolerance => Curve.ShortCurveTolerance;
         public string Username { get; set; } = Environment.UserName;
         public string VersionNumber => "2021";
         public string VersionName => "Autodesk Revit 2021";

@@ -17,6 +17,9 @@ namespace Autodesk.Revit.DB
     /// <summary>A curve given by a parameter range; bound curves have two end points.</summary>
     public abstract partial class Curve : GeometryObject
     {
+        /// <summary>The shortest curve the host makes (Application.ShortCurveTolerance), in feet.</summary>
+        internal const double ShortCurveTolerance = 0.00256026455729167;
+
         public bool IsBound { get; protected set; } = true;
 
         /// <summary>Raw parameter range of the bound curve.</summary>
@@ -83,7 +86,8 @@ namespace Autodesk.Revit.DB
         public static Line CreateBound(XYZ endpoint1, XYZ endpoint2)
         {
             double length = endpoint1.DistanceTo(endpoint2);
-            if (length < 1e-9) throw new ArgumentsInconsistentException("Curve length is too small.");
+            if (length < ShortCurveTolerance)
+                throw new ArgumentsInconsistentException("Curve length is too small for Revit's tolerance (as identified by Application.ShortCurveTolerance).");
             return new Line(endpoint1, endpoint2 - endpoint1) { Start = 0, End = length };
         }
 

@@ -284,7 +284,7 @@ namespace Autodesk.Revit.DB
                 double t0 = line.IsBound ? line.GetEndParameter(0) : double.NegativeInfinity;
                 double t1 = line.IsBound ? line.GetEndParameter(1) : double.PositiveInfinity;
                 XYZ origin = toLocal.OfPoint(line.Origin), direction = toLocal.OfVector(line.Direction);
-                if (Clip(origin, direction, ref t0, ref t1) && t1 - t0 > 1e-9)
+                if (Clip(origin, direction, ref t0, ref t1) && t1 - t0 >= Curve.ShortCurveTolerance)
                     result.segments.Add(Line.CreateBound(line.Origin + line.Direction * t0, line.Origin + line.Direction * t1));
                 return result;
             }
@@ -295,7 +295,7 @@ namespace Autodesk.Revit.DB
                 double t0 = 0, t1 = 1;
                 if (!Clip(from, to - from, ref t0, ref t1) || t1 - t0 < 1e-12) continue;
                 XYZ start = points[i] + (points[i + 1] - points[i]) * t0, end = points[i] + (points[i + 1] - points[i]) * t1;
-                if (start.DistanceTo(end) > 1e-9) result.segments.Add(Line.CreateBound(start, end));
+                if (start.DistanceTo(end) >= Curve.ShortCurveTolerance) result.segments.Add(Line.CreateBound(start, end));
             }
             return result;
         }

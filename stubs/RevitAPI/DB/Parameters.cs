@@ -116,7 +116,7 @@ namespace Autodesk.Revit.DB
         private bool SetValue(StorageType type, object newValue)
         {
             if (IsReadOnly) throw new InvalidOperationException("The parameter is read-only.");
-            if (type != StorageType) throw new InvalidOperationException("The parameter's storage type is " + StorageType + ".");
+            if (type != StorageType) return false;
             Element.Document.CheckModifiable();
             Store(newValue);
             Element.OnParameterChanged(this);
