@@ -10,7 +10,7 @@ namespace EldeMex.Menu
         /// then a component's) the last one that is not blank wins, and the tab is made when the
         /// ribbon has none by that name; with no tab name the panel goes on the Add-Ins tab.
         /// </summary>
-        public static RibbonPanel Create(UIControlledApplication application, Panel panel, params string[] ribbonTabNames)
+        public static void Create(UIControlledApplication application, Panel panel, params string[] ribbonTabNames)
         {
             string tabName = ribbonTabNames.LastOrDefault(x => !string.IsNullOrWhiteSpace(x));
             if (tabName == null)
@@ -29,7 +29,6 @@ namespace EldeMex.Menu
                 }
                 panel.CreatedPanel = application.CreateRibbonPanel(tabName, panel.Name);
             }
-            return panel.CreatedPanel;
         }
     }
 }
