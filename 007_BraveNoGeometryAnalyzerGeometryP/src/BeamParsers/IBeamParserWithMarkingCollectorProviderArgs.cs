@@ -1,5 +1,4 @@
 using BraveNo.GeometryAnalyzer.ValueObjects;
-using BraveNo.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations.PositionVectorsCalculators;
 using BraveNo.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations.PositionVectorsCalculators.PositionVectorsByFrameCorrection;
 
 namespace BraveNo.GeometryAnalyzer.GeometryParsers.BeamParsers

@@ -60,7 +60,7 @@ namespace BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.BlockHouseCut
                                     Plane referenceSide = null;
                                     Plane referenceSideOp = null;
 
-                                    element.BP.FindLeftRightSidePlanesForCutPossition(lapSidePlane, ref referenceSide, ref referenceSideOp);
+                                    element.BP.FindLeftRightSidePlanesForCutPossition(lapSidePlane, out referenceSide, out referenceSideOp);
                                     if (referenceSide != null && referenceSideOp != null)
                                     {
                                         BlockHouseHalfLapBTL cut = new BlockHouseHalfLapBTL(null);

@@ -6,7 +6,6 @@ using BraveNo.GeometryAnalyzer.GeometryParsers.BeamParsers;
 using BraveNo.GeometryAnalyzer.GeometryParsers.BeamParsers.Interfaces;
 using BraveNo.GeometryAnalyzer.GeometryParsers.Cuts;
 using BraveNo.GeometryAnalyzer.Models;
-using BraveNo.GeometryAnalyzer.Properties;
 using Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;

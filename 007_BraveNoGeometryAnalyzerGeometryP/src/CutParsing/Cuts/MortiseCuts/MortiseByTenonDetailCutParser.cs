@@ -9,7 +9,6 @@ using BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts;
 using Autodesk.Revit.DB;
 using BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.RoundHoleCuts;
 using BraveNo.ElementUtils;
-using BraveNo.GeometryAnalyzer.Interfaces;
 using BraveNo.Utilities;
 using BraveNo.GeometryAnalyzer.GeometryParsers.Cuts;
 using BraveNo.Geometry;

@@ -14,7 +14,6 @@ using BraveNo.GeometryAnalyzer.Models;
 using Autodesk.Revit.DB;
 using BraveNo.Utilities;
 using BraveNo.Utilities.Extensions;
-using BraveNo.GeometryAnalyzer.Properties;
 using BraveNo.GeometryAnalyzer.GeometryParsers.Cuts;
 using BraveNo.Geometry.Extensions;
 using BraveNo.GeometryAnalyzer.ValueObjects;

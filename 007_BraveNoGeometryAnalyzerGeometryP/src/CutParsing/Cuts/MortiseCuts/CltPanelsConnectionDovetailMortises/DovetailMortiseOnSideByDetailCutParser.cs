@@ -13,7 +13,6 @@ using BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes;
 using BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.TenonCuts;
 using BraveNo.GeometryAnalyzer.GeometryParsers.Cuts;
 using BraveNo.GeometryAnalyzer.Models;
-using BraveNo.GeometryAnalyzer.Properties;
 using BraveNo.Utilities.Extensions;
 using Autodesk.Revit.DB;
 
