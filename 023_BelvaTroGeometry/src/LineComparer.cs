@@ -1,7 +1,7 @@
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
 
-namespace BelvaTro.Geometry
+namespace BraveNo.Geometry
 {
     /// <summary>
     /// Equality is decided by LineUtils.AreLinesEqual, so hashes must agree for any two lines it

@@ -20,7 +20,6 @@ using Autodesk.Revit.DB.Structure.StructuralSections;
 using Autodesk.Revit.UI.Events;
 using CButtonLib;
 using BelvaTro.ElementUtils;
-using BelvaTro.Geometry;
 
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 {
