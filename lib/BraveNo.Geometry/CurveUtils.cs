@@ -29,7 +29,7 @@ namespace BraveNo.Geometry
             return point.DistanceTo(curve.Project(point).XYZPoint);
         }
 
-        public static bool IsOnCurve(Curve curve, XYZ point, double tolerance)
+        public static bool IsOnCurve(this Curve curve, XYZ point, double tolerance)
         {
             return GetDistance(curve, point) <= tolerance;
         }
@@ -37,7 +37,7 @@ namespace BraveNo.Geometry
         /// <summary>
         /// True when both ends of the second curve lie on the first.
         /// </summary>
-        public static bool IsOnCurve(Curve curve, Curve other, double tolerance)
+        public static bool IsOnCurve(this Curve curve, Curve other, double tolerance)
         {
             return IsOnCurve(curve, other.GetEndPoint(0), tolerance) && IsOnCurve(curve, other.GetEndPoint(1), tolerance);
         }
@@ -64,6 +64,14 @@ namespace BraveNo.Geometry
         }
 
         /// <summary>
+        /// True when the line lies on the host's straight location line.
+        /// </summary>
+        public static bool CheckLocationLineColinearityWithBeamLocationLine(this Line line, Element host)
+        {
+            return host.GetLocationCurveCurve() is Line hostLine && IsCollinearCurves(line, hostLine);
+        }
+
+        /// <summary>
         /// True when the curves have the same ends, in either order.
         /// </summary>
         public static bool IsCurvesEqualAnyDirection(Curve c1, Curve c2, double tolerance)
@@ -77,7 +85,7 @@ namespace BraveNo.Geometry
         /// A line lengthened at both ends; an arc by arc length. Other curves are returned as they
         /// are.
         /// </summary>
-        public static Curve LenthenCurve(Curve curve, double atStart, double atEnd)
+        public static Curve LenthenCurve(this Curve curve, double atStart, double atEnd)
         {
             if (curve is Line line)
                 return line.LengthenLine(atStart, atEnd);

@@ -22,6 +22,14 @@ namespace BraveNo.Geometry
         }
 
         /// <summary>
+        /// The faces of the element's visible solids.
+        /// </summary>
+        public static List<Face> GetFacesAll(this Element element)
+        {
+            return BraveNo.GeometryAnalyzer.Analyzers.SolidUtilities.GetVisibleSolids(element, Transform.Identity).SelectMany(s => s.Faces.Cast<Face>()).ToList();
+        }
+
+        /// <summary>
         /// The tessellation points of all edges of the face, without repeats.
         /// </summary>
         public static List<XYZ> GetPointsOfFaceEadges(Face face)

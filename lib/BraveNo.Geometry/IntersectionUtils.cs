@@ -33,11 +33,13 @@ namespace BraveNo.Geometry
         }
 
         /// <summary>
-        /// The points where the line meets the face; an empty list when it misses.
+        /// The points where the line meets the face; an empty list when it misses or for other
+        /// curves.
         /// </summary>
-        public static List<XYZ> FindIntersectionMethod(Line line, Face face)
+        public static List<XYZ> FindIntersectionMethod(Curve curve, Face face)
         {
             var points = new List<XYZ>();
+            Line line = curve as Line;
             if (line == null || face == null)
                 return points;
             if (face is PlanarFace pf)

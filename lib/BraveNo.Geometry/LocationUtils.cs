@@ -12,6 +12,11 @@ namespace BraveNo.Geometry
             return (element?.Location as LocationPoint)?.Point;
         }
 
+        public static LocationPoint GetLocationPoint(this Element element)
+        {
+            return element?.Location as LocationPoint;
+        }
+
         public static LocationCurve GetLocationCurve(this Element element)
         {
             return element?.Location as LocationCurve;

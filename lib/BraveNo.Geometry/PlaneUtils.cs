@@ -8,7 +8,7 @@ namespace BraveNo.Geometry
     /// </summary>
     public static class PlaneUtils
     {
-        public static Plane NewPlane(XYZ normal, XYZ origin)
+        public static Plane NewPlane(this XYZ normal, XYZ origin)
         {
             return Plane.CreateByNormalAndOrigin(normal, origin);
         }
@@ -58,7 +58,7 @@ namespace BraveNo.Geometry
         /// <summary>
         /// Distance from the origin of the second plane to the first.
         /// </summary>
-        public static double GetDistanceBetweenPlanes(Plane p1, Plane p2)
+        public static double GetDistanceBetweenPlanes(this Plane p1, Plane p2)
         {
             return System.Math.Abs(GetSignedDistance(p1, p2.Origin));
         }
@@ -84,6 +84,14 @@ namespace BraveNo.Geometry
         public static bool IsPointOnPlane(XYZ point, Plane plane)
         {
             return plane != null && Math.Abs(GetSignedDistance(plane, point)) <= 1e-6;
+        }
+
+        /// <summary>
+        /// The point projected onto the plane.
+        /// </summary>
+        public static XYZ Project(this Plane plane, XYZ point)
+        {
+            return plane.PointProjectionOnPlane(point);
         }
 
         /// <summary>

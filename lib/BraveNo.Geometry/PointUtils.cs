@@ -20,7 +20,7 @@ namespace BraveNo.Geometry
         /// <summary>
         /// Compares the coordinates one by one with the given tolerance.
         /// </summary>
-        public static bool IsTwoPointsEqualByDoubleComparison(XYZ p1, XYZ p2, double tolerance)
+        public static bool IsTwoPointsEqualByDoubleComparison(this XYZ p1, XYZ p2, double tolerance = 0.0001)
         {
             if (p1 == null || p2 == null)
                 return p1 == null && p2 == null;

@@ -24,10 +24,13 @@ namespace BraveNo.Geometry
         }
 
         /// <summary>
-        /// The foot of the perpendicular from the point to the line, taken as unbound.
+        /// The foot of the perpendicular from the point to a line, taken as unbound; for other
+        /// curves their closest point.
         /// </summary>
-        public static XYZ GetPointProjected(this Line line, XYZ point)
+        public static XYZ GetPointProjected(this Curve curve, XYZ point)
         {
+            if (!(curve is Line line))
+                return curve.Project(point).XYZPoint;
             XYZ origin = line.IsBound ? line.GetEndPoint(0) : line.Origin;
             XYZ dir = line.Direction.Normalize();
             return origin + dir * (point - origin).DotProduct(dir);
@@ -63,7 +66,7 @@ namespace BraveNo.Geometry
             return null;
         }
 
-        public static List<XYZ> GetPointsProjectedPerpendicular(this Line line, List<XYZ> points)
+        public static List<XYZ> GetPointsProjectedPerpendicular(this Curve line, List<XYZ> points)
         {
             return points?.Select(p => GetPointProjected(line, p)).ToList();
         }

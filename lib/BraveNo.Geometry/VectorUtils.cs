@@ -35,6 +35,35 @@ namespace BraveNo.Geometry
             return GetVector(curve.GetEndPoint(0), curve.GetEndPoint(1));
         }
 
+        public static XYZ GetVectorOfElementLocationCurve(this Element element)
+        {
+            Curve curve = element.GetLocationCurveCurve();
+            return curve == null ? null : GetVectorOfCurve(curve);
+        }
+
+        /// <summary>
+        /// The up direction of an element along a location line: the Z axis made perpendicular
+        /// to the line (the X axis for a vertical line).
+        /// </summary>
+        public static XYZ GetVectorByZ(this Element element)
+        {
+            XYZ dir = GetVectorOfElementLocationCurve(element);
+            if (dir == null)
+                return XYZ.BasisZ;
+            XYZ up = XYZ.BasisZ - dir * dir.Z;
+            return up.GetLength() < GeometryTolerance.Angle ? (XYZ.BasisX - dir * dir.X).Normalize() : up.Normalize();
+        }
+
+        public static XYZ GetFacingOrientation(this Element element)
+        {
+            return (element as FamilyInstance)?.FacingOrientation;
+        }
+
+        public static XYZ GetHandOrientation(this Element element)
+        {
+            return (element as FamilyInstance)?.HandOrientation;
+        }
+
         /// <summary>
         /// The unit vector between the points, turned so that its first non-zero coordinate
         /// (X, then Y, then Z) is positive.

@@ -1,4 +1,6 @@
 using Autodesk.Revit.DB;
+using BraveNo.Geometry;
+using BraveNo.GeometryAnalyzer.Models;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -109,6 +111,63 @@ namespace BraveNo.GeometryAnalyzer.Analyzers
         private static Curve Reversed(Curve line)
         {
             return Line.CreateBound(line.GetEndPoint(1), line.GetEndPoint(0));
+        }
+    }
+}
+
+namespace BraveNo.GeometryAnalyzer.Analyzers
+{
+    public static class JoinedFacesInfo
+    {
+        /// <summary>
+        /// Sets each face's NotConnectedEdgesAsCurves to its edges that no other face shares
+        /// (same ends, either way round).
+        /// </summary>
+        public static void CollectJoinedFaces(List<FaceInfo> faces)
+        {
+            foreach (FaceInfo face in faces)
+            {
+                var others = faces.Where(f => f != face).SelectMany(f => f.EdgesAllAsCurves).ToList();
+                face.NotConnectedEdgesAsCurves = face.EdgesAllAsCurves.Where(e => !others.Any(o => CurveUtils.IsCurvesEqualAnyDirection(e, o, 0.0001))).ToList();
+            }
+        }
+    }
+
+    public static class CurvesAnalyzer
+    {
+        /// <summary>
+        /// Groups the curves into closed loops of curves joined end to end; curves that close no
+        /// loop are left out.
+        /// </summary>
+        public static void FindAllPossibleLoops(List<Curve> curves, ref List<List<Curve>> loops)
+        {
+            if (loops == null)
+                loops = new List<List<Curve>>();
+            var rest = curves.ToList();
+            while (rest.Count > 0)
+            {
+                var chain = new List<Curve>() { rest[0] };
+                rest.RemoveAt(0);
+                bool grown = true;
+                while (grown)
+                {
+                    grown = false;
+                    foreach (Curve c in rest.ToList())
+                        if (chain.Any(k => Touches(k, c)))
+                        {
+                            chain.Add(c);
+                            rest.Remove(c);
+                            grown = true;
+                        }
+                }
+                if (chain.IsClosedLoop())
+                    loops.Add(chain);
+            }
+        }
+
+        private static bool Touches(Curve a, Curve b)
+        {
+            return new[] { a.GetEndPoint(0), a.GetEndPoint(1) }.Any(p => PointUtils.IsTwoPointsEqualByDoubleComparison(p, b.GetEndPoint(0), 0.0001) || PointUtils.IsTwoPointsEqualByDoubleComparison(p, b.GetEndPoint(1), 0.0001));
         }
     }
 }

@@ -28,7 +28,18 @@ namespace BraveNo.GeometryAnalyzer.Models
         /// </summary>
         public XYZ C { get; private set; }
 
+        /// <summary>
+        /// The plane of a planar face in model coordinates; null for other faces.
+        /// </summary>
+        public Plane P => F is PlanarFace pf ? PlaneUtils.NewPlane(N, T.OfPoint(pf.Origin)) : null;
+
         public List<Edge> EdgesAll { get; private set; } = new List<Edge>();
+
+        /// <summary>
+        /// The edges (in model coordinates) that no other face of the set shares; filled by
+        /// JoinedFacesInfo.CollectJoinedFaces.
+        /// </summary>
+        public List<Curve> NotConnectedEdgesAsCurves { get; internal set; } = new List<Curve>();
 
         public List<Curve> EdgesAllAsCurves => EdgesAll.Select(e => Transform(e.AsCurve())).ToList();
 
