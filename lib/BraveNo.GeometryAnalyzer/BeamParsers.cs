@@ -176,16 +176,7 @@ namespace BraveNo.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations
 
         internal static PositionVectors Create(XYZ right, XYZ up)
         {
-            XYZ front = right.CrossProduct(up);
-            return new PositionVectors()
-            {
-                Right = right,
-                Left = right.Negate(),
-                FenceSide = up,
-                FenceSideOp = up.Negate(),
-                TableSide = front,
-                TopSide = front.Negate(),
-            };
+            return PositionVectors.Create(right, up, right.CrossProduct(up));
         }
     }
 

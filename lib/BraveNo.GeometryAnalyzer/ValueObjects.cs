@@ -32,7 +32,21 @@ namespace BraveNo.GeometryAnalyzer.ValueObjects
         /// </summary>
         public Transform AppliedTransform { get; set; } = Transform.Identity;
 
-        internal IEnumerable<XYZ> All => new[] { Left, Right, TableSide, TopSide, FenceSide, FenceSideOp };
+        /// <summary>
+        /// The six sides from the direction to the end, the top and the front.
+        /// </summary>
+        internal static PositionVectors Create(XYZ right, XYZ top, XYZ front)
+        {
+            return new PositionVectors()
+            {
+                Right = right,
+                Left = right.Negate(),
+                FenceSide = top,
+                FenceSideOp = top.Negate(),
+                TableSide = front,
+                TopSide = front.Negate(),
+            };
+        }
     }
 
     /// <summary>
@@ -55,15 +69,7 @@ namespace BraveNo.GeometryAnalyzer.ValueObjects
         /// </summary>
         public PositionVectors GetPV(XYZ normal)
         {
-            return new PositionVectors()
-            {
-                Right = LeftToRight,
-                Left = LeftToRight.Negate(),
-                TableSide = normal,
-                TopSide = normal.Negate(),
-                FenceSide = BottomToTop,
-                FenceSideOp = BottomToTop.Negate(),
-            };
+            return PositionVectors.Create(LeftToRight, BottomToTop, normal);
         }
     }
 
