@@ -53,6 +53,8 @@ namespace Ac21.T4RDock.Models
         public ProductModel ProductFull { get; set; }
         public bool IsInstalled { get; set; }
         public bool SelectedForRemoval { get; set; }
+        public bool IsBorrowed { get; set; }
+        public string BorrowedUntil { get; set; }
         public AppActivationStatus ActivationStatus { get; set; }
         public LicenseType LicenseType { get; set; }
     }
