@@ -263,9 +263,8 @@ namespace Autodesk.Revit.DB
         /// <summary>A family document for the loaded family.</summary>
         public Document EditFamily(Family loadedFamily)
         {
-            if (IsFamilyDocument && loadedFamily.Document != this) throw new InvalidOperationException("The family is not in this document.");
+            if (loadedFamily.Document != this) throw new ArgumentException("The family is not in this document.");
             if (!loadedFamily.IsEditable || loadedFamily.familyModel == null) throw new ArgumentException("The family cannot be edited.");
-            if (openTransaction != null) throw new InvalidOperationException("A transaction is open on the document.");
             Document family = ModelFile.Read(Application, loadedFamily.familyModel, null);
             family.PathName = "";
             family.editedName = loadedFamily.Name;
@@ -289,13 +288,6 @@ namespace Autodesk.Revit.DB
             Document source = Application.OpenDocumentFile(filename);
             try { return LoadFrom(source, null, familyLoadOptions, out family); }
             finally { source.Close(false); }
-        }
-
-        /// <summary>Loads this family document into the project.</summary>
-        public Family LoadFamily(Document targetDocument, IFamilyLoadOptions familyLoadOptions)
-        {
-            targetDocument.LoadFrom(this, null, familyLoadOptions, out Family family);
-            return family ?? targetDocument.elements.Values.OfType<Family>().FirstOrDefault(f => f.Name == FamilyName);
         }
 
         /// <summary>Loads one type of the family file; false when that type is loaded already.</summary>
