@@ -7,6 +7,7 @@ using Ac21.T4RDock.Models.BaseClasses;
 using Ac21.T4RDock.Services.WebServices;
 using System.Windows.Threading;
 using BraveNo.Repository.Repositories.Interfaces;
+using Ac.Gui.Controls;
 using DranoVio.Data.DataProviders;
 using DranoVio.Events;
 using Ac21.T4RDock.Services.Logger;

@@ -1,6 +1,7 @@
 using DranoVio.Data.DataProviders;
 using DranoVio.Events;
 using BraveNo.Repository.Repositories.Interfaces;
+using Ac.Gui.Controls;
 using DranoVio.Themes;
 using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Models.BaseClasses;
