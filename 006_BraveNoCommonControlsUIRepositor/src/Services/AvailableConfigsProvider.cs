@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using System.Xml.Serialization;
 using BraveNo.Repository.Configuration.Interfaces;
 using BraveNo.Utilities;
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
+using FileUtils = BraveNo.Utilities.FileUtils;
 using BraveNo.Repository.Repositories.Interfaces;
 using BraveNo.Common.ValueProviders.Interfaces;
 using System.IO;

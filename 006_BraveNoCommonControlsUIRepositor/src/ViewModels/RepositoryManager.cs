@@ -13,6 +13,8 @@ using System.Collections.Generic;
 using Ac.Gui;
 using System.IO;
 using Ac.Mui;
+using Localization = Ac.Mui.Localization;
+using SerializationUtils = BraveNo.Utilities.SerializationUtils;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using BraveNo.Common.ValueProviders.Interfaces;
 using System.Threading.Tasks;
@@ -21,7 +23,6 @@ using BraveNo.CommonControls.UI.GetValueViews;
 using Prism.Events;
 using System.Windows.Controls;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.Services;
-using BraveNo.CommonControls.UI.RepositoriesUI.RepositoriesBox;
 
 namespace BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels
 {
@@ -74,7 +75,7 @@ namespace BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels
                 SetProperty(ref _currentConfig, value, "CurrentConfig");
 
                 if (_currentConfig != null)
-                    EventAggregator?.GetEvent<RepositoryChangedEvent<T>>()?.Publish(_currentConfig?.Item);
+                    EventAggregator?.GetEvent<RepositoryChangedEvent<T>>()?.Publish(_currentConfig.Item);
             }
         }
         private ObservableCollection<DeserializedObjectFromFile<T>> _availableConfigurations;
