@@ -334,7 +334,7 @@ namespace Autodesk.Revit.DB
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => segments.GetEnumerator();
     }
 
-    internal static class Geometry
+    internal static partial class Geometry
     {
         /// <summary>A moved copy of a geometry object, owned by the element.</summary>
         internal static GeometryObject Transformed(GeometryObject source, Transform transform, Element owner)

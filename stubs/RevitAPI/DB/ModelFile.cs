@@ -35,7 +35,7 @@ using Autodesk.Revit.DB.ExtensibleStorage;
 
 namespace Autodesk.Revit.DB
 {
-    internal static class ModelFile
+    internal static partial class ModelFile
     {
         private const string Namespace = "Autodesk.Revit.DB.";
         private static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;

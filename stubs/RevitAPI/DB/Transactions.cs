@@ -9,7 +9,7 @@ using System.Runtime.Serialization;
 namespace Autodesk.Revit.DB
 {
     /// <summary>A deep copy of a document's state, restored on roll-back.</summary>
-    internal sealed class Snapshot
+    internal sealed partial class Snapshot
     {
         private readonly Document document;
         private readonly object documentState;
@@ -92,7 +92,7 @@ namespace Autodesk.Revit.DB
             return CloneObject(value, seen);
         }
 
-        private sealed class ReferenceComparer : IEqualityComparer<object>
+        private sealed partial class ReferenceComparer : IEqualityComparer<object>
         {
             internal static readonly ReferenceComparer Instance = new ReferenceComparer();
             public new bool Equals(object x, object y) => ReferenceEquals(x, y);
