@@ -59,7 +59,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion
           XYZ faceNormal = insertionData.InsertionFace.GetNormal();
 
           Exception planeException = null;
-          Plane planeOnHostFace = PlaneUtils.NewPlane(faceNormal, insertionData.IntersectionPoint, true, ref planeException);
+          Plane planeOnHostFace = PlaneUtils.NewPlane(faceNormal, insertionData.IntersectionPoint, true, out planeException);
 
           if (planeOnHostFace != null)
           {

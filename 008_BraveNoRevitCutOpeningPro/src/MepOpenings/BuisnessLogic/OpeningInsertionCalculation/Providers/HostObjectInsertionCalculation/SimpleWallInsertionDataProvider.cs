@@ -68,7 +68,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion
                               // normal, so the opening is placed flush on that face.
                               var fn = FaceUtils.GetNormal(result.InsertionFace);
                               Exception ex = null;
-                              var insertionPlane = PlaneUtils.NewPlane(fn, result.IntersectionPoint, true, ref ex);
+                              var insertionPlane = PlaneUtils.NewPlane(fn, result.IntersectionPoint, true, out ex);
                               if (insertionPlane != null)
                               {
                                    // Exported openings keep their stored point, so re-running does
