@@ -81,3 +81,22 @@ namespace BraveNo.GeometryAnalyzer.Models
         public List<FaceInfo> CutFaces { get; set; } = new List<FaceInfo>();
     }
 }
+
+namespace BraveNo.GeometryAnalyzer.DataClasses
+{
+    /// <summary>
+    /// The space an opening instance takes in its host.
+    /// </summary>
+    public class HostOpening
+    {
+        /// <summary>
+        /// The outline of the opening's box in model coordinates; null when it has none.
+        /// </summary>
+        public Outline OpeningOutline { get; private set; }
+
+        public HostOpening(FamilyInstance opening)
+        {
+            OpeningOutline = opening.GetBoundingBox().GetOutline();
+        }
+    }
+}

@@ -5,7 +5,6 @@ using BraveNo.ElementExtentions;
 using BraveNo.ElementUtils;
 using BraveNo.ElementUtils.StorageClasses;
 using BraveNo.Geometry;
-using BraveNo.GeometryAnalyzer.Controllers;
 using BraveNo.MepUtils.StorageClasses;
 using BraveNo.Revit.CutOpeningPro.Commands;
 using BraveNo.Revit.CutOpeningPro.Constants;

@@ -6,7 +6,6 @@ using BraveNo.ElementExtentions;
 using BraveNo.ElementExtentions.StorageClasses;
 using BraveNo.ElementUtils;
 using BraveNo.Geometry;
-using BraveNo.Geometry.Compare;
 using BraveNo.MepUtils;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Extentions;

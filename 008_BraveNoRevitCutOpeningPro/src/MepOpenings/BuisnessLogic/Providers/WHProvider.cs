@@ -3,7 +3,6 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.DB.Electrical;
 using BraveNo.ElementUtils;
-using BraveNo.GeometryAnalyzer.VectorsAndPointsBetweenBounds;
 using BraveNo.MepUtils;
 using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalculation.Models;

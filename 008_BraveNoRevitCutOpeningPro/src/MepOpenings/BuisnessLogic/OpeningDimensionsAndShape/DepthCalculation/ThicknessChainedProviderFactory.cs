@@ -7,7 +7,6 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalc
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalculation.Providers.HostObjectInsertionCalculation;
 using BraveNo.Geometry;
 using BraveNo.Geometry.Extensions;
-using BraveNo.Geometry.ProjectionExtensions;
 using Autodesk.Revit.DB;
 using System;
 

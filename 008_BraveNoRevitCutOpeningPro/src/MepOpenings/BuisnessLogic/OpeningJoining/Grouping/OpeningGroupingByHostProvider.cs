@@ -3,7 +3,6 @@ using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.OpeningUtils;
 using System.Linq;
-using BraveNo.GeometryAnalyzer.Common;
 using BraveNo.GeometryAnalyzer.Models;
 using BraveNo.GeometryAnalyzer.ValueObjects;
 using BraveNo.Utilities;

@@ -3,7 +3,6 @@ using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.CommonControls;
 using BraveNo.CommonControls.Interfaces;
 using BraveNo.ElementUtils;
-using BraveNo.GeometryAnalyzer.ExtensionMethods;
 using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;

@@ -2,7 +2,6 @@ using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.ElementUtils;
 using BraveNo.Geometry;
 using BraveNo.Geometry.Extensions;
-using BraveNo.GeometryAnalyzer.ExtensionMethods;
 using BraveNo.GeometryAnalyzer.Models;
 using BraveNo.MepUtils.Modules.Views;
 using BraveNo.MepUtils.Modules.Views.ModuleExtensions;

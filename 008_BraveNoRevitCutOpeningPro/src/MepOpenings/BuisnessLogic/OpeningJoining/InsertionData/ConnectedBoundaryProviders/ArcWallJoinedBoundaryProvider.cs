@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.Geometry;
-using BraveNo.GeometryAnalyzer.Common;
-using BraveNo.GeometryAnalyzer.Interfaces;
 using BraveNo.GeometryAnalyzer.Models;
 using BraveNo.GeometryAnalyzer.ValueObjects;
 using BraveNo.Revit.CutOpeningPro.DTOs;

@@ -5,7 +5,6 @@ using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.GeometryAnalyzer.Models;
 using BraveNo.Common.ChainedRules.Implementations;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.InsertionData.OpeningBoundary.PreJoinOutlineSearch;
-using BraveNo.GeometryAnalyzer.Providers.Interfaces;
 using BraveNo.Geometry;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.InsertionData.ConnectedBoundaryProviders
