@@ -1,4 +1,5 @@
 using System.ComponentModel;
+using BraveNo.MepUtils.StorageClasses;
 
 namespace BraveNo.ElementExtentions.StorageClasses.CNC.DataClasses
 {

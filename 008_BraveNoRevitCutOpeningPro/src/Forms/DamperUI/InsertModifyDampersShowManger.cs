@@ -47,7 +47,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
 
         public HashSet<int> PredefinedCategories { get; set; }
 
-        public FormDialogType FormDialogType = FormDialogType.FormModeless;
+        public FormDialogType FormDialogType = FormDialogType.Modeless;
 
         public FormInsertModifyDampers formInserModify;
         UIApplication revitApp;
@@ -59,7 +59,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
         public InsertModifyDampersShowManger(UIApplication uiApp)
         {
             _docHolder = new CutDocumentManager(uiApp, false);
-            this.FormDialogType = FormDialogType.FormModeless;
+            this.FormDialogType = FormDialogType.Modeless;
         }
 
         /// <summary>
@@ -220,14 +220,14 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                 this.formInserModify.FormDialogType = this.FormDialogType;
                 this.formInserModify.bidData.OKClick += formInserModify.buttonAgreeAndProceed_Click;
 
-                if (this.FormDialogType == FormDialogType.FormModal)
+                if (this.FormDialogType == FormDialogType.Modal)
                 {
                     if (this.formInserModify.ShowDialog() == DialogResult.OK)
                     {
                         result = Result.Succeeded;
                     }
                 }
-                else if (this.FormDialogType == FormDialogType.FormModeless)
+                else if (this.FormDialogType == FormDialogType.Modeless)
                 {
                     string nameForm = "FormReader";
                     // If a form named "FormReader" is already open, it is brought to front

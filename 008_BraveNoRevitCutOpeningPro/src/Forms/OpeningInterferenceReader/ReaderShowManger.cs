@@ -35,7 +35,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
 
         private UIApplication revitApp;
 
-        public FormDialogType FormDialogType = FormDialogType.FormDialogType_Modeless;
+        public FormDialogType FormDialogType = FormDialogType.Modeless;
 
         protected bool CanShowForm;
 
@@ -80,8 +80,8 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
 
             // Without a configuration, the form always opens modal.
             FormDialogType = config != null && config.MainSettings.UseModelessDialogs
-                ? FormDialogType.FormDialogType_Modeless
-                : FormDialogType.FormDialogType_Modal;
+                ? FormDialogType.Modeless
+                : FormDialogType.Modal;
 
             PredefinedCommandsController = new BidDataMenuCommands_Reader();
         }
@@ -267,7 +267,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
                 formHtmlReader.bidData.OKClick += formHtmlReader.buttonSaveXML_Click;
                 formHtmlReader.bidData.ButtonOK.Text = Localization.GetString("buttonSaveActiveView");
 
-                if (FormDialogType == FormDialogType.FormDialogType_Modal)
+                if (FormDialogType == FormDialogType.Modal)
                 {
                     if (formHtmlReader.ShowDialog() == DialogResult.OK)
                     {
@@ -278,7 +278,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
                 {
                     // If a form named "FormReader" is already open, it is brought to the front and
                     // no second Idling subscription is made.
-                    if (FormDialogType == FormDialogType.FormDialogType_Modeless && !FormUtilities.CheckIfFormIsAlreadyOpenAndBringToFron("FormReader"))
+                    if (FormDialogType == FormDialogType.Modeless && !FormUtilities.CheckIfFormIsAlreadyOpenAndBringToFron("FormReader"))
                     {
                         formHtmlReader.bidData.ButtonCancel.Text = Localization.GetString("buttonClose");
                           _docHolder.UiApp.Idling += revitApp_Idling;

@@ -70,7 +70,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation
         private void ExecuteOkCommand(object obj)
         {
             // In read-only mode OK saves nothing and just closes with a true result.
-            if (Mode != Global.FormState.ReadOnlyMode)
+            if (Mode != Global.FormState.ReadOnly)
             {
                 // The modified stamp is written only when the user changed something, and before
                 // AcceptChanges, which would otherwise clear IsChanged. Example format: 2024-03-05
@@ -89,7 +89,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation
             var r = false;
             // Outside read-only mode, OK stays disabled until the wrapper is loaded and has no
             // validation errors. A null FileInformation before ViewLoaded yields false.
-            if (_mode != Global.FormState.ReadOnlyMode)
+            if (_mode != Global.FormState.ReadOnly)
             {
                 if (FileInformation != null)
                     r = !FileInformation.HasErrors;

@@ -46,7 +46,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
         /// </summary>
         private global::System.ComponentModel.IContainer components = null;
         public UcBidDataCO bidData;
-        public global::BraveNo.Global.FormDialogType FormDialogType = BraveNo.Global.FormDialogType.Revit;
+        public global::BraveNo.Global.FormDialogType FormDialogType = BraveNo.Global.FormDialogType.Modal;
         static int locationX;
         static int locationY;
         public static int height;

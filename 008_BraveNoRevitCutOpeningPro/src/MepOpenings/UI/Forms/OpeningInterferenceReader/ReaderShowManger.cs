@@ -36,7 +36,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
         public BidDataCommandsController PredefinedCommandsController;
         private ConfigurationVM _config;
         private string _initialHtmlPath;
-        public FormDialogType FormDialogType = FormDialogType.NonModal;
+        public FormDialogType FormDialogType = FormDialogType.Modeless;
         public static string ModelessDomainName = "BF58CF81-189D-4162-ACD0-05170CD61D38";
 
         public HashSet<int> PredefinedCategories { get; set; }
@@ -56,7 +56,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
             // With no config the window falls back to Modal, even though the field initializer
             // says NonModal.
             FormDialogType = config != null && config.MainSettings.UseModelessDialogs
-                ? FormDialogType.NonModal
+                ? FormDialogType.Modeless
                 : FormDialogType.Modal;
             PredefinedCommandsController = new BidDataMenuCommands_Reader();
         }
@@ -203,7 +203,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
                         result = Result.Succeeded;
                     }
                 }
-                else if (FormDialogType == FormDialogType.NonModal)
+                else if (FormDialogType == FormDialogType.Modeless)
                 {
                     // If a reader form is already open it is brought to the front and this new
                     // form is never shown or subscribed.
