@@ -14,14 +14,6 @@ namespace BraveNo.ElementUtils
     {
         private const double Tolerance = 1e-6;
 
-        private static readonly BuiltInParameter[] LevelParameters =
-        {
-            BuiltInParameter.FAMILY_LEVEL_PARAM,
-            BuiltInParameter.SCHEDULE_LEVEL_PARAM,
-            BuiltInParameter.RBS_START_LEVEL_PARAM,
-            BuiltInParameter.LEVEL_PARAM,
-        };
-
         /// <summary>
         /// The document's levels from the lowest up; null for a null document.
         /// </summary>
@@ -35,7 +27,7 @@ namespace BraveNo.ElementUtils
         }
 
         /// <summary>
-        /// The level an element is placed on: its LevelId, else the first level parameter set.
+        /// The level an element is placed on (its LevelId).
         /// </summary>
         public static Level GetLevel(Element element)
         {
@@ -43,19 +35,11 @@ namespace BraveNo.ElementUtils
             {
                 return null;
             }
-            if (element.LevelId != null && element.LevelId != ElementId.InvalidElementId && element.Document.GetElement(element.LevelId) is Level level)
+            if (element.LevelId == null || element.LevelId == ElementId.InvalidElementId)
             {
-                return level;
+                return null;
             }
-            foreach (var builtInParameter in LevelParameters)
-            {
-                var id = element.get_Parameter(builtInParameter)?.AsElementId();
-                if (id != null && id != ElementId.InvalidElementId && element.Document.GetElement(id) is Level parameterLevel)
-                {
-                    return parameterLevel;
-                }
-            }
-            return null;
+            return element.Document.GetElement(element.LevelId) as Level;
         }
 
         /// <summary>
@@ -165,11 +149,12 @@ namespace BraveNo.ElementUtils
         }
 
         /// <summary>
-        /// The level a host's top is attached to (a wall's top constraint); null when unset.
+        /// The level a host's top is attached to (a wall's top constraint, -1001107); null when
+        /// unset.
         /// </summary>
         public static Level GetLevelAboveByBuiltInParameter(Element host)
         {
-            var id = host?.get_Parameter(BuiltInParameter.WALL_HEIGHT_TYPE)?.AsElementId();
+            var id = host?.get_Parameter((BuiltInParameter)(-1001107))?.AsElementId();
             if (id == null || id == ElementId.InvalidElementId)
             {
                 return null;

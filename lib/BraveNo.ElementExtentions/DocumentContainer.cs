@@ -16,6 +16,7 @@ namespace BraveNo.ElementExtentions
         private List<DocumentInfo> _allDocumentsInfo;
         private SubTransaction _subTransaction;
         private TransactionGroup _transactionGroup;
+        private Document _transactionDoc;
 
         public DocumentContainer(UIApplication uiApp) : this(uiApp, false)
         {
@@ -46,9 +47,9 @@ namespace BraveNo.ElementExtentions
         public LanguageType? Language => UiApp?.Application?.Language;
 
         /// <summary>
-        /// The project's name from its project information; null without a document.
+        /// The current project's title; null without a document.
         /// </summary>
-        public string ProjectInformationName => Doc?.ProjectInformation?.Name;
+        public string ProjectInformationName => Doc?.Title;
 
         /// <summary>
         /// The current project first, then the loaded links (see the constructor).
@@ -91,7 +92,8 @@ namespace BraveNo.ElementExtentions
         /// </summary>
         public TransactionStatus StartTransaction(string name, IFailuresPreprocessor failuresPreprocessor = null, Document doc = null)
         {
-            Transaction = new Transaction(doc ?? CurrentProjectDocument, name);
+            _transactionDoc = doc ?? CurrentProjectDocument;
+            Transaction = new Transaction(_transactionDoc, name);
             if (failuresPreprocessor != null)
             {
                 var options = Transaction.GetFailureHandlingOptions();
@@ -117,7 +119,7 @@ namespace BraveNo.ElementExtentions
             }
             if (regenerate)
             {
-                Transaction.GetDocument().Regenerate();
+                _transactionDoc.Regenerate();
             }
             return Transaction.Commit();
         }

@@ -158,7 +158,6 @@ namespace BraveNo.Revit.UnitUtilities
             {
                 case DisplayUnitType.DUT_MILLIMETERS: return "mm";
                 case DisplayUnitType.DUT_CENTIMETERS: return "cm";
-                case DisplayUnitType.DUT_DECIMETERS: return "dm";
                 case DisplayUnitType.DUT_METERS: return "m";
                 case DisplayUnitType.DUT_METERS_CENTIMETERS: return "m";
                 case DisplayUnitType.DUT_DECIMAL_FEET: return "ft";
