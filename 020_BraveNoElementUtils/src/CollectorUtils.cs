@@ -89,7 +89,7 @@ namespace BraveNo.ElementUtils
         /// <summary>
         /// The placed elements of a class (Wall, FamilyInstance …).
         /// </summary>
-        public static List<Element> GetElementsOfCategoryClass(Document doc, Type type)
+        public static List<Element> GetElementsOfCategoryClass(this Document doc, Type type)
         {
             return new FilteredElementCollector(doc).OfClass(type).WhereElementIsNotElementType().ToElements().ToList();
         }

@@ -96,10 +96,10 @@ namespace Tests.Elements
             wallA.AddParameter(BuiltInParameter.WALL_STRUCTURAL_SIGNIFICANT, 1);
             wallB.AddParameter(BuiltInParameter.WALL_STRUCTURAL_SIGNIFICANT, 0);
 
-            var ofTypeB = new FilteredElementCollector(doc)
-                .WherePasses(ParameterFilterUtils.CreateEqualsFilter(BuiltInParameter.ELEM_TYPE_PARAM, typeB.Id));
-            var structural = new FilteredElementCollector(doc)
-                .WherePasses(ParameterFilterUtils.CreateEqualsFilter(BuiltInParameter.WALL_STRUCTURAL_SIGNIFICANT, true));
+            var ofTypeB = FilteredElementCollectorUtils.GetFilteredElementCollectorByElementFilter(doc,
+                ParameterFilterUtils.CreateEqualsFilter(BuiltInParameter.ELEM_TYPE_PARAM, typeB.Id));
+            var structural = FilteredElementCollectorUtils.GetFilteredElementCollectorByElementFilter(doc,
+                ParameterFilterUtils.CreateEqualsFilter(BuiltInParameter.WALL_STRUCTURAL_SIGNIFICANT, true));
 
             Assert.Equal(new[] { wallB.Id }, ofTypeB.ToElements().Select(x => x.Id));
             Assert.Equal(new[] { wallA.Id }, structural.ToElements().Select(x => x.Id));
