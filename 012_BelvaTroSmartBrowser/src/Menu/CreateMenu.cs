@@ -10,7 +10,7 @@ namespace BelvaTro.SmartBrowser.Menu
     using BelvaTro.Common.UI.RevitMenuItems;
     using BelvaTro.Revit.Extentions;
     using BelvaTro.Revit.SmartBrowser;
-    using BelvaTro.Revit.WPFStyles;
+    using BraveNo.Revit.WPFStyles;
     using BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewProviders;
     using BelvaTro.SmartBrowser.Commands;
     using BelvaTro.SmartBrowser.Common;

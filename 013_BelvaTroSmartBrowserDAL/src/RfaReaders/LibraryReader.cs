@@ -1,5 +1,5 @@
 using BraveNo.Common.ValueProviders.Interfaces;
-using BelvaTro.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.DialogService;
 using BelvaTro.ElementExtentions;
 using BraveNo.Repository.Repositories;
 using BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader;

@@ -1,7 +1,7 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlLibraryReaders
 {
     using BraveNo.Common.ValueProviders.Interfaces;
-    using BelvaTro.CommonControls.UI.DialogService;
+    using BraveNo.CommonControls.UI.DialogService;
     using BelvaTro.SmartBrowser.Models.BrowserSettings;
     using BraveNo.Utilities;
     using BraveNo.Utilities.AppDomainUtils;

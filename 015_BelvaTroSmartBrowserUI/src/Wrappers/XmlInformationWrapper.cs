@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 
 using BelvaTro.Global;
-using BelvaTro.Revit.WPFStyles.WraperBase;
+using BraveNo.Revit.WPFStyles.WraperBase;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Mui;
 

@@ -7,8 +7,8 @@ using Microsoft.VisualBasic;
 
 using BraveNo.Common.Filtering.Interfaces;
 using BelvaTro.CommonControls.Filtering.Implementations.Persistance;
-using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.CommonControls.UI.Progress;
+using BraveNo.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.Progress;
 
 using BelvaTro.ElementExtentions;
 

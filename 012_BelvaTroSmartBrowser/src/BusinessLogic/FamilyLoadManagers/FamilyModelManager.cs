@@ -8,7 +8,7 @@ using Autodesk.Revit.UI;
 using Ac.AppApi;
 
 using BraveNo.Common;
-using BelvaTro.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.DialogService;
 using BelvaTro.ElementExtentions;
 using BelvaTro.ElementExtentions.FamilyLoaderOptions;
 using BelvaTro.GlobalConstants.GlobalParameters.DataKeys.ParameterGuids;

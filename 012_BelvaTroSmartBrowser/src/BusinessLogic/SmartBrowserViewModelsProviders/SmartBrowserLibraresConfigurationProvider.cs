@@ -1,5 +1,5 @@
 using BraveNo.Common.ValueProviders.Interfaces;
-using BelvaTro.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;

@@ -1,8 +1,8 @@
 using EldeMex.Menu;
 using BraveNo.Common.Excecutors.Interfaces;
 using BraveNo.Common.ValueProviders.Interfaces;
-using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.CommonControls.UI.Progress;
+using BraveNo.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.Progress;
 using BelvaTro.ElementExtentions;
 using BraveNo.Repository.Data.Xml.Implemantations;
 using BraveNo.Repository.Repositories.Implementations;

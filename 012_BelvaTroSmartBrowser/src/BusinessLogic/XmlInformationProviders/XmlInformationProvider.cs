@@ -7,12 +7,12 @@ using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation;
 using BelvaTro.SmartBrowser.UI.Views.LibraryInformation;
-using BelvaTro.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.SmartBrowser.Common;
 using BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewModelsProviders;
 using BraveNo.Common.Excecutors.Interfaces;
-using BelvaTro.Revit.WPFStyles.WraperBase;
+using BraveNo.Revit.WPFStyles.WraperBase;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.XmlInformationProviders
 {

@@ -1,5 +1,5 @@
-using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.CommonControls.UI.Progress;
+using BraveNo.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.Progress;
 using BelvaTro.ElementExtentions;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.Models;

@@ -14,7 +14,7 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders.OldeVersionReader
     using BelvaTro.SmartBrowser.Models.FamilyLibrary;
     using System.Linq;
     using Autodesk.Revit.UI.Events;
-    using BelvaTro.CommonControls.UI.DialogService;
+    using BraveNo.CommonControls.UI.DialogService;
 
     /// <summary>
     /// Старый класс подготовки списка RFA файлов указанной библиотеки. Основание для динамической библиотеки.

@@ -1,11 +1,10 @@
 using System;
 using BelvaTro.CommonControls.MessageFileBrowser;
 using BelvaTro.CommonControls.TaskDialog;
-using BelvaTro.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using BraveNo.Repository.Repositories.Interfaces;
-using BelvaTro.Revit.WPFStyles.Base;
-using BelvaTro.Revit.WPFStyles.ValidationBase;
+using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.Wrappers;
 using BraveNo.Utilities.AppDomainUtils;

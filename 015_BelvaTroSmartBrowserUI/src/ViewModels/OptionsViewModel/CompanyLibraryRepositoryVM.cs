@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BelvaTro.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.Repository.Repositories;
 using BraveNo.Repository.Repositories.Interfaces;
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.Models.BrowserSettings;

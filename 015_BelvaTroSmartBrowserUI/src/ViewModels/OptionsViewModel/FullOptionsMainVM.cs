@@ -1,4 +1,4 @@
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Base;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
 {

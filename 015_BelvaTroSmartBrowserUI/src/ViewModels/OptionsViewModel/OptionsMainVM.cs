@@ -1,8 +1,8 @@
 #region NameSpaces
 
 using System;
-using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.CommonControls.UI.DialogService;
+using BraveNo.Revit.WPFStyles.Base;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,5 @@
 using BelvaTro.Common.UI;
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer;
 using System;
 using System.Windows;

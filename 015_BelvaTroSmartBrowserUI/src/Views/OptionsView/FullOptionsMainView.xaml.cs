@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel;
 
 namespace BelvaTro.SmartBrowser.UI.Views.OptionsView

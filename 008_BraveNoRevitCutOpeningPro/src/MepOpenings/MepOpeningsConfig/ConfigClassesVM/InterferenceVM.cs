@@ -1,7 +1,6 @@
 using BraveNo.CollectionExtensions.RangedCollection;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.WPFStyles.Base;
-using BraveNo.Revit.WPFStyles.Commands;
 using BraveNo.Utilities;
 using System.Xml.Serialization;
 using System.Linq;

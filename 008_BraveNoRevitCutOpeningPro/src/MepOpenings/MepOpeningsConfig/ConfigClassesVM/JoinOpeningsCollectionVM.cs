@@ -12,7 +12,6 @@ using BraveNo.Revit.Form.PageModels.AcMepOpeningOffset;
 using BraveNo.Revit.Form.ReferencesManagers.AcMepOpeningOffset.Entity;
 using BraveNo.Revit.Form.ReferencesManagers.AcMepOpeningOffset.StorableRef;
 using BraveNo.Revit.WPFStyles.Base;
-using BraveNo.Revit.WPFStyles.Commands;
 using Autodesk.Revit.DB;
 using System.Windows.Input;
 using BraveNo.Revit.WPFStyles.ObservableCollections;

@@ -5,7 +5,6 @@ using BraveNo.Revit.Extentions.Base;
 using BraveNo.Revit.Extentions.Base.AwareCollections;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Revit.WPFStyles.Base;
-using BraveNo.Revit.WPFStyles.Converters;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;

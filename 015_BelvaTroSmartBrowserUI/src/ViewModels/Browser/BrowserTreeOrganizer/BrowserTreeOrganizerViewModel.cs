@@ -1,12 +1,12 @@
 using BraveNo.Common.Excecutors.Interfaces;
 using BraveNo.Common.ValueProviders.Interfaces;
-using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.CommonControls.UI.Progress;
+using BraveNo.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.Progress;
 using BelvaTro.CollectionExtensions;
 using BelvaTro.ElementExtentions;
 using BraveNo.Repository.Repositories.Interfaces;
-using BelvaTro.Revit.WPFStyles.Base;
-using BelvaTro.Revit.WPFStyles.ObservableCollections;
+using BraveNo.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.ObservableCollections;
 using BelvaTro.SmartBrowser.DAL.FamiliesTreeRepositories;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering;

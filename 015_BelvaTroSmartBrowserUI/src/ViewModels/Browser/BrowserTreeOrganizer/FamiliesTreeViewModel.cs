@@ -1,6 +1,6 @@
 using BelvaTro.GlobalConstants.Bxxx.SmartBrowser;
 using BraveNo.Repository.Data.Factory.Interfaces;
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.Revit.WPFStyles.Controls.TreeViews;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Collections;
@@ -18,8 +18,8 @@ using Autodesk.Revit.DB;
 using BelvaTro.ElementExtentions;
 using BelvaTro.Logs.Logging.Interfaces;
 using BraveNo.Common.Excecutors.Interfaces;
-using BelvaTro.CommonControls.UI.DialogService;
-using BelvaTro.CommonControls.UI.Progress;
+using BraveNo.CommonControls.UI.DialogService;
+using BraveNo.CommonControls.UI.Progress;
 using BraveNo.Utilities;
 
 using System;

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using BelvaTro.CollectionExtensions;
-using BelvaTro.Revit.WPFStyles.Base;
-using BelvaTro.Revit.WPFStyles.Collections;
+using BraveNo.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Collections;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.HelperViewModels

@@ -1,4 +1,4 @@
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.HelperViewModels

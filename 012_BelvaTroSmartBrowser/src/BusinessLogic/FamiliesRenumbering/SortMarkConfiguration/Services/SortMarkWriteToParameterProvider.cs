@@ -1,6 +1,6 @@
 using BraveNo.Common.Model;
 using BelvaTro.CommonControls.Services;
-using BelvaTro.CommonControls.UI.GetValueViews;
+using BraveNo.CommonControls.UI.GetValueViews;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Mui;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 using BelvaTro.CommonControls.UI.RepositoriesUI.RepositoryManager.Views;
 using BelvaTro.Common.UI;
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Base;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration.Views
 {

@@ -1,5 +1,5 @@
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching;
-using BelvaTro.Revit.WPFStyles.Base;
+using BraveNo.Revit.WPFStyles.Base;
 using BraveNo.Utilities;
 using BraveNo.Utilities.SerializationUtils;
 using System;
