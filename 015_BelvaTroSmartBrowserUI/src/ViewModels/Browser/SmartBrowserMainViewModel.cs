@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using BraveNo.Common.Excecutors.Interfaces;
-using BelvaTro.Common.UI;
+using BraveNo.Common.UI;
 using BelvaTro.ElementExtentions;
 using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository;

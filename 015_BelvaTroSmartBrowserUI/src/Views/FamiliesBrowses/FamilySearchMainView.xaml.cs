@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using BelvaTro.Common.UI;
+using BraveNo.Common.UI;
 using System.Windows;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser;
 

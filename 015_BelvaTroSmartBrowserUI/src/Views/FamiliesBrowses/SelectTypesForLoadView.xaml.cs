@@ -1,4 +1,4 @@
-using BelvaTro.Common.UI;
+using BraveNo.Common.UI;
 using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer;
 using System;

@@ -7,7 +7,7 @@ using BelvaTro.CommonControls.Filtering.Implementations.Persistance;
 using BelvaTro.CommonControls.Services;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.Services;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels;
-using BelvaTro.Common.UI;
+using BraveNo.Common.UI;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.Repository.Common;
 using BraveNo.Repository.Configuration;

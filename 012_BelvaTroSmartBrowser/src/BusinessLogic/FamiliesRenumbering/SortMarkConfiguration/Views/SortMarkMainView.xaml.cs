@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using BelvaTro.CommonControls.UI.RepositoriesUI.RepositoryManager.Views;
-using BelvaTro.Common.UI;
+using BraveNo.Common.UI;
 using BraveNo.Revit.WPFStyles.Base;
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration.Views
