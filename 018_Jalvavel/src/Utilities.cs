@@ -401,7 +401,7 @@ internal class ResourceLoader
         {
             throw new Exception("0759a2c7-4343-4bf7-be18-49b132622c8d");
         }
-        return stream.ReadAllBytes();
+        return StreamExtensions.ReadAllBytes(stream);
     }
     private readonly IStringMapper _resourceLocation;
     private readonly Assembly _callingAssembly;

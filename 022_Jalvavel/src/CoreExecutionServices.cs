@@ -10,6 +10,12 @@ using System.Runtime.CompilerServices;
 [Export("ICoreExecutionServices", typeof(object))]
 public sealed class CoreExecutionServices : Jalvavel.Agent.Internal.CoreServices.ICoreExecutionServices, System.IDisposable {
 
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public object ExecuteMethod(Norrovo.Engine.Execution.Internal.IExecutionEngineParams invocationParameters, Guid methodId, bool includeEmbeddedLicense, Tuple<string, string, string> productId, System.Collections.ObjectModel.ReadOnlyCollection<Guid> storeTypeIds, string assemblyId, System.Reflection.Assembly assembly, int permutationRevision)
+    {
+        return Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "abaf0f68dd4a4feaaa0d3f11e62c0012", "fensadex", new object[] { invocationParameters, methodId, includeEmbeddedLicense, productId, storeTypeIds, assemblyId, assembly, permutationRevision }, null, null);
+    }
+
     /// <summary>
     /// Turning off embedded licenses is an optional import; if no export exists, the value is null.
     /// </summary>

@@ -13,6 +13,30 @@ using System.Runtime.CompilerServices;
 [Export("ICoreLicensingServices", typeof(object))]
 public sealed class CoreLicensingServices : Jalvavel.Agent.Internal.CoreServices.ICoreLicensingServices {
 
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public IEnumerable<Jalvavel.Agent.Licensing.ILicense> All(System.Collections.ObjectModel.ReadOnlyCollection<Guid> storeTypeIds, Tuple<string, string, string> productId)
+    {
+        return (IEnumerable<Jalvavel.Agent.Licensing.ILicense>)Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "3f2462cf48114a1bb315f30d36e06079", "fensadex", new object[] { storeTypeIds, productId }, null, null);
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public IEnumerable<Jalvavel.Agent.Licensing.ILicense> Valid(System.Collections.ObjectModel.ReadOnlyCollection<Guid> storeTypeIds, Tuple<string, string, string> productId)
+    {
+        return (IEnumerable<Jalvavel.Agent.Licensing.ILicense>)Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "77659bb307f7469abacfe8747418080f", "fensadex", new object[] { storeTypeIds, productId }, null, null);
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public ISet<string> ValidFeatures(System.Collections.ObjectModel.ReadOnlyCollection<Guid> storeTypeIds, Tuple<string, string, string> productId)
+    {
+        return (ISet<string>)Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "335fc3e9af904f0eb2b8bc141afc4c26", "fensadex", new object[] { storeTypeIds, productId }, null, null);
+    }
+
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public bool ValidFeaturesContains(string featureName, System.Collections.ObjectModel.ReadOnlyCollection<Guid> storeTypeIds, Tuple<string, string, string> productId)
+    {
+        return (bool)Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "d53ebbfaab7748f5a4c3074aa6d0aca6", "fensadex", new object[] { featureName, storeTypeIds, productId }, null, null);
+    }
+
     /// <summary>
     /// Custom stores are imported lazily with their metadata. If no "ch" export exists, options is
     /// null.

@@ -10,6 +10,12 @@ using Jalvavel.Agent.Internal.CoreServices;
 [Export("ICorePermutationServices", typeof(object))]
 public sealed class T2025_fensadex : ICorePermutationServices
 {
+	[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+	public string FetchVendorName()
+	{
+		return (string)Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "e308249fbd5348c88ddbd19ac012aa5b", "fensadex", new object[0], null, null);
+	}
+
 	public static String GetPermutationId()
 	{
 		// The id is the text after the last '_' in the type name: "T2025_fensadex" gives "fensadex".

@@ -7,6 +7,12 @@ using System;
 /// </summary>
 public class ObservableSource : System.IObservable<object>
 {
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public IDisposable Subscribe(IObserver<object> observer)
+    {
+        return (IDisposable)Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "c75a390802d848f2813a93473bcaf200", "fensadex", new object[] { observer }, null, null);
+    }
+
 
     public ObservableSource()
     {

@@ -24,6 +24,12 @@ internal class ZR2025_fensadex : IInternalConfigurationStore
 
 public static class Zk2025_fensadex
 {
+  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+  public static IStore adj(x2025_fensadex store, System.Func<co2025_fensadex> openStore)
+  {
+    return (IStore)Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(null, "07a983b54fb84dcfb0c4182055f9143d", "fensadex", new object[] { store, openStore }, null, null);
+  }
+
   public static IInternalConfigurationStore
       adk(this x2025_fensadex store, y2025_fensadex productInfo)
   {

@@ -14,6 +14,20 @@ using Jalvavel.Agent.Internal.CoreServices;
 [ExportMetadata("PermutationId", "fensadex-4.0.2025.2")]
 public sealed class vxy : ICoreStorageServices
 {
+  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+  IEnumerable<IStore> ICoreStorageServices.All(ReadOnlyCollection<System.Guid> storeTypeIds, Tuple<string, string, string> productId)
+  {
+    object[] __permute__Args = new object[]{storeTypeIds, productId};
+    return (IEnumerable<IStore>)PermutedExecutionServices.ExecuteMethod(this, "b8caff49e7c4496e81245af746283656", "fensadex", __permute__Args, null, null);
+  }
+
+  [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+  IEnumerable<IInternalConfigurationStore> ICoreStorageServices.ConfigurationStores(ReadOnlyCollection<System.Guid> storeTypeIds, Tuple<string, string, string> productId)
+  {
+    object[] __permute__Args = new object[]{storeTypeIds, productId};
+    return (IEnumerable<IInternalConfigurationStore>)PermutedExecutionServices.ExecuteMethod(this, "1fafdcc1b8fe40a787292d783ef511b3", "fensadex", __permute__Args, null, null);
+  }
+
   public bool opx;
   public f2025_fensadex opy;
   /// <summary>

@@ -26,7 +26,7 @@ public class n2025_fensadex
 			throw new Exception("0759a2c7-4343-4bf7-be18-49b132622c8d");
 		}
 
-		return resourcestream.ReadAllBytes();
+		return L2025_fensadex.ReadAllBytes(resourcestream);
 	}
 }
 

@@ -125,7 +125,7 @@ public sealed class ML2025_fensadex : Jalvavel.Agent.Distributor.Internal.Core.I
 
         public Mu2025_fensadex dpy()
         {
-            return new ME2025_fensadex(bec.GetFolder("0"));
+            return new FileCheckoutStorage(bec.GetFolder("0"));
         }
     }
 }

@@ -3,6 +3,12 @@ using System.ComponentModel.Composition;
 [Export]
 public sealed class MQ2025_fensadex
 {
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public object ovw(System.Func<MR2025_fensadex, object> factory)
+    {
+        return Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "feb62621068840c28538b22635cf151d", "fensadex", new object[] { factory }, null, null);
+    }
+
     public object vbk;
     public object vbl;
 

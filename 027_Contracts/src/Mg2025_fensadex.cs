@@ -6,6 +6,12 @@ using Jalvavel.Agent.Storage.Internal;
 [Export]
 public sealed class Mg2025_fensadex : IDisposable
 {
+    [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+    public object yuw(y2025_fensadex productId, object vendor, Func<IInternalConfigurationStore> store)
+    {
+        return Jalvavel.Agent.Core.Execution.PermutedExecutionServices.ExecuteMethod(this, "df47cae158634ecfb546cbea29f4a35f", "fensadex", new object[] { productId, vendor, store }, null, null);
+    }
+
     public object vbd;
 
     private Mg2025_fensadex(Ma2025_fensadex settings)

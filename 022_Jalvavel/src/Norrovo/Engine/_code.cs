@@ -8,10 +8,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using Jalvavel.Agent;
 using Norrovo.Engine;
-using Norrovo.Coretasks;
-using Norrovo.Utils;
 using Norrovo.Agent.Exec;
-using Norrovo.Math;
 
 
 namespace Norrovo.Engine
