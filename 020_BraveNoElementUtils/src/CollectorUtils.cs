@@ -94,6 +94,14 @@ namespace BraveNo.ElementUtils
             return new FilteredElementCollector(doc).OfClass(type).WhereElementIsNotElementType().ToElements().ToList();
         }
 
+        /// <summary>
+        /// The document's placed elements (no types).
+        /// </summary>
+        public static List<Element> GetAllElements(this Document doc)
+        {
+            return new FilteredElementCollector(doc).WhereElementIsNotElementType().ToElements().ToList();
+        }
+
         public static List<Material> GetMaterials(Document doc)
         {
             return new FilteredElementCollector(doc).OfClass(typeof(Material)).Cast<Material>().ToList();

@@ -25,6 +25,14 @@ namespace BraveNo.ElementUtils
         }
 
         /// <summary>
+        /// The element of the document shown in uiDoc.
+        /// </summary>
+        public static Element GetElement(this UIDocument uiDoc, ElementId id)
+        {
+            return uiDoc.Document.GetElement(id);
+        }
+
+        /// <summary>
         /// Deletes the element from its document; false when it could not be deleted.
         /// </summary>
         public static bool DeleteElement(Element element)

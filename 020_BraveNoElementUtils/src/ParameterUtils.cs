@@ -99,6 +99,14 @@ namespace BraveNo.ElementUtils
             return parameter.StorageType == StorageType.String ? parameter.AsString() : parameter.AsValueString();
         }
 
+        /// <summary>
+        /// As GetParameterValueString, with an empty string for a missing parameter or value.
+        /// </summary>
+        public static string GetParameterValueAsStringNotNullable(this Parameter parameter)
+        {
+            return GetParameterValueString(parameter) ?? string.Empty;
+        }
+
         public static string GetParameterValueString(this Element element, BuiltInParameter builtInParameter)
         {
             return GetParameterValueString(GetParameter(element, builtInParameter));
@@ -110,7 +118,11 @@ namespace BraveNo.ElementUtils
         /// </summary>
         public static object GetParameterValue(this Element element, BuiltInParameter builtInParameter)
         {
-            var parameter = GetParameter(element, builtInParameter);
+            return GetParameterValue(GetParameter(element, builtInParameter));
+        }
+
+        public static object GetParameterValue(this Parameter parameter)
+        {
             if (parameter == null || !parameter.HasValue)
             {
                 return null;
@@ -289,6 +301,34 @@ namespace BraveNo.ElementUtils
                         break;
                 }
             }
+        }
+
+        /// <summary>
+        /// True when the parameter belongs to the element's type rather than to the element.
+        /// </summary>
+        public static bool IsTypeOf(this Parameter parameter, Element element)
+        {
+            return parameter?.Element != null && element != null && parameter.Element.Id == element.GetTypeId();
+        }
+
+        /// <summary>
+        /// The built-in parameter an id stands for; INVALID for other ids.
+        /// </summary>
+        public static BuiltInParameter GetBuiltInParameter(this ElementId id)
+        {
+            if (id == null || id.IntegerValue >= 0 || !Enum.IsDefined(typeof(BuiltInParameter), id.IntegerValue))
+            {
+                return BuiltInParameter.INVALID;
+            }
+            return (BuiltInParameter)id.IntegerValue;
+        }
+
+        /// <summary>
+        /// The built-in parameter a parameter is; INVALID for project, shared and family ones.
+        /// </summary>
+        public static BuiltInParameter GetBuiltInParameterEnum(this Parameter parameter)
+        {
+            return GetBuiltInParameter(parameter?.Id);
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using BraveNo.BimCore.Models.BimElement;
 using BraveNo.Common.Filtering.Interfaces;
-using BraveNo.Common.ValueProviders.Extentions;
 using BraveNo.Common.ValueProviders.Interfaces;
 using Autodesk.Revit.DB;
 

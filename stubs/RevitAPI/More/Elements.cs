@@ -27,6 +27,9 @@ namespace Autodesk.Revit.DB
         /// <summary>The model group the element belongs to; InvalidElementId when none.</summary>
         public ElementId GroupId { get; set; } = ElementId.InvalidElementId;
 
+        /// <summary>The assembly the element belongs to; InvalidElementId when none.</summary>
+        public ElementId AssemblyInstanceId { get; set; } = ElementId.InvalidElementId;
+
         /// <summary>The materials named by the element's material parameters.</summary>
         public ICollection<ElementId> GetMaterialIds(bool returnPaintMaterials)
         {
@@ -36,6 +39,60 @@ namespace Autodesk.Revit.DB
                 .Distinct()
                 .ToList();
         }
+    }
+
+    public partial class ViewSchedule
+    {
+        public ScheduleDefinition Definition { get; } = new ScheduleDefinition();
+    }
+
+    /// <summary>The fields of a schedule and the fields it sorts and groups by.</summary>
+    public partial class ScheduleDefinition
+    {
+        private readonly List<ScheduleField> fields = new List<ScheduleField>();
+        private readonly List<ScheduleSortGroupField> sortGroupFields = new List<ScheduleSortGroupField>();
+
+        public ScheduleField AddField(SchedulableField schedulableField)
+        {
+            var field = new ScheduleField(new ScheduleFieldId(fields.Count), schedulableField.ParameterId);
+            fields.Add(field);
+            return field;
+        }
+
+        public ScheduleField GetField(ScheduleFieldId fieldId) => fields.FirstOrDefault(f => f.FieldId.IntegerValue == fieldId.IntegerValue);
+
+        public void AddSortGroupField(ScheduleSortGroupField sortGroupField) { sortGroupFields.Add(sortGroupField); }
+
+        public int GetSortGroupFieldCount() => sortGroupFields.Count;
+
+        public ScheduleSortGroupField GetSortGroupField(int index) => sortGroupFields[index];
+    }
+
+    public partial class ScheduleFieldId
+    {
+        public ScheduleFieldId(int id) { IntegerValue = id; }
+
+        public int IntegerValue { get; }
+    }
+
+    public partial class ScheduleField
+    {
+        internal ScheduleField(ScheduleFieldId fieldId, ElementId parameterId)
+        {
+            FieldId = fieldId;
+            ParameterId = parameterId;
+        }
+
+        public ScheduleFieldId FieldId { get; }
+
+        public ElementId ParameterId { get; }
+    }
+
+    public partial class ScheduleSortGroupField
+    {
+        public ScheduleSortGroupField(ScheduleFieldId fieldId, ScheduleSortOrder sortOrder) : this(sortOrder) { FieldId = fieldId; }
+
+        public ScheduleFieldId FieldId { get; set; }
     }
 
     public partial class FormatOptions

@@ -11,6 +11,10 @@ namespace BraveNo.Common.Filtering.Interfaces
         string Name { get; set; }
         string Guid { get; set; }
         bool Belongs(T item);
+        /// <summary>
+        /// Forgets what earlier passes of a collection left in the filter.
+        /// </summary>
+        void Reset();
     }
 
     /// <summary>

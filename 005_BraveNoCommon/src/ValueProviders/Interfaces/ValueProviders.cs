@@ -24,10 +24,11 @@ namespace BraveNo.Common.ValueProviders.Interfaces
     }
 
     /// <summary>
-    /// Reads a value of an item through the source that ParameterProvider gives for it.
+    /// Reads and writes a value of an item through the source that ParameterProvider gives for it.
     /// </summary>
     public interface IValueGeterAndSetter<TItem, TSource, TValue> : IValueProvider<TItem, TValue>
     {
         IValueProvider<TItem, TSource> ParameterProvider { get; set; }
+        void SetValue(TItem item, TValue value);
     }
 }

@@ -6,7 +6,6 @@ using BraveNo.Common.Grouping;
 using BraveNo.Common.ValueProviders.Interfaces;
 using Autodesk.Revit.DB;
 using System.Xml.Serialization;
-using BraveNo.Common.ValueProviders.Implementations.ParameterValues;
 
 namespace BraveNo.BimCore.Services.GroupingKeys
 {

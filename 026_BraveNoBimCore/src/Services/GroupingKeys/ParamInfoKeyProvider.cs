@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using BraveNo.BimCore.Models.BimElement;
 using BraveNo.Common.Grouping;
-using BraveNo.Common.ValueProviders.Implementations.ParameterValues;
 using BraveNo.Common.ValueProviders.Interfaces;
 using Autodesk.Revit.DB;
-using static BraveNo.Common.ValueProviders.Implementations.ParameterValues.HasValueParameterValueSelectorFactory;
 using BraveNo.Common.ValueProviders.Implementations;
 using BraveNo.Revit.UnitUtilities;
 

@@ -53,7 +53,7 @@ namespace BraveNo.BimCore.Services.Parameters
             if(input != null)
             {
                 IProvider<IEnumerable<IBimElement>> elementsProvider = 
-                    new IBimElementsProviderWithFilter(new ElementsProviderByCategories(input, _collectorFilterProvider), _multiElementsFilter);
+                    new IBimElementsProviderWithFilter(new ElementsProviderByCategory(_docH.AllDocumentsInfo, input, _collectorFilterProvider), _multiElementsFilter);
 
                 IValueProvider<IEnumerable<IBimElement>, IEnumerable<ParamInfo>> providerByElements = new ParamInfosByElementsProvider(_docH)
                 {
@@ -97,7 +97,7 @@ namespace BraveNo.BimCore.Services.Parameters
                 if (countableCagories.Any())
                 {
                     elementsProvider = new IBimElementsProviderWithFilter(
-                    new ElementsProviderByCategories(countableCagories, _collectorFilterProvider), _multiElementsFilter);
+                    new ElementsProviderByCategory(_docH.AllDocumentsInfo, countableCagories, _collectorFilterProvider), _multiElementsFilter);
 
                     if (notCountableCagories.Any())
                     {
@@ -113,7 +113,7 @@ namespace BraveNo.BimCore.Services.Parameters
                     {
                         // With no countable category, the whole input is read without the element
                         // filter, and then only non-countable built-in parameters are kept.
-                        elementsProvider = new ElementsProviderByCategories(input, _collectorFilterProvider);
+                        elementsProvider = new ElementsProviderByCategory(_docH.AllDocumentsInfo, input, _collectorFilterProvider);
                     }
 
                     return providerByElements.Provide(elementsProvider.Provide()).

@@ -6,7 +6,6 @@ using BraveNo.BimCore.Models.Parameters;
 using BraveNo.BimCore.Services.ValueFormmaters;
 using BraveNo.Common.ValueConverter.Implementations;
 using BraveNo.Common.ValueProviders.Implementations;
-using BraveNo.Common.ValueProviders.Implementations.ParameterGetterSetters;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.ElementExtentions;
 using BraveNo.ElementUtils;
@@ -90,7 +89,7 @@ namespace BraveNo.BimCore.Services.Parameters
                                 {
                                     P = assemblyRefTag,
                                     Name = assemblyRefTag.Definition.Name,
-                                    Guid = assemblyRefTag.GUID.ToString(),
+                                    Guid = !assemblyRefTag.IsShared ? "" : assemblyRefTag.GUID.ToString(),
                                     BiP = BuiltInParameter.INVALID,
                                     Source = ParameterSource.Instance,
                                     ParamStorageType = assemblyRefTag.StorageType == StorageType.None ? StorageType.String : assemblyRefTag.StorageType,
@@ -123,7 +122,7 @@ namespace BraveNo.BimCore.Services.Parameters
                                     {
                                         P = parameter,
                                         Name = parameter.Definition.Name,
-                                        Guid = parameter.GUID == default(Guid) ? "" : parameter.GUID.ToString(),
+                                        Guid = !parameter.IsShared ? "" : parameter.GUID.ToString(),
                                         BiP = biP,
                                         Source = ParameterSource.Instance,
                                         ParamStorageType = StorageType.ElementId,
@@ -159,7 +158,7 @@ namespace BraveNo.BimCore.Services.Parameters
                                     {
                                         P = parameter,
                                         Name = parameter.Definition.Name,
-                                        Guid = parameter.GUID == default(Guid) ? "" : parameter.GUID.ToString(),
+                                        Guid = !parameter.IsShared ? "" : parameter.GUID.ToString(),
                                         BiP = BuiltInParameter.ELEM_FAMILY_PARAM,
                                         Source = ParameterSource.Family,
                                         ParamStorageType = StorageType.ElementId,
@@ -259,7 +258,7 @@ namespace BraveNo.BimCore.Services.Parameters
             {
                 P = parameter,
                 Name = parameter.Definition.Name,
-                Guid = parameter.GUID == default(Guid) ? "" : parameter.GUID.ToString(),
+                Guid = !parameter.IsShared ? "" : parameter.GUID.ToString(),
                 BiP = parameter.Id.GetBuiltInParameter(),
                 Source = elementType,
                 ParamStorageType = (parameter.StorageType == StorageType.None) ? StorageType.String : parameter.StorageType,

@@ -1,7 +1,6 @@
 using BraveNo.BimCore.Models.BimElement;
 using BraveNo.Common.Grouping;
 using BraveNo.Common.ValueProviders.Implementations;
-using BraveNo.Common.ValueProviders.Implementations.ParameterValues;
 using BraveNo.Utilities.Comparers;
 using Autodesk.Revit.DB;
 using System.Linq;
