@@ -2,7 +2,6 @@ using Ac21.MsiAppInstaller;
 using Ac21.MsiAppInstaller.Controllers;
 using Ac21.MsiAppInstaller.Models;
 using Ac21.T4RDock.Models.BaseClasses;
-using Ac21.Utilities.EnumExtensions;
 using Prism.Events;
 using System;
 using System.Runtime.CompilerServices;

@@ -101,8 +101,12 @@ namespace DranoVio.Activation
 		/// </summary>
 		public void GenerateManualActivationRequest()
 		{
-			String manualActivationRequest = SpAgent.Product.Activation.Advanced().CreateManualActivationRequest(this._activationKey,null);
-			ManualActivationRequest = manualActivationRequest;
+			try
+			{
+				String manualActivationRequest = SpAgent.Product.Activation.Advanced().CreateManualActivationRequest(this._activationKey,null);
+				ManualActivationRequest = manualActivationRequest;
+			}
+			catch (Exception) { }
 		}
 	}
 }

@@ -39,7 +39,7 @@ namespace Tests.Dock
             }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -48,7 +48,7 @@ namespace Tests.Dock
             return port;
         }
 
-        private static StoreAppsRepository StoreRepository()
+        internal static StoreAppsRepository StoreRepository()
         {
             var store = new StoreAppsRepository();
             typeof(StoreAppsRepository).GetField("_appStoreSourceRep", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(store, new StandInCatalogue());

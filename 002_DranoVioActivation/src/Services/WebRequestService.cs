@@ -1,6 +1,6 @@
 using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Mui;
-using Ac21.Utilities;
+using BraveNo.Utilities;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -121,10 +121,18 @@ namespace DranoVio.Activation.Services
             }
             catch (Exception ex)
             {
-                MessageBox.Show(string.Format(MuiHelper.TranslateText("messageUnexpectedConnectionError", "Unexpected connection to:\n{0},\nerror occurred:\n{1}"), url, ex.Message));
+                ShowConnectionError(url, ex);
             }
 
             return response;
+        }
+
+        /// <summary>
+        /// Kept apart so that the request itself runs where WPF is missing (Mono).
+        /// </summary>
+        private static void ShowConnectionError(string url, Exception ex)
+        {
+            MessageBox.Show(string.Format(MuiHelper.TranslateText("messageUnexpectedConnectionError", "Unexpected connection to:\n{0},\nerror occurred:\n{1}"), url, ex.Message));
         }
     }
 }

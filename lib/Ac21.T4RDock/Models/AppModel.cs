@@ -35,6 +35,7 @@ namespace Ac21.T4RDock.Models
         public AppStoreStatus AppInstallStatus { get; set; }
         public AppActivationStatus ActivationStatus { get; set; }
         public LicenseType LicenseType { get; set; }
+        public DateTime ValidUntil { get; set; }
 
         public string AppConfigLocation { get; set; }
         public string AssemblyName { get; set; }

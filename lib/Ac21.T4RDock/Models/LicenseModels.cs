@@ -17,7 +17,7 @@ namespace Ac21.T4RDock.Models
         public string ConfirmedEmail { get; set; }
         public string Country { get; set; }
         public string Phone { get; set; }
-        public bool Newsletter { get; set; }
+        public bool? Newsletter { get; set; }
         public string ComputerID { get; set; }
     }
 

@@ -2,7 +2,6 @@ namespace Jalvavel.Agent
 {
     using System;
     using System.Security.Cryptography;
-    using Jalvavel.Agent.Local;
 
     /// <summary>
     /// Defines the <see cref="SpProduct" />

@@ -17,7 +17,7 @@ namespace DranoVio.Activation.Services.LicenseKeyInfoPersistance
         /// The file sits under the install root, the dock tools folder and the current Revit
         /// version, so each version keeps its own key list.
         /// </summary>
-        public static Repositories.IRepository<LicensesKeysInfo> ConstructRepository()
+        public static IRepository<LicensesKeysInfo> ConstructRepository()
         {
             var rootFolder = AppInstallConstants.GetRootFolderForInstall(SettingsModel.InstallAppsInProgramData, Environment.SpecialFolderOption.Create);
             var licenseKeyFile = Path.Combine(rootFolder, AppInstallConstants.FolderDockTools, AppInstallConstants.CurrentRevitVersion, "LocalLicenseKeysInformation.xml");

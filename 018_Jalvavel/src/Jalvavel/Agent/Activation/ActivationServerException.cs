@@ -398,4 +398,21 @@ namespace Jalvavel.Agent.Activation
         {
         }
     }
+
+    /// <summary>
+    /// Exception indicating that no license of this product was found for the provided key.
+    /// </summary>
+    [Serializable]
+    public class ProductWithKeyNotFoundActivationServerException : ActivationServerException
+    {
+        public ProductWithKeyNotFoundActivationServerException(Exception innerException, string code)
+            : base("No License of this product was found for the provided Activation Key.", innerException, code)
+        {
+        }
+
+        protected ProductWithKeyNotFoundActivationServerException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+        }
+    }
 }

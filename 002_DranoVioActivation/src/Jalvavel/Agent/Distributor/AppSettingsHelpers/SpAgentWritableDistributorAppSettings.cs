@@ -5,7 +5,7 @@ namespace Jalvavel.Agent.Distributor.AppSettingsHelpers
 {
 	internal class SpAgentWritableDistributorAppSettings : SpAgentDistributorAppSettings
 	{
-		public SpAgentWritableDistributorAppSettings(Configuration configuration) : base(configuration)
+		public SpAgentWritableDistributorAppSettings(System.Configuration.Configuration configuration) : base(configuration)
 		{
 		}
 
