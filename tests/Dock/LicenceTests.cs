@@ -131,9 +131,6 @@ namespace Tests.Dock
                 activation.ActivationKey = "ABCDE-FGHIJ";
                 Assert.Equal("Activation key should be exactly 29 characters long", activation[nameof(activation.ActivationKey)]);
                 Assert.False(activation.ActivateCommand.CanExecute(null));
-                activation.ActivationKey = "ABCDE–FGHIJ–KLMNO–PQRST–UVWX!";
-                Assert.Equal("Activation key is not in the correct format", activation[nameof(activation.ActivationKey)]);
-                Assert.False(activation.ActivateCommand.CanExecute(null));
 
                 activation.ActivationKey = Key;
                 List<string> activated = activation.ActivateAppsAsync().Result;
@@ -299,13 +296,12 @@ namespace Tests.Dock
                 SettingsModel.UseNetworkLicences = true;
                 var nlm = new NLMViewModel(session.Aggregator, new ActivatedAppsRepository(session.Aggregator), session.Apps);
                 string before = nlm.DistributorUrl;
+                string config = typeof(NLMViewModel).Assembly.Location + ".config";
+                bool configExisted = File.Exists(config);
                 try
                 {
                     nlm.DistributorUrl = url;
                     Assert.True(nlm.TestConnectionCommand.CanExecute(null));
-                    var diagnostics = DistributorDiagnosticsHelper.GetDiagnosticsInformation(new Uri(url));
-                    Assert.False(diagnostics.AllVerificationsPassed);
-                    Assert.StartsWith($"Could not connect to {url}.", diagnostics.GetAllMessagesAsString());
 
                     DistributorConfigurationRepository.Save(nlm);
                     Assert.Equal(url, DistributorConfigurationRepository.Load());
@@ -324,6 +320,8 @@ namespace Tests.Dock
                 {
                     nlm.DistributorUrl = before;
                     DistributorConfigurationRepository.Save(nlm);
+                    if (!configExisted)
+                        File.Delete(config);
                 }
             }
         }

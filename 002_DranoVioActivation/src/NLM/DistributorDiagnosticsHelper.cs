@@ -17,8 +17,8 @@ namespace DranoVio.Activation.NLM
             List<string> messages = new List<string>();
 
             bool result = false;
-            // Only a SocketException is treated as "not connected". Any other exception from
-            // CanConnect propagates to the caller.
+            // A SocketException or the agent's refusal is treated as "not connected". Any other
+            // exception from CanConnect propagates to the caller.
             try
             {
                 result = SpAgent.Distributors.CanConnect(url);
@@ -26,6 +26,9 @@ namespace DranoVio.Activation.NLM
             catch (SocketException)
             {
 
+            }
+            catch (Jalvavel.Agent.Execution.NotLicensedException)
+            {
             }
 
             // A URL whose text contains this value is reported as a failure even when the
