@@ -517,7 +517,15 @@ namespace DranoVio.Activation
             {
 
             }
-            return SpAgent.Product.Activation.IsWellFormedKey(wellFormedActivationKey);             
+            try
+            {
+                return SpAgent.Product.Activation.IsWellFormedKey(wellFormedActivationKey);
+            }
+            catch (Exception ex)
+            {
+                LoggerInternal.WriteLine(ex);
+            }
+            return false;
         }
 
         private void StartActivation()

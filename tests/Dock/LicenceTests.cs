@@ -131,6 +131,9 @@ namespace Tests.Dock
                 activation.ActivationKey = "ABCDE-FGHIJ";
                 Assert.Equal("Activation key should be exactly 29 characters long", activation[nameof(activation.ActivationKey)]);
                 Assert.False(activation.ActivateCommand.CanExecute(null));
+                activation.ActivationKey = "ABCDE–FGHIJ–KLMNO–PQRST–UVWX!";
+                Assert.Equal("Activation key is not in the correct format", activation[nameof(activation.ActivationKey)]);
+                Assert.False(activation.ActivateCommand.CanExecute(null));
 
                 activation.ActivationKey = Key;
                 List<string> activated = activation.ActivateAppsAsync().Result;
@@ -302,6 +305,9 @@ namespace Tests.Dock
                 {
                     nlm.DistributorUrl = url;
                     Assert.True(nlm.TestConnectionCommand.CanExecute(null));
+                    var diagnostics = DistributorDiagnosticsHelper.GetDiagnosticsInformation(new Uri(url));
+                    Assert.False(diagnostics.AllVerificationsPassed);
+                    Assert.StartsWith($"Could not connect to {url}.", diagnostics.GetAllMessagesAsString());
 
                     DistributorConfigurationRepository.Save(nlm);
                     Assert.Equal(url, DistributorConfigurationRepository.Load());
