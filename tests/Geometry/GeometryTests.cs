@@ -3,7 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using BraveNo.Geometry;
+using BraveNo.GeometryAnalyzer.GeometryParsers.BeamParsers.Implementations;
 using BraveNo.GeometryAnalyzer.Models;
+using BraveNo.GeometryAnalyzer.Providers.FrameVectorsProviders;
 using BraveNo.GeometryAnalyzer.ValueObjects;
 using Xunit;
 
@@ -72,6 +74,22 @@ namespace Tests.Geometry
             Near(new XYZ(5, 0.25, 1.5), FaceInfo.FindIntersections(duct, exterior).Single().Item2.Single());
             // A duct passing beside the wall hits no face.
             Assert.Empty(IntersectionUtils.FindIntersectionMethod(Line.CreateBound(new XYZ(11, -5, 1.5), new XYZ(11, 5, 1.5)), exterior.Single().F));
+        }
+
+        [Fact]
+        public void A_walls_bounding_planes_hold_the_points_of_the_wall_only()
+        {
+            Wall wall = NewWall();
+            FrameVectorBase frame = new HostObjectFrameVectorsProviderChainedFactory().Construct().Provide(wall);
+            var faces = FaceInfo.GetFacesInfo(wall, LayerType.Exterior).Concat(FaceInfo.GetFacesInfo(wall, LayerType.Interior)).ToList();
+
+            BoundingPlanes planes = new BoundingPlanesParser().Parse(frame.GetPV(frame.Normal), faces, Transform.Identity);
+
+            Near(XYZ.BasisY, frame.Normal);
+            Assert.True(planes.IsPointInside(new XYZ(5, 0.25, 1.5)));
+            Assert.False(planes.IsPointInside(new XYZ(11, 0, 1.5)));
+            Assert.False(planes.IsPointInside(new XYZ(5, 0, 3.5)));
+            Assert.False(planes.IsPointInside(new XYZ(5, 0.5, 1.5)));
         }
 
         [Fact]
