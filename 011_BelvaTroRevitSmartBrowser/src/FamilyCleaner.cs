@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using BelvaTro.ElementUtils;
+using BraveNo.ElementUtils;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BraveNo.Utilities;
 

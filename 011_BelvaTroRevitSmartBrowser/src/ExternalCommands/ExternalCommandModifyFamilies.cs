@@ -22,7 +22,7 @@ using BelvaTro.Revit.SmartBrowser.Repositiries;
 using BelvaTro.Revit.SmartBrowser.Forms;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Common;
-using BelvaTro.Revit.UnitUtilities.Utilities;
+using BraveNo.Revit.UnitUtilities.Utilities;
 using Autodesk.Revit.DB.Plumbing;
 using BelvaTro.Revit.SmartBrowser.ExternalCommands;
 using BelvaTro.Revit.SmartBrowser.ElementFunctions;

@@ -1,4 +1,4 @@
-using BelvaTro.ElementUtils;
+using BraveNo.ElementUtils;
 using BelvaTro.Revit.Extentions;
 using BelvaTro.Revit.Extentions.Utilities;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;

@@ -5,7 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BelvaTro.Revit.Extentions.Common;
 using BelvaTro.Revit.Extentions.Common.Controls;
 using BelvaTro.Revit.Extentions.Utilities;

@@ -1,4 +1,4 @@
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BelvaTro.Revit.Extentions.Common.Collections;
 using BelvaTro.Revit.Extentions.Common.Controls;
 using BelvaTro.Revit.Extentions.Utilities;

@@ -9,17 +9,17 @@ using Ac;
 using BelvaTro.Revit.Extentions;
 using BelvaTro.Revit.Extentions.Common.Controls;
 using BelvaTro.Revit.Extentions.Schedule;
-using BelvaTro.Revit.UnitUtilities;
+using BraveNo.Revit.UnitUtilities;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BraveNo.Utilities;
 using BelvaTro.Revit.SmartBrowser;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure.StructuralSections;
 using Autodesk.Revit.UI.Events;
 using CButtonLib;
-using BelvaTro.ElementUtils;
+using BraveNo.ElementUtils;
 
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 {
@@ -28,7 +28,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 
         #region Private Fields
 
-        private List<BelvaTro.ElementExtentions.ParameterInfo> _selectedParametersInfoList; // Selected parameters for insertion are saved here
+        private List<BraveNo.ElementExtentions.ParameterInfo> _selectedParametersInfoList; // Selected parameters for insertion are saved here
 
         private ConfigController _configurationController; // controller for FamilyParamterConfgurations.xml
 
@@ -696,8 +696,8 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
         /// </summary>
         private HashSet<string> _currentDataGridRows = new HashSet<string>();
 
-        public Dictionary<string, BelvaTro.ElementExtentions.ParameterInfo> allParameters;                                    // Mandatory parameters
-        public Dictionary<string, BelvaTro.ElementExtentions.ParameterInfo> commonParameters;
+        public Dictionary<string, BraveNo.ElementExtentions.ParameterInfo> allParameters;                                    // Mandatory parameters
+        public Dictionary<string, BraveNo.ElementExtentions.ParameterInfo> commonParameters;
 
         private ToolStripMenuItem menuItemCopyValue;
 

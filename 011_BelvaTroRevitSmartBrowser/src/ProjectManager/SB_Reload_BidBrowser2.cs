@@ -19,11 +19,11 @@ namespace BelvaTro.Revit.SmartBrowser.ProjectManager
 {
     public class SB_Reload_BidBrowser2 : BidBrowserModify2
     {
-        private List<BelvaTro.ElementExtentions.ParameterInfo> _selectedParametersInfoList;
+        private List<BraveNo.ElementExtentions.ParameterInfo> _selectedParametersInfoList;
 
-        public Dictionary<string, BelvaTro.ElementExtentions.ParameterInfo> allParameters;
+        public Dictionary<string, BraveNo.ElementExtentions.ParameterInfo> allParameters;
 
-        public Dictionary<string, BelvaTro.ElementExtentions.ParameterInfo> commonParameters;
+        public Dictionary<string, BraveNo.ElementExtentions.ParameterInfo> commonParameters;
 
 
 
@@ -372,7 +372,7 @@ namespace BelvaTro.Revit.SmartBrowser.ProjectManager
         /// <summary>
         /// Save selected parameters
         /// </summary>
-        public void SaveSelectedParameters(List<BelvaTro.ElementExtentions.ParameterInfo> selectedParameters, string tmpFileName = "")
+        public void SaveSelectedParameters(List<BraveNo.ElementExtentions.ParameterInfo> selectedParameters, string tmpFileName = "")
         {
             // An empty name writes the settings file that LoadSelectedParameters reads. Any other
             // name writes a file this class never reads.
@@ -390,7 +390,7 @@ namespace BelvaTro.Revit.SmartBrowser.ProjectManager
         /// <summary>
         /// Load previously saved parameters
         /// </summary>
-        public List<BelvaTro.ElementExtentions.ParameterInfo> LoadSelectedParameters()
+        public List<BraveNo.ElementExtentions.ParameterInfo> LoadSelectedParameters()
         {
 
             try
@@ -401,12 +401,12 @@ namespace BelvaTro.Revit.SmartBrowser.ProjectManager
                 }
                 // Stored parameters whose names are no longer in allParameters are dropped, and
                 // the pruned list is written back. The result is null when the file yields null.
-                var parameterNames = (List<BelvaTro.ElementExtentions.ParameterInfo>)AppDomainUtils.ApplicationData.DeserializeXml(typeof(List<BelvaTro.ElementExtentions.ParameterInfo>), SB_CommonControlers.selectedParametersFileName);
+                var parameterNames = (List<BraveNo.ElementExtentions.ParameterInfo>)AppDomainUtils.ApplicationData.DeserializeXml(typeof(List<BraveNo.ElementExtentions.ParameterInfo>), SB_CommonControlers.selectedParametersFileName);
                 if (parameterNames != null && parameterNames.Count > 0 && this.allParameters != null)
                 {
                     // kontrola jestli jsou parametry ulozene v *.xml opravdu v allParameters
-                    List<BelvaTro.ElementExtentions.ParameterInfo> parameterInfoNotIn = new List<BelvaTro.ElementExtentions.ParameterInfo>();
-                    foreach (BelvaTro.ElementExtentions.ParameterInfo parameter in parameterNames)
+                    List<BraveNo.ElementExtentions.ParameterInfo> parameterInfoNotIn = new List<BraveNo.ElementExtentions.ParameterInfo>();
+                    foreach (BraveNo.ElementExtentions.ParameterInfo parameter in parameterNames)
                     {
                         if (!allParameters.ContainsKey(parameter.Name))
                         {
@@ -416,7 +416,7 @@ namespace BelvaTro.Revit.SmartBrowser.ProjectManager
                     if (parameterInfoNotIn != null &&
                         parameterInfoNotIn.Count > 0)
                     {
-                        foreach (BelvaTro.ElementExtentions.ParameterInfo p in parameterInfoNotIn)
+                        foreach (BraveNo.ElementExtentions.ParameterInfo p in parameterInfoNotIn)
                         {
                             parameterNames.Remove(p);
                         }
@@ -429,7 +429,7 @@ namespace BelvaTro.Revit.SmartBrowser.ProjectManager
             }
             catch
             {
-                return new List<BelvaTro.ElementExtentions.ParameterInfo>();
+                return new List<BraveNo.ElementExtentions.ParameterInfo>();
             }
         }
 

@@ -1,5 +1,5 @@
 using Autodesk.Revit.DB;
-using BelvaTro.ElementUtils;
+using BraveNo.ElementUtils;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 namespace BelvaTro.SmartBrowser.DAL.ExtensionMethods
 {

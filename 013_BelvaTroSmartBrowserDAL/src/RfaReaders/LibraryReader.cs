@@ -1,6 +1,6 @@
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.CommonControls.UI.DialogService;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BraveNo.Repository.Repositories;
 using BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader;
 using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
@@ -48,7 +48,7 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders
                 // the storage location.
                 XmlInformation librarySettings = _xmlInfoFiller.Provide(new XmlInformationProviderArgs(
                     args.LibLocation.StorageLocation,
-                    BraveNo.Utilities.InputOutputUtilities.FileExists(args.LibLocation.StorageLocation) ? Global.FormState.New : Global.FormState.Add,
+                    BraveNo.Utilities.InputOutputUtilities.FileExists(args.LibLocation.StorageLocation) ? BraveNo.Global.FormState.New : BraveNo.Global.FormState.Add,
                     RepositoryMode.Xml));
 
                 // With no header information there is nothing to read against, and the result

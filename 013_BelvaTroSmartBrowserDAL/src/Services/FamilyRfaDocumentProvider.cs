@@ -1,7 +1,7 @@
 namespace BelvaTro.SmartBrowser.DAL.Services
 {
-    using BelvaTro.ElementExtentions;
-    using BelvaTro.ElementUtils.TypeCatalogUtilities;
+    using BraveNo.ElementExtentions;
+    using BraveNo.ElementUtils.TypeCatalogUtilities;
     using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
     using BelvaTro.Revit.SmartBrowser.ParameterUtils;
     using BraveNo.Utilities;

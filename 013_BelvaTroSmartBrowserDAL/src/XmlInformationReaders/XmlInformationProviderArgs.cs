@@ -1,6 +1,6 @@
 namespace BelvaTro.SmartBrowser.DAL.XmlInformationReaders
 {
-    using BelvaTro.Global;
+    using BraveNo.Global;
     using BraveNo.Repository.Repositories;
     using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 

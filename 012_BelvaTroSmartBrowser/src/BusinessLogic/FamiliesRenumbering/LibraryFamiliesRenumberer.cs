@@ -10,7 +10,7 @@ using BelvaTro.CommonControls.Filtering.Implementations.Persistance;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.CommonControls.UI.Progress;
 
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 
 using BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration;
 using BelvaTro.SmartBrowser.Models.ExtensionMethods;
@@ -21,7 +21,7 @@ using BelvaTro.SmartBrowser.Mui;
 
 using BraveNo.Utilities;
 using BraveNo.Utilities.Comparers;
-using BelvaTro.Revit.UnitUtilities;
+using BraveNo.Revit.UnitUtilities;
 
 
 namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering

@@ -9,8 +9,8 @@ using Ac.AppApi;
 
 using BraveNo.Common;
 using BraveNo.CommonControls.UI.DialogService;
-using BelvaTro.ElementExtentions;
-using BelvaTro.ElementExtentions.FamilyLoaderOptions;
+using BraveNo.ElementExtentions;
+using BraveNo.ElementExtentions.FamilyLoaderOptions;
 using BelvaTro.GlobalConstants.GlobalParameters.DataKeys.ParameterGuids;
 
 using BelvaTro.Revit.SmartBrowser;

@@ -3,7 +3,7 @@ using BraveNo.Common.Excecutors.Interfaces;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.CommonControls.UI.Progress;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BraveNo.Repository.Data.Xml.Implemantations;
 using BraveNo.Repository.Repositories.Implementations;
 using BraveNo.Repository.Repositories.Interfaces;

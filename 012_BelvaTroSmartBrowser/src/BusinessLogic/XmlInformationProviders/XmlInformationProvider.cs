@@ -1,4 +1,4 @@
-using BelvaTro.Global;
+using BraveNo.Global;
 using BraveNo.Repository.Data.Xml.Implemantations;
 using BraveNo.Repository.Data.Xml.Interfaces;
 using BraveNo.Repository.Repositories.Implementations;

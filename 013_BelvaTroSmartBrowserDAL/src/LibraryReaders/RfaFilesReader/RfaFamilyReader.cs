@@ -1,6 +1,6 @@
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.CommonControls.UI.Progress;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BelvaTro.Revit.SmartBrowser.CommonFunctions;
 using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
 using BelvaTro.Revit.SmartBrowser.ParameterUtils;

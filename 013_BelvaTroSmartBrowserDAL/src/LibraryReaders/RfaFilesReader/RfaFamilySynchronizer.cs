@@ -1,6 +1,6 @@
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.CommonControls.UI.Progress;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;

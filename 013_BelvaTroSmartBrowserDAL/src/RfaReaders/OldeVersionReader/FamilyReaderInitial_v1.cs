@@ -8,7 +8,7 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders.OldeVersionReader
     using BraveNo.Utilities.AppDomainUtils;
     using BraveNo.Utilities;
     using System.Collections.Generic;
-    using BelvaTro.ElementExtentions;
+    using BraveNo.ElementExtentions;
     using BelvaTro.SmartBrowser.Mui;
     using Autodesk.Revit.DB;
     using BelvaTro.SmartBrowser.Models.FamilyLibrary;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BelvaTro.CollectionExtensions;
+using BraveNo.CollectionExtensions;
 using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.Mui;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.ModelValueGetters;

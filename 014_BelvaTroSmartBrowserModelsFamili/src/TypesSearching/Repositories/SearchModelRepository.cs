@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BelvaTro.CollectionExtensions;
+using BraveNo.CollectionExtensions;
 using BelvaTro.Common.Filtering.Implementations;
 using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters;

@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Input;
 using BraveNo.Common.Excecutors.Interfaces;
 using BraveNo.Common.UI;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository;
 using BelvaTro.SmartBrowser.DAL.FamilyManagers;

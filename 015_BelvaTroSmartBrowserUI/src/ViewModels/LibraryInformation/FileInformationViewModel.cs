@@ -19,9 +19,9 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation
         private XmlInformationWrapper _fileInformation;
 
         private IRepository<XmlInformation> _fileInfoRepository;
-        private Global.FormState _mode;
+        private BraveNo.Global.FormState _mode;
 
-        public Global.FormState Mode
+        public BraveNo.Global.FormState Mode
         {
             get => _mode;
             set => SetProperty(ref _mode, value);
@@ -40,7 +40,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation
         public FileInformationViewModel(
             IMessageDialogService messageService,
             IRepository<XmlInformation> fileInfoRepository,
-            Global.FormState mode)
+            BraveNo.Global.FormState mode)
         {
             _messageService = messageService;
             _fileInfoRepository = fileInfoRepository;
@@ -69,7 +69,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation
         private void ExecuteOkCommand(object obj)
         {
             // In read-only mode OK saves nothing and just closes with a true result.
-            if (Mode != Global.FormState.ReadOnly)
+            if (Mode != BraveNo.Global.FormState.ReadOnly)
             {
                 // The modified stamp is written only when the user changed something, and before
                 // AcceptChanges, which would otherwise clear IsChanged. Example format: 2024-03-05
@@ -88,7 +88,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation
             var r = false;
             // Outside read-only mode, OK stays disabled until the wrapper is loaded and has no
             // validation errors. A null FileInformation before ViewLoaded yields false.
-            if (_mode != Global.FormState.ReadOnly)
+            if (_mode != BraveNo.Global.FormState.ReadOnly)
             {
                 if (FileInformation != null)
                     r = !FileInformation.HasErrors;

@@ -15,7 +15,7 @@ using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.BrowserSettings;
 using BraveNo.Repository.Repositories;
 using BraveNo.Repository.Repositories.Interfaces;
-using BelvaTro.Global;
+using BraveNo.Global;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader;
 using BelvaTro.SmartBrowser.Mui;

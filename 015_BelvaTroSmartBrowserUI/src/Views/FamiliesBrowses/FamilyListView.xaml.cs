@@ -1,4 +1,4 @@
-using BelvaTro.CollectionExtensions;
+using BraveNo.CollectionExtensions;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser;
 using BraveNo.Utilities;

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using BelvaTro.ElementExtentions;
-using BelvaTro.ElementUtils;
+using BraveNo.ElementExtentions;
+using BraveNo.ElementUtils;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Filters;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;

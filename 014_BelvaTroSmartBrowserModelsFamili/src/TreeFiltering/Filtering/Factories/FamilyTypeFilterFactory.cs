@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using BelvaTro.Revit.SmartBrowserDock.Common.Construction;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters.CombinedFilters;

@@ -1,5 +1,5 @@
 using System;
-using BelvaTro.CollectionExtensions;
+using BraveNo.CollectionExtensions;
 
  namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filtering.Filters {
     /// <summary>

@@ -1,5 +1,5 @@
 using System;
-using BelvaTro.CollectionExtensions;
+using BraveNo.CollectionExtensions;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 

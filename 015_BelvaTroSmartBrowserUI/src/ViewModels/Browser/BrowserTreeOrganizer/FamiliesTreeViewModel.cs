@@ -15,7 +15,7 @@ using Prism.Events;
 
 using Autodesk.Revit.DB;
 
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BelvaTro.Logs.Logging.Interfaces;
 using BraveNo.Common.Excecutors.Interfaces;
 using BraveNo.CommonControls.UI.DialogService;

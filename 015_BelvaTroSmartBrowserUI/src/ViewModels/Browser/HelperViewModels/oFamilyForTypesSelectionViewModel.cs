@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
-using BelvaTro.CollectionExtensions;
+using BraveNo.CollectionExtensions;
 using BraveNo.Revit.WPFStyles.Base;
 using BraveNo.Revit.WPFStyles.Collections;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;

@@ -1,4 +1,4 @@
-using BelvaTro.Revit.UnitUtilities;
+using BraveNo.Revit.UnitUtilities;
 using System;
 using System.Globalization;
 using System.Windows.Data;

@@ -7,7 +7,7 @@ using BelvaTro.CommonControls.UI.ItemsSelection;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.Events;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels;
 using BraveNo.Common.Model;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering.SortMarkConfiguration.Services;
 using BelvaTro.SmartBrowser.DAL.LibraryReaders.LibraryControllers;

@@ -1,5 +1,5 @@
 using BraveNo.Common.ValueProviders.Interfaces;
-using BelvaTro.ElementExtentions;
+using BraveNo.ElementExtentions;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Dto;

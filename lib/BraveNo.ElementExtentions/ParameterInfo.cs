@@ -1,0 +1,149 @@
+using System;
+using System.Xml.Serialization;
+
+using Autodesk.Revit.DB;
+
+using BraveNo.ElementUtils;
+
+namespace BraveNo.ElementExtentions
+{
+    /// <summary>
+    /// A parameter as a column of the add-ins' tables and as a saved setting: its name, built-in
+    /// id, group, storage type and (as text) value. Serialisable.
+    /// </summary>
+    [Serializable]
+    public class ParameterInfo
+    {
+        public ParameterInfo()
+        {
+        }
+
+        public ParameterInfo(string name, StorageType storageType)
+        {
+            Name = name;
+            StorageType = storageType;
+        }
+
+        /// <summary>
+        /// The parameter's description; with readValue also its value as the user sees it.
+        /// </summary>
+        public ParameterInfo(Parameter parameter, bool readValue)
+        {
+            Name = parameter.Definition.Name;
+            StorageType = parameter.StorageType;
+            BuiltinParam = parameter.GetBuiltInParameterEnum();
+            ParameterId = parameter.Id.IntegerValue;
+            ParameterGroup = parameter.Definition.ParameterGroup;
+            Group = LabelUtils.GetLabelFor(parameter.Definition.ParameterGroup);
+            IsReadOnly = parameter.IsReadOnly;
+            if (StorageType == StorageType.Double)
+            {
+                DisplayUnitType = parameter.DisplayUnitType;
+            }
+            if (readValue)
+            {
+                Value = parameter.GetParameterValueString();
+                ApiValueDouble = parameter.GetParameterValueAsDoubleNotNullable();
+            }
+        }
+
+        public string Name { get; set; }
+
+        public StorageType StorageType { get; set; }
+
+        public int ParameterId { get; set; } = -1;
+
+        public BuiltInParameter BuiltinParam { get; set; } = BuiltInParameter.INVALID;
+
+        public BuiltInParameterGroup ParameterGroup { get; set; } = BuiltInParameterGroup.INVALID;
+
+        /// <summary>
+        /// The label of the parameter group.
+        /// </summary>
+        public string Group { get; set; }
+
+        public DisplayUnitType DisplayUnitType { get; set; } = DisplayUnitType.DUT_UNDEFINED;
+
+        public bool IsReadOnly { get; set; }
+
+        /// <summary>
+        /// The value as text (the user's units for numbers).
+        /// </summary>
+        public string Value { get; set; }
+
+        /// <summary>
+        /// A number's value in internal units.
+        /// </summary>
+        public double ApiValueDouble { get; set; }
+
+        /// <summary>
+        /// The parameter of the element this describes (built-in id first, then name); not saved.
+        /// </summary>
+        [XmlIgnore]
+        public Parameter P { get; set; }
+
+        /// <summary>
+        /// Copies every member into target.
+        /// </summary>
+        public void ClonePi(ParameterInfo target)
+        {
+            target.Name = Name;
+            target.StorageType = StorageType;
+            target.ParameterId = ParameterId;
+            target.BuiltinParam = BuiltinParam;
+            target.ParameterGroup = ParameterGroup;
+            target.Group = Group;
+            target.DisplayUnitType = DisplayUnitType;
+            target.IsReadOnly = IsReadOnly;
+            target.Value = Value;
+            target.ApiValueDouble = ApiValueDouble;
+            target.P = P;
+        }
+
+        /// <summary>
+        /// The column name: the built-in parameter's label, else the name.
+        /// </summary>
+        public static string GetParameterInfoName(ParameterInfo info)
+        {
+            if (info.BuiltinParam != BuiltInParameter.INVALID)
+            {
+                try
+                {
+                    return LabelUtils.GetLabelFor(info.BuiltinParam);
+                }
+                catch (Exception)
+                {
+                }
+            }
+            return info.Name;
+        }
+
+        /// <summary>
+        /// The element's parameter the info describes: by built-in id, else by name.
+        /// </summary>
+        public static Parameter GetParameter(Element element, ParameterInfo info)
+        {
+            if (element == null || info == null)
+            {
+                return null;
+            }
+            return (info.BuiltinParam != BuiltInParameter.INVALID ? element.GetParameter(info.BuiltinParam) : null)
+                ?? element.GetParameter(info.Name);
+        }
+
+        /// <summary>
+        /// The Mark column (ALL_MODEL_MARK, -1001203, text, identity data).
+        /// </summary>
+        public static ParameterInfo GetMarkParameterInfo()
+        {
+            var mark = (BuiltInParameter)(-1001203);
+            return new ParameterInfo(LabelUtils.GetLabelFor(mark), StorageType.String)
+            {
+                BuiltinParam = mark,
+                ParameterId = (int)mark,
+                ParameterGroup = BuiltInParameterGroup.PG_IDENTITY_DATA,
+                Group = LabelUtils.GetLabelFor(BuiltInParameterGroup.PG_IDENTITY_DATA),
+            };
+        }
+    }
+}
