@@ -13,6 +13,7 @@ using Ac21.T4RDock.Services;
 using DranoVio.Activation;
 using DranoVio.Activation.Events;
 using DranoVio.Activation.NLM;
+using DranoVio.Activation.Services.LicenseKeyInfoPersistance;
 using DranoVio.Data.DataProviders;
 using DranoVio.Data.Interfaces;
 using DranoVio.Data.Repositories;
@@ -35,6 +36,7 @@ namespace Tests.Dock
         private const string Key = "ABCDE-FGHIJ-KLMNO-PQRST-UVWXY";
         private const string PaidGuid = "dddddddd-0000-0000-0000-000000000001";
         private const string FreeGuid = "dddddddd-0000-0000-0000-000000000002";
+        private const string PaidProductGuid = "eeeeeeee-0000-0000-0000-000000000001";
 
         /// <summary>
         /// A test registry owner and tools folder, a catalogue of one paid and one free tool served by
@@ -98,11 +100,11 @@ namespace Tests.Dock
         {
             string app(string guid, string name, AppCommercialType type) =>
                 $"{{\"Guid\":\"{guid}\",\"Name\":\"{name}\",\"Type\":\"Feature\",\"AppShortName\":\"{name.Replace(" ", "")}\",\"Version\":\"1.0.0\",\"VersionHash\":\"h\",\"CommerceType\":\"{type}\",\"TrialType\":\"TrialForThirtyDays\"}}";
-            string product(string name, string feature, AppCommercialType type) =>
-                $"{{\"Guid\":\"{Guid.NewGuid()}\",\"Name\":\"{name}\",\"Type\":\"Product\",\"Features\":[\"{feature}\"],\"IsRoot\":true,\"CommerceType\":\"{type}\",\"TrialType\":\"TrialForThirtyDays\"}}";
+            string product(string guid, string name, string feature, AppCommercialType type) =>
+                $"{{\"Guid\":\"{guid}\",\"Name\":\"{name}\",\"Type\":\"Product\",\"Features\":[\"{feature}\"],\"IsRoot\":true,\"CommerceType\":\"{type}\",\"TrialType\":\"TrialForThirtyDays\"}}";
             string json = "{\"Products\":[" + string.Join(",",
                 app(PaidGuid, "Paid Tool", AppCommercialType.Rent), app(FreeGuid, "Free Tool", AppCommercialType.StandaloneFree),
-                product("Paid Tool", PaidGuid, AppCommercialType.Rent), product("Free Tool", FreeGuid, AppCommercialType.StandaloneFree))
+                product(PaidProductGuid, "Paid Tool", PaidGuid, AppCommercialType.Rent), product(Guid.NewGuid().ToString(), "Free Tool", FreeGuid, AppCommercialType.StandaloneFree))
                 + "],\"Dock\":{\"Version\":\"1.0.1.13\",\"IsCriticalUpdate\":\"false\"}}";
             string vendor = Path.Combine(folder, "public", "vendors", "ZALTEZA");
             Directory.CreateDirectory(vendor);
@@ -188,6 +190,21 @@ namespace Tests.Dock
                 }
                 Assert.Equal(AppActivationStatus.Unknown, session.Apps.GetProductByName(null, "Paid Tool").Features.Single().ActivationStatus);
                 Assert.Equal(AppActivationStatus.OpenSource, session.Apps.GetProductByName(null, "Free Tool").ActivationStatus);
+            }
+        }
+
+        [Fact]
+        public void A_key_listed_in_the_local_key_information_resolves_to_its_products()
+        {
+            using (var session = new Session())
+            {
+                var keys = new LicensesKeysInfo();
+                keys.LicsKeysInfos.Add(new MaintenanceLicenseModel { Code = Key, Guids = new List<string> { PaidProductGuid } });
+                LicensesKeysInfo.ConstructRepository().Save(keys);
+                var activation = session.LoadedActivation();
+
+                Assert.Equal(new[] { "Paid Tool" }, activation.GetProductsBeingActivated(Key.ToLower(), new List<string> { "PaidTool", "FreeTool" }).Select(p => p.Name));
+                Assert.Equal(new[] { "Free Tool" }, activation.GetProductsBeingActivated("OTHER", new List<string> { "FreeTool" }).Select(p => p.Name));
             }
         }
 
