@@ -74,6 +74,9 @@ namespace Ac21.MsiAppInstaller
             using (RegistryKey key = OpenAppKey(app))
             {
                 key.SetValue("AppName", app.Name ?? string.Empty);
+                foreach (var value in new[] { ("AppShortName", app.AppShortName), ("AppConfiguration", app.AppConfigLocation), ("AssemblyName", app.AssemblyName), ("Version", app.Version) })
+                    if (!string.IsNullOrEmpty(value.Item2))
+                        key.SetValue(value.Item1, value.Item2);
                 if (!string.IsNullOrEmpty(app.VersionHash))
                     key.SetValue("VersionHash", app.VersionHash);
                 key.SetValue("Products", Join(RegistryUtils.RetrieveRegisterValue(key, "Products"), new[] { productName }));

@@ -89,7 +89,7 @@ namespace WebService
                 if (!File.Exists(file))
                     file += ".json";
                 if (file.StartsWith(_folder) && File.Exists(file))
-                    Write(response, 200, File.ReadAllText(file));
+                    Write(response, 200, File.ReadAllBytes(file));
                 else
                     Write(response, 404, "");
             }
@@ -107,7 +107,11 @@ namespace WebService
 
         private static void Write(HttpListenerResponse response, int status, string text)
         {
-            byte[] data = Encoding.UTF8.GetBytes(text);
+            Write(response, status, Encoding.UTF8.GetBytes(text));
+        }
+
+        private static void Write(HttpListenerResponse response, int status, byte[] data)
+        {
             response.StatusCode = status;
             response.ContentType = "application/json; charset=utf-8";
             response.ContentLength64 = data.Length;

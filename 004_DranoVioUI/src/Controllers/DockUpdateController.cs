@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Net;
 using System.Threading.Tasks;
 using DranoVio.Data.Repositories;
-using DranoVio.Activation;
 using DranoVio.Events;
 using Ac21.T4RDock.Models.DTO;
 using Ac21.MsiAppInstaller;

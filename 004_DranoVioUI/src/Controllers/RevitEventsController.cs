@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using Autodesk.Revit.DB.Architecture;
 using Point = System.Drawing.Point;
 
 namespace DranoVio.UI.Controllers

@@ -9,6 +9,8 @@ using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Services;
 using Ac21.T4RDock.Services.Utils;
 using Ac21.Utilities;
+using BraveNo.Utilities;
+using Logger = Ac21.T4RDock.Services.Logger;
 using Autodesk.Revit.UI;
 using Prism.Events;
 

@@ -1,10 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using DranoVio.Data.DataModel.DockSettings;
 using DranoVio.Data.DataProviders;
-using DranoVio.Data.Extensions;
 using DranoVio.Themes;
 using Ac21.Localization;
+using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Mui;
 
 namespace DranoVio.UI.Utils
@@ -19,7 +18,7 @@ namespace DranoVio.UI.Utils
             {
                 // This is the theme's language, used whenever the saved setting is not one of the
                 // offered languages.
-                string LanguageTwoLetters = ThemeManager.GetValue(nameof(DockSettings.LanguageTwoLetters));
+                string LanguageTwoLetters = ThemeManager.GetValue(nameof(DockSettingsModel.LanguageTwoLetters));
                 DockSettingsProvider dsp = DockSettingsProvider.ConstructRepository().Load();
                 // Missing settings give an empty string, which matches no language, so the theme
                 // value is used.

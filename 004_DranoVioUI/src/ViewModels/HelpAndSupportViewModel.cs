@@ -17,7 +17,6 @@ using System.Net;
 using Ac21.T4RDock.Services.Utils;
 using Ac21.T4RDock.Mui;
 using Ac21.Utilities;
-using Ac21.T4RDock.Services.InternetConnection;
 using Ac21.T4RDock.Style.ValidationUtils;
 
 namespace DranoVio.UI.ViewModels

@@ -3,13 +3,9 @@
 using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Input;
-using DranoVio.Data.Extensions.DataModel;
 using DranoVio.Events;
-using DranoVio.Repository.Helpers;
-using DranoVio.UI.Interfaces;
 using Ac21.T4RDock.Models.BaseClasses;
 using Ac21.T4RDock.Mui;
-using Ac21.T4RDock.Mui.Messages;
 using Ac21.T4RDock.Services;
 using Prism.Events;
 

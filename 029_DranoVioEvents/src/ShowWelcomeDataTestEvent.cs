@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace DranoVio.Events
+{
+    /// <summary>
+    /// Asks for the welcome (intro) screen to be shown.
+    /// </summary>
+    public class ShowWelcomeDataTestEvent : PubSubEvent
+    {
+    }
+}
