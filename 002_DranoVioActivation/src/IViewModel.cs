@@ -8,15 +8,6 @@ using System.Threading.Tasks;
 namespace DranoVio.Activation
 {
     /// <summary>
-    /// A view model shown as a page of the dock; ParentDispatcher is the dispatcher of the window
-    /// that shows it.
-    /// </summary>
-    public interface IViewModel
-    {
-        System.Windows.Threading.Dispatcher ParentDispatcher { get; set; }
-    }
-
-    /// <summary>
     /// Contract for activation view models: key entry, activation, trials, free tools and license
     /// management.
     /// </summary>

@@ -29,7 +29,7 @@ namespace Tests.Dock
         /// Reads the catalogue as AppSourceRepsitory does, at the stand-in's address; AppSourceRepsitory
         /// itself asks the WPF theme for the vendor, which Mono cannot run.
         /// </summary>
-        private class StandInCatalogue : IAppStoreSourceRepository
+        internal class StandInCatalogue : IAppStoreSourceRepository
         {
             public AppStoreSource GetAppStoreSource()
             {
