@@ -50,7 +50,7 @@ namespace Jalvavel.Agent
     // When this assembly is loaded from the global assembly cache, null is passed instead of the
     // assembly.
     var configAssembly = assemblyWithApiAccessKeys.GlobalAssemblyCache ? null : assemblyWithApiAccessKeys;
-    return global::Jalvavel.Agent.Configuration.AgentContext.For("<permutation-shortcode>", configAssembly);
+    return global::Jalvavel.Agent.Configuration.AgentContext.For("fensadex", configAssembly);
    }
   }
  }
