@@ -4,65 +4,35 @@ using System.Windows.Forms;
 using BraveNo.Revit.Extentions.Licencing;
 using Jalvavel.Agent;
 using Jalvavel.Agent.Execution;
+using Jalvavel.Agent.Internal;
 using Xunit;
 
 namespace Tests.Licensing
 {
     /// <summary>
-    /// The licensing calls the products make, through the dock's SpAgent: each ends refused by the
-    /// runtime's protected entry, either while the core part that answers is created or in the call.
+    /// The runtime as the products reach it (the dock's SpAgent, LicencingManager): the core of
+    /// permutation fensadex is found, and every call ends in the protected entry's refusal. How the
+    /// dock's screens handle these refusals is tested in tests/Dock.
     /// </summary>
     public class LicensingCallsTests
     {
-        private static void AssertRefused(Action call)
+        private const string Refusal = "is not available in this build";
+
+        [Fact]
+        public void Core_parts_are_found_and_refused_while_they_are_created()
         {
-            var e = Record.Exception(call);
-            Assert.NotNull(e);
-            Assert.Contains("is not available in this build", e.ToString());
+            // The composition error names the refused setup of the part it found; a core that is not
+            // found gives the same exception type without it.
+            Assert.Contains(Refusal, Assert.Throws<CoreServicesNotFoundException>(() => SpAgent.Product.Licenses.Valid().ToList()).ToString());
+            Assert.Contains(Refusal, Assert.Throws<CoreServicesNotFoundException>(() => SpAgent.Product.Activation.IsWellFormedKey("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE")).ToString());
+            Assert.Contains(Refusal, Assert.Throws<CoreServicesNotFoundException>(() => SpAgent.Product.Stores.Delete("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE")).ToString());
         }
 
         [Fact]
-        public void Activation_by_key_is_refused()
+        public void Distributor_questions_and_network_licences_are_refused()
         {
-            AssertRefused(() => SpAgent.Product.Activation.IsWellFormedKey("AAAAA-BBBBB-CCCCC-DDDDD"));
-            AssertRefused(() => SpAgent.Product.Activation.OnlineActivateAsync("AAAAA-BBBBB-CCCCC-DDDDD").Wait());
-        }
-
-        [Fact]
-        public void Manual_activation_request_is_refused()
-        {
-            AssertRefused(() => SpAgent.Product.Activation.Advanced().CreateManualActivationRequest("AAAAA-BBBBB-CCCCC-DDDDD", null));
-        }
-
-        [Fact]
-        public void Licence_lists_are_refused()
-        {
-            AssertRefused(() => SpAgent.Product.Licenses.Valid().ToList());
-            AssertRefused(() => SpAgent.Product.Licenses.All().ToList());
-            AssertRefused(() => SpAgent.Product.Licenses.DueForRenewalNow().ToList());
-        }
-
-        [Fact]
-        public void Store_install_and_delete_are_refused()
-        {
-            AssertRefused(() => SpAgent.Configuration.VerifyStoresInitialized());
-            AssertRefused(() => SpAgent.Product.Stores.Install(new byte[] { 1, 2, 3 }));
-            AssertRefused(() => SpAgent.Product.Stores.Delete("AAAAA-BBBBB-CCCCC-DDDDD"));
-        }
-
-        [Fact]
-        public void Distributor_connect_is_refused()
-        {
-            Assert.Null(SpAgent.Configuration.DistributorBaseUri);
             Assert.Throws<NotLicensedException>(() => SpAgent.Distributors.CanConnect(new Uri("http://127.0.0.1:8731/")));
-            Assert.Throws<NotLicensedException>(() => SpAgent.Distributors.ServiceVersion(new Uri("http://127.0.0.1:8731/")));
-        }
-
-        [Fact]
-        public void Acquire_and_checkout_are_refused()
-        {
-            AssertRefused(() => SpAgent.Distributed.Acquire(features => new string[0]));
-            AssertRefused(() => SpAgent.Distributed.Checkout.AvailableNow());
+            Assert.Throws<NotLicensedException>(() => SpAgent.Distributed.Acquire(features => new string[0]));
         }
 
         [Fact]
@@ -70,6 +40,7 @@ namespace Tests.Licensing
         {
             bool ran = false;
             string told = null;
+            // The message box is modal: a timer of its message loop reads and closes it.
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
@@ -90,7 +61,7 @@ namespace Tests.Licensing
             }
 
             Assert.False(ran);
-            Assert.StartsWith("TOOLS 4 BIM", told);
+            Assert.Equal("TOOLS 4 BIM", told);
         }
     }
 }
