@@ -15,7 +15,7 @@ namespace BelvaTro.SmartBrowser.Mui {
     /// <param name="mlCode">String code.</param>
     /// <param name="defaultValue">Default value if string not found (fall back).</param>
     /// <returns>String from the localisation dictionary with fall back options.</returns>
-    public static string GetString(string mlCode, string defaultValue = "") {
+    public static string GetString(this string mlCode, string defaultValue = "") {
       /*
        * Returns localized message.
        * Usage:

@@ -2,7 +2,6 @@ namespace BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository
 {
     using System.Collections.Generic;
 
-    using BelvaTro.Common.ExtensionMethods;
     using BraveNo.Repository.Data.Factory.Interfaces;
     using BraveNo.Repository.Data.Xml.Implemantations;
     using BraveNo.Repository.Data.Xml.Interfaces;

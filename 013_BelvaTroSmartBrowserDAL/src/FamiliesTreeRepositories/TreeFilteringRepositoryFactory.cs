@@ -1,3 +1,4 @@
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using BraveNo.Repository.Data.Xml.Implemantations;
 using BraveNo.Repository.Data.Xml.Interfaces;

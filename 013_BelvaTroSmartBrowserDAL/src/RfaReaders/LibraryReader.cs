@@ -1,3 +1,5 @@
+using Global = BraveNo.Global;
+using Utilities = BraveNo.Utilities;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.ElementExtentions;

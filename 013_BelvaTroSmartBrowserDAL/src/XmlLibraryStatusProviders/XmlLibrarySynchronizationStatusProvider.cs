@@ -9,6 +9,7 @@ namespace BelvaTro.SmartBrowser.DAL.XmlLibraryStatusProviders
     using System.IO;
     using System.Linq;
     using BelvaTro.Revit.SmartBrowser.CommonFunctions;
+    using BraveNo.Utilities.Extensions;
 
     public class XmlLibrarySynchronizationStatusProvider : IXmlLibrarySynchronizationStatusProvider
     {
@@ -160,11 +161,11 @@ namespace BelvaTro.SmartBrowser.DAL.XmlLibraryStatusProviders
             return LibraryStatus._undefined;
         }
         /// <summary>
-        /// Only entries with a DWFX path count, yet the existence test is on PngPath.
+        /// Only entries with a DWFX path count.
         /// </summary>
         LibraryStatus CheckDWFXFiles(List<FamilyDatePathAndExternalFilesPaths> libInfo)
         {
-            if (!libInfo.Any(x => !string.IsNullOrWhiteSpace(x.DwfxPath) && !InputOutputUtilities.FileExists(x.PngPath)))
+            if (!libInfo.Any(x => !string.IsNullOrWhiteSpace(x.DwfxPath) && !InputOutputUtilities.FileExists(x.DwfxPath)))
             {
                 return LibraryStatus._undefined;
             }

@@ -22,9 +22,9 @@ namespace BraveNo.Utilities
             return list == null || list.Count == 0;
         }
 
-        public static bool IsEmptyIList(this IList list)
+        public static bool IsEmptyIList<T>(this IList<T> list)
         {
-            return IsNullOrEmptyIList(list);
+            return list == null || list.Count == 0;
         }
 
         /// <summary>

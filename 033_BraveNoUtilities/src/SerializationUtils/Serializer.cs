@@ -22,7 +22,8 @@ namespace BraveNo.Utilities.SerializationUtils
         }
 
         /// <summary>
-        /// Writes the object to the file, creating its folder when missing.
+        /// Writes the object to the file (UTF-8 without a byte order mark, which the browser's
+        /// plain-text library readers need), creating its folder when missing.
         /// </summary>
         public static void SerializeXml(object item, string path)
         {
@@ -32,7 +33,7 @@ namespace BraveNo.Utilities.SerializationUtils
                 Directory.CreateDirectory(folder);
             }
             var serializer = new XmlSerializer(item.GetType());
-            using (var writer = new StreamWriter(path, false, Encoding.UTF8))
+            using (var writer = new StreamWriter(path, false, new UTF8Encoding(false)))
             {
                 serializer.Serialize(writer, item);
             }

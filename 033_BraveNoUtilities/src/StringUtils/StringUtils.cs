@@ -112,7 +112,7 @@ namespace BraveNo.Utilities
         /// <summary>
         /// Undoes the %XX escapes of a stored path.
         /// </summary>
-        public static string DecodeString(string text)
+        public static string DecodeString(this string text)
         {
             return text == null ? null : Uri.UnescapeDataString(text);
         }

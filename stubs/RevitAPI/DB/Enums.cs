@@ -346,6 +346,7 @@ namespace Autodesk.Revit.DB
     public enum ImageFileType
     {
         JPEGLossless = 1,
+        PNG = 4,
     }
 
     public enum ImageResolution

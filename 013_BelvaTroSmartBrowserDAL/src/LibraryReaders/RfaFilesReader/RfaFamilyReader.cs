@@ -1,3 +1,4 @@
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.CommonControls.UI.Progress;
 using BraveNo.ElementExtentions;

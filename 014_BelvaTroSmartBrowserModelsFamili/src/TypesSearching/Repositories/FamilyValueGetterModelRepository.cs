@@ -57,11 +57,11 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
             {
                 Name = SmartBrowserMui.GetString("comboBoxItemSearchParameterValue", "Parameter Value"),
                 FamilyValueGetterFactory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                    Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
+                    BraveNo.Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
                     (o) => new FamilyTypeParameterValueGetter(
                         new TypeParameterValueGetter(o.ToString()), o.ToString())),
                 TypeValueGetterFactory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                    Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oType>, object>(
+                    BraveNo.Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oType>, object>(
                     (o) => new TypeParameterValueGetter(o.ToString())),
                 Type = FamilyValuesGetterFactory.ValueGetterType.SubGetter,
             };
@@ -76,7 +76,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                     // TypeValueGetterFactory read only family-level values.
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchFamilyName", "Family Name"),
                     FamilyValueGetterFactory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
+                        BraveNo.Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
                         (o) => new ValueGetter<FamilyLibrary.oFamily>(f => f.FamilyName)),
                 },
 
@@ -84,10 +84,10 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchFamilyType", "Family Type"),
                     FamilyValueGetterFactory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
+                        BraveNo.Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
                         (o) => new FamilyTypeValuesGetter(familyTypeNameGetter)),
                     TypeValueGetterFactory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oType>, object>(
+                        BraveNo.Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oType>, object>(
                         (o) => familyTypeNameGetter),
                 },
 
@@ -95,7 +95,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchParameterName", "Parameter Name"),
                     FamilyValueGetterFactory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
+                        BraveNo.Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
                         (o) => new FamilyTypeParameterValuesGetter(p => p.ParameterName)),
                     InnerSearch = new SearchModel {  SearchCriteria = "", FamilyValueGetterFactory = parameterValueGetterFactory },
                 },
@@ -104,7 +104,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchPrice", "Price"),
                     FamilyValueGetterFactory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
+                        BraveNo.Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
                         (o) => new FamilyTypeParameterValueGetter(new TypeParameterValueGetter("price"), "price")),
                 },
 
@@ -112,7 +112,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("globalCaptionVersion", "Version"),
                     FamilyValueGetterFactory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
+                        BraveNo.Repository.Data.Factory.Interfaces.IManyFactory<object, FamilyLibrary.oFamily>, object>(
                         (o) => new ValueGetter<FamilyLibrary.oFamily>(f => f.Version)),
                 },
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BraveNo.CollectionExtensions;
-using BelvaTro.Common.Filtering.Implementations;
 using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching.Filters.TextFilters;
@@ -68,7 +67,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchContains", "Contains"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new ContainsSearchFilter()),
                     Type = SearchFilterFactory.FilterType.StringType,
                 },
@@ -76,7 +75,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchDoesNotContain", "Does not contain"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new InverseSearchFilter(new ContainsSearchFilter())),
                     Type = SearchFilterFactory.FilterType.StringType,
                 },
@@ -84,7 +83,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchEquals", "Equals"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new EqualTextOrNumericSearchFilter(new EqualTextSearchFilter(), new EqualNumericSearchFilter())),
                     Type = SearchFilterFactory.FilterType.StringType | SearchFilterFactory.FilterType.NumericType,
                 },
@@ -92,7 +91,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchDoesNotEqual", "Is not equal"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new InverseSearchFilter(new EqualTextOrNumericSearchFilter(new EqualTextSearchFilter(), new EqualNumericSearchFilter()))),
                     Type = SearchFilterFactory.FilterType.StringType | SearchFilterFactory.FilterType.NumericType,
                 },
@@ -100,7 +99,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchBeginsWith", "Begins with"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new BeginsWithSearchFilter()),
                     Type = SearchFilterFactory.FilterType.StringType,
                 },
@@ -108,7 +107,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchDoesNotBeginWith", "Does not begin with"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new InverseSearchFilter(new BeginsWithSearchFilter())),
                     Type = SearchFilterFactory.FilterType.StringType,
                 },
@@ -116,7 +115,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchEndsWith", "Ends with"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new EndsWithSearchFilter()),
                     Type = SearchFilterFactory.FilterType.StringType,
                 },
@@ -124,7 +123,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchDoesNotEndWith", "Does not end with"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new InverseSearchFilter(new EndsWithSearchFilter())),
                     Type = SearchFilterFactory.FilterType.StringType,
                 },
@@ -132,7 +131,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchIsGreaterThan", "Is greater than"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new GreaterThanSearchFilter()),
                     Type = SearchFilterFactory.FilterType.NumericType,
                 },
@@ -140,9 +139,9 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchIsGreaterThanOrEqualsTo", "Is greater than or equal to"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new CompositeOrSearchFilter(
-                            new Common.Filtering.Interfaces.ISearchFilter<object>[]
+                            new BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>[]
                             {
                                 new GreaterThanSearchFilter(),
                                 new EqualNumericSearchFilter(),
@@ -153,7 +152,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchIsLessThan", "Is less than"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new LessThanSearchFilter()),
                     Type = SearchFilterFactory.FilterType.NumericType,
                 },
@@ -161,9 +160,9 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Rep
                 {
                     Name = SmartBrowserMui.GetString("comboBoxItemSearchIsLessThanOrEqualsTo", "Is less than or equal to"),
                     Factory = new Revit.SmartBrowserDock.Common.Construction.QuickFactory<
-                        Common.Filtering.Interfaces.ISearchFilter<object>, object>(
+                        BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>(
                         (o) => new CompositeOrSearchFilter(
-                            new Common.Filtering.Interfaces.ISearchFilter<object>[]
+                            new BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>[]
                             {
                                 new LessThanSearchFilter(),
                                 new EqualNumericSearchFilter(),

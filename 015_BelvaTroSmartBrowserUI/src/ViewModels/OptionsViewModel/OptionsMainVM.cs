@@ -579,7 +579,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
 
         private void ExecuteReadFamilies(object obj)
         {
-            CallReader(ReaderMode.Input);
+            CallReader(ReaderMode.Read);
         }
 
         private bool CanExecuteSyncFamilies(object obj)
@@ -622,7 +622,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
                     _settings,
                     _librarySynchronizationStatus));
 
-                if (readerResult.State != ReadStatus.UserCanceled)
+                if (readerResult.State != ReadStatus.Canceled)
                 {
                     var foundLibraryLocation = _settings.AvailableLibraries.Find(x => x.StorageLocation == path);
 

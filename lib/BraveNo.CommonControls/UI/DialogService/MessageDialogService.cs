@@ -19,10 +19,10 @@ namespace BraveNo.CommonControls.UI.DialogService
 
     public interface IMessageDialogService
     {
-        MessageDialogResult ShowOkDialog(string title, string text, MessageDialogResult defaultResult);
-        MessageDialogResult ShowOkCancelDialog(string title, string text, MessageDialogResult defaultResult);
-        MessageDialogResult ShowYesNoDialog(string title, string text, MessageDialogResult defaultResult);
-        MessageDialogResult ShowYesNoCancelDialog(string title, string text, MessageDialogResult defaultResult);
+        MessageDialogResult ShowOkDialog(string title, string text, MessageDialogResult defaultResult = MessageDialogResult.Ok);
+        MessageDialogResult ShowOkCancelDialog(string title, string text, MessageDialogResult defaultResult = MessageDialogResult.Ok);
+        MessageDialogResult ShowYesNoDialog(string title, string text, MessageDialogResult defaultResult = MessageDialogResult.Yes);
+        MessageDialogResult ShowYesNoCancelDialog(string title, string text, MessageDialogResult defaultResult = MessageDialogResult.Yes);
     }
 
     /// <summary>

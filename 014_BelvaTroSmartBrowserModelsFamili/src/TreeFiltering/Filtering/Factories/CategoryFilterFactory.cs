@@ -6,6 +6,7 @@ using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filterin
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using Autodesk.Revit.DB;
 using BraveNo.Utilities;
+using BraveNo.Utilities.Extensions;
 using System;
 using static BelvaTro.SmartBrowser.Models.FamilyLibrary.oFamily;
 

@@ -41,7 +41,7 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering.Filt
                     },
                     SearchFilterFactory = new SearchFilterFactory() {
                         Name = SmartBrowserMui.GetString("comboBoxItemSearchEquals", "Equals"),
-                        Factory = new QuickFactory<BelvaTro.Common.Filtering.Interfaces.ISearchFilter<object>, object>((object o) => new EqualTextOrNumericSearchFilter(new EqualTextSearchFilter(), new Searching.Filters.NumericFilters.EqualNumericSearchFilter())),
+                        Factory = new QuickFactory<BraveNo.Common.Filtering.Interfaces.ISearchFilter<object>, object>((object o) => new EqualTextOrNumericSearchFilter(new EqualTextSearchFilter(), new Searching.Filters.NumericFilters.EqualNumericSearchFilter())),
                         Type = SearchFilterFactory.FilterType.StringType | SearchFilterFactory.FilterType.NumericType
                     }
                 });

@@ -1,0 +1,359 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using BelvaTro.Revit.SmartBrowser.CommonFunctions;
+using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
+using BelvaTro.SmartBrowser.Models.FamilyLibrary;
+using BelvaTro.SmartBrowser.Mui;
+using BraveNo.BimCore.Enums;
+using BraveNo.Utilities;
+
+namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
+{
+    /// <summary>
+    /// Reads a family file into a library entry (as ReadParameters did) and keeps the entry and its
+    /// previews up to date. Previews go to PngDwfxLocation, or beside the family file when it is
+    /// not set.
+    /// </summary>
+    public class FamilyUtility
+    {
+        public FamilyUtility()
+        {
+        }
+
+        public FamilyUtility(UIApplication uiApp)
+        {
+            UIApp = uiApp;
+        }
+
+        public UIApplication UIApp { get; set; }
+
+        /// <summary>
+        /// Number of files of the run.
+        /// </summary>
+        public int Count { get; set; }
+
+        /// <summary>
+        /// The folder above the families folder; ParentFolderName is taken from it.
+        /// </summary>
+        public string RootFolder { get; set; }
+
+        /// <summary>
+        /// The families folder, kept as each entry's RootFolder.
+        /// </summary>
+        public string RootPath { get; set; }
+
+        public string PngDwfxLocation { get; set; }
+
+        /// <summary>
+        /// Opens the family file and reads it into a new entry with its PNG preview, and its DWFX
+        /// when create3DDwf. Null, with reportOpenError set, for a file that cannot be opened or is
+        /// not a family.
+        /// </summary>
+        public oFamily AnalizeFamily(string path, ref bool reportOpenError, bool create3DDwf)
+        {
+            Document doc = null;
+            try
+            {
+                doc = OpenFamilyDocument(path);
+                if (doc == null || !doc.IsFamilyDocument)
+                {
+                    LoggingUtilities.WriteToLogFileMessage(SmartBrowserMui.GetString("messageNotAFamily", "Not a family:"), path);
+                    reportOpenError = true;
+                    return null;
+                }
+
+                string directory = Path.GetDirectoryName(path);
+                oFamily family = new oFamily
+                {
+                    FamilyName = Path.GetFileNameWithoutExtension(path),
+                    FolderName = Path.GetFileName(directory),
+                    ParentFolderName = GetParentFolderName(directory),
+                    RootFolder = RootPath,
+                    Path = path,
+                    DateModified = InputOutputUtilities.GetLastWriteTime(path).ToString(),
+                    Version = InputOutputUtilities.GetLastWriteTime(path).Year.ToString(),
+                    UnitType = doc.DisplayUnitSystem.ToString(),
+                    Category = doc.OwnerFamily.FamilyCategory?.Name,
+                    CategoryID = doc.OwnerFamily.FamilyCategoryId.IntegerValue,
+                    HostType = GetHostTypeName(doc) + SmartBrowserMui.GetString("messageBased", " based"),
+                    OmniclassTitle = doc.OwnerFamily.get_Parameter(BuiltInParameter.OMNICLASS_DESCRIPTION)?.AsString(),
+                    Types = ReadTypes(doc, Path.GetFileNameWithoutExtension(path)),
+                    FamilyParameters = ReadFamilyElementParameters(doc),
+                };
+                CreatePreviews(doc, family, create3DDwf);
+                return family;
+            }
+            catch (Exception ex)
+            {
+                LoggingUtilities.WriteToLogFile(ex.Message, path, Count);
+                reportOpenError = true;
+                return null;
+            }
+            finally
+            {
+                try
+                {
+                    doc?.Close(false);
+                }
+                catch
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// Reads the entry again when its file changed since DateModified, and makes its previews
+        /// again when thumbnailUpdateNeeded or updateThumbnails; the read entry keeps the
+        /// library's XMLVersion. True when the entry changed.
+        /// </summary>
+        public bool UpdateFamily(ref oFamily family, bool create3DDwf, bool thumbnailUpdateNeeded, bool updateThumbnails = false)
+        {
+            if (family == null || !InputOutputUtilities.FileExists(family.Path))
+            {
+                return false;
+            }
+            bool outdated = InputOutputUtilities.GetLastWriteTime(family.Path).ToString() != family.DateModified;
+            if (outdated)
+            {
+                bool error = false;
+                oFamily read = AnalizeFamily(family.Path, ref error, create3DDwf);
+                if (read == null)
+                {
+                    return false;
+                }
+                read.XMLVersion = family.XMLVersion;
+                family = read;
+                return true;
+            }
+            if (thumbnailUpdateNeeded || updateThumbnails)
+            {
+                Document doc = null;
+                try
+                {
+                    doc = OpenFamilyDocument(family.Path);
+                    CreatePreviews(doc, family, create3DDwf);
+                    return true;
+                }
+                catch (Exception ex)
+                {
+                    LoggingUtilities.WriteToLogFile(ex.Message, family.Path, Count);
+                }
+                finally
+                {
+                    doc?.Close(false);
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Nothing to release: previews are exported by the host.
+        /// </summary>
+        public void DisposeThumCreator()
+        {
+        }
+
+        /// <summary>
+        /// Deletes the host's backups of the family file ("Door.0001.rfa" …) beside it.
+        /// </summary>
+        public static void DeleteBackupFiles(string path)
+        {
+            try
+            {
+                string directory = Path.GetDirectoryName(path);
+                if (!Directory.Exists(directory))
+                {
+                    return;
+                }
+                string name = Path.GetFileNameWithoutExtension(path);
+                foreach (string file in Directory.GetFiles(directory, name + ".*.rfa"))
+                {
+                    if (CommonFunctions.CommonFunctions.CheckIfFileIsBackupFile(file))
+                    {
+                        InputOutputUtilities.DeleteFile(file);
+                    }
+                }
+            }
+            catch
+            {
+            }
+        }
+
+        /// <summary>
+        /// Type catalogs belong to model families; annotation families (tags) have none.
+        /// </summary>
+        public static bool CheckIfCategoryIsValidForTypeCatalogExport(ElementId categoryId)
+        {
+            return categoryId != null && categoryId != ElementId.InvalidElementId
+                && !((BuiltInCategory)categoryId.IntegerValue).ToString().EndsWith("Tags");
+        }
+
+        /// <summary>
+        /// The family document with the types of its type catalog: the family is loaded into a new
+        /// project (which reads the catalog) and opened from there.
+        /// </summary>
+        public Document GetFamilyDocumentForFamilyWithTXT(string path)
+        {
+            Document project = UIApp.Application.NewProjectDocument(UnitSystem.Metric);
+            Family family;
+            using (Transaction transaction = new Transaction(project, "Load family"))
+            {
+                transaction.Start();
+                project.LoadFamily(path, out family);
+                transaction.Commit();
+            }
+            return project.EditFamily(family);
+        }
+
+        private Document OpenFamilyDocument(string path)
+        {
+            // A type catalog beside the family gives the types (ReadParameters' second branch).
+            return InputOutputUtilities.FileExists(Path.ChangeExtension(path, ".txt"))
+                ? GetFamilyDocumentForFamilyWithTXT(path)
+                : UIApp.Application.OpenDocumentFile(path);
+        }
+
+        /// <summary>
+        /// The path from RootFolder to the folder, e.g. "Families\Doors".
+        /// </summary>
+        private string GetParentFolderName(string directory)
+        {
+            if (!string.IsNullOrEmpty(RootFolder) && directory.StartsWith(RootFolder, StringComparison.OrdinalIgnoreCase))
+            {
+                return directory.Substring(RootFolder.Length).TrimStart('\\', '/').Replace('/', '\\');
+            }
+            return Path.GetFileName(directory);
+        }
+
+        /// <summary>
+        /// The family's Host parameter (Wall, Floor, Face…), else None.
+        /// </summary>
+        private static string GetHostTypeName(Document doc)
+        {
+            string host = doc.OwnerFamily.LookupParameter("Host")?.AsValueString();
+            return string.IsNullOrEmpty(host) ? "None" : host;
+        }
+
+        /// <summary>
+        /// Unnamed types are skipped when there are several; a single unnamed type takes the family
+        /// name.
+        /// </summary>
+        private static List<oType> ReadTypes(Document doc, string familyName)
+        {
+            FamilyManager manager = doc.FamilyManager;
+            List<FamilyType> types = manager.Types.Cast<FamilyType>().ToList();
+            List<oType> result = new List<oType>();
+            foreach (FamilyType type in types)
+            {
+                if (types.Count > 1 && string.IsNullOrWhiteSpace(type.Name))
+                {
+                    continue;
+                }
+                oType oType = new oType
+                {
+                    Name = string.IsNullOrWhiteSpace(type.Name) ? familyName : type.Name,
+                    Parameters = new List<ParameterData>()
+                };
+                foreach (FamilyParameter parameter in manager.Parameters)
+                {
+                    if (!string.IsNullOrEmpty(parameter.Definition.Name))
+                    {
+                        oType.Parameters.Add(ToParameterData(parameter, GetValue(doc, type, parameter)));
+                    }
+                }
+                result.Add(oType);
+            }
+            return result;
+        }
+
+        private static ParameterData ToParameterData(FamilyParameter parameter, string value)
+        {
+            bool isShared = parameter.IsShared;
+            return new ParameterData(parameter.Definition.Name, value, parameter.IsInstance, parameter.StorageType == StorageType.Double)
+            {
+                Formula = parameter.Formula,
+                IsDeterminedByFormula = parameter.IsDeterminedByFormula,
+                ParameterGUID = isShared ? parameter.GUID.ToString() : string.Empty,
+                isShared = isShared,
+                isReadOnly = parameter.IsReadOnly,
+                BuiltInParam = parameter.Definition.BuiltInParameter,
+                BuiltInStorageType = parameter.StorageType,
+                BuiltInParameterType = parameter.Definition.ParameterType,
+                UnitTypeByDisplayUnitType = parameter.Definition.UnitType,
+                Source = parameter.IsInstance
+                    ? (isShared ? ParameterSource.InstanceShared : ParameterSource.Instance)
+                    : (isShared ? ParameterSource.TypeShared : ParameterSource.Type),
+            };
+        }
+
+        /// <summary>
+        /// The value as the host shows it; an element id as the element's name.
+        /// </summary>
+        private static string GetValue(Document doc, FamilyType type, FamilyParameter parameter)
+        {
+            switch (parameter.StorageType)
+            {
+                case StorageType.Double:
+                    return type.AsValueString(parameter);
+                case StorageType.Integer:
+                    return type.AsInteger(parameter)?.ToString();
+                case StorageType.ElementId:
+                    ElementId id = type.AsElementId(parameter);
+                    return id == null || id == ElementId.InvalidElementId ? string.Empty : doc.GetElement(id)?.Name;
+                default:
+                    return type.AsString(parameter);
+            }
+        }
+
+        /// <summary>
+        /// The parameters of the family itself (not of its types).
+        /// </summary>
+        private static List<ParameterData> ReadFamilyElementParameters(Document doc)
+        {
+            return doc.OwnerFamily.Parameters.Cast<Parameter>()
+                .Select(p => new ParameterData(p.Definition.Name, p.AsValueString(), false, p.StorageType == StorageType.Double)
+                {
+                    BuiltInParam = p.Definition.BuiltInParameter,
+                    BuiltInStorageType = p.StorageType,
+                    isReadOnly = p.IsReadOnly,
+                    IsFamilyParameter = true,
+                    Source = ParameterSource.Family,
+                })
+                .ToList();
+        }
+
+        /// <summary>
+        /// The PNG of the family's view, and the DWFX of it when create3DDwf.
+        /// </summary>
+        private void CreatePreviews(Document doc, oFamily family, bool create3DDwf)
+        {
+            string folder = string.IsNullOrEmpty(PngDwfxLocation) ? Path.GetDirectoryName(family.Path) : PngDwfxLocation;
+            Directory.CreateDirectory(folder);
+            string fileName = Path.GetFileName(family.Path);
+            family.PNGPath = Path.Combine(folder, fileName + ".png");
+            doc.ExportImage(new ImageExportOptions
+            {
+                ExportRange = ExportRange.CurrentView,
+                FilePath = family.PNGPath,
+                HLRandWFViewsFileType = ImageFileType.PNG,
+                PixelSize = 128,
+                ZoomType = ZoomFitType.FitToPage,
+            });
+            if (create3DDwf)
+            {
+                ViewSet views = new ViewSet();
+                views.Insert(doc.ActiveView);
+                string dwfxName = Path.GetFileNameWithoutExtension(family.Path) + ".dwfx";
+                if (doc.Export(folder, dwfxName, views, new DWFXExportOptions()))
+                {
+                    family.DWFXPath = Path.Combine(folder, dwfxName);
+                    family.DWFXFiles = new List<string> { family.DWFXPath };
+                }
+            }
+        }
+    }
+}
