@@ -67,6 +67,14 @@ namespace BraveNo.ElementUtils
         }
 
         /// <summary>
+        /// The number of the first of the per-language names the element has; 0 without.
+        /// </summary>
+        public static double GetMultiLanguageParameterValueAsDoubleNotNullable(this Element element, string names)
+        {
+            return GetParameterValueAsDoubleNotNullable(GetMultiLanguageParameter(element, names));
+        }
+
+        /// <summary>
         /// The value in internal units; 0 for a null parameter or one that is not numeric.
         /// </summary>
         public static double GetParameterValueAsDoubleNotNullable(this Parameter parameter)
