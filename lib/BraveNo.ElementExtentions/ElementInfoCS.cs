@@ -56,6 +56,73 @@ namespace BraveNo.ElementExtentions
         public string Level => LevelUtils.GetLevelName(Element, true);
 
         /// <summary>
+        /// The link instance placing a linked element in the project (null for the project's own).
+        /// </summary>
+        public RevitLinkInstance LinkInstance { get; set; }
+
+        /// <summary>
+        /// The add-in's own object behind the row (a cutting or host element …).
+        /// </summary>
+        public object AdditionalElement { get; set; }
+
+        /// <summary>
+        /// The row may not be changed (a linked element …).
+        /// </summary>
+        public bool ReadOnly { get; set; }
+
+        public ConnectorProfileType connectorProfileType { get; set; }
+
+        private ElementType ElementType => Element as ElementType ?? (Element == null ? null : Element.Document.GetElement(Element.GetTypeId()) as ElementType);
+
+        // Names and identity values read from the element unless set.
+        private string _family, _type, _mark, _typeMark, _phase, _systemName, _systemType, _spaceNumber, _zoneName;
+
+        public string Family { get => _family ?? ElementType?.FamilyName ?? ""; set => _family = value; }
+        public string Type { get => _type ?? ElementType?.Name ?? Element?.Name ?? ""; set => _type = value; }
+        public string Mark { get => _mark ?? Element?.LookupParameter("Mark")?.AsString() ?? ""; set => _mark = value; }
+        public string TypeMark { get => _typeMark ?? ElementType?.LookupParameter("Type Mark")?.AsString() ?? ""; set => _typeMark = value; }
+        public string Phase { get => _phase ?? ""; set => _phase = value; }
+        public string SystemName { get => _systemName ?? ""; set => _systemName = value; }
+        public string SystemType { get => _systemType ?? ""; set => _systemType = value; }
+        public string SpaceNumber { get => _spaceNumber ?? ""; set => _spaceNumber = value; }
+        public string ZoneName { get => _zoneName ?? ""; set => _zoneName = value; }
+
+        public string FamilyTypeName => Family + " : " + Type;
+
+        public string Family_And_Type => FamilyTypeName;
+
+        public string FullId => (Document?.Title ?? "") + ":" + Id;
+
+        /// <summary>
+        /// Takes the element (of the link instance's document when linkInstance is set); with
+        /// readParameters all its parameters with their values.
+        /// </summary>
+        public void Init(Element element, RevitLinkInstance linkInstance, bool readParameters)
+        {
+            Element = element;
+            LinkInstance = linkInstance;
+            if (readParameters)
+            {
+                ParameterInfoList = element.GetOrderedParameters().Select(p => new ParameterInfo(p, true)).ToList();
+            }
+        }
+
+        /// <summary>
+        /// The row's parameter of that name (StorageType.None: of any storage type), read from the
+        /// element and kept when not yet among the row's parameters.
+        /// </summary>
+        public ParameterInfo GetParameterFromList(string name, StorageType storageType)
+        {
+            var info = ParameterInfoList.FirstOrDefault(p => p.Name == name);
+            if (info == null && Element?.LookupParameter(name) is Parameter parameter)
+            {
+                info = new ParameterInfo(parameter, true);
+                ParameterInfoList.Add(info);
+            }
+            return info != null && (storageType == StorageType.None || info.StorageType == storageType) ? info : null;
+        }
+
+        /// <summary>
         /// The host of a hosted element: Element and HostElement are both the host; null for an
         /// element without one.
         /// </summary>

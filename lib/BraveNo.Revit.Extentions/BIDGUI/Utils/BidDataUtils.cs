@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+
+using Autodesk.Revit.DB;
+
+using BraveNo.ElementExtentions;
+
+namespace BraveNo.Revit.Extentions.BIDGUI.Utils
+{
+    /// <summary>
+    /// Reads the element infos behind grid rows and writes edited values back to the tables.
+    /// </summary>
+    public static class BidDataUtils
+    {
+        /// <summary>
+        /// The row's element info (from columnName, by default the hidden element column); with
+        /// reRead the element's names and parameters are read again.
+        /// </summary>
+        public static ElementInfoCS GetElementInfoFromDataGridRow(this DataRow row, string columnName = null, bool reRead = false)
+        {
+            columnName = columnName ?? GlobalConstants.ColumnName_ElementInfo;
+            if (row == null || row.RowState == DataRowState.Deleted || row.RowState == DataRowState.Detached && row.Table == null
+                || !row.Table.Columns.Contains(columnName))
+                return null;
+            var ei = row[columnName] as ElementInfoCS;
+            if (ei != null && reRead && ei.Element != null && ei.Element.IsValidObject)
+                ei.Init(ei.Element, ei.LinkInstance, true);
+            return ei;
+        }
+
+        public static ElementInfoCS GetElementInfoFromDataGridRow(this DataGridViewRow row, string columnName = null, bool reRead = false)
+        {
+            return GetElementInfoFromDataGridRow((row?.DataBoundItem as DataRowView)?.Row, columnName, reRead);
+        }
+
+        public static List<ElementInfoCS> GetGridViewRowsElementInfos(List<DataGridViewRow> rows)
+        {
+            return (rows ?? new List<DataGridViewRow>()).Select(r => GetElementInfoFromDataGridRow(r)).Where(ei => ei != null).ToList();
+        }
+
+        /// <summary>
+        /// The distinct rows of the selected cells, in grid order.
+        /// </summary>
+        public static List<DataGridViewRow> GetSelectedRows(DataGridView dgv)
+        {
+            return dgv.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningRow).Distinct().OrderBy(r => r.Index).ToList();
+        }
+
+        /// <summary>
+        /// Element infos of the selected rows with their parameters read again.
+        /// </summary>
+        public static List<ElementInfoCS> GetSelectedElementsAndReadParameters(DataGridView dgv)
+        {
+            return GetSelectedRows(dgv).Select(r => GetElementInfoFromDataGridRow(r, null, true)).Where(ei => ei != null).Distinct().ToList();
+        }
+
+        public static List<Element> GetSelectedElements(DataGridView dgv)
+        {
+            return GetGridViewRowsElementInfos(GetSelectedRows(dgv)).Select(ei => ei.Element).Where(e => e != null).Distinct().ToList();
+        }
+
+        /// <summary>
+        /// Writes the value into the row shown in the grid and into the main table's row it was
+        /// copied from (newOldRows maps shown rows to main rows).
+        /// </summary>
+        public static void UpdateValueInDataTableAndTreeRowsCollection(DataTable dt, DataGridViewRow dgvRow, string columnName, object value,
+            ref Dictionary<DataRow, DataRow> newOldRows)
+        {
+            DataRow shown = (dgvRow?.DataBoundItem as DataRowView)?.Row;
+            if (shown == null) return;
+            if (shown.Table.Columns.Contains(columnName))
+                shown[columnName] = value ?? System.DBNull.Value;
+            if (newOldRows != null && newOldRows.TryGetValue(shown, out DataRow main) && dt != null && main.Table == dt && dt.Columns.Contains(columnName))
+                main[columnName] = value ?? System.DBNull.Value;
+        }
+    }
+}
