@@ -1,9 +1,12 @@
+using System.Collections.Generic;
+using System.Linq;
+
 using Autodesk.Revit.DB;
 
 namespace BraveNo.ElementUtils
 {
     /// <summary>
-    /// Names of categories.
+    /// Names of categories and the categories of elements.
     /// </summary>
     public static class CategoryUtils
     {
@@ -25,6 +28,15 @@ namespace BraveNo.ElementUtils
             {
                 return defaultName;
             }
+        }
+
+        /// <summary>
+        /// The distinct categories of the elements, in order of first use.
+        /// </summary>
+        public static List<Category> ExtractAvailableCategoriesFromElements(IEnumerable<Element> elements)
+        {
+            return elements.Where(x => x?.Category != null).Select(x => x.Category)
+                .GroupBy(x => x.Id.IntegerValue).Select(x => x.First()).ToList();
         }
     }
 }

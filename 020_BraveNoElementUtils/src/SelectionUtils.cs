@@ -28,18 +28,6 @@ namespace BraveNo.ElementUtils
         }
     }
 
-    public static class CategoryUtils
-    {
-        /// <summary>
-        /// The distinct categories of the elements, in order of first use.
-        /// </summary>
-        public static List<Category> ExtractAvailableCategoriesFromElements(IEnumerable<Element> elements)
-        {
-            return elements.Where(x => x?.Category != null).Select(x => x.Category)
-                .GroupBy(x => x.Id.IntegerValue).Select(x => x.First()).ToList();
-        }
-    }
-
     public static class ElementFilterUtils
     {
         /// <summary>
