@@ -1,0 +1,56 @@
+using Autodesk.Revit.DB;
+
+namespace BraveNo.ElementUtils
+{
+    public static class WallUtilities
+    {
+        /// <summary>
+        /// The wall's location curve moved onto its exterior face (half the width along the
+        /// exterior side).
+        /// </summary>
+        public static Curve GetWallExteriorLocationCurve(Wall wall) => Offset(wall, 0.5);
+
+        /// <summary>
+        /// The wall's location curve moved onto its interior face.
+        /// </summary>
+        public static Curve GetWallInteriorLocationCurve(Wall wall) => Offset(wall, -0.5);
+
+        /// <summary>
+        /// The wall's location curve moved to the wall's base (its base offset below or above the
+        /// curve's level).
+        /// </summary>
+        public static Curve GetLocationCurveByBaseOffset(Wall wall)
+        {
+            var curve = (wall?.Location as LocationCurve)?.Curve;
+            if (curve == null)
+            {
+                return null;
+            }
+            var offset = wall.get_Parameter(BuiltInParameter.WALL_BASE_OFFSET)?.AsDouble() ?? 0;
+            return curve.CreateTransformed(Transform.CreateTranslation(XYZ.BasisZ * offset));
+        }
+
+        private static Curve Offset(Wall wall, double widths)
+        {
+            var curve = (wall?.Location as LocationCurve)?.Curve;
+            if (curve == null)
+            {
+                return null;
+            }
+            if (curve is Arc arc)
+            {
+                // An arc wall's sides are concentric arcs: the exterior side is outward when the
+                // wall faces away from the centre.
+                var mid = arc.Evaluate(0.5, true);
+                var outward = (mid - arc.Center).Normalize();
+                var sign = outward.DotProduct(wall.Orientation) >= 0 ? 1 : -1;
+                var radius = arc.Radius + sign * widths * wall.Width;
+                return Arc.Create(
+                    arc.Center + (arc.GetEndPoint(0) - arc.Center).Normalize() * radius,
+                    arc.Center + (arc.GetEndPoint(1) - arc.Center).Normalize() * radius,
+                    arc.Center + outward * radius);
+            }
+            return curve.CreateTransformed(Transform.CreateTranslation(wall.Orientation * (widths * wall.Width)));
+        }
+    }
+}
