@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using BraveNo.Revit.Extentions.Licencing;
 using Jalvavel.Agent;
 using Jalvavel.Agent.Execution;
-using Jalvavel.Agent.Internal;
 using Xunit;
 
 namespace Tests.Licensing
@@ -18,14 +17,24 @@ namespace Tests.Licensing
     {
         private const string Refusal = "is not available in this build";
 
-        [Fact]
-        public void Core_parts_are_found_and_refused_while_they_are_created()
+        /// <summary>
+        /// The refusal is named in the error: the core part was found and its protected setup or
+        /// call refused. (Which call refuses first depends on whether the permutation was already
+        /// configured in this process.) A core that is not found fails without it.
+        /// </summary>
+        private static void AssertRefused(Action call)
         {
-            // The composition error names the refused setup of the part it found; a core that is not
-            // found gives the same exception type without it.
-            Assert.Contains(Refusal, Assert.Throws<CoreServicesNotFoundException>(() => SpAgent.Product.Licenses.Valid().ToList()).ToString());
-            Assert.Contains(Refusal, Assert.Throws<CoreServicesNotFoundException>(() => SpAgent.Product.Activation.IsWellFormedKey("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE")).ToString());
-            Assert.Contains(Refusal, Assert.Throws<CoreServicesNotFoundException>(() => SpAgent.Product.Stores.Delete("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE")).ToString());
+            Exception e = Record.Exception(call);
+            Assert.NotNull(e);
+            Assert.Contains(Refusal, e.ToString());
+        }
+
+        [Fact]
+        public void Core_parts_are_found_and_refuse()
+        {
+            AssertRefused(() => SpAgent.Product.Licenses.Valid().ToList());
+            AssertRefused(() => SpAgent.Product.Activation.IsWellFormedKey("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE"));
+            AssertRefused(() => SpAgent.Product.Stores.Delete("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE"));
         }
 
         [Fact]
