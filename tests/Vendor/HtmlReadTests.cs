@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests.Vendor
 {
+    [Collection("WinForms")]
     public class HtmlReadTests
     {
         [Fact]

@@ -5,6 +5,7 @@ using Xunit;
 namespace Tests.Vendor
 {
     // The tables read here are this assembly's Tests.MuiResource(.de).resx beside this file.
+    [Collection("WinForms")]
     public class LocalizationTests
     {
         [Fact]
