@@ -12,7 +12,7 @@ namespace BraveNo.ElementExtentions
     /// id, group, storage type and (as text) value. Serialisable.
     /// </summary>
     [Serializable]
-    public class ParameterInfo
+    public class ParameterInfo : ParameterInfoBase
     {
         public ParameterInfo()
         {
@@ -47,13 +47,9 @@ namespace BraveNo.ElementExtentions
             }
         }
 
-        public string Name { get; set; }
-
         public StorageType StorageType { get; set; }
 
         public int ParameterId { get; set; } = -1;
-
-        public BuiltInParameter BuiltinParam { get; set; } = BuiltInParameter.INVALID;
 
         public BuiltInParameterGroup ParameterGroup { get; set; } = BuiltInParameterGroup.INVALID;
 

@@ -12,9 +12,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Remoting.Contexts;
 using System.Windows.Input;
 using System.Xml.Serialization;
-using BraveNo.Revit.ElementExtentions.Parameters;
 using System.Windows.Forms;
-using BraveNo.Revit.ElementExtentions;
 using BraveNo.ElementExtentions;
 using BraveNo.Utilities;
 
