@@ -13,8 +13,6 @@ using BelvaTro.Revit.SmartBrowser.CommonFunctions;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BraveNo.Utilities;
-using BelvaTro.Utilities.AdvancedDataGridView;
-using BelvaTro.Utilities.StringFormat;
 #endregion
 
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager

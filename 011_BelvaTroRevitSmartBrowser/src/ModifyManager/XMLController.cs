@@ -8,7 +8,6 @@ using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BraveNo.Utilities;
 using BraveNo.Utilities.AppDomainUtils;
-using BelvaTro.Utilities.Functions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
