@@ -49,11 +49,12 @@ namespace Tests.Licensing
         {
             bool ran = false;
             string told = null;
-            // The message box is modal: a timer of its message loop reads and closes it.
+            // The message box is modal: a timer of its message loop reads and closes it (only forms of
+            // this thread, so other tests' forms are left alone).
             var timer = new Timer { Interval = 200 };
             timer.Tick += (s, e) =>
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => !f.InvokeRequired).ToList())
                 {
                     told = form.Text;
                     form.Close();
