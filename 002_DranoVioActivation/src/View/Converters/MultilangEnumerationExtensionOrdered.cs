@@ -1,5 +1,6 @@
 using Ac21.MsiAppInstaller;
 using Ac21.T4RDock.Mui;
+using BraveNo.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
 using System;
 using System.ComponentModel;
 using System.Linq;
@@ -80,13 +81,6 @@ namespace DranoVio.Activation.View.Converters
                         Description = GetMultilanguageString(enumValue),
                         Value = enumValue,
                     }).OrderBy(x => x.Description).ToArray();
-        }
-
-        public class EnumerationMember
-        {
-            public string Description { get; set; }
-
-            public object Value { get; set; }
         }
     }
 }

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Data;
 using System.Windows.Markup;
-using BraveNo.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm.MultilangEnumerationExtensionOrdered;
+using BraveNo.Revit.Extentions.Common.Controls.Modify2MenuCommands.OrientationForm;
 
 namespace BraveNo.Revit.CutOpeningPro.Services.Converters
 {
