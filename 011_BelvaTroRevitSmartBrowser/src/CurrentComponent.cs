@@ -35,7 +35,7 @@ namespace BelvaTro.Revit.SmartBrowser
                 throw new System.Exception("Installed Software '" + CurrentComponentId.Id + "' not found in product '" + CurrentPackage.InstalledPackage.Id + "')");
 
 
-            ProgramDataFolder = BelvaTro.Revit.Extentions.Utilities.LibraryUtilities.GetDataFolderPath(CurrentComponent.InstalledComponent.ProgramLocation);
+            ProgramDataFolder = BraveNo.Revit.Extentions.Utilities.LibraryUtilities.GetDataFolderPath(CurrentComponent.InstalledComponent.ProgramLocation);
         }
 
         /// <summary>

@@ -454,7 +454,7 @@ namespace BelvaTro.Revit.SmartBrowser
 		/// Reading CurrentComponent.InstalledComponent runs CurrentComponent's static constructor,
 		/// which can throw, and that failure also breaks setup of every static field here.
 		/// </summary>
-		public static string s = System.IO.Path.Combine(Revit.Extentions.Utilities.LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent), libraryName);
+		public static string s = System.IO.Path.Combine(BraveNo.Revit.Extentions.Utilities.LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent), libraryName);
 
 		/// <summary>
 		/// This must stay below s, which it reads, and the file name matches File_templatefile.

@@ -7,6 +7,7 @@ using Ac.Mui;
 using BraveNo.Revit.Extentions.BIDGUI.CommandManager;
 using BraveNo.Revit.Extentions.BIDGUI.UserControls;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
+using BraveNo.Utilities;
 
 namespace BraveNo.Revit.Extentions.BIDGUI.CommandsController
 {
@@ -172,7 +173,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.CommandsController
         public void UpdateCommandsState()
         {
             if (BidData == null) return;
-            var rows = BidDataUtils.GetSelectedRows(BidData.dataGridView);
+            var rows = BidData.dataGridView.GetSelectedRows();
             var columns = BidData.dataGridView.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningColumn).Distinct().ToList();
             bool anySelected = rows.Count > 0;
             foreach (var name in new[] { GlobalConstants.menuItemSelectColumn, GlobalConstants.menuItemFilterBySelectedData,

@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 using BraveNo.ElementExtentions;
 using BraveNo.Revit.Extentions.BIDGUI.UserControls;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
+using BraveNo.Utilities;
 
 namespace BraveNo.Revit.Extentions.BIDGUI.ElementViewController
 {
@@ -41,7 +42,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.ElementViewController
             var uiDoc = _documentHolder?.ActiveUiDocument;
             if (uiDoc == null) return;
             var rows = allRows ? _bidData.dataGridView.Rows.Cast<System.Windows.Forms.DataGridViewRow>().ToList()
-                               : BidDataUtils.GetSelectedRows(_bidData.dataGridView);
+                               : _bidData.dataGridView.GetSelectedRows();
             var ids = rows.Select(r => BidDataUtils.GetElementInfoFromDataGridRow(r, _elementInfoColumn))
                 .Where(ei => ei?.Element != null && !_documentHolder.IsElementLinked(ei.Element))
                 .Select(ei => ei.Element.Id).Distinct().ToList();

@@ -15,6 +15,7 @@ using BraveNo.Revit.Extentions.BIDGUI.CommandsController;
 using BraveNo.Revit.Extentions.BIDGUI.ElementViewController;
 using BraveNo.Revit.Extentions.BIDGUI.Interfaces;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
+using BraveNo.Utilities;
 using BraveNo.Revit.Extentions.Common.Controls;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Revit.UnitUtilities;
@@ -123,7 +124,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
 
         public Control GetControlByName(string name)
         {
-            return Controls.Find(name, true).FirstOrDefault();
+            return GuiControlUtils.GetControlByName(this, name);
         }
 
         #endregion
@@ -155,12 +156,11 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
             treeView.BeginUpdate();
             TreeNode root = treeView.Nodes.Add(!string.IsNullOrEmpty(TreeViewRootName) ? TreeViewRootName
                 : DocumentHolder?.ProjectInformationName ?? Localization.GetString("globalCaptionDocument"));
-            IEnumerable<DataRow> rows = BidDataHolder.DT.Rows.Cast<DataRow>().Where(r => r.RowState != DataRowState.Deleted);
+            // Sorted by the grouping fields while the tree is built, so nodes come in value order.
             if (FilterAndSortControl.SortTreeView)
-            {
-                foreach (string field in GroupFields.Where(f => BidDataHolder.DT.Columns.Contains(f)).Reverse())
-                    rows = rows.OrderBy(r => r[field]?.ToString()).ToList();
-            }
+                BidDataHolder.DT.DefaultView.Sort = DataSetUtilities.GetSortString4DataView(GroupFields.Where(f => BidDataHolder.DT.Columns.Contains(f)).ToList());
+            List<DataRow> rows = BidDataHolder.DT.DefaultView.Cast<DataRowView>().Select(v => v.Row).ToList();
+            BidDataHolder.DT.DefaultView.Sort = "";
             foreach (DataRow row in rows)
             {
                 TreeNode parent = root;
@@ -369,7 +369,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
             if (dataGridView.SelectedCells.Count == 0) return;
             DataGridViewCell cell = dataGridView.SelectedCells[0];
             string columnName = cell.OwningColumn.Name;
-            var rows = BidDataUtils.GetSelectedRows(dataGridView);
+            var rows = dataGridView.GetSelectedRows();
             var parameter = BidDataUtils.GetElementInfoFromDataGridRow(cell.OwningRow)?.GetParameterFromList(columnName, StorageType.None);
             using (var form = new FormGetValue("ChangeValue", cell, parameter?.StorageType ?? StorageType.String,
                        DocumentHolder?.CurrentProjectDocument?.GetUnits(), parameter?.StorageType == StorageType.Double ? UnitType.UT_Length : UnitType.UT_Undefined))

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using Autodesk.Revit.DB;
 
 using BraveNo.ElementExtentions;
+using BraveNo.Utilities;
 
 namespace BraveNo.Revit.Extentions.BIDGUI.Utils
 {
@@ -41,24 +42,16 @@ namespace BraveNo.Revit.Extentions.BIDGUI.Utils
         }
 
         /// <summary>
-        /// The distinct rows of the selected cells, in grid order.
-        /// </summary>
-        public static List<DataGridViewRow> GetSelectedRows(DataGridView dgv)
-        {
-            return dgv.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningRow).Distinct().OrderBy(r => r.Index).ToList();
-        }
-
-        /// <summary>
         /// Element infos of the selected rows with their parameters read again.
         /// </summary>
         public static List<ElementInfoCS> GetSelectedElementsAndReadParameters(DataGridView dgv)
         {
-            return GetSelectedRows(dgv).Select(r => GetElementInfoFromDataGridRow(r, null, true)).Where(ei => ei != null).Distinct().ToList();
+            return dgv.GetSelectedRows().Select(r => GetElementInfoFromDataGridRow(r, null, true)).Where(ei => ei != null).Distinct().ToList();
         }
 
         public static List<Element> GetSelectedElements(DataGridView dgv)
         {
-            return GetGridViewRowsElementInfos(GetSelectedRows(dgv)).Select(ei => ei.Element).Where(e => e != null).Distinct().ToList();
+            return GetGridViewRowsElementInfos(dgv.GetSelectedRows()).Select(ei => ei.Element).Where(e => e != null).Distinct().ToList();
         }
 
         /// <summary>
