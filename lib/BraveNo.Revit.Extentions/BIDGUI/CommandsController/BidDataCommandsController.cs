@@ -86,17 +86,20 @@ namespace BraveNo.Revit.Extentions.BIDGUI.CommandsController
         }
 
         /// <summary>
-        /// A menu item of the given name with the Mui text of textKey (and its tooltip key).
+        /// A menu item of the given name with the Mui text of textKey (and its tooltip key), read
+        /// from the strings of the add-in that declares the controller, else from this library's.
         /// </summary>
         public ToolStripMenuItem CreateToolStripMenuItem(string name, string textKey, string toolTipKey = "", string imageKey = "")
         {
             return new ToolStripMenuItem
             {
                 Name = name,
-                Text = Localization.GetString(textKey),
-                ToolTipText = string.IsNullOrEmpty(toolTipKey) ? null : Localization.GetString(toolTipKey)
+                Text = Text(textKey),
+                ToolTipText = string.IsNullOrEmpty(toolTipKey) ? null : Text(toolTipKey)
             };
         }
+
+        private string Text(string key) => Localization.GetString(GetType().Assembly, key, Localization.GetString(key));
 
         public virtual void AssignMenuStripItemInstancesToCommandUiInstances()
         {
