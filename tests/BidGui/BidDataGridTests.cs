@@ -109,6 +109,17 @@ namespace Tests.BidGui
             Click(bidData, GlobalConstants.menuItemRemoveFilter);
             Assert.Equal(3, bidData.dataGridView.Rows.Count);
 
+            // The node and filter shown survive a rebuild of the tree, as after openings are inserted.
+            bidData.dataGridView.CurrentCell = bidData.dataGridView.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Level"].Value == "L1").Cells["Level"];
+            Click(bidData, GlobalConstants.menuItemFilterBySelectedData);
+            bidData.FilterAndSortControl.CollectUiData();
+            bidData.UpdateTree();
+            Assert.Equal(5, bidData.dataGridView.Rows.Count);
+            bidData.FilterAndSortControl.SetUiData();
+            Assert.Equal("Walls", bidData.treeView.SelectedNode.Text);
+            Assert.Equal(new[] { "W1", "W2" }, Shown(bidData, "Mark").OrderBy(m => m));
+            Click(bidData, GlobalConstants.menuItemRemoveFilter);
+
             bidData.dataGridView.CurrentCell = bidData.dataGridView.Rows[0].Cells["Mark"];
             Click(bidData, GlobalConstants.menuItemSort);
             Assert.Equal(new[] { "W1", "W2", "W3" }, Shown(bidData, "Mark"));

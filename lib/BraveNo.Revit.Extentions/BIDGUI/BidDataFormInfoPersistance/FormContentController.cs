@@ -78,13 +78,78 @@ namespace BraveNo.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
     }
 
     /// <summary>
-    /// Sorting and filtering state of a grid.
+    /// Sorting and filtering state of a grid, kept while its tree is rebuilt: the selected node,
+    /// the filter and sort of the shown rows and the elements the grid is limited to.
     /// </summary>
     public class FilterAndSortControl
     {
+        private readonly UserControls.UcBidData _bidData;
+        private List<string> _nodePath;
+        private string _rowFilter;
+        private string _sort;
+        private List<ElementInfoCS> _seenElements;
+
+        public FilterAndSortControl(UserControls.UcBidData bidData)
+        {
+            _bidData = bidData;
+        }
+
         /// <summary>
         /// Sorts the table by the grouping fields while the tree is built, so nodes come in value order.
         /// </summary>
         public bool SortTreeView { get; set; } = true;
+
+        /// <summary>
+        /// Keeps the selected node (as its path of texts) and the shown rows' filter and sort.
+        /// </summary>
+        public void CollectUiData()
+        {
+            _nodePath = new List<string>();
+            for (var node = _bidData.treeView.SelectedNode; node != null; node = node.Parent)
+                _nodePath.Insert(0, node.Text);
+            _rowFilter = _bidData.ViewTable?.DefaultView.RowFilter;
+            _sort = _bidData.ViewTable?.DefaultView.Sort;
+        }
+
+        /// <summary>
+        /// Selects the kept node again (the nearest one still there) and applies the kept filter and sort.
+        /// </summary>
+        public void SetUiData()
+        {
+            if (_nodePath == null || _nodePath.Count == 0) return;
+            System.Windows.Forms.TreeNode found = null;
+            var nodes = _bidData.treeView.Nodes;
+            foreach (string text in _nodePath)
+            {
+                var next = nodes.Cast<System.Windows.Forms.TreeNode>().FirstOrDefault(n => n.Text == text);
+                if (next == null) break;
+                found = next;
+                nodes = next.Nodes;
+            }
+            if (found == null) return;
+            _bidData.treeView.SelectedNode = found;
+            _bidData.ShowNodeRows(found);
+            if (_bidData.ViewTable == null) return;
+            try
+            {
+                _bidData.ViewTable.DefaultView.RowFilter = _rowFilter ?? "";
+                _bidData.ViewTable.DefaultView.Sort = _sort ?? "";
+            }
+            catch (System.Exception)
+            {
+                // A column of the filter or sort is gone: the rows stay unfiltered.
+            }
+        }
+
+        public void TemporaryStoreVisibleElements()
+        {
+            _seenElements = _bidData.ViewOnlyElements?.ToList();
+        }
+
+        public void TemporaryRestoreSeenElements()
+        {
+            if (_seenElements != null)
+                _bidData.ViewOnlyElements = _seenElements;
+        }
     }
 }

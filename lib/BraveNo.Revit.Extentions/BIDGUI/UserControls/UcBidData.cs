@@ -45,6 +45,14 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
         public event EventHandler CancelClick;
 
         /// <summary>
+        /// Raised by subclasses around deleting rows and after the grouping was configured.
+        /// </summary>
+        public EventHandler BeforeDelete;
+        public EventHandler AfterDelete;
+        public EventHandler AfterDeletedAllOfSelected;
+        public EventHandler AfterConfigure;
+
+        /// <summary>
         /// Rows of the table shown in the grid mapped to the rows of BidDataHolder.DT they copy.
         /// </summary>
         protected Dictionary<DataRow, DataRow> _newOldRows = new Dictionary<DataRow, DataRow>();
@@ -54,6 +62,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
         {
             InitializeComponent();
             BidDataHolder = new BidDataHolder();
+            FilterAndSortControl = new FilterAndSortControl(this);
         }
 
         public BidDataHolder BidDataHolder { get; set; }
@@ -61,7 +70,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
         public BidDataCommandsController CommandsController { get; set; }
         public IBidDataTreeViewController ITreeViewController { get; set; }
         public FormContentController FormContentController { get; set; }
-        public FilterAndSortControl FilterAndSortControl { get; set; } = new FilterAndSortControl();
+        public FilterAndSortControl FilterAndSortControl { get; set; }
         public Dictionary<TreeNode, List<DataRow>> TreeRows { get; set; } = new Dictionary<TreeNode, List<DataRow>>();
         public List<string> GroupFields { get; set; } = new List<string>();
         public string TreeViewRootName { get; set; }
@@ -75,6 +84,12 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
         public bool AllowCellValueChanged { get; set; }
 
         public DataGridView DGV => dataGridView;
+
+        /// <summary>
+        /// Off while the grid itself writes to the model, so its own changes are not read back as
+        /// outside ones.
+        /// </summary>
+        public bool ExecuteUpdater { get; set; } = true;
 
         /// <summary>
         /// The table shown in the grid (a copy of the selected node's rows).
@@ -349,6 +364,37 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
                 if (changed) transaction.Commit(); else transaction.RollBack();
             }
             return changed;
+        }
+
+        #endregion
+
+        #region Model changes
+
+        public void StartTransaction(string name)
+        {
+            DocumentHolder.StartTransaction(name);
+        }
+
+        public void EndTransaction(bool rollBack)
+        {
+            DocumentHolder.CommitTransaction(rollBack);
+        }
+
+        /// <summary>
+        /// Adds the row's element to the set when it belongs to the current project.
+        /// </summary>
+        protected void ExtractElementForDelete(ElementSet elements, DataGridViewRow row)
+        {
+            var ei = BidDataUtils.GetElementInfoFromDataGridRow(row);
+            if (ei?.Element != null && !ei.ReadOnly && (DocumentHolder == null || !DocumentHolder.IsElementLinked(ei.Element)))
+                elements.Insert(ei.Element);
+        }
+
+        protected void DeleteElements(ElementSet elements)
+        {
+            var ids = elements.Cast<Element>().Select(e => e.Id).ToList();
+            if (ids.Count > 0)
+                (DocumentHolder?.CurrentProjectDocument ?? elements.Cast<Element>().First().Document).Delete(ids);
         }
 
         #endregion
