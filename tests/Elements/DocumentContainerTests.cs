@@ -40,6 +40,20 @@ namespace Tests.Elements
         }
 
         [Fact]
+        public void A_link_placed_twice_is_listed_once_unless_every_instance_is_asked_for()
+        {
+            ProjectWithLink(out var project, out var linked);
+            new RevitLinkInstance(project) { LinkDocument = linked, Location = new LocationPoint(new XYZ(50, 0, 0)) };
+            var uiApp = new UIApplication(project.Application) { ActiveUIDocument = new UIDocument(project) };
+
+            Assert.Equal(2, new DocumentContainer(uiApp).AllDocumentsInfo.Count);
+            var all = new DocumentContainer(uiApp, true);
+            Assert.Equal(3, all.AllDocumentsInfo.Count);
+            Assert.Equal(new[] { project, linked }, all.AllDocuments);
+            AssertEqual(new XYZ(51, 0, 0), all.AllDocumentsInfo[2].OfPointInMainDocument(new XYZ(1, 0, 0)));
+        }
+
+        [Fact]
         public void A_transaction_committed_with_roll_back_leaves_the_project_unchanged()
         {
             var container = ProjectWithLink(out var project, out _);

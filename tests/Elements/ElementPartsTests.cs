@@ -86,6 +86,30 @@ namespace Tests.Elements
         }
 
         [Fact]
+        public void A_parameter_is_found_under_any_of_its_language_names()
+        {
+            var doc = new Document();
+            var korean = new FamilyInstance(doc);
+            korean.AddParameter("컷 옵셋", 0.25);
+            var shared = new FamilyInstance(doc);
+            shared.AddParameter(new Definition("Schnittversatz", StorageType.Double) { GUID = Guid.NewGuid() }, 0.5);
+
+            // The names as the openings add-in keeps them, the last one ending in a tab.
+            const string names = "Cut Offset;Schnittversatz;Odsunięcie Wycięcia;Зазор;컷 옵셋\t";
+            Assert.Equal(0.25, ParameterUtils.GetMultiLanguageParameter(korean, names).AsDouble());
+            Assert.Null(ParameterUtils.GetMultiLanguageSharedParameter(korean, names));
+            Assert.Equal(0.5, ParameterUtils.GetMultiLanguageSharedParameter(shared, names).AsDouble());
+            using (var t = new Transaction(doc, "set"))
+            {
+                t.Start();
+                Assert.True(ParameterUtils.SetParameterValue(korean, "컷 옵셋", 1.0));
+                Assert.False(ParameterUtils.SetParameterValue(korean.GetParameter("컷 옵셋"), "text"));
+                t.Commit();
+            }
+            Assert.Equal(1.0, korean.GetMultiLanguageParameterValueAsDoubleNotNullable(names));
+        }
+
+        [Fact]
         public void Elements_are_filtered_by_a_built_in_parameter_value()
         {
             var doc = new Document();
