@@ -585,16 +585,15 @@ namespace BraveNo.Revit.CutOpeningPro
             Culture.SetEnglishDecimalNumberFormat();
             BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.InitAppDomain(
                 Localization.Language,
-                Resources.ApplicationData_ProductC22,
-                Resources.ApplicationData_SubProductC22,
+                Properties.Resources.ApplicationData_ProductC22,
+                Properties.Resources.ApplicationData_SubProductC22,
                 EHelpWeb.GetHelpURL(),
                 CurrentComponent.Component.DisplayName);
             BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.SetComponentName(CurrentComponent.Component.Definition.Name);
             BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.SetComponentLibaryPath(LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent));
             BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.SetValue("BraveNo.Revit.Extentions.UseCurrentSharedFile", "true");
-            // Each Core run adds this handler again and never removes it, so after several
-            // commands the same handler can be called more than once for a single UI thread
-            // exception.
+            // Removed first, so the handler is subscribed once however many commands run.
+            System.Windows.Forms.Application.ThreadException -= OnGuiUnhandedException;
             System.Windows.Forms.Application.ThreadException += OnGuiUnhandedException;
 
             string componentLibraryDir = LibraryUtilities.GetLibraryLocation(uiApp.ActiveUIDocument.Document.DisplayUnitSystem, LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent), false);
@@ -609,7 +608,7 @@ namespace BraveNo.Revit.CutOpeningPro
             if (action != "commandConfiguration"
                 && action != "commandMapTypesToDuctAccesories"
                 && action != "commandInsertUpdateFireDampers"
-                && action != "commandInsertStructuralOpenings")
+                && action != "commandInsertUpdateStructuralOpenings")
             {
                 if (GlobalParametersOpenings.PRO)
                 {

@@ -11,6 +11,8 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.Revit.CutOpeningPro.Commands;
+using BraveNo.Revit.Extentions.AppVerCheckUtils;
+using WebService;
 using Xunit;
 
 namespace Tests.Openings
@@ -44,6 +46,38 @@ namespace Tests.Openings
             {
                 parameters.Clear();
                 parameters.AddRange(kept);
+            }
+        }
+
+        [Fact]
+        public void The_update_check_asks_the_web_service_and_without_an_answer_finds_no_update()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "openings-versions-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "public", "apps"));
+            string kept = VersionCheck.WebServiceAddress;
+            try
+            {
+                using (var service = new WebServiceStandIn(folder, Tests.Dock.CatalogueTests.FreePort()))
+                {
+                    service.Start();
+                    VersionCheck.WebServiceAddress = service.BaseAddress;
+                    string url = "";
+                    File.WriteAllText(Path.Combine(folder, "public", "apps", "CutOpening.json"), "{\"Version\":\"2021.1.3\",\"InstallerUrl\":\"http://localhost/CutOpening.msi\"}");
+                    Assert.True(VersionCheck.IsUpdateRequiredForCurrentBuild("CutOpening", ref url, "P1", 1, 2021, 2));
+                    Assert.Equal("http://localhost/CutOpening.msi", url);
+                    url = "";
+                    Assert.False(VersionCheck.IsUpdateRequiredForCurrentBuild("CutOpening", ref url, "P1", 1, 2021, 3));
+                    Assert.False(VersionCheck.IsUpdateRequiredForCurrentBuild("Another", ref url, "P1", 1, 2021, 0));
+                    Assert.Equal("", url);
+                }
+                // The service has stopped.
+                string none = "";
+                Assert.False(VersionCheck.IsUpdateRequiredForCurrentBuild("CutOpening", ref none, "P1", 1, 2021, 0));
+            }
+            finally
+            {
+                VersionCheck.WebServiceAddress = kept;
+                Directory.Delete(folder, true);
             }
         }
 

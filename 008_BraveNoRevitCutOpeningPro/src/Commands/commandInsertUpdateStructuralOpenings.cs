@@ -1,0 +1,34 @@
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using Autodesk.Revit.Attributes;
+
+namespace BraveNo.Revit.CutOpeningPro.Commands
+{
+    [Transaction(TransactionMode.Manual)]
+    public class commandInsertUpdateStructuralOpenings : IExternalCommand, IExternalCommandAvailability
+    {
+        /// <summary>
+        /// Forwards to Core and returns the message and result that Core sets.
+        /// </summary>
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            Core _core = new Core();
+            _core.uiApp = commandData.Application;
+            _core.message = message;
+            _core.elements = elements;
+
+            _core.action = "commandInsertUpdateStructuralOpenings";
+            _core.actionParam = string.Empty;
+
+            _core.Start();
+
+            message = _core.message;
+            return _core.Result;
+        }
+
+        public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories)
+        {
+            return true;
+        }
+    }
+}
