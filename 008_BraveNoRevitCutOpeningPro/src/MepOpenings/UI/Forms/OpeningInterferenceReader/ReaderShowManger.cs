@@ -54,7 +54,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
             _config = config;
             _initialHtmlPath = initialHtmlPath;
             // With no config the window falls back to Modal, even though the field initializer
-            // says NonModal.
+            // says Modeless.
             FormDialogType = config != null && config.MainSettings.UseModelessDialogs
                 ? FormDialogType.Modeless
                 : FormDialogType.Modal;
