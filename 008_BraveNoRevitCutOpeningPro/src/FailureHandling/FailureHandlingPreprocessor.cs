@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using Autodesk.Revit.Exceptions;
 using BraveNo.ElementUtils;
 using BraveNo.Utilities;
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 using BraveNo.Revit.Extentions;
 
 namespace BraveNo.Revit.CutOpeningPro.FailureHandling
