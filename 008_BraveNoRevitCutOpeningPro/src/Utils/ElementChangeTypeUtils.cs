@@ -219,7 +219,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
         }
 
         /// <summary>
-        /// True for every state except Unknown, None and NotFound, so any new enum member counts as
+        /// True for every state except INVALID, None and NotFound, so any new enum member counts as
         /// a change by default.
         /// </summary>
         public static bool IsChangedChangeType(ElementChangeType changeType)
@@ -228,7 +228,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
             {
                 switch (changeType)
                 {
-                    case ElementChangeType.Unknown:
+                    case ElementChangeType.INVALID:
                     case ElementChangeType.None:
                     case ElementChangeType.NotFound:
                         break;
@@ -253,7 +253,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
             {
                 switch (changeType)
                 {
-                    case ElementChangeType.Unknown:
+                    case ElementChangeType.INVALID:
                     case ElementChangeType.None:
                     case ElementChangeType.NotFound:
                     case ElementChangeType.Add:
