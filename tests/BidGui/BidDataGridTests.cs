@@ -19,6 +19,7 @@ namespace Tests.BidGui
     /// stand-in document, grouped in the tree, shown, filtered and edited through its menus, its
     /// column and grouping choices kept in the settings folder.
     /// </summary>
+    [Collection("WinForms")]
     public class BidDataGridTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "bidgui-" + Guid.NewGuid().ToString("N"));
