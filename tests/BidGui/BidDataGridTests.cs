@@ -8,7 +8,7 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using BraveNo.ElementExtentions;
 using BraveNo.Revit.Extentions.BIDGUI;
-using BraveNo.Revit.Extentions.BIDGUI.CommandsController;
+using BraveNo.Revit.CutOpeningPro.Forms.MenuControllers;
 using BraveNo.Revit.Extentions.BIDGUI.UserControls;
 using Xunit;
 
@@ -53,7 +53,7 @@ namespace Tests.BidGui
         }
 
         /// <summary>
-        /// Sets up the grid as the dampers configuration command does and shows it.
+        /// Sets up the grid as the openings forms' show managers do and shows it.
         /// </summary>
         private UcBidData ShowGrid()
         {
@@ -66,7 +66,9 @@ namespace Tests.BidGui
             bidData.BidDataHolder.HiddenColumns = new List<string> { "Document", "Id" };
             bidData.BidDataHolder.FormDefaultGrouping = new Dictionary<string, List<string>> { { "Common", new List<string> { "Category", "Level", "Family", "Type" } } };
             bidData.BidDataHolder.FormDefaultParameters = new List<ParameterInfo>();
-            bidData.InitializeCommandsManager(new BidDataCommandsController_Elements(bidData));
+            // The reader form's menus, set up as its show manager does.
+            var commands = new BidDataMenuCommands_Reader { BidData = bidData };
+            bidData.InitializeCommandsManager(commands);
             bidData.InitializeContentControllers(false, false, false, "sp_Test.xml", "grouping_Test.xml", "");
             bidData.BidDataHolder.AllElements = ElementInfoCS.ConvertElementsToElementInfoCSList(_doc,
                 new FilteredElementCollector(_doc).WhereElementIsNotElementType().Where(e => e is Wall || e is Duct).ToList(), true, null, null, false);

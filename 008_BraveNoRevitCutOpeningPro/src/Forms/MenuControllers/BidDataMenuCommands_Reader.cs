@@ -4,7 +4,6 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.MenuControllers
     using BraveNo.Revit.Extentions.BIDGUI;
     using BraveNo.Revit.Extentions.BIDGUI.CommandManager;
     using BraveNo.Revit.Extentions.BIDGUI.CommandsController;
-    using BraveNo.Revit.Extentions.BIDGUI.Enums;
     using BraveNo.Revit.Extentions.BIDGUI.UserControls;
     using System.Collections.Generic;
 
