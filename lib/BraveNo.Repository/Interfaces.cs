@@ -59,6 +59,7 @@ namespace BraveNo.Repository.Repositories.Interfaces
         T Load();
         void Save(T item);
         void Delete();
+        RepositoryMode Mode { get; set; }
     }
 
     /// <summary>

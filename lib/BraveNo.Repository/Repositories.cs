@@ -84,6 +84,8 @@ namespace BraveNo.Repository.Repositories.Implementations
         public void Save(T item) => _item = item;
 
         public void Delete() => _item = default(T);
+
+        public RepositoryMode Mode { get; set; }
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using System.Windows.Input;
 
 namespace BraveNo.Revit.WPFStyles.Base
@@ -102,6 +103,46 @@ namespace BraveNo.Revit.WPFStyles.Base
             _execute(parameter);
         }
 
+        /// <summary>
+        /// Tells the bound controls to ask CanExecute again.
+        /// </summary>
+        public void OnCanExecuteChanged()
+        {
+            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+        }
+    }
+
+    /// <summary>
+    /// A command that runs an asynchronous action, one run at a time.
+    /// </summary>
+    public class AsyncCommand : ICommand
+    {
+        private readonly Func<object, Task> _execute;
+        private bool _running;
+
+        public AsyncCommand(Func<object, Task> execute)
+        {
+            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
+        }
+
+        public event EventHandler CanExecuteChanged;
+
+        public bool CanExecute(object parameter) => !_running;
+
+        public async void Execute(object parameter)
+        {
+            _running = true;
+            CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            try
+            {
+                await _execute(parameter);
+            }
+            finally
+            {
+                _running = false;
+                CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+            }
+        }
     }
 
     /// <summary>

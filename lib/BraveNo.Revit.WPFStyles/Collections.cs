@@ -67,6 +67,26 @@ namespace BraveNo.Revit.WPFStyles.ObservableCollections
         {
             ItemPropertyChanged?.Invoke(sender, e);
         }
+
+        /// <summary>
+        /// Moves the item one place towards the start (nothing at the start or when absent).
+        /// </summary>
+        public void MoveUp(T item)
+        {
+            int index = IndexOf(item);
+            if (index > 0)
+                Move(index, index - 1);
+        }
+
+        /// <summary>
+        /// Moves the item one place towards the end (nothing at the end or when absent).
+        /// </summary>
+        public void MoveDown(T item)
+        {
+            int index = IndexOf(item);
+            if (index >= 0 && index < Count - 1)
+                Move(index, index + 1);
+        }
     }
 }
 

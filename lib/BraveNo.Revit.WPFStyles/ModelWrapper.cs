@@ -48,6 +48,19 @@ namespace BraveNo.Revit.WPFStyles.WraperBase
             OnPropertyChanged(nameof(IsChanged));
         }
 
+        /// <summary>
+        /// The value the property had when the changes were last accepted.
+        /// </summary>
+        protected TValue GetOriginalValue<TValue>(string propertyName)
+        {
+            return _originalValues.TryGetValue(propertyName, out var value) ? (TValue)value : (TValue)typeof(T).GetProperty(propertyName).GetValue(Model);
+        }
+
+        protected bool GetIsChanged(string propertyName)
+        {
+            return _originalValues.ContainsKey(propertyName);
+        }
+
         protected TValue GetValue<TValue>([CallerMemberName] string propertyName = null)
         {
             return (TValue)typeof(T).GetProperty(propertyName).GetValue(Model);

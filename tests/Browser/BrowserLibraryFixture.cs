@@ -94,7 +94,7 @@ namespace Tests.Browser
             public MessageDialogResult ShowOkCancelDialog(string title, string text, MessageDialogResult result = MessageDialogResult.Ok) { Shown.Add(text); return MessageDialogResult.Ok; }
         }
 
-        private class Progress : IProgressDialogService
+        public class Progress : IProgressDialogService
         {
             private bool _shown;
             public void Show(string caption, bool topMost) { _shown = true; }

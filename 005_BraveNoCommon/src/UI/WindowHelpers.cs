@@ -116,3 +116,23 @@ namespace BraveNo.Common.UI
         }
     }
 }
+
+namespace BraveNo.Common.UI
+{
+    /// <summary>
+    /// Window placement.
+    /// </summary>
+    public static class WindowStateSettingsHelper
+    {
+        /// <summary>
+        /// Puts the window's top-left corner at the mouse pointer.
+        /// </summary>
+        public static void SetFormLocationByMouse(this Window window)
+        {
+            System.Drawing.Point p = System.Windows.Forms.Control.MousePosition;
+            window.WindowStartupLocation = WindowStartupLocation.Manual;
+            window.Left = p.X;
+            window.Top = p.Y;
+        }
+    }
+}

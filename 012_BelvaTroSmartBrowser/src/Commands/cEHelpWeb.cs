@@ -12,7 +12,7 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.Analysis;
 using BelvaTro.SmartBrowser.Commands.Common;
-using BelvaTro.Revit.Extentions;
+using BraveNo.Revit.Extentions;
 using BelvaTro.SmartBrowser.Models;
 using Ac.Gui.Controls;
 using Ac.AppApi.Controllers.Interfaces;

@@ -18,6 +18,19 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering {
 
         public List<FilterTree<T>> InnerFilters { get; internal set; } = new List<FilterTree<T>>();
 
+        public FilterTree<T> Parent { get; internal set; }
+
+        /// <summary>
+        /// The filters from the root node down to this one.
+        /// </summary>
+        public IEnumerable<ITreeFilter<T>> GetFromRoot() {
+            var path = new List<ITreeFilter<T>>();
+            for (var node = this; node != null; node = node.Parent) {
+                path.Insert(0, node.Filter);
+            }
+            return path;
+        }
+
         public override string ToString() {
             return Filter?.TextValue;
         }

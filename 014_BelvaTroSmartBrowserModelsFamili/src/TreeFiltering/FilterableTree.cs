@@ -11,21 +11,21 @@ namespace BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TreeFiltering {
         private List<FilterTree<T>> _roots = new List<FilterTree<T>>();
 
         public void AddItemToTheEnd(T item, FilterFactoryChain<T> chain) {
-            Add(_roots, item, chain, 0);
+            Add(_roots, null, item, chain, 0);
         }
 
-        private void Add(List<FilterTree<T>> nodes, T item, FilterFactoryChain<T> chain, int level) {
+        private void Add(List<FilterTree<T>> nodes, FilterTree<T> parent, T item, FilterFactoryChain<T> chain, int level) {
             // Equal filters (same text) share one node.
             foreach (ITreeFilter<T> filter in chain.Construct(item, level).Distinct()) {
                 FilterTree<T> node = nodes.Find(n => n.Filter.Equals(filter));
                 if (node == null) {
-                    node = new FilterTree<T>(filter);
+                    node = new FilterTree<T>(filter) { Parent = parent };
                     nodes.Add(node);
                 }
                 if (!node.Items.Contains(item)) {
                     node.Items.Add(item);
                 }
-                Add(node.InnerFilters, item, chain, level + 1);
+                Add(node.InnerFilters, node, item, chain, level + 1);
             }
         }
 

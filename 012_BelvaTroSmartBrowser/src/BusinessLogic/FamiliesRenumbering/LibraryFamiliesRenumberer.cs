@@ -6,7 +6,7 @@ using System.Text;
 using Microsoft.VisualBasic;
 
 using BraveNo.Common.Filtering.Interfaces;
-using BelvaTro.CommonControls.Filtering.Implementations.Persistance;
+using BraveNo.CommonControls.Filtering.Implementations.Persistance;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.CommonControls.UI.Progress;
 
@@ -157,7 +157,7 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering
 			{
 				IOrderedEnumerable<oType> sorted = null;
 
-				if (config.SortDirection == eSortDirection.Ascending)
+				if (config.SortDirection == System.ComponentModel.ListSortDirection.Ascending)
 				{
 					// All sort keys share one direction and compare as strings in alphanumeric
 					// order, so "2" sorts before "10".
@@ -170,7 +170,7 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering
 				for (var i=1; i<config.ParamsSortBy.Count; i++)
 				{
 					var sortParam = config.ParamsSortBy[i];
-					if (config.SortDirection == eSortDirection.Ascending)
+					if (config.SortDirection == System.ComponentModel.ListSortDirection.Ascending)
 					{
 						sorted = sorted.ThenBy(x => sortParam[x].ToString(), new AlphanumComparatorFast<string>(false));
 					}
@@ -213,7 +213,7 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering
 					foreach (NumberingPart<ParameterData> part in config.SortMarkParts)
 					{
 						string partText = "";
-						if (part.Parameter.Source == BimCore.Enums.ParameterSource.CalculatedAdditional
+						if (part.Parameter.Source == BraveNo.BimCore.Enums.ParameterSource.Calculated
 							&& part.Parameter.Guid == AdditionalCalculatedParameterDataUtils.CalculatedSortMarkParamGuid)
 						{
 							// The calculated sort mark part takes the number assigned within the

@@ -1,8 +1,8 @@
 using BraveNo.CommonControls.UI.DialogService;
-using BelvaTro.CommonControls.UI.Events;
+using BraveNo.CommonControls.UI.Events;
 using BraveNo.CommonControls.UI.GetValueViews;
 using BraveNo.CommonControls.UI.Progress;
-using BelvaTro.CommonControls.UI.ReportViews;
+using BraveNo.CommonControls.UI.ReportViews;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels;
 using BraveNo.Common.Excecutors.Interfaces;
 using BraveNo.Common.Filtering.Interfaces;

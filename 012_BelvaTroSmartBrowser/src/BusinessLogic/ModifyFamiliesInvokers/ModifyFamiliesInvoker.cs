@@ -11,7 +11,7 @@ using BraveNo.ElementExtentions;
 using BraveNo.Global;
 using BraveNo.Repository.Repositories;
 using BraveNo.Repository.Repositories.Interfaces;
-using BelvaTro.Revit.Extentions.Common.Forms;
+using BraveNo.Revit.Extentions.Common.Forms;
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.Revit.SmartBrowser.CommonFunctions;
 using BelvaTro.Revit.SmartBrowser.ModifyManager;

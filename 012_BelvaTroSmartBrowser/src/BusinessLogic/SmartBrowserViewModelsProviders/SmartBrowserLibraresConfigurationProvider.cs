@@ -8,7 +8,6 @@ using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.BrowserSettings;
 using BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel;
 using BelvaTro.SmartBrowser.UI.Views;
-using BelvaTro.SmartBrowser.UI.Views.OptionsMenu;
 using BraveNo.Utilities;
 using System.Windows;
 

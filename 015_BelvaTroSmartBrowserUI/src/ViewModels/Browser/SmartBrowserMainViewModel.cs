@@ -266,10 +266,14 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser
                         case SmartBrowserType.Simple:
                             optMain = new SimpleBrowserOptionsMainView(_companyVm);
                             break;
+                        case SmartBrowserType.Free:
+                        case SmartBrowserType.Pro:
                         case SmartBrowserType.Company:
                         case SmartBrowserType.Local:
                             optMain = new BrowserOptionsMainView(_localVm);
                             break;
+                        case SmartBrowserType.Power:
+                        case SmartBrowserType.PowerManage:
                         case SmartBrowserType.OnlineFree:
                         case SmartBrowserType.OnelinePremium:
                             optMain = new FullOptionsMainView(new FullOptionsMainVM(_localVm, _companyVm));

@@ -1,6 +1,4 @@
 using System;
-using BelvaTro.CommonControls.MessageFileBrowser;
-using BelvaTro.CommonControls.TaskDialog;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using BraveNo.Repository.Repositories.Interfaces;

@@ -1,7 +1,6 @@
-using BelvaTro.GlobalConstants.Bxxx.SmartBrowser;
 using BraveNo.Repository.Data.Factory.Interfaces;
 using BraveNo.Revit.WPFStyles.Base;
-using BelvaTro.Revit.WPFStyles.Controls.TreeViews;
+using BraveNo.Revit.WPFStyles.Controls.TreeViews;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Collections;
 using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.Searching;
@@ -16,7 +15,6 @@ using Prism.Events;
 using Autodesk.Revit.DB;
 
 using BraveNo.ElementExtentions;
-using BelvaTro.Logs.Logging.Interfaces;
 using BraveNo.Common.Excecutors.Interfaces;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.CommonControls.UI.Progress;

@@ -3,7 +3,7 @@ using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 
 namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.HelperViewModels
 {
-    public class oTypeSelectionViewModel : BelvaTro.Revit.WPFStyles.Base.BindableBase
+    public class oTypeSelectionViewModel : BraveNo.Revit.WPFStyles.Base.BindableBase
     {
         oType _type;
 

@@ -1,5 +1,5 @@
 using BraveNo.Common.Model;
-using BelvaTro.CommonControls.Services;
+using BraveNo.CommonControls.Services;
 using BraveNo.CommonControls.UI.GetValueViews;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Mui;

@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using BelvaTro.CommonControls.UI.RepositoriesUI.RepositoryManager.Views;
+using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.Views;
 using BraveNo.Common.UI;
 using BraveNo.Revit.WPFStyles.Base;
 

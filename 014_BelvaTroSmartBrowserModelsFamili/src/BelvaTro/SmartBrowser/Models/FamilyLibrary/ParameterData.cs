@@ -53,11 +53,14 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
         [XmlIgnore]
         public string NameSource => ParameterName;
 
+        [XmlIgnore]
+        public string Guid => ParameterGUID;
+
         /// <summary>
         /// Reads a calculated value from a type instead of its stored parameter.
         /// </summary>
         [XmlIgnore]
-        public Func<oType, object> ValueGetter { get; set; }
+        public Func<oType, object> ValueGetterSetter { get; set; }
 
         /// <summary>
         /// The value of this parameter in the type, or null where the type lacks it.
@@ -66,9 +69,9 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
         {
             get
             {
-                if (ValueGetter != null)
+                if (ValueGetterSetter != null)
                 {
-                    return ValueGetter(type);
+                    return ValueGetterSetter(type);
                 }
                 return type?.Parameters?.Find(p => Equals(p))?.ParameterValue;
             }

@@ -5,7 +5,7 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
     /// </summary>
     public class XmlInformation
     {
-        public string ID { get; set; }
+        public System.Guid ID { get; set; }
         public string Version { get; set; }
         public string CompanyName { get; set; }
         public string PersonCreated { get; set; }

@@ -11,6 +11,12 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
         public FamilyAndTypeInfo TypeStatus { get; set; }
         public List<ParameterData> Parameters { get; set; }
 
+        /// <summary>
+        /// The family the type belongs to (set after reading, not saved).
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public oFamily Family { get; set; }
+
         public override string ToString()
         {
             return Name;
