@@ -23,9 +23,12 @@ namespace Tests.Dock
     /// </summary>
     public static class DockStartupShutDown
     {
-        public static int Started;
+        /// <summary>
+        /// Kept in the application domain, as the dock may load the tool from its file a second time.
+        /// </summary>
+        public static int Started => (int?)AppDomain.CurrentDomain.GetData("Tests.Dock.Started") ?? 0;
 
-        public static void OnStartup(UIControlledApplication application) => Started++;
+        public static void OnStartup(UIControlledApplication application) => AppDomain.CurrentDomain.SetData("Tests.Dock.Started", Started + 1);
 
         public static void OnShutdown(UIControlledApplication application)
         {

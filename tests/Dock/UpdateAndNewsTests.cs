@@ -2,19 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
-using Ac21.MsiAppInstaller;
-using Ac21.MsiAppInstaller.Controllers;
 using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Models.DTO;
 using Ac21.T4RDock.Services;
 using Ac21.T4RDock.Services.Utils;
 using Ac21.Utilities;
 using DranoVio.Data.DataProviders;
-using DranoVio.Data.Repositories;
 using DranoVio.UI.Controllers;
 using DranoVio.UI.ViewModels;
 using Prism.Events;
@@ -29,18 +25,18 @@ namespace Tests.Dock
     /// give them to the dock's classes where they would have read them.
     /// </summary>
     [Collection("Dock")]
-    public class UpdateNewsInstallTests
+    public class UpdateAndNewsTests
     {
         private const string VendorAddress = "http://api.dock.vendor.example/public/vendors/ZALTEZA/";
 
-        private static void WriteVendorFile(string folder, string name, string json)
+        internal static void WriteVendorFile(string folder, string name, string json)
         {
             string vendor = Path.Combine(folder, "public", "vendors", "ZALTEZA");
             Directory.CreateDirectory(vendor);
             File.WriteAllText(Path.Combine(vendor, name), json);
         }
 
-        private static WebServiceStandIn StartService(DockEnvironment env)
+        internal static WebServiceStandIn StartService(DockEnvironment env)
         {
             var service = new WebServiceStandIn(env.TempFolder, CatalogueTests.FreePort());
             service.Start();
@@ -98,40 +94,6 @@ namespace Tests.Dock
                 news.CheckIfNewsAvailable();
                 Assert.False(news.NewsAvailable);
                 Assert.Equal(new[] { "n1", "n2" }, NewsFeedIdProvider.ConstructRepository().Load().NewsfeedIds);
-            }
-        }
-
-        [Fact]
-        public void A_catalogue_tool_is_downloaded_installed_by_the_installer_and_registered()
-        {
-            string installer = AppInstaller.InstallerProgram;
-            using (var env = new DockEnvironment())
-            using (var service = StartService(env))
-            {
-                const string guid = "eeeeeeee-0000-0000-0000-000000000001";
-                WriteVendorFile(env.TempFolder, "products.json", "{\"Products\":[" +
-                    $"{{\"Guid\":\"{guid}\",\"Name\":\"Tool A\",\"Type\":\"Feature\",\"AppShortName\":\"ToolA\",\"Version\":\"2.0.0\",\"VersionHash\":\"h1\",\"InstallerUrl\":\"{service.BaseAddress}installers/ToolA.zip\"}}," +
-                    $"{{\"Guid\":\"ffffffff-0000-0000-0000-000000000001\",\"Name\":\"Tool A\",\"Type\":\"Product\",\"Features\":[\"{guid}\"],\"IsRoot\":true}}]}}");
-                Directory.CreateDirectory(Path.Combine(env.TempFolder, "installers"));
-                using (var zip = ZipFile.Open(Path.Combine(env.TempFolder, "installers", "ToolA.zip"), ZipArchiveMode.Create))
-                    zip.CreateEntryFromFile(typeof(UpdateNewsInstallTests).Assembly.Location, "ToolA.dll");
-                AppInstaller.InstallerProgram = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Installer.exe");
-                var product = CatalogueTests.StoreRepository().GetAllProducts().Single(p => p.Name == "Tool A" && p.Features.Any());
-
-                try
-                {
-                    Assert.Equal(InstallResult.Ok, new AppInstaller(new RegistryController()).InstallApp(product.Features.Single(), product.Name, new List<string>()));
-                }
-                finally
-                {
-                    AppInstaller.InstallerProgram = installer;
-                }
-
-                var installed = new InstalledAppRepository(new EventAggregator()).GetInstalledApps().Single(a => a.Guid == guid);
-                Assert.Equal("ToolA.dll", installed.AssemblyName);
-                Assert.Equal(new[] { "Tool A" }, installed.BelongsToProducts);
-                Assert.Equal("h1", installed.VersionHash);
-                Assert.Contains("TARGETDIR=", File.ReadAllText(Path.Combine(installed.AppConfigLocation, "installer.log")));
             }
         }
     }
