@@ -30,6 +30,14 @@ namespace BelvaTro.Revit.SmartBrowser.LoggerUtilities
             Write(message + " " + path);
         }
 
+        /// <summary>
+        /// Records a family loaded into the project (when StartUp.OnFamilyLoadWriteToLog).
+        /// </summary>
+        public static void WriteEntryOfLoadedFamily(string familyName)
+        {
+            Write(familyName.TrimEnd());
+        }
+
         private static void Write(string text)
         {
             try

@@ -106,6 +106,34 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
         }
 
         /// <summary>
+        /// The older readers' form: with keepPreviewPaths the entry keeps the given preview paths
+        /// (the PNG is made again in its folder). The last three flags change nothing here.
+        /// </summary>
+        public oFamily AnalizeFamily(string path, ref bool reportOpenError, bool create3DDwf, object progress, bool keepPreviewPaths,
+                                     string pngPath, string dwfxPath, bool logOpening, bool showProgress, bool closeDocument)
+        {
+            string location = PngDwfxLocation;
+            if (keepPreviewPaths && !string.IsNullOrEmpty(pngPath))
+            {
+                PngDwfxLocation = Path.GetDirectoryName(pngPath);
+            }
+            try
+            {
+                oFamily family = AnalizeFamily(path, ref reportOpenError, create3DDwf);
+                if (family != null && keepPreviewPaths)
+                {
+                    family.PNGPath = pngPath;
+                    family.DWFXPath = dwfxPath;
+                }
+                return family;
+            }
+            finally
+            {
+                PngDwfxLocation = location;
+            }
+        }
+
+        /// <summary>
         /// Reads the entry again when its file changed since DateModified, and makes its previews
         /// again when thumbnailUpdateNeeded or updateThumbnails; the read entry keeps the
         /// library's XMLVersion. True when the entry changed.

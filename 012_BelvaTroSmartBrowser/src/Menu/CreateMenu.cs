@@ -13,6 +13,7 @@ namespace BelvaTro.SmartBrowser.Menu
     using BraveNo.Revit.WPFStyles;
     using BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewProviders;
     using BelvaTro.SmartBrowser.Commands;
+    using BelvaTro.Revit.SmartBrowser.Commands;
     using BelvaTro.SmartBrowser.Common;
     using BelvaTro.SmartBrowser.Mui;
     using BelvaTro.SmartBrowser.Properties;
@@ -122,7 +123,7 @@ namespace BelvaTro.SmartBrowser.Menu
                 if (Core.SmartBrowserVersion == SmartBrowserType.Pro || Core.SmartBrowserVersion == SmartBrowserType.Simple || Core.SmartBrowserVersion == SmartBrowserType.Power)
                 {
                     //launch Project brows
-                    PushButtonData projectBrowUpdateProjectFamilies = new PushButtonData(typeof(cProjectBrowser).FullName, SmartBrowserMui.GetString("commandProjectFamilyBrowser", ""), path, typeof(cProjectBrowser).FullName);
+                    PushButtonData projectBrowUpdateProjectFamilies = new PushButtonData(typeof(CommandProjectFamilyBrowser).FullName, SmartBrowserMui.GetString("commandProjectFamilyBrowser", ""), path, typeof(CommandProjectFamilyBrowser).FullName);
                     {
                         projectBrowUpdateProjectFamilies.SetContextualHelp(new ContextualHelp(ContextualHelpType.ChmFile, cEHelpWeb.GetHelpURL()));
                         SetBitmapForPushData(projectBrowUpdateProjectFamilies, Resources.SB_Project_32x32, Resources.SB_Project_32x32, false);
@@ -140,16 +141,16 @@ namespace BelvaTro.SmartBrowser.Menu
                     mainPanel.CreatedPanel.AddSeparator();
 
                     Command modifyFamilies = new Command(
-                        typeof(cModifyFamilies).FullName,
+                        typeof(CommandModifyFamilies).FullName,
                         SmartBrowserMui.GetString("CommandModifyFamilies", ""),
                         path,
-                        typeof(cModifyFamilies).FullName,
+                        typeof(CommandModifyFamilies).FullName,
                         Resources.Browser16);
                     Command openAndModifyFamilies = new Command(
-                        typeof(cOpenAndModifyFamilies).FullName,
+                        typeof(CommandOpenAndModifyFamilies).FullName,
                         SmartBrowserMui.GetString("CommandOpenAndModifyFamilies", ""),
                         path,
-                        typeof(cOpenAndModifyFamilies).FullName,
+                        typeof(CommandOpenAndModifyFamilies).FullName,
                         Resources.Browser16);
 
                     mainPanel.CreatedPanel.AddStackedItems(GetDataFromCreatedMenuItem(modifyFamilies), GetDataFromCreatedMenuItem(openAndModifyFamilies));
@@ -163,15 +164,15 @@ namespace BelvaTro.SmartBrowser.Menu
                 {
                     //Upgrade Families and projects
                     Command updateFamilies = new Command(
-                        typeof(cUpgradeFamilies).FullName,
+                        typeof(CommandUpgradeFamilies).FullName,
                         SmartBrowserMui.GetString("CommandUpgradeFamilies", ""),
                         path,
-                        typeof(cUpgradeFamilies).FullName);
+                        typeof(CommandUpgradeFamilies).FullName);
                     Command updateProjects = new Command(
-                        typeof(cUpgradeProjects).FullName,
+                        typeof(CommandUpgradeProjects).FullName,
                         SmartBrowserMui.GetString("CommandUpgradeProjects", ""),
                         path,
-                        typeof(cUpgradeProjects).FullName);
+                        typeof(CommandUpgradeProjects).FullName);
 
                     mainPanel.CreatedPanel.AddStackedItems(GetDataFromCreatedMenuItem(updateFamilies), GetDataFromCreatedMenuItem(updateProjects));
 
@@ -183,10 +184,10 @@ namespace BelvaTro.SmartBrowser.Menu
                 {
                     //Data
                     Command loadUnloadCategoryData = new Command(
-                        typeof(cSubCategoriesDataLoadConfiguration).FullName,
+                        typeof(CommandSubCategoriesDataLoadConfiguration).FullName,
                         SmartBrowserMui.GetString("commandSubCategoriesDataLoadConfiguration", ""),
                         path,
-                        typeof(cSubCategoriesDataLoadConfiguration).FullName);
+                        typeof(CommandSubCategoriesDataLoadConfiguration).FullName);
                     Command createSubCategory = new Command(
                         typeof(cCreateSubCategory).FullName,
                         SmartBrowserMui.GetString("commandCreateSubCategory", ""),
@@ -203,17 +204,17 @@ namespace BelvaTro.SmartBrowser.Menu
                 {
 
                     Command createSharedParameters = new Command(
-                        typeof(cCreateSharedParameters).FullName,
+                        typeof(CommandCreateSharedParameters).FullName,
                         SmartBrowserMui.GetString("commandCreateSharedParameters", ""),
                         path,
-                        typeof(cCreateSharedParameters).FullName,
+                        typeof(CommandCreateSharedParameters).FullName,
                         null);
 
                     Command updateBodyUnits = new Command(
-                        typeof(cTransferUnits).FullName,
+                        typeof(CommandTransferUnits).FullName,
                         SmartBrowserMui.GetString("CommandTransferUnits", ""),
                         path,
-                        typeof(cTransferUnits).FullName);
+                        typeof(CommandTransferUnits).FullName);
 
                     mainPanel.CreatedPanel.AddStackedItems(
                         GetDataFromCreatedMenuItem(createSharedParameters),
@@ -243,10 +244,10 @@ namespace BelvaTro.SmartBrowser.Menu
 
                     //update family from library
                     Command updateFamiliesFromLibrary = new Command(
-                        typeof(cUpdateFamiliesFromLibrary).FullName,
+                        typeof(CommandUpdateFamiliesFromLibrary).FullName,
                         SmartBrowserMui.GetString("CommandUpdateFamiliesFromLibrary", ""),
                         path,
-                        typeof(cUpdateFamiliesFromLibrary).FullName);
+                        typeof(CommandUpdateFamiliesFromLibrary).FullName);
 
                     // The second stacked button is the About duplicate that is hidden below; it
                     // keeps the stack at two items while only the library update shows.

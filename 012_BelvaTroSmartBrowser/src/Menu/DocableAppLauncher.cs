@@ -1,6 +1,7 @@
 using Ac.AppApi.Controllers.Interfaces;
 using Ac.AppApi.Models.Menu;
 using BelvaTro.SmartBrowser.Commands;
+using BelvaTro.Revit.SmartBrowser.Commands;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Mui;
 using BelvaTro.SmartBrowser.Properties;
@@ -46,12 +47,12 @@ namespace BelvaTro.SmartBrowser.Menu
             if (Core.SmartBrowserVersion == SmartBrowserType.external || Core.SmartBrowserVersion == SmartBrowserType.projectBrowser
                 || Core.SmartBrowserVersion == SmartBrowserType.abacusEdition)
             {
-                DockableMenuItem commandProjectBrowser = new DockableMenuItem(typeof(cProjectBrowser).FullName, SmartBrowserMui.GetString("commandProjectFamilyBrowser", ""), currentAssemblyPath, typeof(cProjectBrowser).FullName, null);
+                DockableMenuItem commandProjectBrowser = new DockableMenuItem(typeof(CommandProjectFamilyBrowser).FullName, SmartBrowserMui.GetString("commandProjectFamilyBrowser", ""), currentAssemblyPath, typeof(CommandProjectFamilyBrowser).FullName, null);
                 MenuFamiliesBrowser.MenuItems.Add(commandProjectBrowser);
 
                 DocableMenuGroup MenuConfiguration = new DocableMenuGroup();
                 MenuConfiguration.Definition.Text = SmartBrowserMui.GetString("commandGeneralConfiguration", "");
-                DockableMenuItem commandSubCategoriesDataLoadConfiguration = new DockableMenuItem(typeof(cSubCategoriesDataLoadConfiguration).FullName, SmartBrowserMui.GetString("commandSubCategoriesDataLoadConfiguration", ""), currentAssemblyPath, typeof(cSubCategoriesDataLoadConfiguration).FullName, null);
+                DockableMenuItem commandSubCategoriesDataLoadConfiguration = new DockableMenuItem(typeof(CommandSubCategoriesDataLoadConfiguration).FullName, SmartBrowserMui.GetString("commandSubCategoriesDataLoadConfiguration", ""), currentAssemblyPath, typeof(CommandSubCategoriesDataLoadConfiguration).FullName, null);
                 MenuConfiguration.MenuItems.Add(commandSubCategoriesDataLoadConfiguration);
                 extensionMenu.MenuGroups.Add(MenuConfiguration);
 
@@ -64,24 +65,24 @@ namespace BelvaTro.SmartBrowser.Menu
                 // variables stay null.
                 if (Core.SmartBrowserVersion == SmartBrowserType.abacusEdition)
                 {
-                    commandModifyFamilies = new DockableMenuItem(typeof(cModifyFamilies).FullName, SmartBrowserMui.GetString("CommandModifyFamilies", ""), currentAssemblyPath, typeof(cModifyFamilies).FullName, null);
+                    commandModifyFamilies = new DockableMenuItem(typeof(CommandModifyFamilies).FullName, SmartBrowserMui.GetString("CommandModifyFamilies", ""), currentAssemblyPath, typeof(CommandModifyFamilies).FullName, null);
                     MenuCreateModify.MenuItems.Add(commandModifyFamilies);
-                    commandOpenAndModifyFamilies = new DockableMenuItem(typeof(cOpenAndModifyFamilies).FullName, SmartBrowserMui.GetString("CommandOpenAndModifyFamilies", ""), currentAssemblyPath, typeof(cOpenAndModifyFamilies).FullName, null);
+                    commandOpenAndModifyFamilies = new DockableMenuItem(typeof(CommandOpenAndModifyFamilies).FullName, SmartBrowserMui.GetString("CommandOpenAndModifyFamilies", ""), currentAssemblyPath, typeof(CommandOpenAndModifyFamilies).FullName, null);
                     MenuCreateModify.MenuItems.Add(commandOpenAndModifyFamilies);
                 }
 
                 // Update from library sits between the abacus-only modify and upgrade commands, so
                 // the order of these blocks fixes the menu order.
-                DockableMenuItem commandUpdateFamilies = new DockableMenuItem(typeof(cUpdateFamiliesFromLibrary).FullName, SmartBrowserMui.GetString("CommandUpdateFamiliesFromLibrary", ""), currentAssemblyPath, typeof(cUpdateFamiliesFromLibrary).FullName, null);
+                DockableMenuItem commandUpdateFamilies = new DockableMenuItem(typeof(CommandUpdateFamiliesFromLibrary).FullName, SmartBrowserMui.GetString("CommandUpdateFamiliesFromLibrary", ""), currentAssemblyPath, typeof(CommandUpdateFamiliesFromLibrary).FullName, null);
                 MenuCreateModify.MenuItems.Add(commandUpdateFamilies);
 
                 if (Core.SmartBrowserVersion == SmartBrowserType.abacusEdition)
                 {
-                    DockableMenuItem commandTransferUnits = new DockableMenuItem(typeof(cTransferUnits).FullName, SmartBrowserMui.GetString("CommandTransferUnits", ""), currentAssemblyPath, typeof(cTransferUnits).FullName, null);
+                    DockableMenuItem commandTransferUnits = new DockableMenuItem(typeof(CommandTransferUnits).FullName, SmartBrowserMui.GetString("CommandTransferUnits", ""), currentAssemblyPath, typeof(CommandTransferUnits).FullName, null);
                     MenuCreateModify.MenuItems.Add(commandTransferUnits);
-                    DockableMenuItem commandUpgradeFamilies = new DockableMenuItem(typeof(cUpgradeFamilies).FullName, SmartBrowserMui.GetString("CommandUpgradeFamilies", ""), currentAssemblyPath, typeof(cUpgradeFamilies).FullName, null);
+                    DockableMenuItem commandUpgradeFamilies = new DockableMenuItem(typeof(CommandUpgradeFamilies).FullName, SmartBrowserMui.GetString("CommandUpgradeFamilies", ""), currentAssemblyPath, typeof(CommandUpgradeFamilies).FullName, null);
                     MenuCreateModify.MenuItems.Add(commandUpgradeFamilies);
-                    DockableMenuItem commandUpgradeProjects = new DockableMenuItem(typeof(cUpgradeProjects).FullName, SmartBrowserMui.GetString("CommandUpgradeProjects", ""), currentAssemblyPath, typeof(cUpgradeProjects).FullName, null);
+                    DockableMenuItem commandUpgradeProjects = new DockableMenuItem(typeof(CommandUpgradeProjects).FullName, SmartBrowserMui.GetString("CommandUpgradeProjects", ""), currentAssemblyPath, typeof(CommandUpgradeProjects).FullName, null);
                     MenuCreateModify.MenuItems.Add(commandUpgradeProjects);
                 }
 
@@ -90,7 +91,7 @@ namespace BelvaTro.SmartBrowser.Menu
 
                 if (Core.SmartBrowserVersion == SmartBrowserType.abacusEdition)
                 {
-                    DockableMenuItem commandCreateSharedParameters = new DockableMenuItem(typeof(cCreateSharedParameters).FullName, SmartBrowserMui.GetString("commandCreateSharedParameters", ""), currentAssemblyPath, typeof(cCreateSharedParameters).FullName, null);
+                    DockableMenuItem commandCreateSharedParameters = new DockableMenuItem(typeof(CommandCreateSharedParameters).FullName, SmartBrowserMui.GetString("commandCreateSharedParameters", ""), currentAssemblyPath, typeof(CommandCreateSharedParameters).FullName, null);
                     MenuCreateModify.MenuItems.Add(commandCreateSharedParameters);
                 }
 

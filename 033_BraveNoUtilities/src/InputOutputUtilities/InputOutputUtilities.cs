@@ -27,6 +27,24 @@ namespace BraveNo.Utilities
         }
 
         /// <summary>
+        /// Makes the file writable; false when it is missing or stays read-only.
+        /// </summary>
+        public static bool RemoveReadOnlyAtribute(this string path)
+        {
+            if (!FileExists(path))
+            {
+                return false;
+            }
+            File.SetAttributes(path, File.GetAttributes(path) & ~FileAttributes.ReadOnly);
+            return (File.GetAttributes(path) & FileAttributes.ReadOnly) == 0;
+        }
+
+        public static void MoveFile(this string path, string destination)
+        {
+            File.Move(path, destination);
+        }
+
+        /// <summary>
         /// Deletes the file if it exists; a read-only file is made writable first.
         /// </summary>
         public static void DeleteFile(string path)

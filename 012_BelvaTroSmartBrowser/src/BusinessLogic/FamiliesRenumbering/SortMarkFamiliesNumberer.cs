@@ -1,5 +1,4 @@
 using BraveNo.CommonControls.UI.DialogService;
-using BraveNo.CommonControls.UI.Events;
 using BraveNo.CommonControls.UI.GetValueViews;
 using BraveNo.CommonControls.UI.Progress;
 using BraveNo.CommonControls.UI.ReportViews;
@@ -9,13 +8,14 @@ using BraveNo.Common.Filtering.Interfaces;
 using BraveNo.Common.Model;
 using BraveNo.ElementExtentions;
 using BraveNo.ElementUtils;
+using TypeCatalogUtilities = BraveNo.ElementUtils.TypeCatalogUtilities;
+using CgTraderWeb = BelvaTro.Revit.SmartBrowser.CgTraderWeb;
 using BraveNo.Repository.Repositories.Interfaces;
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
 using BelvaTro.Revit.SmartBrowser.ParameterUtils;
 using BraveNo.Revit.WPFStyles.Base;
 using BelvaTro.SmartBrowser.DAL.ExtensionMethods;
-using BelvaTro.SmartBrowser.DAL.Families;
 using BelvaTro.SmartBrowser.DAL.FamilyManagers;
 using BelvaTro.SmartBrowser.DAL.LibraryReaders.LibraryControllers;
 using BelvaTro.SmartBrowser.DAL.Services;
@@ -324,11 +324,6 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering
                                         tr.Commit();
                                     SaveOptions saveOptions = FamilyVersionUpgrade.SetPreviewImageForSaveOptions(doc);
                                     doc.Save(saveOptions);
-                                    // The document is closed here, before the type catalog step
-                                    // below. That step still uses doc and tr, so any exception it
-                                    // raises is swallowed by the empty catch and the catalog is
-                                    // left as it was.
-                                    doc.Close(false);
                                     try
                                     {
                                         bool catalogUpdated = false;
@@ -359,6 +354,9 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering
                                         }
                                     }
                                     catch { }
+                                    // Closed after the type catalog step, which still reads the
+                                    // document.
+                                    doc.Close(false);
                                 }
                                 else
                                 {

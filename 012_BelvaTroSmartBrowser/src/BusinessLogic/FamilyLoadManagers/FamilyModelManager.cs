@@ -11,7 +11,6 @@ using BraveNo.Common;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.ElementExtentions;
 using BraveNo.ElementExtentions.FamilyLoaderOptions;
-using BelvaTro.GlobalConstants.GlobalParameters.DataKeys.ParameterGuids;
 
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.Revit.SmartBrowser.Applications;

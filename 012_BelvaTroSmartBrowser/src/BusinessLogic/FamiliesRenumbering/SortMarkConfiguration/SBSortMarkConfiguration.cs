@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Threading.Tasks;
 using BraveNo.CommonControls.Filtering.Implementations.Persistance;
-using BraveNo.CommonControls.Services;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.Services;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels;
 using BraveNo.Common.UI;

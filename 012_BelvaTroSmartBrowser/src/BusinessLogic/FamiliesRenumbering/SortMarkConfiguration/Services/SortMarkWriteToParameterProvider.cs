@@ -1,5 +1,4 @@
 using BraveNo.Common.Model;
-using BraveNo.CommonControls.Services;
 using BraveNo.CommonControls.UI.GetValueViews;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Mui;

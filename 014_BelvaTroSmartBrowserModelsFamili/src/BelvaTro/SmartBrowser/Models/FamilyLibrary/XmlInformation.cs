@@ -14,5 +14,13 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
         public string DateModified { get; set; }
         public string ModificationDescription { get; set; }
         public string ShortDescription { get; set; }
+
+        /// <summary>
+        /// True for a header that was never filled (no file read or made).
+        /// </summary>
+        public bool IsEmpty()
+        {
+            return ID == System.Guid.Empty && string.IsNullOrEmpty(Version) && string.IsNullOrEmpty(CompanyName) && string.IsNullOrEmpty(PersonCreated);
+        }
     }
 }

@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using BraveNo.Common.Model;
 
-namespace BraveNo.CommonControls.Services
+namespace BraveNo.CommonControls.UI.GetValueViews
 {
     /// <summary>
     /// Shows a SelectItemViewModel in a window with a list and OK/Cancel; Show gives the picked
