@@ -46,6 +46,22 @@ namespace Tests.Dock
         }
     }
 
+    /// <summary>
+    /// The tool's menu in the dock, as its DocableAppLauncher gives it.
+    /// </summary>
+    public class TestMenuCreator : Ac.AppApi.Controllers.Interfaces.IDocableMenuCreator
+    {
+        public Ac.AppApi.Models.Menu.DocableMenu CreateDocableAplicationMenus(UIApplication uiApp)
+        {
+            var group = new Ac.AppApi.Models.Menu.DocableMenuGroup();
+            group.Definition.Text = "Test Tool";
+            group.MenuItems.Add(new Ac.AppApi.Models.Menu.DockableMenuItem("Run", "Run", "Tests.dll", "Tests.Dock.Run"));
+            var menu = new Ac.AppApi.Models.Menu.DocableMenu();
+            menu.MenuGroups.Add(group);
+            return menu;
+        }
+    }
+
     [Collection("Dock")]
     public class ScreensTests
     {
@@ -102,6 +118,19 @@ namespace Tests.Dock
             {
                 about.Close();
             }
+        }
+
+        [Fact]
+        public void A_tools_dock_menu_is_loaded_and_shown_on_its_product_page()
+        {
+            var app = new AppModel { Guid = "dddddddd-0000-0000-0000-000000000002", Name = "Test Tool", Assembly = typeof(TestMenuCreator).Assembly };
+            new DockableMenuLoader(new EventAggregator(), new UIApplication(new Application())).LoadMenus(app);
+            var product = new ProductModel { Name = "Test Tool", Type = ProductType.Product };
+            product.Features.Add(app);
+
+            var page = new DranoVio.UI.ViewModels.ProductDetailViewModel(new EventAggregator(), product, null);
+
+            Assert.Equal("Run", page.Menus.Single().MenuGroups.Single().MenuItems.Single().Text);
         }
 
         /// <summary>
