@@ -67,6 +67,10 @@ namespace Autodesk.Revit.DB
         RBS_PIPE_FLEX_HEIGHT_PARAM = -1140280, // unsure of the host's number
         RBS_PIPE_FLEX_OUTSIDE_DIAM_PARAM = -1140281, // unsure of the host's number
         RBS_PIPE_FLEX_THICKNESS_PARAM = -1140282, // unsure of the host's number
+        RBS_PIPING_SYSTEM_TYPE_PARAM = -1140317, // unsure of the host's number
+        RBS_SYSTEM_NAME_PARAM = -1140324, // unsure of the host's number
+        RBS_SYSTEM_CLASSIFICATION_PARAM = -1140325, // unsure of the host's number
+        RBS_DUCT_SYSTEM_TYPE_PARAM = -1140326, // unsure of the host's number
         RBS_OPENING_HEIGHT_PARAM = -1150501, // unsure of the host's number
         RBS_OPENING_WIDTH_PARAM = -1150502, // unsure of the host's number
         RBS_OPENING_SLOT_SYSTEM_CABLETRAY_CONDUIT_PARAM = -1150503, // unsure of the host's number

@@ -100,7 +100,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Dimensions
         {
             try
             {
-                if (insertElementData.Shape == Shape.Round)
+                if (insertElementData.Shape == Shape.round)
                 {
                     return new DimensionsInfo(insertElementData.Dimention0, insertElementData.Dimention1, 0);
                 }

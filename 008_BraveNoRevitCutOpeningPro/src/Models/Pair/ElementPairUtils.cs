@@ -709,7 +709,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair {
 				oElementPair.ElementForm = GlobalParametersOpenings.GetMepCurveOpeningShape(oElementPair.CuttingElement.oElement);
 				oElementPair.CurrentElementForm = oElementPair.ElementForm;
 			} else {
-				oElementPair.ElementForm = oElementPair.CuttingElement.IFCElementData.Shape == BraveNo.Revit.Extentions.Common.StorageClasses.Shape.Rectangular ? OpeningShape.Rectangle : OpeningShape.Circle;
+				oElementPair.ElementForm = oElementPair.CuttingElement.IFCElementData.Shape == BraveNo.Revit.Extentions.Common.StorageClasses.Shape.rectangular ? OpeningShape.Rectangle : OpeningShape.Round;
 				oElementPair.CurrentElementForm = oElementPair.ElementForm;
 				oElementPair.Dimentions = DimensionsInfo.InitDimentions(oElementPair.CuttingElement.IFCElementData);
 			}

@@ -144,7 +144,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing
                     var shape = pair.CuttingElement.IFCElementData.Shape;
 
                     // Every non-rectangular IFC shape is treated as oval.
-                    if (shape == Shape.Rectangle)
+                    if (shape == Shape.rectangular)
                     {
                         pair.CuttingElement.ProfileShape = CuttingElement.PipeProfileShape.Rectangle;
                     }

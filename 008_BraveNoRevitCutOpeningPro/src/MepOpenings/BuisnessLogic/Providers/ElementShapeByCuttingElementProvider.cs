@@ -11,9 +11,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers
         {
             if (item.CuttingElement.IsIFCElement)
             {
-                // For IFC elements, only RectangularDuct maps to Rectangle. Every other shape,
+                // For IFC elements, only a rectangular shape maps to Rectangle. Every other shape,
                 // including unknown ones, maps to Round.
-                if (item.CuttingElement.IFCElementData.Shape != Shape.RectangularDuct)
+                if (item.CuttingElement.IFCElementData.Shape != Shape.rectangular)
                 {
                     return OpeningShape.Round;
                 }

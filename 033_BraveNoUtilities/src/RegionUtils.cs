@@ -1,0 +1,16 @@
+using System;
+using System.Globalization;
+
+namespace BraveNo.Utilities
+{
+    public static class RegionUtils
+    {
+        /// <summary>
+        /// The date in the current culture's short date pattern.
+        /// </summary>
+        public static string GetDateInCurrentShortDateFormate(DateTime date)
+        {
+            return date.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern, CultureInfo.CurrentCulture);
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using Autodesk.Revit.DB;
+
+using BraveNo.Geometry;
+using BraveNo.Revit.Extentions.InsertElements.InsertElements;
+
+namespace BraveNo.Revit.Extentions.Common.StorageClasses
+{
+    /// <summary>
+    /// Section profile of an element read from its geometry.
+    /// </summary>
+    public enum Shape
+    {
+        round,
+        rectangular,
+        oval,
+    }
+
+    /// <summary>
+    /// What an opening needs of an element known only by its geometry (an IFC or DirectShape
+    /// element): its axis end points, section shape and sizes, and width/height directions.
+    /// </summary>
+    public class InsertElementData
+    {
+        public Element CreatedFrom { get; set; }
+
+        public BuiltInCategory Category { get; set; }
+
+        public PointsPair LocationPoints { get; set; }
+
+        public Shape Shape { get; set; }
+
+        /// <summary>Diameter of a round section, else its first side.</summary>
+        public double Dimention0 { get; set; }
+
+        /// <summary>Second side of the section.</summary>
+        public double Dimention1 { get; set; }
+
+        public MepCurveWHVectors WHVectors { get; set; }
+    }
+}
