@@ -23,7 +23,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.MenuControllers
         /// This stores no state of its own. It reads and writes bidData on the form, so it throws
         /// if formInsertModifyOpenings is null.
         /// </summary>
-        public Controllers.UcBidDataCO bidDataCO { get => formInsertModifyOpenings.bidData; set => formInsertModifyOpenings.bidData = value; } 
+        public MepOpenings.UI.Forms.UC.UcBidDataCO bidDataCO { get => formInsertModifyOpenings.bidData; set => formInsertModifyOpenings.bidData = value; } 
 
         /// <summary>
         /// The parameterless constructor leaves formInsertModifyOpenings null. Set it before

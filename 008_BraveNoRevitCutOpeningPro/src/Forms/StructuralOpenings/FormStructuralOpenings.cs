@@ -53,7 +53,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
 
 
         private System.ComponentModel.IContainer components;
-        public BraveNo.Revit.CutOpeningPro.Forms.Controllers.UcBidDataCO bidData;
+        public BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC.UcBidDataCO bidData;
 
         /// <summary>
         /// The form opens and closes transactions itself only in Modal mode, which is the default.
@@ -1015,7 +1015,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
         private void InitializeComponent()
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(FormStructuralOpenings));
-            this.bidData = new BraveNo.Revit.CutOpeningPro.Forms.Controllers.UcBidDataCO();
+            this.bidData = new BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC.UcBidDataCO();
             this.SuspendLayout();
             // 
             // bidData

@@ -139,7 +139,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
                 // tree's first grouping follows the last saved Reversed setting.
                 AssignInitialTreeViewControllerBySettings();   
 
-                this.formInserModify.Name = BraveNo.V3.Constants.GlobalParametersOpenings.FormName_InsertModifyStructuralOpenings;
+                this.formInserModify.Name = GlobalParametersOpenings.FormName_InsertModifyStructuralOpenings;
                 this.formInserModify.bidData.ButtonSelectCategories.Visible = false;// if its not then shows red crosses -> all elements are shows because of category specification
                 this.formInserModify.Text = Ac.Mui.Localization.GetString("commandInsertUpdateStructuralOpenings");
 
@@ -151,8 +151,8 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
                 this.formInserModify.bidData.InitializeCommandsManager(this.PredefinedCommandsController);
 
                 this.formInserModify.bidData.InitializeContentControllers(false, false, false,
-                    BraveNo.V3.Constants.GlobalParametersOpenings.File_sp_StructuralOpenings,
-                    BraveNo.V3.Constants.GlobalParametersOpenings.File_grouping_StructuralOpenings ,""); // init columns visibility based on Settings
+                    GlobalParametersOpenings.File_sp_StructuralOpenings,
+                    GlobalParametersOpenings.File_grouping_StructuralOpenings ,""); // init columns visibility based on Settings
 
 
                 // With no inserted pairs, AllElements is never filled and no table or tree is
@@ -240,8 +240,8 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
             // remove elements of other categories.
             this.formInserModify.bidData.BidDataHolder.FilterElementsForDelete = this.FilterOutElementsForDelete;
 
-            this.formInserModify.bidData.BidDataHolder.FormDefaultGrouping = BraveNo.V3.Constants.GlobalParametersOpenings.DefaultInitialGrouping();
-            this.formInserModify.bidData.BidDataHolder.FormDefaultParameters = BraveNo.V3.Constants.GlobalParametersOpenings.DefaultInitialStructuralOpeningsParameters();
+            this.formInserModify.bidData.BidDataHolder.FormDefaultGrouping = GlobalParametersOpenings.DefaultInitialGrouping();
+            this.formInserModify.bidData.BidDataHolder.FormDefaultParameters = GlobalParametersOpenings.DefaultInitialStructuralOpeningsParameters();
 
 
 

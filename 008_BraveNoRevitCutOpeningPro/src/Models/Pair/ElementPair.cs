@@ -570,7 +570,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
             }
         }
 
-        private ExcludeCategory _excludeCategory = ExcludeCategory.Opening;
+        private ExcludeCategory _excludeCategory = ExcludeCategory.None;
 
         private string _cuttingElementCategoryName = "";
         [XmlIgnore]
@@ -601,8 +601,8 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
         {
             get
             {
-                // Included only when in the Opening category and without an exclude reason.
-                return _excludeCategory == ExcludeCategory.Opening && (_excludeReason == ExcludeReason.NotExcluded);
+                // Included only without an exclude category and without an exclude reason.
+                return _excludeCategory == ExcludeCategory.None && (_excludeReason == ExcludeReason.NotExcluded);
             }
         }
 

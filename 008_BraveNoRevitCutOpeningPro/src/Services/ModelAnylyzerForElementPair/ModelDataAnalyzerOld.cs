@@ -702,7 +702,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair
                                             }
                                             // Without PRO, a pair that passed all other checks but
                                             // does not fully cross the host is reported.
-                                            if (!GlobalParametersOpenings.PRO && elementPair.ExcludeCategory == ExcludeCategory.NotExcluded && !elementPair.FullIntersect)
+                                            if (!GlobalParametersOpenings.PRO && elementPair.ExcludeCategory == ExcludeCategory.None && !elementPair.FullIntersect)
                                             {
                                                 elementPair.ExcludeCategory = ExcludeCategory.NotSupportedIntersectionFree;
                                                 elementPair.ExcludeReason = ExcludeReason.NotFullIntersection;

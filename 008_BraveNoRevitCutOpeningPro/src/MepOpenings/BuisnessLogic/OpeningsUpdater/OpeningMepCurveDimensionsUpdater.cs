@@ -70,8 +70,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 				toCalculate.Dimentions.SizeBy = item.Dimentions.SizeBy;
 			}
 
-			var exculdeCatOk = toCalculate.ExcludeCategory == ExcludeCategoryReason.None;
-			var exludeReasonOk = toCalculate.ExcludeReason == ExcludeReason.None;
+			var exculdeCatOk = toCalculate.ExcludeCategory == ExcludeCategory.None;
+			var exludeReasonOk = toCalculate.ExcludeReason == ExcludeReason.NotExcluded;
 			// Recalculation goes ahead if either exclusion check passes; it is skipped only when
 			// both the category and the reason exclude the pair.
 			if (exculdeCatOk || exludeReasonOk)
@@ -86,7 +86,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
                 var insertionData = _insertionDataProvider.Provide(toCalculate);
 				_docH.CommitSubTransaction();
                 if (insertionData != null &&
-					insertionData.InsertionStatus == ExcludeReason.None &&
+					insertionData.InsertionStatus == ExcludeReason.NotExcluded &&
 					insertionData.IntersectionPoint != null)
                 {
 					var alteredBorders = _dimAndShapeProvider.Provide(

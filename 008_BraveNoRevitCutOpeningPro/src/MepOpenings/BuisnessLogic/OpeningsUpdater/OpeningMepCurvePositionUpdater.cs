@@ -56,8 +56,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 			}
 
 			var toCalculate = _elementPairRecalculationProvider.Provide(item);
-			var exculdeCatOk = toCalculate.ExcludeCategory == ExcludeCategoryReason.None;
-			var exludeReasonOk = toCalculate.ExcludeReason == ExcludeReason.None;
+			var exculdeCatOk = toCalculate.ExcludeCategory == ExcludeCategory.None;
+			var exludeReasonOk = toCalculate.ExcludeReason == ExcludeReason.NotExcluded;
 			if (exculdeCatOk || exludeReasonOk)
 			{
 				// The old opening is deleted, and the document regenerated, inside a

@@ -7,7 +7,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers
 {
     /// <summary>
     /// Unlike the other caches, every key found is returned as stored. A missing provider result is
-    /// stored as OpeningShape.Unknown.
+    /// stored as 0, which is no shape.
     /// </summary>
     public class ElementShapeByCuttingElementCachedProvider : IValueProvider<ElementPair, OpeningShape>
     {
@@ -26,7 +26,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers
             }
             else
             {
-                OpeningShape info = _provider?.Provide(item) ?? OpeningShape.Unknown;
+                OpeningShape info = _provider?.Provide(item) ?? default(OpeningShape);
                 _cached[item.CuttingElement.UniqueGuidByLinkInstance] = info;
                 return info;
             }

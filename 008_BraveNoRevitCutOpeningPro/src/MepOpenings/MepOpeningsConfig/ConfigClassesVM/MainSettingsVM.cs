@@ -73,7 +73,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                 // default is stored back into the field.
                 if (string.IsNullOrWhiteSpace(_sharedParametersPath) ) 
                 { 
-                    _sharedParametersPath = AppDomainUtils.ApplicationData.GetFileName(GlobalParametersOpenings.File_VELRIVIA_Cut_Opening_SharedParameters); 
+                    _sharedParametersPath = AppDomainUtils.ApplicationData.GetFileName(GlobalParametersOpenings.File_T4R_Cut_Opening_SharedParameters); 
                 } 
                 return _sharedParametersPath; 
             }

@@ -447,9 +447,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                     // The rule's shape replaces the element's current form, so a round element can
                     // be cut as the rule's shape.
                     cutElement.CurrentElementForm = foundOffset.Shape;
-                    // Only Normal mode uses the rule's offsets. Other modes zero them and rely on
+                    // Only ByOffset mode uses the rule's offsets. Other modes zero them and rely on
                     // the constant opening sizes copied below.
-                    if (OpeningSizeCalculationBy == OpeningSizeType.Normal)
+                    if (OpeningSizeCalculationBy == OpeningSizeType.ByOffset)
                     {
                         cutElement.AdditionalTopCutOffset = foundOffset.AdditionalTopCutOffset;
                         cutElement.AdditionalBottomCutOffset = foundOffset.AdditionalBottomCutOffset;

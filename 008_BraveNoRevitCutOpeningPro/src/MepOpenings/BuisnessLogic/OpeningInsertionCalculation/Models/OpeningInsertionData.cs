@@ -38,7 +38,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion
         /// </summary>
         public bool IsValid()
         {
-            return InsertionStatus == ExcludeReason.None
+            return InsertionStatus == ExcludeReason.NotExcluded
                     && InsertionReference != null
                     && IntersectionPoint != null;
         }

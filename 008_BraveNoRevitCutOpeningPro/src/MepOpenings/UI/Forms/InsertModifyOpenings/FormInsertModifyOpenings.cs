@@ -161,7 +161,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.InsertModifyOpenings
 
                 this.bidData.COData.DocManager.StartTransaction(this.Text, new FailureHandlingPreprocessor(this.bidData.COData.DocManager.UiApp), null);
 
-                if(BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.InsertModifyOpenings.CutDocumentManager.LoadOpeningFamilies(this.bidData.COData.DocManager.CurrentProjectDocument))
+                if(CutDocumentManager.LoadOpeningFamilies(this.bidData.COData.DocManager.CurrentProjectDocument))
                 {
                     ProgressUtilities.Show(Ac.Mui.Localization.GetString("messageProcesingFormTitle"), true);
                     Progress.ShowCancelButton();

@@ -138,8 +138,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection
                         var pair = _elementPairRecalculationProvider.Provide(item);
                         // Either the category or the reason being None lets the pair through; only
                         // both set leads to Delete.
-                        if (pair.ExcludeCategory == CutOpeningExcludeCategory.None ||
-                            pair.ExcludeReason == CutOpeningExcludeReason.None)
+                        if (pair.ExcludeCategory == ExcludeCategory.None ||
+                            pair.ExcludeReason == ExcludeReason.NotExcluded)
                         {
                             var insertionData = _insertionDataProvider.Provide(pair);
                             // Without an insertion point, the pipe or duct may still cross the
