@@ -1,4 +1,12 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
 using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+
+using BraveNo.Geometry;
+using BraveNo.GeometryAnalyzer.Analyzers;
 
 namespace BraveNo.ElementUtils
 {
@@ -75,6 +83,35 @@ namespace BraveNo.ElementUtils
             }
             var parameter = beam.LookupParameter(name) ?? beam.Document.GetElement(beam.GetTypeId())?.LookupParameter(name);
             return parameter != null && parameter.StorageType == StorageType.Double && parameter.AsDouble() > Tolerance ? parameter.AsDouble() : (double?)null;
+        }
+
+        /// <summary>
+        /// Where the line enters and leaves the beam: the first and last of its crossings with the
+        /// beam's faces along the line, with those faces (in the beam's own coordinates).
+        /// </summary>
+        public static void GetOuterIntersectionDataFromBeam(UIApplication uiApp, Element beam, Line line,
+            ref List<XYZ> intersectingPoints, ref List<Tuple<Face, Transform>> intersectingFaces)
+        {
+            var hits = new List<Tuple<XYZ, Face>>();
+            foreach (Solid solid in SolidUtilities.GetVisibleSolids(beam, Transform.Identity))
+            {
+                foreach (Face face in solid.Faces)
+                {
+                    hits.AddRange(IntersectionUtils.FindIntersectionMethod(line, face).Select(p => Tuple.Create(p, face)));
+                }
+            }
+            intersectingPoints = new List<XYZ>();
+            intersectingFaces = new List<Tuple<Face, Transform>>();
+            if (hits.Count == 0)
+            {
+                return;
+            }
+            var ordered = hits.OrderBy(h => (h.Item1 - line.Origin).DotProduct(line.Direction)).ToList();
+            foreach (var hit in new[] { ordered.First(), ordered.Last() }.Distinct())
+            {
+                intersectingPoints.Add(hit.Item1);
+                intersectingFaces.Add(Tuple.Create(hit.Item2, Transform.Identity));
+            }
         }
     }
 }

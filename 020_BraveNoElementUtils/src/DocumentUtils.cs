@@ -33,11 +33,18 @@ namespace BraveNo.ElementUtils
         }
 
         /// <summary>
-        /// Deletes the element from its document; false when it could not be deleted.
+        /// Deletes the element from its document; the ids deleted with it, none when it could not be deleted.
         /// </summary>
-        public static bool DeleteElement(Element element)
+        public static ICollection<ElementId> DeleteElement(Element element)
         {
-            return element != null && DeleteElement(element.Document, element.Id);
+            try
+            {
+                return element == null ? new List<ElementId>() : element.Document.Delete(element.Id);
+            }
+            catch (Exception)
+            {
+                return new List<ElementId>();
+            }
         }
 
         public static bool DeleteElement(Document doc, Element element)

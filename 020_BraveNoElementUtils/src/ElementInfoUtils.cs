@@ -40,7 +40,7 @@ namespace BraveNo.ElementUtils
         /// "Family : Type" of an element; with originalType both come from the element's type
         /// element, otherwise the type part is the element's own name.
         /// </summary>
-        public static string GetFamilyAndTypeName(Element element, bool originalType = false)
+        public static string GetFamilyAndTypeName(this Element element, bool originalType = false)
         {
             if (element == null)
             {

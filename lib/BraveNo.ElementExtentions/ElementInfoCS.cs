@@ -47,13 +47,19 @@ namespace BraveNo.ElementExtentions
         /// </summary>
         public List<ParameterInfo> ParameterInfoList { get; set; } = new List<ParameterInfo>();
 
-        public int Id => Element?.Id.IntegerValue ?? -1;
+        private int? _id;
+        private string _document, _category, _level;
 
-        public Document Document => Element?.Document;
+        // Identity values read from the element unless set.
+        public int Id { get => _id ?? Element?.Id.IntegerValue ?? -1; set => _id = value; }
 
-        public Category Category => Element?.Category;
+        /// <summary>The title of the element's document.</summary>
+        public string Document { get => _document ?? Element?.Document?.Title ?? ""; set => _document = value; }
 
-        public string Level => LevelUtils.GetLevelName(Element, true);
+        /// <summary>The name of the element's category.</summary>
+        public string Category { get => _category ?? Element?.Category?.Name ?? ""; set => _category = value; }
+
+        public string Level { get => _level ?? LevelUtils.GetLevelName(Element, true); set => _level = value; }
 
         /// <summary>
         /// The link instance placing a linked element in the project (null for the project's own).
@@ -91,7 +97,7 @@ namespace BraveNo.ElementExtentions
 
         public string Family_And_Type => FamilyTypeName;
 
-        public string FullId => (Document?.Title ?? "") + ":" + Id;
+        public string FullId => Document + ":" + Id;
 
         /// <summary>
         /// Takes the element (of the link instance's document when linkInstance is set); with

@@ -44,6 +44,7 @@ namespace BraveNo.ElementExtentions
             {
                 Value = parameter.GetParameterValueString();
                 ApiValueDouble = parameter.GetParameterValueAsDoubleNotNullable();
+                ApiValue = GetApiValue(parameter);
             }
         }
 
@@ -71,6 +72,18 @@ namespace BraveNo.ElementExtentions
         /// A number's value in internal units.
         /// </summary>
         public double ApiValueDouble { get; set; }
+
+        /// <summary>
+        /// The value as stored, as text: an element id's integer, an integer, a text, or a number in
+        /// internal units (invariant culture).
+        /// </summary>
+        public string ApiValue { get; set; }
+
+        /// <summary>
+        /// A built-in parameter (negative ids).
+        /// </summary>
+        [XmlIgnore]
+        public bool IsBuiltinParameter => BuiltinParam != BuiltInParameter.INVALID || ParameterId < -1;
 
         /// <summary>
         /// The parameter of the element this describes (built-in id first, then name); not saved.
@@ -114,17 +127,15 @@ namespace BraveNo.ElementExtentions
             return info.Name;
         }
 
-        /// <summary>
-        /// The element's parameter the info describes: by built-in id, else by name.
-        /// </summary>
-        public static Parameter GetParameter(Element element, ParameterInfo info)
+        private static string GetApiValue(Parameter parameter)
         {
-            if (element == null || info == null)
+            switch (parameter.StorageType)
             {
-                return null;
+                case StorageType.ElementId: return parameter.AsElementId().IntegerValue.ToString();
+                case StorageType.Integer: return parameter.AsInteger().ToString();
+                case StorageType.Double: return parameter.AsDouble().ToString(System.Globalization.CultureInfo.InvariantCulture);
+                default: return parameter.AsString();
             }
-            return (info.BuiltinParam != BuiltInParameter.INVALID ? element.GetParameter(info.BuiltinParam) : null)
-                ?? element.GetParameter(info.Name);
         }
 
         /// <summary>

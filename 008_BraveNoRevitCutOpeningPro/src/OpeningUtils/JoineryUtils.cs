@@ -418,7 +418,7 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
 
                         try
                         {
-                            newFamilyInstance = CreateElementUtils.CreateFamilyInstanceUtils
+                            newFamilyInstance = ElementUtils.CreateElementUtils.CreateFamilyInstanceUtils
                             .NewFamilyInstance(docManager.CurrentProjectDocument,
                             closeSolidMiddlePoint, familySymbolOpening, host,
                             LevelUtils.Level(host), StructuralType.NonStructural);
@@ -774,7 +774,7 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                     // throws.
                     if (hostFace == null)
                     {
-                        familyInstance = CreateElementUtils.CreateFamilyInstanceUtils
+                        familyInstance = ElementUtils.CreateElementUtils.CreateFamilyInstanceUtils
                         .NewFamilyInstance(docManager.CurrentProjectDocument,
                         closeSolidMedVector, familySymbol,
                         host, goodLevel, StructuralType.NonStructural);
@@ -786,14 +786,14 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                     }
                     else if (hostFace.Reference != null)
                     {
-                        familyInstance = CreateElementUtils.CreateFamilyInstanceUtils
+                        familyInstance = ElementUtils.CreateElementUtils.CreateFamilyInstanceUtils
                         .NewFamilyInstance(docManager.CurrentProjectDocument,
                         hostFace.Reference, closeSolidMedVector,
                         XYZ.Zero, familySymbol);
                     }
                     else
                     {
-                        familyInstance = CreateElementUtils.CreateFamilyInstanceUtils
+                        familyInstance = ElementUtils.CreateElementUtils.CreateFamilyInstanceUtils
                         .NewFamilyInstance(docManager.CurrentProjectDocument,
                         reference, closeSolidMedVector,
                         XYZ.Zero, familySymbol);

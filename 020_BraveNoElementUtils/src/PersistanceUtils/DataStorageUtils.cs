@@ -20,7 +20,7 @@ namespace BraveNo.ElementUtils.PersistanceUtils
         /// <summary>
         /// The schema's entities on every DataStorage, in collector order.
         /// </summary>
-        public static IList<Entity> GetSchemaEntities(Document doc, Schema schema)
+        public static List<Entity> GetSchemaEntities(Document doc, Schema schema)
         {
             return StoragesWith(doc, schema).Select(x => x.GetEntity(schema)).ToList();
         }

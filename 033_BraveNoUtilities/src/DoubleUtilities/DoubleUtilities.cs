@@ -9,7 +9,7 @@ namespace BraveNo.Utilities
         /// </summary>
         public const double Tolerance = 1e-6;
 
-        public static bool IsDoublesEqual(double a, double b, double tolerance = Tolerance)
+        public static bool IsDoublesEqual(this double a, double b, double tolerance = Tolerance)
         {
             return Math.Abs(a - b) <= tolerance;
         }

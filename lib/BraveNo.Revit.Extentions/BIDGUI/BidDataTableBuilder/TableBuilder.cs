@@ -69,7 +69,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.BidDataTableBuilder
             if (ei == null || row == null) return;
             var values = new Dictionary<string, string>
             {
-                { "Document", ei.Document?.Title }, { "Id", ei.Id.ToString() }, { "Category", ei.Category?.Name },
+                { "Document", ei.Document }, { "Id", ei.Id.ToString() }, { "Category", ei.Category },
                 { "Family", ei.Family }, { "Type", ei.Type }, { "Level", ei.Level }, { "Mark", ei.Mark },
                 { "Type Mark", ei.TypeMark }, { "Phase", ei.Phase }, { "System Name", ei.SystemName },
                 { "System Type", ei.SystemType }, { "Space Number", ei.SpaceNumber }, { "Zone Name", ei.ZoneName }
