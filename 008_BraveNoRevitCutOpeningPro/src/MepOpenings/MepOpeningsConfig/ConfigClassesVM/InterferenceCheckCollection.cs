@@ -388,7 +388,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
         /// Looks up the range row for a crossing element and writes it to interferenceInfo. Returns
         /// false when no row fits, when the row is still flagged for review, or when the row
         /// requires full interference but the element does not fully intersect. With
-        /// PerformAction.Name and no match, it also creates or stretches default ranges.
+        /// PerformAction.Preview and no match, it also creates or stretches default ranges.
         /// </summary>
         internal bool CheckForFullInterference(ElementPair cutElement, RecDimmensionPriority rectDimPriority, PerformAction action, ref InterferenceVM interferenceInfo)
         {
@@ -499,9 +499,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                 result = false;
             }
 
-            // Defaults are only generated for the Name action, and only when no row matched at
+            // Defaults are only generated for the Preview action, and only when no row matched at
             // all, including the fallback.
-            if (action == PerformAction.Name && interferenceInfo == null)
+            if (action == PerformAction.Preview && interferenceInfo == null)
             {
                 //creating new default one, that means it is a first time
 

@@ -3,7 +3,6 @@ using BraveNo.Revit.WPFStyles.Base;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;
-using BraveNo.Revit.Extentions.Base;
 
 
 

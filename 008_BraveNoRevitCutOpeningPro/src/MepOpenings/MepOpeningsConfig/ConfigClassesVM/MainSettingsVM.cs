@@ -1,8 +1,6 @@
 using BraveNo.CollectionExtensions;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.Revit.CutOpeningPro.Enums;
-using BraveNo.Revit.Extentions.Base;
-using BraveNo.Revit.Extentions.Base.AwareCollections;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Revit.WPFStyles.Base;
 using Autodesk.Revit.DB;

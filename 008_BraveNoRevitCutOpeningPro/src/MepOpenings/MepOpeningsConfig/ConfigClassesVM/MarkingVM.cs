@@ -1,4 +1,3 @@
-using BraveNo.Revit.Extentions.Base;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Revit.WPFStyles.Base;
 using BraveNo.Revit.CutOpeningPro.Enums;

@@ -1,5 +1,3 @@
-using BraveNo.Revit.Extentions.Base;
-using BraveNo.Revit.Extentions.Base.AwareCollections;
 using BraveNo.Revit.WPFStyles.Base;
 using System.Xml.Serialization;
 

@@ -488,7 +488,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
             }
             // Rule creation runs only when no rule was found. This includes the case where the
             // list was empty and no lookup ran.
-            if (action == PerformAction.CreateOffsetConfig)
+            if (action == PerformAction.Preview)
             {
                 if (foundOffset == null)
                 {
