@@ -124,6 +124,11 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
             AssignOpeningsData(pair, PerformAction.Insert);
         }
 
+        public void AssignMissingOpeningsData(List<ElementPair> pairs)
+        {
+            pairs?.ForEach(x => AssignOpeningsData(x, PerformAction.Insert));
+        }
+
         /// <summary>
         /// Puts the join rule of the pair's size and insulation on the pair.
         /// </summary>
