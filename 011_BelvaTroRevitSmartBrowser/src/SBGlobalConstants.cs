@@ -484,9 +484,9 @@ namespace BelvaTro.Revit.SmartBrowser
 
 			try
             {
-				int geoID = Utilities.RegionalUtilsHelper.GetMachineCurrentLocationGeoID();
+				int geoID = BraveNo.Utilities.RegionalUtilsHelper.GetMachineCurrentLocationGeoID();
 
-				string languageSet = Utilities.RegionUtils.GetCurrentCultureInfoTwoLettersForLanguageSet();
+				string languageSet = BraveNo.Utilities.RegionUtils.GetCurrentCultureInfoTwoLettersForLanguageSet();
 
 				// The file check runs only when one of these two tests holds.
 				if (geoID == 176 || languageSet == "nl")
@@ -497,6 +497,17 @@ namespace BelvaTro.Revit.SmartBrowser
             {}
 
             return val;
+		}
+    
+
+		/// <summary>
+		/// The outside program to start: the one the environment variable names, else the default
+		/// beside this assembly.
+		/// </summary>
+		internal static string ExternalProgram(string setting, string defaultPath)
+		{
+			string path = Environment.GetEnvironmentVariable(setting);
+			return string.IsNullOrEmpty(path) ? defaultPath : path;
 		}
     }
 }

@@ -12,9 +12,7 @@ using BelvaTro.Revit.SmartBrowser.Core;
 using BelvaTro.Revit.SmartBrowser.Forms;
 using BelvaTro.Revit.SmartBrowser.Menu;
 using BelvaTro.Revit.SmartBrowser.Properties;
-using BelvaTro.Revit.Extentions.Common;
-using BelvaTro.Revit.Extentions.Utilities;
-using BelvaTro.Revit.RatingControl;
+using BraveNo.Revit.RatingControl;
 
 namespace BelvaTro.Revit.SmartBrowser.Applications
 {
@@ -125,14 +123,14 @@ namespace BelvaTro.Revit.SmartBrowser.Applications
         /// </summary>
         private static bool ReadGeneralConfigFile(bool initializeExternalBrowser)
 		{
-			BelvaTro.Revit.SmartBrowser.Forms.DataLoadConfigurationFields cConfig = new BelvaTro.Revit.SmartBrowser.Forms.DataLoadConfigurationFields();
+			BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete.DataLoadConfigurationFields cConfig = new BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete.DataLoadConfigurationFields();
 			
 			try
 			{
 				// read General Configuration File
  
 			cConfig = 
-			(BelvaTro.Revit.SmartBrowser.Forms.DataLoadConfigurationFields) ApplicationData.DeserializeXml(
+			(BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete.DataLoadConfigurationFields) ApplicationData.DeserializeXml(
                 cConfig.GetType(),
                     "GeneralConfigurationFile.xml",
                 Resources.ApplicationData_ProductC70,
@@ -187,7 +185,7 @@ namespace BelvaTro.Revit.SmartBrowser.Applications
 															MessageBoxButtons.OKCancel, MessageBoxIcon.Question) == DialogResult.OK)
 							{
 								Ac.Gui.Controls.HttpLinkLauncher.OpenLink("http://apps.exchange.autodesk.com/RVT/2013/en/Detail/Index?id=Tools4Revit.com%3asmartbrowser%3aen#add-comment");
-								ReviewFromAppStore.SendReview(BelvaTro.Revit.RatingControl.CommonFunctions.CommonFunctions.GetUserInformation(""));
+								ReviewFromAppStore.SendReview(BraveNo.Revit.RatingControl.CommonFunctions.CommonFunctions.GetUserInformation(""));
 								tValue = tValue + 1;
 							}
 						}

@@ -58,6 +58,7 @@ namespace BelvaTro.Revit.SmartBrowser.DwfxManager
                 // The viewer exe must sit in the same folder as this assembly under the name
                 // shown. If the assembly file has another name, Replace leaves the path unchanged.
                 path = path.Replace("BelvaTro.Revit.SmartBrowser.dll", "BelvaTro.Revit.DwfxViewer.exe");
+                path = SBGlobalConstants.ExternalProgram("SMARTBROWSER_DWFXVIEWER", path);
 
                 c.StartInfo.FileName = path;
                 c.StartInfo.Arguments = strCommand;
@@ -142,6 +143,7 @@ namespace BelvaTro.Revit.SmartBrowser.DwfxManager
 
                 string path = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 path = path.Replace("BelvaTro.Revit.SmartBrowser.dll", "BelvaTro.Revit.DwfxViewer.exe");
+                path = SBGlobalConstants.ExternalProgram("SMARTBROWSER_DWFXVIEWER", path);
 
                 c.StartInfo.FileName = path;
 
@@ -204,6 +206,7 @@ namespace BelvaTro.Revit.SmartBrowser.DwfxManager
 
                 string path = System.Reflection.Assembly.GetExecutingAssembly().Location;
                 path = path.Replace("BelvaTro.Revit.SmartBrowser.dll", "BelvaTro.Revit.DwfxViewer.exe");
+                path = SBGlobalConstants.ExternalProgram("SMARTBROWSER_DWFXVIEWER", path);
 
                 c.StartInfo.FileName = path;
 

@@ -4,13 +4,10 @@ using Autodesk.Revit.UI;
 
 using System.Windows.Forms;
 
-using AcTools.Common;
-
 using BelvaTro.Revit.SmartBrowser;
 using BraveNo.Common;
 using BelvaTro.Revit.SmartBrowser.Applications;
 using BelvaTro.Revit.SmartBrowser.Properties;
-using BelvaTro.Revit.SmartBrowser.SubCategory;
 using BraveNo.Utilities.AppDomainUtils;
 using BraveNo.Utilities;
 using BelvaTro.Revit.SmartBrowser.SubCategoryManager;

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using BelvaTro.Revit.SmartBrowser;
 using BraveNo.Common;
 using BelvaTro.Revit.SmartBrowser.Properties;
-using BelvaTro.Revit.SmartBrowser.SubCategory;
 using BraveNo.Utilities.AppDomainUtils;
 using BelvaTro.Revit.SmartBrowser.SubCategoryManager;
 

@@ -9,7 +9,7 @@ using BelvaTro.Revit.SmartBrowser;
 
 using BraveNo.Utilities.AppDomainUtils;
 
-using BelvaTro.Revit.SmartBrowser.Forms;
+using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
 using BelvaTro.Revit.SmartBrowser.Properties;
 
 namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
@@ -67,6 +67,7 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
             // The executable must sit next to this DLL; for example
             // ...\BelvaTro.Revit.SmartBrowser.dll becomes ...\BelvaTro.Revit.SmartBrowserExternal.exe.
             loc = loc.Replace("BelvaTro.Revit.SmartBrowser.dll", "BelvaTro.Revit.SmartBrowserExternal.exe");
+            loc = SBGlobalConstants.ExternalProgram("SMARTBROWSER_EXTERNAL", loc);
             p.StartInfo.FileName = loc;
             p.StartInfo.CreateNoWindow = true;
             // Arguments are the language, then the display name in quotes so a name with spaces

@@ -3,8 +3,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Ac;
 using BraveNo.Utilities.AppDomainUtils;
-using BelvaTro.Revit.Extentions;
-using BelvaTro.Revit.Extentions.Utilities;
 using System.Windows.Forms;
 using BelvaTro.Revit.SmartBrowser.Forms;
 using BelvaTro.SmartBrowser.Common;

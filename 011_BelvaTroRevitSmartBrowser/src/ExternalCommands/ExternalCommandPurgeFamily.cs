@@ -3,6 +3,7 @@ using Autodesk.Revit.UI;
 
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.Revit.SmartBrowser.Forms;
+using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using Ac.Mui;
 
 using BraveNo.Utilities.AppDomainUtils;
@@ -30,7 +31,7 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
                 if (cleanSettingsForm.DialogResult == System.Windows.Forms.DialogResult.OK)
                 {
                     string errorMessage = string.Empty;
-                    Settings settings = cleanSettingsForm.CleanSettings;
+                    PurgeSettingsXML settings = cleanSettingsForm.CleanSettings;
                     if (cleanSettingsForm != null)
                     {
                         FamilyCleaner cleaner = new FamilyCleaner();

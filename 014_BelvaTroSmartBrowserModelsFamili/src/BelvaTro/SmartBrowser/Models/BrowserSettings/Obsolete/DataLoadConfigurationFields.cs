@@ -8,6 +8,18 @@ namespace BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete
     /// </summary>
     public class DataLoadConfigurationFields
     {
+        public DataLoadConfigurationFields()
+        {
+        }
+
+        /// <summary>
+        /// A configuration whose library folder is the given one.
+        /// </summary>
+        public DataLoadConfigurationFields(string path)
+        {
+            Path = path;
+        }
+
         public string Path { get; set; }
 
         public List<string> Paths { get; set; } = new List<string>();

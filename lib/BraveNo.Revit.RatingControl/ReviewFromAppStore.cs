@@ -1,0 +1,48 @@
+using System;
+using System.Net;
+
+namespace BraveNo.Revit.RatingControl
+{
+    /// <summary>
+    /// Tells the vendor's web service that a user wrote a review in the app store. The service's
+    /// address is the environment variable BRAVENO_WEBSERVICE, else the local stand-in
+    /// (stubs/WebService) on http://127.0.0.1:8780/.
+    /// </summary>
+    public static class ReviewFromAppStore
+    {
+        public static string BaseAddress { get; set; } = Environment.GetEnvironmentVariable("BRAVENO_WEBSERVICE") ?? "http://127.0.0.1:8780/";
+
+        /// <summary>
+        /// Posts the user information; false when the service does not answer.
+        /// </summary>
+        public static bool SendReview(string userInformation)
+        {
+            try
+            {
+                using (var client = new WebClient())
+                {
+                    client.UploadString(BaseAddress.TrimEnd('/') + "/v1/products/reviews", userInformation);
+                }
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
+        }
+    }
+}
+
+namespace BraveNo.Revit.RatingControl.CommonFunctions
+{
+    public static class CommonFunctions
+    {
+        /// <summary>
+        /// User, machine and the given comment, one a line.
+        /// </summary>
+        public static string GetUserInformation(string comment)
+        {
+            return "User: " + Environment.UserName + Environment.NewLine + "Machine: " + Environment.MachineName + Environment.NewLine + comment;
+        }
+    }
+}
