@@ -55,7 +55,10 @@ namespace BelvaTro.Revit.SmartBrowser.Forms
             textBoxCompanyLibraryPath.Enabled = true;
         }
 
-        private static DataLoadConfigurationFields Read(string fileName)
+        /// <summary>
+        /// The configuration saved in the file; a new one when there is none or it can't be read.
+        /// </summary>
+        internal static DataLoadConfigurationFields Read(string fileName)
         {
             try
             {
@@ -66,18 +69,23 @@ namespace BelvaTro.Revit.SmartBrowser.Forms
             return new DataLoadConfigurationFields();
         }
 
+        internal static void Save(DataLoadConfigurationFields configuration, string fileName)
+        {
+            ApplicationData.SerializeXml(configuration, fileName, Resources.ApplicationData_ProductC70, Resources.ApplicationData_SubProductC70);
+        }
+
         private void ButtonOK_Click(object sender, EventArgs e)
         {
             if (_user != null)
             {
                 _user.Path = textBoxLibraryPath.Text;
                 _user.exportDWFX = checkBoxExportDWFX.Checked;
-                ApplicationData.SerializeXml(_user, SBGlobalConstants.File_XMLDataLoadConfigurationFile, Resources.ApplicationData_ProductC70, Resources.ApplicationData_SubProductC70);
+                Save(_user, SBGlobalConstants.File_XMLDataLoadConfigurationFile);
             }
             if (_company != null)
             {
                 _company.Path = textBoxCompanyLibraryPath.Text;
-                ApplicationData.SerializeXml(_company, SBGlobalConstants.File_XMLDataLoadConfigurationCompanyFile, Resources.ApplicationData_ProductC70, Resources.ApplicationData_SubProductC70);
+                Save(_company, SBGlobalConstants.File_XMLDataLoadConfigurationCompanyFile);
             }
         }
     }

@@ -2,8 +2,6 @@ using System;
 using System.Windows.Forms;
 using Ac.Mui;
 using Autodesk.Revit.UI;
-using BraveNo.Utilities.AppDomainUtils;
-using BelvaTro.Revit.SmartBrowser.Properties;
 using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
 
 namespace BelvaTro.Revit.SmartBrowser.Forms
@@ -36,19 +34,14 @@ namespace BelvaTro.Revit.SmartBrowser.Forms
             StartPosition = FormStartPosition.CenterScreen;
             buttonOK.Click += ButtonOK_Click;
 
-            try
-            {
-                _configuration = ApplicationData.DeserializeXml(typeof(DataLoadConfigurationFields), SBGlobalConstants.File_GeneralConfigurationFile, Resources.ApplicationData_ProductC70, Resources.ApplicationData_SubProductC70) as DataLoadConfigurationFields;
-            }
-            catch { }
-            if (_configuration == null) _configuration = new DataLoadConfigurationFields();
+            _configuration = FormBrowserOptions.Read(SBGlobalConstants.File_GeneralConfigurationFile);
             checkBoxStartExternalSmartBrowserAutomaticaly.Checked = _configuration.StartExternalSmartBrowserAutomaticaly;
         }
 
         private void ButtonOK_Click(object sender, EventArgs e)
         {
             _configuration.StartExternalSmartBrowserAutomaticaly = checkBoxStartExternalSmartBrowserAutomaticaly.Checked;
-            ApplicationData.SerializeXml(_configuration, SBGlobalConstants.File_GeneralConfigurationFile, Resources.ApplicationData_ProductC70, Resources.ApplicationData_SubProductC70);
+            FormBrowserOptions.Save(_configuration, SBGlobalConstants.File_GeneralConfigurationFile);
         }
     }
 }

@@ -1,0 +1,475 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Xml.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.UI;
+using BelvaTro.Revit.SmartBrowser;
+using BelvaTro.Revit.SmartBrowser.Applications;
+using BelvaTro.Revit.SmartBrowser.Commands;
+using BelvaTro.Revit.SmartBrowser.Forms;
+using BelvaTro.Revit.SmartBrowser.Menu;
+using BelvaTro.Revit.SmartBrowser.SharedParameterCreationManager;
+using BelvaTro.Revit.SmartBrowser.SubCategoryManager;
+using BraveNo.Revit.Extentions.AppVerCheckUtils;
+using Xunit;
+using Forms = System.Windows.Forms;
+using SBCore = BelvaTro.Revit.SmartBrowser.Core.Core;
+
+namespace Tests.Browser
+{
+    [CollectionDefinition("BrowserStart")]
+    public class BrowserStartCollection
+    {
+    }
+
+    /// <summary>
+    /// 011 from its start: the ribbon of each edition and the family commands run through Core on
+    /// stand-in documents, their dialogs answered here. The settings files the commands write
+    /// under the application data folder are put back as they were.
+    /// </summary>
+    [Collection("BrowserStart")]
+    public class StartAndCommandsTests : IDisposable
+    {
+        private static readonly string[] SettingsFiles = { "PurgeSettings.xml", "XMLDataLoadConfiguration.xml", "XMLCompanyDataLoadConfiguration.xml", "GeneralConfigurationFile.xml" };
+        private readonly string _settingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020");
+        private readonly Dictionary<string, byte[]> _savedSettings = new Dictionary<string, byte[]>();
+        private readonly string _temp = Path.Combine(Path.GetTempPath(), "BrowserStart_" + Guid.NewGuid().ToString("N"));
+
+        public StartAndCommandsTests()
+        {
+            Directory.CreateDirectory(_temp);
+            foreach (string name in SettingsFiles)
+            {
+                string path = Path.Combine(_settingsFolder, name);
+                if (File.Exists(path)) _savedSettings[name] = File.ReadAllBytes(path);
+            }
+        }
+
+        public void Dispose()
+        {
+            foreach (string name in SettingsFiles)
+            {
+                string path = Path.Combine(_settingsFolder, name);
+                if (_savedSettings.TryGetValue(name, out byte[] saved)) File.WriteAllBytes(path, saved);
+                else if (File.Exists(path)) File.Delete(path);
+            }
+            Directory.Delete(_temp, true);
+        }
+
+        private static string Example => Path.Combine(Path.GetDirectoryName(typeof(SBCore).Assembly.Location), "Example", "Chair.rfa");
+
+        private UIApplication Open(string path)
+        {
+            var uiApp = new UIApplication(new Autodesk.Revit.ApplicationServices.Application());
+            uiApp.OpenAndActivateDocument(path);
+            return uiApp;
+        }
+
+        private string CopyExample(string name)
+        {
+            string path = Path.Combine(_temp, name);
+            File.Copy(Example, path);
+            return path;
+        }
+
+        private string WriteProject()
+        {
+            string path = Path.Combine(_temp, "Project.rvt");
+            new XElement("model", new XAttribute("kind", "project"), new XAttribute("units", "METRIC")).Save(path);
+            return path;
+        }
+
+        private static Result Run(UIApplication uiApp, string action)
+        {
+            var core = new SBCore { uiApp = uiApp, action = action };
+            core.Start();
+            return core.Result;
+        }
+
+        /// <summary>
+        /// Sets the edition switches back to their first values and names the edition in the
+        /// loaded package, as a package file with that InstallationType would.
+        /// </summary>
+        private static void SetEdition(string installationType)
+        {
+            StartUp.ProSB = true; StartUp.Free = false; StartUp.Simple = false; StartUp.Power = false;
+            StartUp.HideUserTab = false; StartUp.HideCompanyTab = false; StartUp.IncludeFamilyReload = true;
+            StartUp.IncludeCreateSharedParameters = false; StartUp.HideTabs = false; StartUp.HideOpenFolderButtonInBrowserForm = false;
+            CurrentPackage.Package.Parameters.Find(p => p.Key == "InstallationType").Value = installationType;
+        }
+
+        private static List<string> RibbonCommands(UIControlledApplication application, string tab)
+        {
+            var names = new List<string>();
+            foreach (RibbonPanel panel in tab == null ? application.GetRibbonPanels() : application.GetRibbonPanels(tab))
+            {
+                foreach (RibbonItem item in panel.GetItems())
+                {
+                    if (item is PulldownButton pulldown) names.AddRange(pulldown.GetItems().Select(b => b.ClassName.Split('.').Last()));
+                    else if (item is PushButton button) names.Add(button.ClassName.Split('.').Last());
+                }
+            }
+            return names;
+        }
+
+        [Fact]
+        public void Each_edition_gets_its_menu()
+        {
+            string packageEdition = CurrentPackage.Package.Parameters.GetValue("InstallationType");
+            string address = VersionCheck.BaseAddress;
+            VersionCheck.BaseAddress = "http://127.0.0.1:1/";
+            try
+            {
+                var menus = new Dictionary<string, List<string>>();
+                foreach (string edition in new[] { "FreeSmart", "ProSimple", "Power" })
+                {
+                    SetEdition(edition);
+                    var application = new UIControlledApplication(new UIApplication(new Autodesk.Revit.ApplicationServices.Application()));
+                    Assert.Equal(Result.Succeeded, new StartUp().OnStartup(application));
+                    menus[edition] = RibbonCommands(application, edition == "FreeSmart" ? null : "TOOLS 4 BIM");
+                }
+
+                Assert.Equal(new[] { "CommandProjectFamilyBrowser", "EHelpWeb", "CommandGeneralConfiguration" }, menus["FreeSmart"]);
+                Assert.Equal(new[] { "CommandProjectFamilyBrowser", "CommandUpdateFamiliesFromLibrary", "CommandSubCategoriesDataLoadConfiguration", "EHelpWeb", "CommandGeneralConfiguration" }, menus["ProSimple"]);
+                Assert.Equal(new[] { "CommandProjectFamilyBrowser", "CommandUpdateFamiliesFromLibrary", "CommandSubCategoriesDataLoadConfiguration",
+                    "CommandModifyFamilies", "CommandOpenAndModifyFamilies", "CommandCreateSharedParameters", "CommandTransferUnits",
+                    "CommandUpgradeFamilies", "CommandUpgradeProjects", "EHelpWeb", "CommandGeneralConfiguration" }, menus["Power"]);
+            }
+            finally
+            {
+                SetEdition(packageEdition);
+                StartUp.ManageInitialSwitches();
+                VersionCheck.BaseAddress = address;
+                CreateMenu.InitializedFromRevitStartUp = false;
+            }
+        }
+
+        [Fact]
+        public void Help_and_update_open_their_addresses()
+        {
+            string folder = Path.Combine(_temp, "service");
+            Directory.CreateDirectory(Path.Combine(folder, "versions"));
+            File.WriteAllText(Path.Combine(folder, "versions", "SmartBrowser"), "<LatestBuildVersion Major=\"2021\" Minor=\"2\" Build=\"0\" Url=\"http://downloads.example/smart-browser\" />");
+            string address = VersionCheck.BaseAddress;
+            using (var service = new WebService.WebServiceStandIn(folder, Dock.CatalogueTests.FreePort()))
+            {
+                service.Start();
+                VersionCheck.BaseAddress = service.BaseAddress;
+                try
+                {
+                    var application = new UIControlledApplication(new UIApplication(new Autodesk.Revit.ApplicationServices.Application()));
+                    CreateMenu.InitializedFromRevitStartUp = true;
+                    CreateMenu.Create(application);
+                    Assert.Contains("commandUpdate", RibbonCommands(application, StartUp.Free ? null : "TOOLS 4 BIM"));
+
+                    var uiApp = new UIApplication(new Autodesk.Revit.ApplicationServices.Application());
+                    Assert.Equal(Result.Succeeded, new commandUpdate().Start(uiApp));
+                    Assert.Equal("http://downloads.example/smart-browser", Ac.Gui.Controls.HttpLinkLauncher.LastOpenedLink);
+                    Assert.Equal(Result.Succeeded, new EHelpWeb().Start(uiApp));
+                    Assert.Equal(CurrentComponent.Component.Parameters.GetValue("EHelpUrl"), Ac.Gui.Controls.HttpLinkLauncher.LastOpenedLink);
+                }
+                finally
+                {
+                    VersionCheck.BaseAddress = address;
+                    CreateMenu.InitializedFromRevitStartUp = false;
+                }
+            }
+        }
+
+        [Fact]
+        public void Purge_deletes_unused_materials_and_patterns_and_keeps_used_ones()
+        {
+            UIApplication uiApp = Open(CopyExample("Chair.rfa"));
+            using (var answers = new DialogAnswers(f => Answer<CleanSettingsForm>(f, form =>
+            {
+                form.checkBoxMaterials.Checked = form.checkBoxFillPatterns.Checked = form.checkBoxLinePatterns.Checked = true;
+                form.checkBoxSubCategories.Checked = false;
+                form.checkBoxDeleteUnusedItems.Checked = true;
+                form.buttonOK.PerformClick();
+            })))
+            {
+                Assert.Equal(Result.Succeeded, new CommandPurgeFamily().Start(uiApp));
+                answers.AssertAllAnswered();
+            }
+
+            Document doc = uiApp.ActiveUIDocument.Document;
+            Assert.Equal(new[] { "Oak" }, new FilteredElementCollector(doc).OfClass(typeof(Material)).Select(e => e.Name));
+            Assert.Equal(new[] { "Wood grain" }, new FilteredElementCollector(doc).OfClass(typeof(FillPatternElement)).Select(e => e.Name));
+            Assert.Empty(new FilteredElementCollector(doc).OfClass(typeof(LinePatternElement)));
+        }
+
+        [Fact]
+        public void A_subcategory_is_made_in_a_family_and_refused_in_a_project()
+        {
+            UIApplication family = Open(CopyExample("Chair.rfa"));
+            using (var answers = new DialogAnswers(f => Answer<SubCategoryDataForm>(f, form =>
+            {
+                form.textBoxName.Text = "Seat Frame";
+                form.buttonAdd.PerformClick();
+                form.buttonOK.PerformClick();
+            })))
+            {
+                Assert.Equal(Result.Succeeded, Run(family, "CreateSubCategory"));
+                answers.AssertAllAnswered();
+            }
+            Category genericModels = family.ActiveUIDocument.Document.OwnerFamily.FamilyCategory;
+            Assert.True(genericModels.SubCategories.Contains("Seat Frame"));
+
+            UIApplication project = Open(WriteProject());
+            using (var answers = new DialogAnswers(f => AnswerMessageBox(f, Forms.DialogResult.OK)))
+            {
+                Assert.Equal(Result.Cancelled, Run(project, "CreateSubCategory"));
+                answers.AssertAllAnswered();
+            }
+            Assert.False(project.ActiveUIDocument.Document.Settings.Categories.get_Item(BuiltInCategory.OST_GenericModel).SubCategories.Contains("Seat Frame"));
+        }
+
+        private string WriteSharedParameterFile()
+        {
+            string path = Path.Combine(_temp, "Shared.txt");
+            File.WriteAllLines(path, new[]
+            {
+                "*META\tVERSION\tMINVERSION", "META\t2\t1",
+                "*GROUP\tID\tNAME", "GROUP\t1\tIdentity",
+                "*PARAM\tGUID\tNAME\tDATATYPE\tDATACATEGORY\tGROUP\tVISIBLE\tDESCRIPTION\tUSERMODIFIABLE",
+                "PARAM\t0f3e6a3b-5d7c-4c1e-9a51-2b9d7f1c0a11\tAsset Code\tTEXT\t\t1\t1\t\t1",
+                "PARAM\t7c1d2e3f-4a5b-4c6d-8e9f-0a1b2c3d4e5f\tWarranty\tINTEGER\t\t1\t1\t\t1",
+            });
+            return path;
+        }
+
+        private static bool CheckFirstParameter(Forms.Form f) => Answer<SharedParameterCreationManagerForm>(f, form =>
+        {
+            form.checkedListBoxParameters.SetItemChecked(0, true);
+            form.buttonOK.PerformClick();
+        });
+
+        [Fact]
+        public void Shared_parameters_are_bound_to_the_chosen_categories()
+        {
+            UIApplication uiApp = Open(WriteProject());
+            uiApp.Application.SharedParametersFilename = WriteSharedParameterFile();
+            using (var answers = new DialogAnswers(
+                f => f.Name == "ModifyElementsCategories" && Act(() =>
+                {
+                    var list = (Forms.CheckedListBox)f.Controls.Find("checkedListBoxCategories", true)[0];
+                    list.SetItemChecked(list.Items.IndexOf("Doors"), true);
+                    list.SetItemChecked(list.Items.IndexOf("Walls"), true);
+                    f.AcceptButton.PerformClick();
+                }),
+                CheckFirstParameter))
+            {
+                Assert.Equal(Result.Succeeded, new CommandCreateSharedParameters().Start(uiApp));
+                answers.AssertAllAnswered();
+            }
+
+            Document doc = uiApp.ActiveUIDocument.Document;
+            Definition assetCode = doc.ParameterBindings.Cast<Definition>().Single();
+            Assert.Equal("Asset Code", assetCode.Name);
+            var binding = (InstanceBinding)doc.ParameterBindings.get_Item(assetCode);
+            Assert.Equal(new[] { "Doors", "Walls" }, binding.Categories.Cast<Category>().Select(c => c.Name).OrderBy(n => n));
+        }
+
+        [Fact]
+        public void The_active_view_is_exported_as_a_625_pixel_JPG_and_its_scale_kept()
+        {
+            UIApplication uiApp = Open(CopyExample("Chair.rfa"));
+            string image = Path.Combine(_temp, "Chair.jpg");
+            using (var answers = new DialogAnswers(f => AnswerSaveFileDialog(f, image)))
+            {
+                Assert.Equal(Result.Succeeded, Run(uiApp, "ExportImageForSell"));
+                answers.AssertAllAnswered();
+            }
+
+            using (var bitmap = new Bitmap(image))
+            {
+                Assert.Equal(new Size(625, 625), bitmap.Size);
+            }
+            Assert.Equal(50, uiApp.ActiveUIDocument.Document.ActiveView.Scale);
+        }
+
+        [Fact]
+        public void Every_family_of_a_folder_gets_the_chosen_parameter()
+        {
+            string folder = Path.Combine(_temp, "Families");
+            Directory.CreateDirectory(Path.Combine(folder, "Seating"));
+            File.Copy(Example, Path.Combine(folder, "Chair.rfa"));
+            File.Copy(Example, Path.Combine(folder, "Seating", "Stool.rfa"));
+            File.Copy(Example, Path.Combine(folder, "Chair.0001.rfa"));
+            UIApplication uiApp = Open(WriteProject());
+            uiApp.Application.SharedParametersFilename = WriteSharedParameterFile();
+
+            using (var answers = new DialogAnswers(
+                f => AnswerMessageBox(f, Forms.DialogResult.Yes),
+                f => AnswerFolderBrowser(f, folder),
+                f => AnswerMessageBox(f, Forms.DialogResult.Yes),
+                CheckFirstParameter))
+            {
+                Assert.Equal(Result.Succeeded, new CommandUpdateFamilyWithParameter().Start(uiApp));
+                answers.AssertAllAnswered();
+            }
+
+            foreach (string family in new[] { Path.Combine(folder, "Chair.rfa"), Path.Combine(folder, "Seating", "Stool.rfa") })
+            {
+                Document doc = uiApp.Application.OpenDocumentFile(family);
+                FamilyParameter assetCode = doc.FamilyManager.get_Parameter("Asset Code");
+                Assert.Equal(new Guid("0f3e6a3b-5d7c-4c1e-9a51-2b9d7f1c0a11"), assetCode.GUID);
+                doc.Close(false);
+            }
+            Assert.False(File.Exists(Path.Combine(folder, "Chair.0001.rfa")));
+        }
+
+        [Fact]
+        public void Options_and_general_configuration_are_saved_and_read_back()
+        {
+            UIApplication uiApp = Open(CopyExample("Chair.rfa"));
+            using (var answers = new DialogAnswers(
+                f => Answer<FormBrowserOptions>(f, form =>
+                {
+                    form.textBoxLibraryPath.Text = Path.Combine(_temp, "Library.xml");
+                    form.checkBoxExportDWFX.Checked = true;
+                    form.textBoxCompanyLibraryPath.Text = Path.Combine(_temp, "Company.xml");
+                    form.buttonOK.PerformClick();
+                }),
+                f => Answer<FormBrowserOptions>(f, form =>
+                {
+                    Assert.Equal(Path.Combine(_temp, "Library.xml"), form.textBoxLibraryPath.Text);
+                    Assert.True(form.checkBoxExportDWFX.Checked);
+                    Assert.Equal(Path.Combine(_temp, "Company.xml"), form.textBoxCompanyLibraryPath.Text);
+                    form.buttonCancel.PerformClick();
+                }),
+                f => Answer<GeneralConfigurationForm>(f, form =>
+                {
+                    form.checkBoxStartExternalSmartBrowserAutomaticaly.Checked = true;
+                    form.buttonOK.PerformClick();
+                }),
+                f => Answer<GeneralConfigurationForm>(f, form =>
+                {
+                    Assert.True(form.checkBoxStartExternalSmartBrowserAutomaticaly.Checked);
+                    form.buttonCancel.PerformClick();
+                })))
+            {
+                Assert.Equal(Result.Succeeded, Run(uiApp, "BrowserOptions"));
+                Assert.Equal(Result.Succeeded, Run(uiApp, "BrowserOptions"));
+                Assert.Equal(Result.Succeeded, new CommandGeneralConfiguration().Start(uiApp));
+                Assert.Equal(Result.Succeeded, new CommandGeneralConfiguration().Start(uiApp));
+                answers.AssertAllAnswered();
+            }
+        }
+
+        [Fact]
+        public void The_external_browser_is_started_with_the_language_and_name()
+        {
+            string log = Path.Combine(_temp, "started.log");
+            string program = Path.Combine(Path.GetDirectoryName(typeof(StartAndCommandsTests).Assembly.Location), "ExternalProgram.exe");
+            Environment.SetEnvironmentVariable("SMARTBROWSER_EXTERNAL", program);
+            Environment.SetEnvironmentVariable("EXTERNALPROGRAM_LOG", log);
+            try
+            {
+                Assert.Equal(Result.Succeeded, Run(Open(CopyExample("Chair.rfa")), "FamilyBrowser"));
+                for (int i = 0; i < 100 && !File.Exists(log); i++) System.Threading.Thread.Sleep(100);
+                Assert.Equal("en|Smart Browser", File.ReadAllText(log).Trim());
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("SMARTBROWSER_EXTERNAL", null);
+                Environment.SetEnvironmentVariable("EXTERNALPROGRAM_LOG", null);
+            }
+        }
+
+        [Fact]
+        public void A_key_no_job_answers_fails()
+        {
+            var uiApp = Open(CopyExample("Chair.rfa"));
+            string message = "";
+            Assert.Equal(Result.Failed, new cImportDwfx().Execute(new ExternalCommandData(uiApp), ref message, new ElementSet()));
+        }
+
+        private static bool Act(Action action)
+        {
+            action();
+            return true;
+        }
+
+        private static bool Answer<T>(Forms.Form f, Action<T> action) where T : Forms.Form
+        {
+            if (!(f is T form)) return false;
+            action(form);
+            return true;
+        }
+
+        private static bool AnswerMessageBox(Forms.Form f, Forms.DialogResult result)
+        {
+            if (f.GetType().Name != "MessageBoxForm") return false;
+            f.DialogResult = result;
+            return true;
+        }
+
+        private static bool AnswerSaveFileDialog(Forms.Form f, string path)
+        {
+            if (!(f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) is Forms.SaveFileDialog)) return false;
+            f.Controls.OfType<Forms.ComboBox>().Where(c => c.GetType() == typeof(Forms.ComboBox)).Skip(1).First().Text = path;
+            f.Controls.OfType<Forms.Button>().First(b => b.Text == "Save").PerformClick();
+            return true;
+        }
+
+        private static bool AnswerFolderBrowser(Forms.Form f, string path)
+        {
+            if (!(f.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(f) is Forms.FolderBrowserDialog dialog)) return false;
+            dialog.SelectedPath = path;
+            f.Controls.OfType<Forms.Button>().First(b => b.Text == "OK").PerformClick();
+            return true;
+        }
+
+        /// <summary>
+        /// Answers the dialogs that open, in order: each step is tried on the newest modal form
+        /// until it takes it.
+        /// </summary>
+        private sealed class DialogAnswers : IDisposable
+        {
+            private readonly Queue<Func<Forms.Form, bool>> _steps;
+            private readonly Forms.Timer _timer = new Forms.Timer { Interval = 50 };
+            private Exception _failure;
+
+            public DialogAnswers(params Func<Forms.Form, bool>[] steps)
+            {
+                _steps = new Queue<Func<Forms.Form, bool>>(steps);
+                _timer.Tick += Tick;
+                _timer.Start();
+            }
+
+            private void Tick(object sender, EventArgs e)
+            {
+                if (_steps.Count == 0) return;
+                Forms.Form form = Forms.Application.OpenForms.Cast<Forms.Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (form == null) return;
+                try
+                {
+                    if (_steps.Peek()(form)) _steps.Dequeue();
+                }
+                catch (Exception ex)
+                {
+                    _failure = ex;
+                    _steps.Clear();
+                    form.DialogResult = Forms.DialogResult.Cancel;
+                }
+            }
+
+            public void AssertAllAnswered()
+            {
+                if (_failure != null) throw new Exception("A dialog was answered wrongly", _failure);
+                Assert.Empty(_steps);
+            }
+
+            public void Dispose()
+            {
+                _timer.Stop();
+                _timer.Dispose();
+            }
+        }
+    }
+}
