@@ -21,17 +21,13 @@ using SBCore = BelvaTro.Revit.SmartBrowser.Core.Core;
 
 namespace Tests.Browser
 {
-    [CollectionDefinition("BrowserStart")]
-    public class BrowserStartCollection
-    {
-    }
-
     /// <summary>
     /// 011 from its start: the ribbon of each edition and the family commands run through Core on
     /// stand-in documents, their dialogs answered here. The settings files the commands write
-    /// under the application data folder are put back as they were.
+    /// under the application data folder are put back as they were. WinForms dialogs run one
+    /// test at a time.
     /// </summary>
-    [Collection("BrowserStart")]
+    [Collection("WinForms")]
     public class StartAndCommandsTests : IDisposable
     {
         private static readonly string[] SettingsFiles = { "PurgeSettings.xml", "XMLDataLoadConfiguration.xml", "XMLCompanyDataLoadConfiguration.xml", "GeneralConfigurationFile.xml" };
