@@ -19,6 +19,8 @@ using Xunit;
 
 namespace Tests.Browser
 {
+    // Shares the browser's settings files (and the app domain's data folder) with the WinForms start tests.
+    [Collection("WinForms")]
     public class SettingsAndBrowsingTests : IDisposable
     {
         private static readonly string[] SettingsFiles = { "BrowserLibrariesConfiguration.xml", "XMLDataLoadConfiguration.xml", "BrowserSettings.xml", "XMLDataLocationFile.xml" };

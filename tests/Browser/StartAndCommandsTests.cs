@@ -34,6 +34,9 @@ namespace Tests.Browser
         private readonly string _settingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020");
         private readonly Dictionary<string, byte[]> _savedSettings = new Dictionary<string, byte[]>();
         private readonly string _temp = Path.Combine(Path.GetTempPath(), "BrowserStart_" + Guid.NewGuid().ToString("N"));
+        // Core sets the data folder for the whole app domain; the other tests get theirs back.
+        private static readonly string[] DomainKeys = { "ApplicationData_ProductC22", "ApplicationData_SubProductC22" };
+        private readonly object[] _domainValues = DomainKeys.Select(k => AppDomain.CurrentDomain.GetData(k)).ToArray();
 
         public StartAndCommandsTests()
         {
@@ -54,6 +57,7 @@ namespace Tests.Browser
                 else if (File.Exists(path)) File.Delete(path);
             }
             Directory.Delete(_temp, true);
+            for (int i = 0; i < DomainKeys.Length; i++) AppDomain.CurrentDomain.SetData(DomainKeys[i], _domainValues[i]);
         }
 
         private static string Example => Path.Combine(Path.GetDirectoryName(typeof(SBCore).Assembly.Location), "Example", "Chair.rfa");
