@@ -12,5 +12,13 @@ namespace BraveNo.Utilities
         {
             return date.ToString(CultureInfo.CurrentCulture.DateTimeFormat.ShortDatePattern, CultureInfo.CurrentCulture);
         }
+
+        /// <summary>
+        /// The two-letter language of the current culture, e.g. "nl".
+        /// </summary>
+        public static string GetCurrentCultureInfoTwoLettersForLanguageSet()
+        {
+            return CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
+        }
     }
 }

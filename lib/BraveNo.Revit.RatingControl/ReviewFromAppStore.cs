@@ -4,13 +4,11 @@ using System.Net;
 namespace BraveNo.Revit.RatingControl
 {
     /// <summary>
-    /// Tells the vendor's web service that a user wrote a review in the app store. The service's
-    /// address is the environment variable BRAVENO_WEBSERVICE, else the local stand-in
-    /// (stubs/WebService) on http://127.0.0.1:8780/.
+    /// Tells the vendor's web service that a user wrote a review in the app store, at the address
+    /// the version check asks (VersionCheck.WebServiceAddress).
     /// </summary>
     public static class ReviewFromAppStore
     {
-        public static string BaseAddress { get; set; } = Environment.GetEnvironmentVariable("BRAVENO_WEBSERVICE") ?? "http://127.0.0.1:8780/";
 
         /// <summary>
         /// Posts the user information; false when the service does not answer.
@@ -21,7 +19,7 @@ namespace BraveNo.Revit.RatingControl
             {
                 using (var client = new WebClient())
                 {
-                    client.UploadString(BaseAddress.TrimEnd('/') + "/v1/products/reviews", userInformation);
+                    client.UploadString(BraveNo.Revit.Extentions.AppVerCheckUtils.VersionCheck.WebServiceAddress.TrimEnd('/') + "/v1/products/reviews", userInformation);
                 }
                 return true;
             }

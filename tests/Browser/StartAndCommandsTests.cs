@@ -120,8 +120,8 @@ namespace Tests.Browser
         public void Each_edition_gets_its_menu()
         {
             string packageEdition = CurrentPackage.Package.Parameters.GetValue("InstallationType");
-            string address = VersionCheck.BaseAddress;
-            VersionCheck.BaseAddress = "http://127.0.0.1:1/";
+            string address = VersionCheck.WebServiceAddress;
+            VersionCheck.WebServiceAddress = "http://127.0.0.1:1/";
             try
             {
                 var menus = new Dictionary<string, List<string>>();
@@ -143,7 +143,7 @@ namespace Tests.Browser
             {
                 SetEdition(packageEdition);
                 StartUp.ManageInitialSwitches();
-                VersionCheck.BaseAddress = address;
+                VersionCheck.WebServiceAddress = address;
                 CreateMenu.InitializedFromRevitStartUp = false;
             }
         }
@@ -152,13 +152,13 @@ namespace Tests.Browser
         public void Help_and_update_open_their_addresses()
         {
             string folder = Path.Combine(_temp, "service");
-            Directory.CreateDirectory(Path.Combine(folder, "versions"));
-            File.WriteAllText(Path.Combine(folder, "versions", "SmartBrowser"), "<LatestBuildVersion Major=\"2021\" Minor=\"2\" Build=\"0\" Url=\"http://downloads.example/smart-browser\" />");
-            string address = VersionCheck.BaseAddress;
+            Directory.CreateDirectory(Path.Combine(folder, "public", "apps"));
+            File.WriteAllText(Path.Combine(folder, "public", "apps", "SmartBrowser.json"), "{\"Version\":\"2021.2.0\",\"InstallerUrl\":\"http://downloads.example/smart-browser\"}");
+            string address = VersionCheck.WebServiceAddress;
             using (var service = new WebService.WebServiceStandIn(folder, Dock.CatalogueTests.FreePort()))
             {
                 service.Start();
-                VersionCheck.BaseAddress = service.BaseAddress;
+                VersionCheck.WebServiceAddress = service.BaseAddress;
                 try
                 {
                     var application = new UIControlledApplication(new UIApplication(new Autodesk.Revit.ApplicationServices.Application()));
@@ -174,7 +174,7 @@ namespace Tests.Browser
                 }
                 finally
                 {
-                    VersionCheck.BaseAddress = address;
+                    VersionCheck.WebServiceAddress = address;
                     CreateMenu.InitializedFromRevitStartUp = false;
                 }
             }

@@ -12,15 +12,4 @@ namespace BraveNo.Utilities
             return RegionInfo.CurrentRegion.GeoId;
         }
     }
-
-    public static class RegionUtils
-    {
-        /// <summary>
-        /// The two-letter language of the current culture, e.g. "nl".
-        /// </summary>
-        public static string GetCurrentCultureInfoTwoLettersForLanguageSet()
-        {
-            return CultureInfo.CurrentCulture.TwoLetterISOLanguageName;
-        }
-    }
 }
