@@ -2,7 +2,6 @@ using System.Text;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
 using BraveNo.CommonControls.UI.TreeConfiguration.Classes;
 using Ac.Mui;
-using Global = BraveNo.Revit.CutOpeningPro.MepOpenings.Global;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig
 {
