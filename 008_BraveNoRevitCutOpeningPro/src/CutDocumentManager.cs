@@ -859,7 +859,7 @@ namespace BraveNo.Revit.CutOpeningPro
             {
                 string path = System.IO.Path.Combine(libraryPath, name + ".rfa");
                 LoadFamilyResult result = new LoadFamilyResult();
-                family = FamilyLoaderUtilities.LoadFamily(doc, path, false, ref result, AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(), true);
+                family = FamilyLoaderUtilities.LoadFamily(doc, path, false, ref result, BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(), true);
             }
 
             return family;
@@ -1327,7 +1327,7 @@ namespace BraveNo.Revit.CutOpeningPro
 
                 string libraryPath = System.IO.Path.Combine(Utilities.AppDomainUtils.ConfigAppDomain.GetComponentLibaryPath(), typeOfUnits, "WindowDoorOpenings");
 
-                FamilyLoaderUtilities.LoadAllRFAFromLibrary(doc, libraryPath, true, "", AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(), false, SearchOption.TopDirectoryOnly, true, forceLoadNotJustMissing: false);
+                FamilyLoaderUtilities.LoadAllRFAFromLibrary(doc, libraryPath, true, "", BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(), false, SearchOption.TopDirectoryOnly, true, forceLoadNotJustMissing: false);
             }
             catch
             {

@@ -52,19 +52,19 @@ namespace BraveNo.ElementUtils
             return element == null ? null : GetElement(element.Document, element.GetTypeId());
         }
 
-        public static List<FamilySymbol> GetFamilySymbolsOfCategory(Document doc, BuiltInCategory category)
+        public static List<Element> GetFamilySymbolsOfCategory(Document doc, BuiltInCategory category)
         {
-            return new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).OfCategory(category).Cast<FamilySymbol>().ToList();
+            return new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).OfCategory(category).ToList();
         }
 
         /// <summary>
         /// The symbol of that type and family name among symbols; names compared case-insensitively
         /// when ignoreCase.
         /// </summary>
-        public static FamilySymbol GetFamilySymbolByNameAndFamilyName(string symbolName, string familyName, List<FamilySymbol> symbols, bool ignoreCase)
+        public static FamilySymbol GetFamilySymbolByNameAndFamilyName(string symbolName, string familyName, IEnumerable<Element> symbols, bool ignoreCase)
         {
             var comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
-            return symbols?.FirstOrDefault(x => string.Equals(x.Name, symbolName, comparison) && string.Equals(x.FamilyName, familyName, comparison));
+            return symbols?.OfType<FamilySymbol>().FirstOrDefault(x => string.Equals(x.Name, symbolName, comparison) && string.Equals(x.FamilyName, familyName, comparison));
         }
 
         public static FamilySymbol GetFamilySymbolBySymbolNameAndFamilyName(Document doc, string symbolName, string familyName)

@@ -13,7 +13,6 @@ using BraveNo.Utilities;
 
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 
-using BraveNo.ElementUtils.Data.Standards;
 using BraveNo.ElementUtils.StorageClasses;
 
 using BraveNo.GeometryAnalyzer.DataClasses;

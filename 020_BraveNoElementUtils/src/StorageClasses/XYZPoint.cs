@@ -55,7 +55,7 @@ namespace BraveNo.ElementUtils.StorageClasses
             P1 = new XYZPoint(p1);
         }
 
-        public LinePoints(Line line) : this(line.GetEndPoint(0), line.GetEndPoint(1))
+        public LinePoints(Curve line) : this(line.GetEndPoint(0), line.GetEndPoint(1))
         {
         }
 

@@ -1,7 +1,6 @@
-using BraveNo.Revit.Extentions.Extensions;
+using BraveNo.Utilities.SerializationUtils;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Revit.CutOpeningPro.Enums;
-using BraveNo.Revit.CutOpeningPro.Models.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair;
 using Autodesk.Revit.DB;

@@ -1,4 +1,3 @@
-using BraveNo.Revit.CutOpeningPro.UI.Models.Collections;
 using BraveNo.ElementUtils.PersistanceUtils;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
@@ -9,11 +8,8 @@ using BraveNo.Utilities;
 using BraveNo.Revit.Extentions;
 using BraveNo.ElementUtils.ExtensibleStorageUtils;
 using BraveNo.Revit.CutOpeningPro.Enums;
-using BraveNo.Revit.CutOpeningPro.Enums.UserSelections;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
-using BraveNo.Revit.Extentions.Wrappers;
 using BraveNo.Revit.Extentions.Utilities;
-using BraveNo.Revit.CutOpeningPro.UI.Repository;
 
 namespace BraveNo.Revit.CutOpeningPro.Models.Collections
 {
@@ -261,7 +257,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Collections
         {
             DataStorage settingsStorage = DataStorage.Create(doc);
             Entity entity = new Entity(GetOrCreateSchema());
-            entity.Set<string>(FieldName, BraveNo.Revit.Extentions.Utilities.Serializer.SerializeXml(this));
+            entity.Set<string>(FieldName, BraveNo.Utilities.SerializationUtils.Serializer.SerializeXml(this));
             settingsStorage.SetEntity(entity);
         }
         private DataStorage GetSettingsDataStorage(Document doc)
