@@ -382,6 +382,42 @@ namespace Tests.Browser
         }
 
         [Fact]
+        public void The_launch_count_asks_for_a_rating_on_the_30th_and_restarts_when_declined()
+        {
+            string valueName = StartUp.RegistryKey;
+            StartUp.RegistryKey = "SBLaunchCount_Test_" + Guid.NewGuid().ToString("N");
+            try
+            {
+                BraveNo.Utilities.RegistryConfig.SaveLastValue("Smart Browser", StartUp.RegistryKey, "5");
+                StartUp.CheckForReviewShow();
+                Assert.Equal("6", BraveNo.Utilities.RegistryConfig.LoadLastValue("Smart Browser", StartUp.RegistryKey, ""));
+
+                BraveNo.Utilities.RegistryConfig.SaveLastValue("Smart Browser", StartUp.RegistryKey, "30");
+                using (var answers = new DialogAnswers(f => Answer<FormRate>(f, form => form.buttonRate.PerformClick())))
+                {
+                    StartUp.CheckForReviewShow();
+                    answers.AssertAllAnswered();
+                }
+                Assert.Equal("31", BraveNo.Utilities.RegistryConfig.LoadLastValue("Smart Browser", StartUp.RegistryKey, ""));
+                Assert.Equal(FormRate.ReviewUrl, Ac.Gui.Controls.HttpLinkLauncher.LastOpenedLink);
+
+                BraveNo.Utilities.RegistryConfig.SaveLastValue("Smart Browser", StartUp.RegistryKey, "30");
+                using (var answers = new DialogAnswers(f => Answer<FormRate>(f, form => form.buttonLater.PerformClick())))
+                {
+                    StartUp.CheckForReviewShow();
+                    answers.AssertAllAnswered();
+                }
+                Assert.Equal("0", BraveNo.Utilities.RegistryConfig.LoadLastValue("Smart Browser", StartUp.RegistryKey, ""));
+            }
+            finally
+            {
+                using (var key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey(@"Software\Smart Browser", true))
+                    key?.DeleteValue(StartUp.RegistryKey, false);
+                StartUp.RegistryKey = valueName;
+            }
+        }
+
+        [Fact]
         public void A_key_no_job_answers_fails()
         {
             var uiApp = Open(CopyExample("Chair.rfa"));
