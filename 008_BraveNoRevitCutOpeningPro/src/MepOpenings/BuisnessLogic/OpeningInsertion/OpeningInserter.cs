@@ -4,7 +4,6 @@ using BraveNo.ElementUtils;
 using BraveNo.ElementUtils.CreateElementUtils;
 using BraveNo.Geometry;
 using BraveNo.Geometry.Extensions;
-using BraveNo.Logs;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HostDatumCalculation.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Providers;

@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater.Calculators;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.Utilities;
@@ -43,7 +42,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 
                 if (hostInfo?.HostElement != null)
                 {
-                    item.HostElement = new Models.HostElements.HostElement(hostInfo.Element);
+                    item.HostElement = new CutOpeningPro.Models.HostElements.HostElement(hostInfo.Element);
                     item.AssignHostSharedParameter();
                 }
 

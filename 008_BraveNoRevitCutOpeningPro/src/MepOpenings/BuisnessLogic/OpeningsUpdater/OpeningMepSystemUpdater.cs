@@ -6,7 +6,6 @@ using BraveNo.Utilities;
 using System.Collections.Generic;
 using System.Linq;
 using BraveNo.MepUtils;
-using BraveNo.Revit.CutOpeningPro.Models.HostElements.Processor;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater

@@ -1,4 +1,3 @@
-using BraveNo.Common.ChainedRules.Interfaces;
 using BraveNo.ElementExtentions;
 using BraveNo.GeometryAnalyzer.Models;
 using BraveNo.GeometryAnalyzer.ValueObjects;

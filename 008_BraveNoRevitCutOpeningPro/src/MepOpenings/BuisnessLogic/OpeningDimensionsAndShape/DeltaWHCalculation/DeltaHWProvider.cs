@@ -1,11 +1,9 @@
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
-using BraveNo.Revit.CutOpeningPro.PluginData;
 using BraveNo.Geometry;
 using Autodesk.Revit.DB;
 using System;
 using System.Linq;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ProxyNames;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Models;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimensionsAndShape.DeltaWHCalculation

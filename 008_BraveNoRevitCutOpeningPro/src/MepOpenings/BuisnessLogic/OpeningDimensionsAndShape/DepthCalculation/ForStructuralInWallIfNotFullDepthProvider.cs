@@ -6,7 +6,6 @@ using BraveNo.Utilities;
 using Autodesk.Revit.DB;
 using System.Collections.Generic;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Models;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ProxyNames;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimensionsAndShape.DepthCalculation
 {

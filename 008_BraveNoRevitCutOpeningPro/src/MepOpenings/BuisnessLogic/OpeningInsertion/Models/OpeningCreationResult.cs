@@ -1,6 +1,5 @@
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimensionsAndForms;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningParamsAndShape.Models;
 using Autodesk.Revit.DB;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Models

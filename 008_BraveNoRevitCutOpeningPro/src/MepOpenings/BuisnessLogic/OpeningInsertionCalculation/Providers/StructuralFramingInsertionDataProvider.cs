@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using BraveNo.Common.ValueProviders.Interfaces;
-using BraveNo.ElementExtentions.Extentions;
 using BraveNo.Geometry;
 using BraveNo.Geometry.Extensions;
 using BraveNo.GeometryAnalyzer.Models;

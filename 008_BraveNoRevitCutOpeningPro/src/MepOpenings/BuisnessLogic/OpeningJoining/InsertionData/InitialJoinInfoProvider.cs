@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using BraveNo.BimCore.Models.BimElement;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.ElementUtils;
-using BraveNo.ElementUtils.GeometryExts.ViewGeomUtils;
 using BraveNo.Geometry;
 using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.Revit.CutOpeningPro.Models.HostElements;

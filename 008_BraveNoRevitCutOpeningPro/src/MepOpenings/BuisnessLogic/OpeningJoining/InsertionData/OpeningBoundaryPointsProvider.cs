@@ -1,12 +1,10 @@
 using Autodesk.Revit.DB;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.ElementUtils;
-using BraveNo.ElementUtils.GeometryExts.ViewGeomUtils;
 using BraveNo.ElementUtils.GeometryUtils;
 using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.Extentions.InsertElements.InsertElements;
-using BraveNo.Revit.Views.ViewUtils;
 using BraveNo.GeometryAnalyzer.Models;
 using BraveNo.Geometry;
 using BraveNo.Utilities;

@@ -7,7 +7,6 @@ using BraveNo.Utilities;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.ElementUtils;
 using BraveNo.Revit.UnitUtilities;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningParametersProvider;
 using BraveNo.ElementExtentions;
 using BraveNo.Revit.CutOpeningPro.Models.Dimensions;
 

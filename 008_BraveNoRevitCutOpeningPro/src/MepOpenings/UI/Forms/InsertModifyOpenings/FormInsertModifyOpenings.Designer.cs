@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC;
-using BraveNo.Revit.Extentions.BIDGUI.Controls.Base.ElementView;
 using BraveNo.Revit.Extentions;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
-using BraveNo.Revit.Extentions.Controls.TreeControl;
 using BraveNo.Utilities.Extensions;
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.InsertModifyOpenings
 {

@@ -7,9 +7,7 @@ using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.Chain;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Editors.UIElementEditors.DimensionEditors.DimensionReader;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.UserControls.Interfaces;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
 using BraveNo.Revit.CutOpeningPro.Models.Dimensions;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
@@ -17,15 +15,12 @@ using BraveNo.Revit.CutOpeningPro.OpeningUtils;
 using BraveNo.Revit.CutOpeningPro.Persistance.MepOpeningFamilies;
 using BraveNo.Revit.CutOpeningPro.Services;
 using BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper;
-using BraveNo.Revit.Extentions.BIDGUI.Controls.Base.ElementView;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
 using BraveNo.Revit.Extentions.Common.Controls.Modify2.SideBar;
 using BraveNo.Revit.Extentions.Common.Forms;
-using BraveNo.Revit.Extentions.Repository.Excecutors;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Utilities;
 using BraveNo.Utilities.Extensions;
-using BraveNo.Utilities.Utils;
 using Ac.ProgressBar;
 using Autodesk.Revit.DB;
 using System;
@@ -1059,7 +1054,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.InsertModifyOpenings
                             if (!rows.IsNullOrEmpty())
                             {
 
-                                var cuttingElementRow = rows.GetInterferenceElementRow(typeof(Models.CuttingElements.CuttingElement));
+                                var cuttingElementRow = rows.GetInterferenceElementRow(typeof(CutOpeningPro.Models.CuttingElements.CuttingElement));
 
                                 if (cuttingElementRow != null)
                                 {

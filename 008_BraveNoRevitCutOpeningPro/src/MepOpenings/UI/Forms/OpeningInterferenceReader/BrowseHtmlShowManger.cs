@@ -6,10 +6,8 @@ using BraveNo.ElementUtils;
 using BraveNo.Revit.CutOpeningPro.Commands;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HtmlInterferenceReader;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.DocumentHolder;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.WPF;
 using Autodesk.Revit.UI;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceReader

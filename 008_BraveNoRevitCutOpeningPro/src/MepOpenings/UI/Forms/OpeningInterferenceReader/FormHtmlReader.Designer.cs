@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using BraveNo.ElementExtentions;
 using System.Threading;
 using BraveNo.Utilities;
-using BraveNo.Revit.Extentions.BIDGUI.Extentions;
 using BraveNo.Revit.Extentions.Common.Forms;
 using System.Data;
 using Ac.Mui;
@@ -25,11 +24,9 @@ using BraveNo.Common.UI;
 using BraveNo.Common.Excecutors.Implementations;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HtmlInterferenceReader;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.WPF;
 using System.Linq;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.WPF.Castle;
 using BraveNo.Revit.CutOpeningPro.Commands;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceReader
@@ -74,7 +71,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
                     ProgressUtilities.Show(Text, true);
                     ProgressUtilities.SetStatus(Localization.GetString("messageProcesingFormTitle"));
                     var guids = TableBuilderExtensions.GetDistinctPairGuids(this.bidData.dataGridView);
-                    var newPairs = new List<Models.Pair.ElementPair>();
+                    var newPairs = new List<CutOpeningPro.Models.Pair.ElementPair>();
                     if (!guids.IsNullOrEmpty())
                     {
                         ProgressUtilities.InitCounter(guids.Count);
@@ -83,7 +80,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
                             var rows = this.bidData.dataGridView.FindRowsByColumnsAndValue(GlobalParametersOpenings.ColumnName_PairGuid, guid);
                             if (!rows.IsNullOrEmpty())
                             {
-                                var row = TableBuilderExtensions.GetInterferenceElementRow(rows, typeof(Models.CuttingElements.CuttingElement));
+                                var row = TableBuilderExtensions.GetInterferenceElementRow(rows, typeof(CutOpeningPro.Models.CuttingElements.CuttingElement));
                                 if (row != null)
                                 {
                                     ElementInfoCS element = BidDataUtils.GetElementInfoFromDataGridRow(row, null, false);
@@ -226,12 +223,12 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
                 {
                     this.bidData.COData.CollectElementsForElementPairs(this.bidData.COData.InsertedPairs);
                     this.bidData.BidDataHolder.AllElements =
-                        Models.Pair.ElementPairUtils.ConvertElementPairsToElementInfoCSList(this.bidData.COData.InsertedPairs, this.bidData.DocumentHolder.CurrentProjectDocument);
+                        CutOpeningPro.Models.Pair.ElementPairUtils.ConvertElementPairsToElementInfoCSList(this.bidData.COData.InsertedPairs, this.bidData.DocumentHolder.CurrentProjectDocument);
                 }
                 if (!this.bidData.COData.ReadPairs.IsNullOrEmpty())
                 {
                     this.bidData.BidDataHolder.AllElements.AddRange(
-                        Models.Pair.ElementPairUtils.ConvertElementPairsToElementInfoCSList(this.bidData.COData.ReadPairs, this.bidData.DocumentHolder.CurrentProjectDocument));
+                        CutOpeningPro.Models.Pair.ElementPairUtils.ConvertElementPairsToElementInfoCSList(this.bidData.COData.ReadPairs, this.bidData.DocumentHolder.CurrentProjectDocument));
                     if (this.bidData.COData.ReadPairs.All(x => x.OpeningDimensionsType == Enums.OpeningSizeType.ByOffset)) this.bidData.BidDataHolder.AdditionalVisibleColumns = GlobalParametersOpenings.AdditionalHtmlOpeningColumnsByOffset();
                     else if (this.bidData.COData.ReadPairs.All(x => x.OpeningDimensionsType == Enums.OpeningSizeType.DefinedSize)) this.bidData.BidDataHolder.AdditionalVisibleColumns = GlobalParametersOpenings.AdditionalHtmlOpeningColumnsDefinedSize();
                     else this.bidData.BidDataHolder.AdditionalVisibleColumns = GlobalParametersOpenings.AdditionalHtmlOpeningColumns();

@@ -29,8 +29,6 @@ using BraveNo.Revit.Extentions.BIDGUI.UserControls;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
 using BraveNo.Revit.Extentions.Common.Controls;
 using BraveNo.Revit.Extentions.Common.Enums;
-using BraveNo.Revit.Extentions.Common.Models;
-using BraveNo.Revit.Extentions.Migrate2013.Schedules;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Repository;
 using BraveNo.Revit.UnitUtilities;
@@ -40,13 +38,7 @@ using DataTable = System.Data.DataTable;
 using BraveNo.Revit.Extentions.BIDGUI.CommandManager;
 using BraveNo.Revit.Extentions.BIDGUI.CommandsController;
 using BraveNo.Revit.CutOpeningPro.Forms.MenuControllers;
-using BraveNo.Revit.CutOpeningPro.Enums.MasterSlave;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
-using BraveNo.Revit.CutOpeningPro.Models.Pair.GlobalMethods;
-using BraveNo.Revit.CutOpeningPro.GeometryAbstraction;
-using BraveNo.Revit.Geometry.GeometryConverter;
-using BraveNo.Revit.GeometryAnalyzer.Utils;
-using BraveNo.Revit.CutOpeningPro.Utilities;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC
 {

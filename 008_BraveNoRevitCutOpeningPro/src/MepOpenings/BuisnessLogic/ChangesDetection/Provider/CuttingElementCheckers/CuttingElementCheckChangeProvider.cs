@@ -1,5 +1,4 @@
 using BraveNo.Common.ValueProviders.Interfaces;
-using BraveNo.CommonControls.Interfaces;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using System.Collections.Generic;

@@ -1,9 +1,7 @@
 using BraveNo.Common.ValueProviders.Interfaces;
-using BraveNo.CommonControls.Interfaces;
 using BraveNo.ElementUtils;
 using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.Revit.CutOpeningPro.Enums;
-using BraveNo.Revit.CutOpeningPro.Exceptions;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimensionsAndForms;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimensionsAndShape;
@@ -11,7 +9,6 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalculation.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ValueProviders;
 using BraveNo.Utilities;
 using BraveNo.ElementExtentions;
 using Autodesk.Revit.DB;

@@ -1,6 +1,5 @@
 using BraveNo.ElementExtentions;
 using BraveNo.ElementUtils;
-using BraveNo.ElementUtils.Comparers;
 using BraveNo.Geometry;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;

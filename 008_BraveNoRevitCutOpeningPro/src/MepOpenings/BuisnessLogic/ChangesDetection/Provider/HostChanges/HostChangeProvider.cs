@@ -2,7 +2,6 @@ using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.ElementExtentions;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
-using BraveNo.Revit.CutOpeningPro.Modify.Filters.Finders;
 using BraveNo.Revit.Extentions.Common.Controls.Modify2MenuCommands;
 using System.Collections.Generic;
 

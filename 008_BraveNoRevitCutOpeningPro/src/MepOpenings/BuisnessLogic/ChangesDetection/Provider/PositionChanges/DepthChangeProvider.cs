@@ -1,7 +1,6 @@
 using Ac.Mui;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.CommonControls;
-using BraveNo.CommonControls.Interfaces;
 using BraveNo.ElementUtils;
 using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.Revit.CutOpeningPro.Enums;
@@ -13,7 +12,6 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion.Mod
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalculation.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ValueProviders;
 using BraveNo.Utilities;
 using Autodesk.Revit.DB;
 using System.Collections.Generic;

@@ -1,9 +1,6 @@
-using BraveNo.Collections;
 using BraveNo.Common.ValueProviders.Interfaces;
-using BraveNo.CommonControls.Interfaces;
 using BraveNo.Geometry;
 using BraveNo.Revit.CutOpeningPro.Enums;
-using BraveNo.Revit.CutOpeningPro.Exceptions;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider.DimensionsChanges;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimensionsAndForms;
@@ -13,7 +10,6 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalc
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalculation.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ValueProviders;
 using BraveNo.Utilities;
 using BraveNo.Revit.Extentions;
 using Autodesk.Revit.DB;

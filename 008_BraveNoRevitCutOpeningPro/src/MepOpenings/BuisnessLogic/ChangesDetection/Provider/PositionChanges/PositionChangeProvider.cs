@@ -1,5 +1,4 @@
 using BraveNo.Common.ValueProviders.Interfaces;
-using BraveNo.CommonControls.Interfaces;
 using BraveNo.Geometry;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.Revit.CutOpeningPro.Enums;

@@ -4,7 +4,6 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalc
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BraveNo.ElementExtentions.Extentions;
 using BraveNo.ElementUtils;
 using BraveNo.Geometry;
 using BraveNo.Geometry.Extensions;

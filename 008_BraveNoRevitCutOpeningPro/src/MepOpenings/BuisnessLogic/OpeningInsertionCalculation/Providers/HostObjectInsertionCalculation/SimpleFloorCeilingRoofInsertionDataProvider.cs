@@ -7,7 +7,6 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HostDatumCalculation
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertionCalculation.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
-using BraveNo.ViewTools.Services.AutoSelectionTransaction;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using System;

@@ -6,7 +6,6 @@ using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.Extentions.InsertElements.InsertElements;
 using BraveNo.GeometryAnalyzer.Models;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.InsertionData.OpeningBoundary.RealWHProvider;
 using BraveNo.Geometry;
 using BraveNo.ElementUtils;
 using BraveNo.GeometryAnalyzer.ValueObjects;
