@@ -33,9 +33,17 @@ namespace BraveNo.ElementUtils
         }
 
         /// <summary>
+        /// The element of the document with the id value.
+        /// </summary>
+        public static Element GetElement(this Document doc, int id)
+        {
+            return doc.GetElement(new ElementId(id));
+        }
+
+        /// <summary>
         /// Deletes the element from its document; the ids deleted with it, none when it could not be deleted.
         /// </summary>
-        public static ICollection<ElementId> DeleteElement(Element element)
+        public static ICollection<ElementId> DeleteElement(this Element element)
         {
             try
             {

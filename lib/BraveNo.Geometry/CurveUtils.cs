@@ -29,7 +29,7 @@ namespace BraveNo.Geometry
             return point.DistanceTo(curve.Project(point).XYZPoint);
         }
 
-        public static bool IsOnCurve(this Curve curve, XYZ point, double tolerance)
+        public static bool IsOnCurve(this Curve curve, XYZ point, double tolerance = 1e-6)
         {
             return GetDistance(curve, point) <= tolerance;
         }

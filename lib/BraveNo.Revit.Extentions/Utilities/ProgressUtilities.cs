@@ -27,7 +27,7 @@ namespace BraveNo.Revit.Extentions.Utilities
         /// <summary>
         /// Starts counting count steps; with showCancel the user may stop the work.
         /// </summary>
-        public static void InitCounter(int count, bool showCancel)
+        public static void InitCounter(int count, bool showCancel = false)
         {
             _count = count;
             _done = 0;

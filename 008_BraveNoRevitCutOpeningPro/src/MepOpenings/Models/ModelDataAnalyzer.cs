@@ -17,6 +17,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ac.Gui.Forms;
 using Ac.Mui;
+using Ac.ProgressBar;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.Models
 {

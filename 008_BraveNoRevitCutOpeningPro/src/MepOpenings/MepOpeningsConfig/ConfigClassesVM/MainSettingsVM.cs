@@ -13,6 +13,7 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 using BraveNo.ElementExtentions;
 using BraveNo.Utilities;
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 
 
 

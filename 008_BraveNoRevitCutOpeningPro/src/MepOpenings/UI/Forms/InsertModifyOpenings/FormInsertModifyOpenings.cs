@@ -20,6 +20,7 @@ using BraveNo.Revit.Extentions.Common.Controls.Modify2.SideBar;
 using BraveNo.Revit.Extentions.Common.Forms;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Utilities;
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 using BraveNo.Utilities.Extensions;
 using Ac.ProgressBar;
 using Autodesk.Revit.DB;
