@@ -151,6 +151,28 @@ namespace Tests.Browser
             Assert.Equal(library.ID, settings.ActiveLibraryID);
         }
 
+        [Fact]
+        public void The_ribbon_toggle_shows_the_browser_pane_and_hides_it_again()
+        {
+            var uiApp = new UIApplication(new Autodesk.Revit.ApplicationServices.Application());
+            var id = new DockablePaneId(Guid.NewGuid());
+            new UIControlledApplication(uiApp).RegisterDockablePane(id, "Smart Family Browser", new HiddenPane());
+            BelvaTro.SmartBrowser.Commands.cSmartBrowserVisibilityToggle.SmartBrowserDockDockablePaneId = id;
+            var toggle = new BelvaTro.SmartBrowser.Commands.cSmartBrowserVisibilityToggle();
+            toggle.Start(uiApp);
+            Assert.True(uiApp.GetDockablePane(id).IsShown());
+            toggle.Start(uiApp);
+            Assert.False(uiApp.GetDockablePane(id).IsShown());
+        }
+
+        /// <summary>
+        /// A pane set up as the browser's (hidden at first).
+        /// </summary>
+        private class HiddenPane : IDockablePaneProvider
+        {
+            public void SetupDockablePane(DockablePaneProviderData data) { data.VisibleByDefault = false; }
+        }
+
         /// <summary>
         /// The library a user picks in the file dialog, read as the options' provider reads it.
         /// </summary>
