@@ -411,7 +411,7 @@ namespace BelvaTro.SmartBrowser.Menu
                         CurrentPackage.Package.Definition.VersionMajor,
                         CurrentPackage.Package.VersionBuild);
 
-                    cUpdate.UpdateUrl = updatesPageUrl;
+                    commandUpdate.UpdateUrl = updatesPageUrl;
                 }
             }
             catch { }
