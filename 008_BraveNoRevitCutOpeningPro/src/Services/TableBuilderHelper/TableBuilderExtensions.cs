@@ -23,7 +23,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
     /// Fills data tables behind the openings grids with display strings taken from each row's
     /// element pair.
     /// </summary>
-    public class TableBuilderExtensions
+    public static class TableBuilderExtensions
     {
         /// <summary>
         /// Adds the reader columns, then gives each row with element info a new pseudo id, its pair
@@ -222,7 +222,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// Overwrites row cells with values stored on an existing opening element, skipping any
         /// parameter that is absent.
         /// </summary>
-        public static void RefillModifyOpeningsDataByOpening(DataRow r,
+        public static void RefillModifyOpeningsDataByOpening(this DataRow r,
                                                              ElementPair pair)
         {
             #region
@@ -414,7 +414,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// <summary>
         /// Выдает набор уникальных PairGuid для элементов датагрида
         /// </summary>
-        public static List<string> GetDistinctPairGuids(DataGridView dgv)
+        public static List<string> GetDistinctPairGuids(this DataGridView dgv)
         {
             var oResult = new List<string>();
             try
@@ -442,7 +442,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// <summary>
         /// Выдает набор уникальных PairGuid для элементов датагрида
         /// </summary>
-        public static List<string> GetDistinctPairGuids(List<DataGridViewRow> dgvRows)
+        public static List<string> GetDistinctPairGuids(this List<DataGridViewRow> dgvRows)
         {
             var oResult = new List<string>();
             try
@@ -463,7 +463,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// <summary>
         /// Выдает элемент интерференции на отверстии для строки датагрида
         /// </summary>
-        public static DataRow GetInterferenceElementRow(List<DataRow> rows,
+        public static DataRow GetInterferenceElementRow(this List<DataRow> rows,
                                                         Type interferenceElementType)
         {
             try
@@ -488,7 +488,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// <summary>
         /// Выдает элемент интерференции на отверстии для строки датагрида
         /// </summary>
-        public static DataGridViewRow GetInterferenceElementRow(List<DataGridViewRow> rows,
+        public static DataGridViewRow GetInterferenceElementRow(this List<DataGridViewRow> rows,
                                                                 Type interferenceElementType)
         {
             try

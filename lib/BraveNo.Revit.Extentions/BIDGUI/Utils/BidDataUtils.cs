@@ -36,7 +36,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.Utils
             return GetElementInfoFromDataGridRow((row?.DataBoundItem as DataRowView)?.Row, columnName, reRead);
         }
 
-        public static List<ElementInfoCS> GetGridViewRowsElementInfos(List<DataGridViewRow> rows)
+        public static List<ElementInfoCS> GetGridViewRowsElementInfos(this List<DataGridViewRow> rows)
         {
             return (rows ?? new List<DataGridViewRow>()).Select(r => GetElementInfoFromDataGridRow(r)).Where(ei => ei != null).ToList();
         }

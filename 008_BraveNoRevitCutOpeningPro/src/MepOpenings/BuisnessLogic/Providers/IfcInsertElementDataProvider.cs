@@ -9,6 +9,7 @@ using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.Extentions.Common.StorageClasses;
 using BraveNo.Revit.Extentions.InsertElements.InsertElements;
 using BraveNo.Utilities;
+using BraveNo.MepUtils;
 using BraveNo.Utilities.Comparers;
 using BraveNo.Geometry;
 using BraveNo.Geometry.Extensions;

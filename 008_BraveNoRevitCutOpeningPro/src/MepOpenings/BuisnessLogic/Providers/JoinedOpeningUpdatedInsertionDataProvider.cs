@@ -9,6 +9,7 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Utilities.SerializationUtils;
+using SerializationUtils = BraveNo.Utilities.SerializationUtils;
 using System;
 using System.Collections.Generic;
 using BraveNo.Utilities;

@@ -1,5 +1,7 @@
 using BraveNo.ElementExtentions;
 using BraveNo.ElementUtils;
+using BraveNo.MepUtils;
+using BraveNo.ElementUtils.Comparers;
 using BraveNo.Geometry;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
