@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -16,7 +17,7 @@ namespace BraveNo.ElementUtils
     /// </summary>
     public static class CommonOpening
     {
-        public static bool IsOpening(Element element)
+        public static bool IsOpening(this Element element)
         {
             return element is FamilyInstance && element.Category != null
                 && element.Category.Id.IntegerValue == (int)BuiltInCategory.OST_GenericModel;
@@ -107,6 +108,45 @@ namespace BraveNo.ElementUtils
             }
             insertionPoint = top.Point;
             return top.Face;
+        }
+
+        /// <summary>
+        /// Of the two faces a cut crosses (first the one it enters), the points the planes through
+        /// them are built on and their normal, all in the project's coordinates. Left null without two
+        /// planar faces.
+        /// </summary>
+        public static void ExtractTopBottomFacesForPlaneCreation(List<Tuple<Face, Transform>> intersectingFaces,
+            ref XYZ entryFacePoint, ref XYZ exitFacePoint, ref XYZ faceNormal)
+        {
+            var planar = intersectingFaces?.Where(f => f.Item1 is PlanarFace).ToList();
+            if (planar == null || planar.Count < 2)
+            {
+                return;
+            }
+            Transform entryTransform = planar[0].Item2 ?? Transform.Identity;
+            Transform exitTransform = planar[1].Item2 ?? Transform.Identity;
+            entryFacePoint = entryTransform.OfPoint(((PlanarFace)planar[0].Item1).Origin);
+            exitFacePoint = exitTransform.OfPoint(((PlanarFace)planar[1].Item1).Origin);
+            faceNormal = entryTransform.OfVector(((PlanarFace)planar[0].Item1).FaceNormal);
+        }
+
+        /// <summary>
+        /// The full width and height of a cut through a host of the given thickness, from the cut's
+        /// half width and half height and the run of the cut across (horizontalDelta) and up
+        /// (verticalDistance) the host: each half grows with the slant and the run is added.
+        /// </summary>
+        public static void GetWHRecalculated(double halfWidth, double halfHeight, double horizontalDelta, double verticalDistance,
+            double hostThickness, out double height, out double width)
+        {
+            double w = halfWidth * horizontalDelta / hostThickness;
+            width = Math.Sqrt(Math.Pow(halfWidth, 2) + Math.Pow(w, 2)) * 2 + horizontalDelta;
+            double halfHeightSlanted = halfHeight;
+            if (verticalDistance > 0.001)
+            {
+                double h = halfHeight * verticalDistance / hostThickness;
+                halfHeightSlanted = Math.Sqrt(Math.Pow(halfHeight, 2) + Math.Pow(h, 2));
+            }
+            height = halfHeightSlanted * 2 + verticalDistance;
         }
     }
 }

@@ -152,7 +152,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
 
                 // create element pairs:
                 List<ElementPair> pairs =
-                    TableBuilderHelper.TableBuilderExtensions.ExtractElementPairs(rowsToProceed);
+                    Services.TableBuilderHelper.TableBuilderExtensions.ExtractElementPairs(rowsToProceed);
 
                 if (pairs.IsNullOrEmptyIList())
                 {
