@@ -68,5 +68,46 @@ namespace BraveNo.Revit.Extentions.BIDGUI.Utils
             if (newOldRows != null && newOldRows.TryGetValue(shown, out DataRow main) && dt != null && main.Table == dt && dt.Columns.Contains(columnName))
                 main[columnName] = value ?? System.DBNull.Value;
         }
+
+        /// <summary>
+        /// The column that holds each table row's own guid.
+        /// </summary>
+        public const string RowGuidColumnName = "COPseudoUID";
+
+        /// <summary>
+        /// Writes the value into the main table's rows whose row guid is rowGuid.
+        /// </summary>
+        public static void UpdateValueInMainTableByRowGuid(DataTable dt, string columnName, object value, string rowGuid)
+        {
+            if (dt == null || !dt.Columns.Contains(columnName) || !dt.Columns.Contains(RowGuidColumnName)) return;
+            foreach (DataRow row in dt.Rows)
+            {
+                if (row[RowGuidColumnName]?.ToString() == rowGuid)
+                    row[columnName] = value ?? System.DBNull.Value;
+            }
+        }
+
+        /// <summary>
+        /// The row's value in the column as T; default when the column or value is missing.
+        /// </summary>
+        public static T GetRowValue<T>(this DataRow row, string columnName)
+        {
+            if (row == null || !row.Table.Columns.Contains(columnName)) return default(T);
+            return ConvertValue<T>(row[columnName]);
+        }
+
+        public static T GetRowValue<T>(this DataGridViewRow row, string columnName)
+        {
+            if (row?.DataGridView == null || !row.DataGridView.Columns.Contains(columnName)) return default(T);
+            return ConvertValue<T>(row.Cells[columnName].Value);
+        }
+
+        private static T ConvertValue<T>(object value)
+        {
+            if (value == null || value is System.DBNull) return default(T);
+            if (value is T t) return t;
+            if (typeof(T) == typeof(string)) return (T)(object)value.ToString();
+            return (T)System.Convert.ChangeType(value, typeof(T));
+        }
     }
 }
