@@ -36,6 +36,9 @@ namespace BraveNo.ElementExtentions
             ParameterGroup = parameter.Definition.ParameterGroup;
             Group = LabelUtils.GetLabelFor(parameter.Definition.ParameterGroup);
             IsReadOnly = parameter.IsReadOnly;
+            IsShared = parameter.IsShared;
+            Instance = !(parameter.Element is ElementType);
+            UnitType = parameter.Definition.UnitType;
             if (StorageType == StorageType.Double)
             {
                 DisplayUnitType = parameter.DisplayUnitType;
@@ -62,6 +65,25 @@ namespace BraveNo.ElementExtentions
         public DisplayUnitType DisplayUnitType { get; set; } = DisplayUnitType.DUT_UNDEFINED;
 
         public bool IsReadOnly { get; set; }
+
+        public bool IsShared { get; set; }
+
+        /// <summary>
+        /// An instance (not a type) parameter.
+        /// </summary>
+        public bool Instance { get; set; } = true;
+
+        public UnitType UnitType { get; set; } = UnitType.UT_Undefined;
+
+        /// <summary>
+        /// A column of the add-in's own (no parameter of the element behind it).
+        /// </summary>
+        public bool Virtual { get; set; }
+
+        /// <summary>
+        /// The Mui key of the column's caption.
+        /// </summary>
+        public string mlCode { get; set; }
 
         /// <summary>
         /// The value as text (the user's units for numbers).
@@ -104,9 +126,25 @@ namespace BraveNo.ElementExtentions
             target.Group = Group;
             target.DisplayUnitType = DisplayUnitType;
             target.IsReadOnly = IsReadOnly;
+            target.IsShared = IsShared;
+            target.Instance = Instance;
+            target.UnitType = UnitType;
+            target.Virtual = Virtual;
+            target.mlCode = mlCode;
             target.Value = Value;
             target.ApiValueDouble = ApiValueDouble;
             target.P = P;
+        }
+
+        /// <summary>
+        /// The same parameter: the same built-in id, else the same name and kind.
+        /// </summary>
+        public bool IsEqual(ParameterInfo other)
+        {
+            if (other == null) return false;
+            if (BuiltinParam != BuiltInParameter.INVALID || other.BuiltinParam != BuiltInParameter.INVALID)
+                return BuiltinParam == other.BuiltinParam;
+            return Name == other.Name && Virtual == other.Virtual && IsShared == other.IsShared;
         }
 
         /// <summary>
