@@ -157,7 +157,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// <summary>
         /// Запись значений в ячейки строки датагрида МАИНОПЕНИНГОВ общие
         /// </summary>
-        public static void FillGeneralOpeningsData(Document doc,
+        public static void FillGeneralOpeningsData(this Document doc,
                                                    DataRow r,
                                                    ElementPair pair)
         {
@@ -190,7 +190,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// <summary>
         /// Запись значений в ячейки строки датагрида МАИНОПЕНИНГОВ редактируемых данных
         /// </summary>
-        public static void FillModifyOpeningData(Document doc,
+        public static void FillModifyOpeningData(this Document doc,
                                                  DataRow r,
                                                  ElementPair pair)
         {
@@ -530,7 +530,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// Rows without element info or extra data are skipped; a non-pair extra data makes the
         /// cast throw and the result stays empty.
         /// </summary>
-        public static List<ElementPair> ExtractElementPairs(List<DataGridViewRow> dgvRows)
+        public static List<ElementPair> ExtractElementPairs(this List<DataGridViewRow> dgvRows)
         {
             var oElementPairs = new List<ElementPair>();
             try

@@ -16,6 +16,14 @@ namespace BraveNo.Revit.Extentions.BIDGUI.Utils
     public static class BidDataUtils
     {
         /// <summary>
+        /// The element info of the row's hidden element column.
+        /// </summary>
+        public static ElementInfoCS GetElementInfo(this DataRow row)
+        {
+            return GetElementInfoFromDataGridRow(row);
+        }
+
+        /// <summary>
         /// The row's element info (from columnName, by default the hidden element column); with
         /// reRead the element's names and parameters are read again.
         /// </summary>

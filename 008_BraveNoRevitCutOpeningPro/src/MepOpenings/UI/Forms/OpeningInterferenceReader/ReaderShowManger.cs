@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using BraveNo.Common.UI;
 using BraveNo.Global;
 using BraveNo.ElementExtentions;
+using BraveNo.ElementUtils;
 using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
 using BraveNo.Revit.CutOpeningPro.Forms.MenuControllers;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
