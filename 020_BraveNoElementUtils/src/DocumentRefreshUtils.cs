@@ -5,7 +5,7 @@ namespace BraveNo.ElementUtils
 {
     public static class DocumentRefreshUtils
     {
-        public static void RegenerateDocument(Document document)
+        public static void RegenerateDocument(this Document document)
         {
             document?.Regenerate();
         }

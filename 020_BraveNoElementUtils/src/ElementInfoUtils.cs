@@ -20,11 +20,11 @@ namespace BraveNo.ElementUtils
         }
 
         /// <summary>
-        /// The element's type, or null.
+        /// The element's type, or null; read from document when given (else the element's own).
         /// </summary>
-        public static Element GetObjectTypeAsElement(Element element)
+        public static Element GetObjectTypeAsElement(this Element element, Document document = null)
         {
-            return CollectorUtils.GetObjectType(element);
+            return document == null || element == null ? CollectorUtils.GetObjectType(element) : document.GetElement(element.GetTypeId());
         }
 
         /// <summary>

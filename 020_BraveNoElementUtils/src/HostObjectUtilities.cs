@@ -8,7 +8,7 @@ namespace BraveNo.ElementUtils
         /// The thickness of a wall, floor, roof or ceiling (its type's layers); 0 for other
         /// elements.
         /// </summary>
-        public static double GetHostThickness(Element host)
+        public static double GetHostThickness(this Element host)
         {
             if (host is Wall wall)
             {
@@ -19,6 +19,14 @@ namespace BraveNo.ElementUtils
                 return (host.Document.GetElement(host.GetTypeId()) as HostObjAttributes)?.GetCompoundStructure()?.GetWidth() ?? 0;
             }
             return 0;
+        }
+
+        /// <summary>
+        /// The total width of the layers of the wall's type.
+        /// </summary>
+        public static double GetCompoundThicknessFromLayers(this Wall wall)
+        {
+            return (wall?.Document.GetElement(wall.GetTypeId()) as HostObjAttributes)?.GetCompoundStructure()?.GetWidth() ?? 0;
         }
     }
 }

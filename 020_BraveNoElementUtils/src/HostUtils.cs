@@ -7,9 +7,14 @@ namespace BraveNo.ElementUtils
         /// <summary>
         /// The host of a hosted family instance (a door's wall); null for other elements.
         /// </summary>
-        public static Element GetHost(Element element)
+        public static Element GetHost(this Element element)
         {
             return (element as FamilyInstance)?.Host;
+        }
+
+        public static Element GetHostElement(this Element element)
+        {
+            return GetHost(element);
         }
     }
 }

@@ -74,6 +74,19 @@ namespace BraveNo.ElementUtils
             return GetParameterValueAsDoubleNotNullable(GetMultiLanguageParameter(element, names));
         }
 
+        public static double GetParameterValueAsDoubleNotNullable(this Element element, BuiltInParameter builtInParameter)
+        {
+            return GetParameterValueAsDoubleNotNullable(GetParameter(element, builtInParameter));
+        }
+
+        /// <summary>
+        /// The number of a parameter found for the element (of it or its type); 0 without.
+        /// </summary>
+        public static double GetParameterValueAsDoubleNotNullable(this Element element, Parameter parameter)
+        {
+            return GetParameterValueAsDoubleNotNullable(parameter);
+        }
+
         /// <summary>
         /// The value in internal units; 0 for a null parameter or one that is not numeric.
         /// </summary>
@@ -127,6 +140,15 @@ namespace BraveNo.ElementUtils
         public static object GetParameterValue(this Element element, BuiltInParameter builtInParameter)
         {
             return GetParameterValue(GetParameter(element, builtInParameter));
+        }
+
+        /// <summary>
+        /// A yes/no parameter's value; false when the parameter is missing or not an integer.
+        /// </summary>
+        public static bool GetParameterValueAsBooleanNotNullable(this Element element, BuiltInParameter builtInParameter)
+        {
+            var parameter = GetParameter(element, builtInParameter);
+            return parameter != null && parameter.StorageType == StorageType.Integer && parameter.AsInteger() != 0;
         }
 
         public static object GetParameterValue(this Parameter parameter)

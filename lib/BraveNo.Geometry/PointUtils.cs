@@ -37,7 +37,7 @@ namespace BraveNo.Geometry
             return point + direction.Normalize() * distance;
         }
 
-        public static XYZ GetMiddlePoint(XYZ p1, XYZ p2)
+        public static XYZ GetMiddlePoint(this XYZ p1, XYZ p2)
         {
             return (p1 + p2) / 2;
         }

@@ -9,7 +9,7 @@ namespace BraveNo.MepUtils
         /// <summary>
         /// The thickness of the insulation on an MEP curve (or of an insulation itself); 0 without.
         /// </summary>
-        public static double GetInsullationThickness(Element element)
+        public static double GetInsullationThickness(this Element element)
         {
             if (element is InsulationLiningBase insulation)
             {
@@ -35,7 +35,7 @@ namespace BraveNo.MepUtils
         /// The diameter of a round MEP curve; null for other shapes and elements. withInsulation
         /// adds the insulation on both sides.
         /// </summary>
-        public static double? GetPipeOuterDiameter(Element element, bool withInsulation)
+        public static double? GetPipeOuterDiameter(this Element element, bool withInsulation)
         {
             var diameter = GetPipeInnerDiameter(element);
             if (diameter == null)

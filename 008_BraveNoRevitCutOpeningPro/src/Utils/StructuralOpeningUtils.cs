@@ -669,7 +669,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
         {
             FamilySymbol fs = null;
 
-            foreach (FamilySymbol fsFilter in assemblyFamily.Symbols())
+            foreach (FamilySymbol fsFilter in assemblyFamily.Symbols)
             {
                 double symbolWidth = (double)fsFilter.GetParameterValueAsDoubleNotNullable(BuiltInParameter.GENERIC_WIDTH);
                 double symbolHeight = (double)fsFilter.GetParameterValueAsDoubleNotNullable(BuiltInParameter.GENERIC_HEIGHT);
@@ -702,7 +702,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
         {
             FamilySymbol fs = null;
 
-            foreach (FamilySymbol fsFilter in assemblyFamily.Symbols())
+            foreach (FamilySymbol fsFilter in assemblyFamily.Symbols)
             {
                 double symbolWidth = 0;
                 double symbolHeight = 0;

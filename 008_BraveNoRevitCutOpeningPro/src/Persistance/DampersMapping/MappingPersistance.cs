@@ -68,7 +68,7 @@ namespace BraveNo.Revit.CutOpeningPro.Persistance.DampersMapping
                 Entity dataEntity = GetSchemaEntity(doc);
                 if ((dataEntity != null) && dataEntity.IsValid())
                 {
-                    return SerializationUtils.Serializer.DeserializeXml(dataEntity.Get<string>(FieldName).ToString(),
+                    return BraveNo.Utilities.SerializationUtils.Serializer.DeserializeXml(dataEntity.Get<string>(FieldName).ToString(),
                         typeof(MappingInfo), true) as MappingInfo;
                 }
             }
@@ -96,7 +96,7 @@ namespace BraveNo.Revit.CutOpeningPro.Persistance.DampersMapping
 
             Entity pageSettingsEntity = new Entity(GetOrCreateSchema());
 
-            pageSettingsEntity.Set<string>(FieldName, BraveNo.Revit.Extentions.Utilities.Serializer.SerializeXml(dampersMapingInfo));
+            pageSettingsEntity.Set<string>(FieldName, BraveNo.Utilities.SerializationUtils.Serializer.SerializeXml(dampersMapingInfo));
 
             oDataStorage.SetEntity(pageSettingsEntity);
         }

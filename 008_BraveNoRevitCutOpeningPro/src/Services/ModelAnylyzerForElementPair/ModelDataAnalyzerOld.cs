@@ -8,7 +8,6 @@ using BraveNo.ElementUtils;
 using BraveNo.Geometry;
 using BraveNo.MepUtils;
 using BraveNo.Revit.CutOpeningPro.Enums;
-using BraveNo.Revit.CutOpeningPro.Extentions;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.Services.Comparers;
