@@ -165,14 +165,6 @@ namespace BraveNo.ElementExtentions
             return info.Name;
         }
 
-        /// <summary>
-        /// The same parameter: same name, built-in id and parameter id.
-        /// </summary>
-        public bool IsEqual(ParameterInfo other)
-        {
-            return other != null && Name == other.Name && BuiltinParam == other.BuiltinParam && ParameterId == other.ParameterId;
-        }
-
         private static string GetApiValue(Parameter parameter)
         {
             switch (parameter.StorageType)
