@@ -8,12 +8,12 @@ namespace BraveNo.ElementUtils
         /// The wall's location curve moved onto its exterior face (half the width along the
         /// exterior side).
         /// </summary>
-        public static Curve GetWallExteriorLocationCurve(Wall wall) => Offset(wall, 0.5);
+        public static Curve GetWallExteriorLocationCurve(this Wall wall) => Offset(wall, 0.5);
 
         /// <summary>
         /// The wall's location curve moved onto its interior face.
         /// </summary>
-        public static Curve GetWallInteriorLocationCurve(Wall wall) => Offset(wall, -0.5);
+        public static Curve GetWallInteriorLocationCurve(this Wall wall) => Offset(wall, -0.5);
 
         /// <summary>
         /// The wall's location curve moved to the wall's base (its base offset below or above the

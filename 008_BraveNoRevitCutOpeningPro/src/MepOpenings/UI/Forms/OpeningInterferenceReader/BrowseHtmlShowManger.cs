@@ -8,6 +8,7 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HtmlInterferenceRead
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.WPF;
 using Autodesk.Revit.UI;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceReader

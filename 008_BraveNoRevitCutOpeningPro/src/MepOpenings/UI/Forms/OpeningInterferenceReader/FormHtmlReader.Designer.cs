@@ -24,6 +24,7 @@ using BraveNo.Common.UI;
 using BraveNo.Common.Excecutors.Implementations;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HtmlInterferenceReader;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.WPF;
 using System.Linq;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;

@@ -29,6 +29,8 @@ using BraveNo.Revit.Extentions.BIDGUI.UserControls;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
 using BraveNo.Revit.Extentions.Common.Controls;
 using BraveNo.Revit.Extentions.Common.Enums;
+using BraveNo.Revit.Extentions.Common.Models;
+using BraveNo.Revit.Extentions.Migrate2013.Schedules;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Repository;
 using BraveNo.Revit.UnitUtilities;
