@@ -148,5 +148,25 @@ namespace BraveNo.ElementUtils
             }
             height = halfHeightSlanted * 2 + verticalDistance;
         }
+
+        /// <summary>
+        /// Where the line, run through the whole column (lengthened past its box at both ends), enters
+        /// and leaves it: as BeamUtils.GetOuterIntersectionDataFromBeam; additionalData holds every
+        /// crossing with its face, null when there is none.
+        /// </summary>
+        public static void GetOuterIntersectionDataFromBeamByColumn(UIApplication uiApp, Element host, Line line,
+            ref List<XYZ> intersectingPoints, ref List<Tuple<Face, Transform>> intersectingFaces, ref List<PointAndFace> additionalData)
+        {
+            var box = host?.get_BoundingBox(null);
+            double extension = box == null ? 0 : box.Max.DistanceTo(box.Min);
+            Line through = extension > 0 ? line.LengthenLine(extension, extension) : line;
+            BeamUtils.GetOuterIntersectionDataFromBeam(uiApp, host, through, ref intersectingPoints, ref intersectingFaces);
+            var crossings = new List<PointAndFace>();
+            foreach (Face face in host.GetFacesAll())
+            {
+                crossings.AddRange(IntersectionUtils.FindIntersectionMethod(through, face).Select(p => new PointAndFace(p, face)));
+            }
+            additionalData = crossings.Count == 0 ? null : crossings;
+        }
     }
 }
