@@ -87,6 +87,11 @@ namespace BraveNo.ElementExtentions
         public bool IsElementLinked(Element element) => element != null && element.Document != CurrentProjectDocument;
 
         /// <summary>
+        /// The element of that id in the current project; null without one.
+        /// </summary>
+        public Element GetElement(int id) => CurrentProjectDocument?.GetElement(new ElementId(id));
+
+        /// <summary>
         /// Starts a transaction on doc (default: the current project); a failures preprocessor, when
         /// given, handles its warnings and errors.
         /// </summary>

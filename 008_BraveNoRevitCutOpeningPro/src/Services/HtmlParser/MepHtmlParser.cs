@@ -76,7 +76,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.HtmlParser
             var ext = Path.GetExtension(fullFilePath);
             if (ext.ToLower() != ".htm" && ext.ToLower() != ".html")
             {
-                fullFilePath = AppDomainUtils.ApplicationData.CopyFile2IsolatedStorage(fullFilePath, "tmp.html");
+                fullFilePath = BraveNo.Utilities.AppDomainUtils.ApplicationData.CopyFile2IsolatedStorage(fullFilePath, "tmp.html");
                 if (!InputOutputUtilities.FileExists(fullFilePath))
                 {
                     return false;
@@ -556,7 +556,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.HtmlParser
                 // pair.
                 if (hostIdSplit.Length != 2)
                 {
-                    MessageBox.Show(Ac.Mui.Localization.GetString("messageWrongFormat"), AppDomainUtils.ConfigAppDomain.GetComponentName(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                    MessageBox.Show(Ac.Mui.Localization.GetString("messageWrongFormat"), BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentName(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return null;
                 }
 

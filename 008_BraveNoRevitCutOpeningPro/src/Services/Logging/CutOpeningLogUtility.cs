@@ -78,7 +78,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.Logging
                         if (!Logger.HasEntries())
                         {
                             MessageBox.Show(Ac.Mui.Localization.GetString("messageInterferenceCheckDataHasInvalidHostsPro"), 
-                                AppDomainUtils.ConfigAppDomain.GetComponentName(),
+                                BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentName(),
                                 MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
                         else
@@ -91,7 +91,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.Logging
                         if (!Logger.HasEntries())
                         {
                             MessageBox.Show(Ac.Mui.Localization.GetString("messageNoApropriateElements"), 
-                                AppDomainUtils.ConfigAppDomain.GetComponentName(),
+                                BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentName(),
                                 MessageBoxButtons.OK, MessageBoxIcon.Information);
                         }
                         else
