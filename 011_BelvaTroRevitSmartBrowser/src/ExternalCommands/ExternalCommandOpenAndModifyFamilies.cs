@@ -1,7 +1,6 @@
 using Ac;
 using Ac.Mui;
-using BelvaTro.Revit.Extentions;
-using BelvaTro.Revit.Extentions.Utilities;
+using BraveNo.Revit.Extentions.Utilities;
 using BelvaTro.Revit.SmartBrowser.ModifyManager;
 using System;
 using System.Windows.Forms;
@@ -17,7 +16,6 @@ using System.Linq;
 using BraveNo.Utilities;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Common;
-using BelvaTro.Revit.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.Revit.SmartBrowser.ParameterUtils;
 

@@ -12,7 +12,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
     /// <summary>
     /// Created a new form for this to be different from the standard one, so that the changes will not influence the other classes which use FormSelectItem incorrectly. In this way, they do not have to be changed as developements are made to this class.
     /// </summary>
-    public class FormSelectItem : BelvaTro.Revit.Extentions.Common.Forms.FormShowData
+    public class FormSelectItem : BraveNo.Revit.Extentions.Common.Forms.FormShowData
     {
         #region Fields
 
@@ -253,7 +253,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 
                         // Written once after all rows, so one failed row does not prevent the
                         // others' removals from being persisted.
-                        AppDomainUtils.ApplicationData.SerializeXml(savedJobs, SBGlobalConstants.File_SavedJobs);
+                        BraveNo.Utilities.AppDomainUtils.ApplicationData.SerializeXml(savedJobs, SBGlobalConstants.File_SavedJobs);
 
                         // Once no saved jobs remain, the category disappears from both the combo
                         // and the dictionary. The grid falls back to the view given to the
@@ -380,7 +380,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                 // Both this form's _isLoaded, checked by the caller, and the base form's _isLoded
                 // flag must be set. Otherwise no Select value changes.
                 if (sender is System.Windows.Forms.DataGridView dataGridView 
-                    && dataGridView.FindForm() is BelvaTro.Revit.Extentions.Common.Forms.FormShowData f 
+                    && dataGridView.FindForm() is BraveNo.Revit.Extentions.Common.Forms.FormShowData f 
                     && f._isLoded 
                     && !_multiSelect)
                 {

@@ -212,6 +212,133 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
         }
 
         /// <summary>
+        /// Applies a modification job to the family files: in each family the types marked
+        /// deleted are deleted, renamed types renamed, and the type values and formulas that
+        /// differ from the original library are set; the file is saved and its host backups
+        /// deleted. The original library's entries are then read again from the files and the
+        /// library saved at originalXmlPath.
+        /// </summary>
+        public static void OpenAndModifyFamilies(Families families, Families originalLibrary, UIApplication uiApp, string jobFilePath, string originalXmlPath)
+        {
+            if (families?.Family == null)
+            {
+                return;
+            }
+            FamilyUtility utility = new FamilyUtility(uiApp) { Count = families.Family.Count };
+            foreach (oFamily family in families.Family)
+            {
+                if (!InputOutputUtilities.FileExists(family.Path))
+                {
+                    continue;
+                }
+                oFamily original = originalLibrary?.Family?.FirstOrDefault(f => f.Path == family.Path);
+                Document doc = null;
+                try
+                {
+                    doc = uiApp.Application.OpenDocumentFile(family.Path);
+                    using (Transaction transaction = new Transaction(doc, "Modify family"))
+                    {
+                        transaction.Start();
+                        ModifyTypes(doc.FamilyManager, family, original);
+                        transaction.Commit();
+                    }
+                    doc.Save();
+                }
+                catch (Exception ex)
+                {
+                    LoggingUtilities.WriteToLogFile(ex.Message, family.Path, utility.Count);
+                }
+                finally
+                {
+                    doc?.Close(false);
+                }
+                DeleteBackupFiles(family.Path);
+
+                if (original != null)
+                {
+                    int index = originalLibrary.Family.IndexOf(original);
+                    oFamily updated = original;
+                    utility.RootPath = original.RootFolder;
+                    utility.PngDwfxLocation = string.IsNullOrEmpty(original.PNGPath) ? null : Path.GetDirectoryName(original.PNGPath);
+                    if (utility.UpdateFamily(ref updated, !string.IsNullOrEmpty(original.DWFXPath), false))
+                    {
+                        updated.FolderName = original.FolderName;
+                        updated.ParentFolderName = original.ParentFolderName;
+                        originalLibrary.Family[index] = updated;
+                    }
+                }
+            }
+            if (originalLibrary != null && !string.IsNullOrEmpty(originalXmlPath))
+            {
+                BraveNo.Utilities.AppDomainUtils.ApplicationData.SerializeXmlWithPath(originalLibrary, originalXmlPath);
+            }
+        }
+
+        private static void ModifyTypes(FamilyManager manager, oFamily family, oFamily original)
+        {
+            foreach (oType type in family.Types ?? new List<oType>())
+            {
+                List<string> names = new List<string> { type.Name };
+                if (type.TypeStatus?.OldTypeName != null)
+                {
+                    names.AddRange(type.TypeStatus.OldTypeName);
+                }
+                FamilyType familyType = manager.Types.Cast<FamilyType>().FirstOrDefault(t => names.Contains(t.Name));
+                if (familyType == null)
+                {
+                    continue;
+                }
+                manager.CurrentType = familyType;
+                if (type.TypeStatus != null && type.TypeStatus.action == ActionStatus.Delete)
+                {
+                    manager.DeleteCurrentType();
+                    continue;
+                }
+                if (familyType.Name != type.Name)
+                {
+                    manager.RenameCurrentType(type.Name);
+                }
+                oType originalType = original?.Types?.FirstOrDefault(t => names.Contains(t.Name));
+                foreach (ParameterData parameter in type.Parameters ?? new List<ParameterData>())
+                {
+                    FamilyParameter familyParameter = manager.get_Parameter(parameter.ParameterName);
+                    if (familyParameter == null || familyParameter.IsReadOnly)
+                    {
+                        continue;
+                    }
+                    ParameterData originalParameter = originalType?.Parameters?.FirstOrDefault(p => p.ParameterName == parameter.ParameterName);
+                    if ((parameter.Formula ?? string.Empty) != (originalParameter?.Formula ?? string.Empty))
+                    {
+                        manager.SetFormula(familyParameter, string.IsNullOrEmpty(parameter.Formula) ? null : parameter.Formula);
+                    }
+                    else if (string.IsNullOrEmpty(parameter.Formula) && parameter.ParameterValue != originalParameter?.ParameterValue)
+                    {
+                        SetValue(manager, familyParameter, parameter.ParameterValue);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// Sets the current type's value from its text as the library keeps it.
+        /// </summary>
+        private static void SetValue(FamilyManager manager, FamilyParameter parameter, string value)
+        {
+            switch (parameter.StorageType)
+            {
+                case StorageType.Double:
+                    manager.SetValueString(parameter, value);
+                    break;
+                case StorageType.Integer:
+                    manager.Set(parameter, int.Parse(value));
+                    break;
+                case StorageType.String:
+                    manager.Set(parameter, value);
+                    break;
+            }
+        }
+
+        /// <summary>
         /// Type catalogs belong to model families; annotation families (tags) have none.
         /// </summary>
         public static bool CheckIfCategoryIsValidForTypeCatalogExport(ElementId categoryId)

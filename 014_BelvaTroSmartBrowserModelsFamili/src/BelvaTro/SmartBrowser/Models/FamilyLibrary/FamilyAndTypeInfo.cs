@@ -7,6 +7,7 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
     /// </summary>
     public class FamilyAndTypeInfo
     {
+        public ActionStatus action;
         public List<string> OldFamilyName { get; set; }
         public List<string> OldTypeName { get; set; }
     }
