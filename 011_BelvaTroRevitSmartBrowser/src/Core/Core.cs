@@ -106,6 +106,9 @@ namespace BelvaTro.Revit.SmartBrowser.Core
                 case "FamilyBrowser":
                     Result = new ExternalCommandFamilyBrowser().AGAExecute(uiApp, ref message, elements);
                     break;
+                case "ProjectFamilyBrowser":
+                    Result = ExternalCommandProjectFamilyBrowser.AGAExecute(uiApp, ref message, elements);
+                    break;
                 case "CommandOpenAndModifyFamilies":
                     Result = ExternalCommandOpenAndModifyFamilies.AGAExecute(uiApp, ref message, elements);
                     break;

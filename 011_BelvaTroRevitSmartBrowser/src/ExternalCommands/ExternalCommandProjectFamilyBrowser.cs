@@ -11,8 +11,6 @@ using BelvaTro.Revit.SmartBrowser.Applications;
 using BelvaTro.Revit.SmartBrowser.Core;
 using BraveNo.Utilities;
 
-using BelvaTro.Revit.RatingControl;
-using BelvaTro.Revit.SmartBrowser.RatingControler;
 
 namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
 {
@@ -34,7 +32,7 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
                 {
                     return Autodesk.Revit.UI.Result.Cancelled;
                 }
-                BelvaTro.Revit.Extentions.Forms.Moddles.ModlessProjectBrowserManager pfbManager = new BelvaTro.Revit.Extentions.Forms.Moddles.ModlessProjectBrowserManager(uiApp);
+                BraveNo.Revit.Extentions.Forms.Moddles.ModlessProjectBrowserManager pfbManager = new BraveNo.Revit.Extentions.Forms.Moddles.ModlessProjectBrowserManager(uiApp);
                 pfbManager.GroupAnnotationSymbolsAsInRevit = true;
                 // These are the same Core hooks the internal browser calls with its own form name
                 // when it opens and closes.

@@ -22,25 +22,8 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 	/// _xmlController.XmlInformation, appends a timestamped note to the copy's
 	/// ModificationDescription and hands that copy to ReininBrowserData.
 	/// </summary>
-	public class SB_BidBrowser2 : BidBrowserModify2
+	public partial class SB_BidBrowser2 : BidBrowserModify2
     {
-        #region Class variables
-
-        private XMLController               _xmlController;
-        private ToolStripMenuItem           menuItemRenameFamilyName;
-        private ToolStripMenuItem           menuItemRenameTypeName;
-
-
-        /// <summary>
-        /// Compared with 0 before each note is added. See where the copied description is cleared.
-        /// </summary>
-        public int                          steps = 0;
-        public Families                     UserFamilies;
-
-        private HashSet<string>             _currentDataGridRows;
-
-        #endregion
-
         #region Class methods
 
 

@@ -256,15 +256,17 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
 
                 if (original != null)
                 {
-                    int index = originalLibrary.Family.IndexOf(original);
-                    oFamily updated = original;
+                    // Read again even when the file's time (to the second) looks unchanged.
+                    bool readError = false;
                     utility.RootPath = original.RootFolder;
                     utility.PngDwfxLocation = string.IsNullOrEmpty(original.PNGPath) ? null : Path.GetDirectoryName(original.PNGPath);
-                    if (utility.UpdateFamily(ref updated, !string.IsNullOrEmpty(original.DWFXPath), false))
+                    oFamily updated = utility.AnalizeFamily(family.Path, ref readError, !string.IsNullOrEmpty(original.DWFXPath));
+                    if (updated != null)
                     {
+                        updated.XMLVersion = original.XMLVersion;
                         updated.FolderName = original.FolderName;
                         updated.ParentFolderName = original.ParentFolderName;
-                        originalLibrary.Family[index] = updated;
+                        originalLibrary.Family[originalLibrary.Family.IndexOf(original)] = updated;
                     }
                 }
             }
