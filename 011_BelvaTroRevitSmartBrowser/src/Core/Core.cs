@@ -109,6 +109,9 @@ namespace BelvaTro.Revit.SmartBrowser.Core
                 case "ProjectFamilyBrowser":
                     Result = ExternalCommandProjectFamilyBrowser.AGAExecute(uiApp, ref message, elements);
                     break;
+                case "InternalFamilyBrowser":
+                    Result = new ExternalCommandInternalFamilyBrowser().AGAExecute(uiApp, ref message, elements);
+                    break;
                 case "CommandOpenAndModifyFamilies":
                     Result = ExternalCommandOpenAndModifyFamilies.AGAExecute(uiApp, ref message, elements);
                     break;

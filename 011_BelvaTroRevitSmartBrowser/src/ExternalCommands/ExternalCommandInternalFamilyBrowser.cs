@@ -16,7 +16,6 @@ using BelvaTro.Revit.SmartBrowser;
 
 using BelvaTro.Revit.SmartBrowser.Applications;
 using BelvaTro.Revit.SmartBrowser.Forms;
-using BelvaTro.Revit.SmartBrowser.SubCategory;
 using BelvaTro.Revit.SmartBrowser.Properties;
 
 using Ac.Mui;
