@@ -16,6 +16,7 @@ using BelvaTro.Revit.SmartBrowser;
 
 using BelvaTro.Revit.SmartBrowser.Applications;
 using BelvaTro.Revit.SmartBrowser.Forms;
+using BraveNo.Revit.Extentions.Common.Controls.Modify2.Controllers.ModifyModlessFormControls;
 using BelvaTro.Revit.SmartBrowser.Properties;
 
 using Ac.Mui;
