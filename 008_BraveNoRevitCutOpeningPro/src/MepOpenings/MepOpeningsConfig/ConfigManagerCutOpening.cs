@@ -2,7 +2,6 @@ using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryPath.Model;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryPath.ModelView;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryPath.View;
 using BraveNo.CommonControls.UI.TreeConfiguration.Configuration;
-using BraveNo.CommonControls.UI.TreeConfiguration.Configuration.ConfigurationView;
 using BraveNo.CommonControls.UI.TreeConfiguration.Classes;
 using BraveNo.Global;
 using BraveNo.Repository.Configuration;

@@ -1,4 +1,3 @@
-using Autodesk.Revit.DB.Architecture;
 using DB = Autodesk.Revit.DB;
 
 namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig

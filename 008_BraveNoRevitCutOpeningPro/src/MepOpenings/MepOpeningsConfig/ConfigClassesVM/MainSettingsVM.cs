@@ -72,7 +72,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                 // default is stored back into the field.
                 if (string.IsNullOrWhiteSpace(_sharedParametersPath) ) 
                 { 
-                    _sharedParametersPath = AppDomainUtils.ApplicationData.GetFileName(GlobalParametersOpenings.File_T4R_Cut_Opening_SharedParameters); 
+                    _sharedParametersPath = AppDomainUtils.ApplicationData.GetFileName(GlobalParametersOpenings.File_T4R_Cut_Opening_SharedParameters, false); 
                 } 
                 return _sharedParametersPath; 
             }
