@@ -1,6 +1,8 @@
+using BelvaTro.Revit.Extentions.MEP.Global;
 using BelvaTro.Revit.SmartBrowser.CommonFunctions;
 using BelvaTro.Revit.SmartBrowser.FailuresHandling;
 using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
+using BelvaTro.Revit.SmartBrowser.ThumbnailCreator;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BraveNo.Utilities;
