@@ -1,3 +1,5 @@
+using System.Linq;
+using BraveNo.Geometry;
 using Autodesk.Revit.DB;
 
 namespace BraveNo.ElementUtils
@@ -14,6 +16,21 @@ namespace BraveNo.ElementUtils
         /// The wall's location curve moved onto its interior face.
         /// </summary>
         public static Curve GetWallInteriorLocationCurve(this Wall wall) => Offset(wall, -0.5);
+
+        /// <summary>
+        /// The cylindrical side face of an arc wall on its exterior (interior) side: the one whose
+        /// radius is that of the side's arc; null for a straight wall.
+        /// </summary>
+        public static CylindricalFace GetWallExteriorCylindricalFacePlane(this Wall wall) => SideCylinder(wall, GetWallExteriorLocationCurve(wall));
+
+        public static CylindricalFace GetWallInteriorCylindricalFacePlane(this Wall wall) => SideCylinder(wall, GetWallInteriorLocationCurve(wall));
+
+        private static CylindricalFace SideCylinder(Wall wall, Curve side)
+        {
+            if (!(side is Arc arc)) return null;
+            return wall.GetFacesAll().OfType<CylindricalFace>()
+                .FirstOrDefault(f => System.Math.Abs(f.get_Radius(0).GetLength() - arc.Radius) < 1e-6);
+        }
 
         /// <summary>
         /// The wall's location curve moved to the wall's base (its base offset below or above the
