@@ -6,8 +6,6 @@ using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.Extentions.Common.Controls.Modify2MenuCommands;
 using BraveNo.Utilities;
 using Autodesk.Revit.DB;
-using GlobalParameters;
-using mep.cpm.extractor.enums;
 using System;
 using System.Collections.Generic;
 
