@@ -24,7 +24,7 @@ using DocumentInfo = BraveNo.ElementExtentions.DocumentInfo;
 using Ltn = Ac.Mui.Localization;
 
 namespace BraveNo.Revit.CutOpeningPro.Models.Pair {
-	public class ElementPairUtils {
+	public static class ElementPairUtils {
 		/// <summary>
 		/// Maps the curve from the cutting element's model into the host's model: first into the
 		/// main document through the cutting link transform, then into the host link through the
@@ -334,7 +334,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair {
 		/// </summary>
 		/// <param name="elementPairs"></param>
 		/// <returns></returns>
-		public static List<ElementInfoCS> ConvertElementPairsToElementInfoCSList(List<ElementPair> elementPairs, Document currentDoc) {
+		public static List<ElementInfoCS> ConvertElementPairsToElementInfoCSList(this List<ElementPair> elementPairs, Document currentDoc) {
 			List<ElementInfoCS> elementsInfos = new List<ElementInfoCS>();
 			try {
 				if (!CollectionUtils.IsNullOrEmpty(elementPairs)) {
@@ -387,7 +387,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair {
 		/// </summary>
 		/// <param name="pair"></param>
 		/// <returns></returns>
-		public static ElementInfoCS GetPairsHostElementInfo(ElementPair pair) {
+		public static ElementInfoCS GetPairsHostElementInfo(this ElementPair pair) {
 			if (pair.HostElement != null) {
 				try {
 					var eInfo = new ElementInfoCS();
@@ -408,7 +408,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair {
 		/// </summary>
 		/// <param name="pair"></param>
 		/// <returns></returns>
-		public static ElementInfoCS GetPairsCuttingElementInfo(ElementPair pair) {
+		public static ElementInfoCS GetPairsCuttingElementInfo(this ElementPair pair) {
 			if (pair.CuttingElement != null) {
 				try {
 					var eInfo = new ElementInfoCS();
@@ -752,7 +752,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair {
 		/// <param name="elementPairsForCheck"></param>
 		/// <param name="markAsAdd"></param>
 		/// <returns></returns>
-		public static List<ElementPair> CheckPairsForInvalidAfterTransactionCommit(List<ElementPair> elementPairsForCheck, bool markAsAdd = false) {
+		public static List<ElementPair> CheckPairsForInvalidAfterTransactionCommit(this List<ElementPair> elementPairsForCheck, bool markAsAdd = false) {
 			List<ElementPair> invalids = new List<ElementPair>();
 			if (!CollectionUtils.IsNullOrEmptyIList(elementPairsForCheck)) {
 				foreach (var pair in elementPairsForCheck) {
