@@ -1,6 +1,6 @@
 using BraveNo.ElementUtils;
-using BelvaTro.Revit.Extentions;
-using BelvaTro.Revit.Extentions.Utilities;
+using BraveNo.Revit.Extentions;
+using BraveNo.Revit.Extentions.Utilities;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BraveNo.Utilities;

@@ -1,9 +1,9 @@
-using BelvaTro.Revit.Extentions.BidBrowser;
-using BelvaTro.Revit.Extentions.BidBrowser.Descriptor;
-using BelvaTro.Revit.Extentions.Common;
-using BelvaTro.Revit.Extentions.Common.Controls;
-using BelvaTro.Revit.Extentions.UniformatClasificationReader;
-using BelvaTro.Revit.Extentions.UniformatClasificationReader.WPF;
+using BraveNo.Revit.Extentions.BidBrowser;
+using BraveNo.Revit.Extentions.BidBrowser.Descriptor;
+using BraveNo.Revit.Extentions.Common;
+using BraveNo.Revit.Extentions.Common.Controls;
+using BraveNo.Revit.Extentions.UniformatClasificationReader;
+using BraveNo.Revit.Extentions.UniformatClasificationReader.WPF;
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.Revit.SmartBrowser.CgTraderWeb;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;

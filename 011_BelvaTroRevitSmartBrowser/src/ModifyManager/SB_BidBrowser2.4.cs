@@ -1,7 +1,7 @@
 using BraveNo.ElementExtentions;
-using BelvaTro.Revit.Extentions.Common.Collections;
-using BelvaTro.Revit.Extentions.Common.Controls;
-using BelvaTro.Revit.Extentions.Utilities;
+using BraveNo.Revit.Extentions.Common.Collections;
+using BraveNo.Revit.Extentions.Common.Controls;
+using BraveNo.Revit.Extentions.Utilities;
 using BelvaTro.Revit.SmartBrowser.CgTraderWeb;
 using BelvaTro.Revit.SmartBrowser.FamilyUpdate;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;

@@ -1,6 +1,6 @@
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 {
-	using BelvaTro.Revit.Extentions.Common.Controls;
+	using BraveNo.Revit.Extentions.Common.Controls;
 	using System;
 	using System.Collections;
 	using System.ComponentModel;

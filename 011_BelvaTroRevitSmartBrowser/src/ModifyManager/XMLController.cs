@@ -2,7 +2,7 @@
 
 using Ac.Mui;
 using Ac.ProgressBar;
-using BelvaTro.Revit.Extentions.Utilities;
+using BraveNo.Revit.Extentions.Utilities;
 using BelvaTro.Revit.SmartBrowser.CgTraderWeb;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;

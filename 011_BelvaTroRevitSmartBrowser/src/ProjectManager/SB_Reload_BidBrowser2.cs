@@ -1,5 +1,5 @@
-using BelvaTro.Revit.Extentions.Common.Controls;
-using BelvaTro.Revit.Extentions.Utilities;
+using BraveNo.Revit.Extentions.Common.Controls;
+using BraveNo.Revit.Extentions.Utilities;
 using BelvaTro.Revit.SmartBrowser.Common;
 using BelvaTro.Revit.SmartBrowser.ModifyManager;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;

@@ -43,6 +43,7 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
         public bool IsFamilyParameter { get; set; }
         public ParameterSource Source { get; set; }
         public FamilyComparisionResult comparisionResult;
+        public ParamInfoForModifyState parameterState;
 
         /// <summary>
         /// The column key: the GUID of a shared parameter, else its name.
