@@ -196,6 +196,19 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
         }
 
         /// <summary>
+        /// Cells are coloured (ColorCells) while this is on.
+        /// </summary>
+        protected bool performColoring = true;
+
+        /// <summary>
+        /// The tree's selection handler: shows the rows of the selected node.
+        /// </summary>
+        protected void treeView_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            ShowNodeRows(e?.Node);
+        }
+
+        /// <summary>
         /// Shows in the grid the rows of the node and all nodes below it.
         /// </summary>
         public void ShowNodeRows(TreeNode node)
@@ -580,7 +593,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
             Controls.Add(splitContainerTreeAndDataGridView);
             Controls.Add(tableLayoutPanelMainControl);
 
-            treeView.AfterSelect += (s, e) => ShowNodeRows(e.Node);
+            treeView.AfterSelect += treeView_AfterSelect;
             dataGridView.CellBeginEdit += (s, e) => dataGridView_CellBeginEdit(s, e);
             dataGridView.CellValidating += (s, e) => dataGridView_CellValidating(s, e);
             dataGridView.CellValueChanged += (s, e) => dataGridView_CellValueChanged(s, e);
