@@ -77,10 +77,10 @@ namespace Autodesk.Revit.DB
     {
         internal readonly List<ExternalDefinition> definitions = new List<ExternalDefinition>();
 
-        internal DefinitionGroup(string name) { Name = name; }
+        internal DefinitionGroup(string name) { Name = name; Definitions = new Definitions(this); }
 
         public string Name { get; }
-        public IEnumerable<ExternalDefinition> Definitions => definitions;
+        public Definitions Definitions { get; }
     }
 
     public partial class DefinitionFile
@@ -88,18 +88,19 @@ namespace Autodesk.Revit.DB
         private readonly List<DefinitionGroup> groups = new List<DefinitionGroup>();
 
         public string Filename { get; private set; }
-        public IEnumerable<DefinitionGroup> Groups => groups;
+        public DefinitionGroups Groups { get; private set; }
 
         internal static DefinitionFile Read(string path)
         {
             var file = new DefinitionFile { Filename = path };
+            file.Groups = new DefinitionGroups(file, file.groups);
             var byId = new Dictionary<string, DefinitionGroup>();
             foreach (string line in File.ReadAllLines(path))
             {
                 string[] f = line.Split('\t');
                 if (f[0] == "GROUP" && f.Length >= 3)
                 {
-                    var group = new DefinitionGroup(f[2]);
+                    var group = new DefinitionGroup(f[2]) { File = file };
                     byId[f[1]] = group;
                     file.groups.Add(group);
                 }
@@ -149,6 +150,7 @@ namespace Autodesk.Revit.DB
             if (Contains(key)) return false;
             key.ParameterGroup = parameterGroup;
             map[key] = item;
+            GiveBoundElementsParameter(key, item);
             return true;
         }
 
