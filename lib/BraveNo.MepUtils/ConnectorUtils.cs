@@ -9,14 +9,15 @@ namespace BraveNo.MepUtils
     public static class ConnectorUtils
     {
         /// <summary>
-        /// The connectors of an MEP curve; empty for other elements.
+        /// The connectors of an MEP curve or of a family instance with connectors; empty for other elements.
         /// </summary>
         public static List<Connector> GetConnectors(Element element)
         {
             var connectors = new List<Connector>();
-            if (element is MEPCurve curve)
+            ConnectorManager manager = element is MEPCurve curve ? curve.ConnectorManager : (element as FamilyInstance)?.MEPModel?.ConnectorManager;
+            if (manager != null)
             {
-                foreach (Connector connector in curve.ConnectorManager.Connectors)
+                foreach (Connector connector in manager.Connectors)
                 {
                     connectors.Add(connector);
                 }
@@ -59,6 +60,38 @@ namespace BraveNo.MepUtils
                 && (source.Shape == ConnectorProfileType.Round
                     ? Math.Abs(x.Radius - source.Radius) < tolerance
                     : Math.Abs(x.Width - source.Width) < tolerance && Math.Abs(x.Height - source.Height) < tolerance));
+        }
+
+        /// <summary>
+        /// Gives every connector the size of source; false when a shape differs or there are none.
+        /// </summary>
+        public static bool SetDimmensionsByMepCurveConnector(Connector source, List<Connector> connectors)
+        {
+            if (connectors == null || connectors.Count == 0 || connectors.Any(x => x.Shape != source.Shape))
+            {
+                return false;
+            }
+            foreach (Connector connector in connectors)
+            {
+                if (source.Shape == ConnectorProfileType.Round)
+                {
+                    connector.Radius = source.Radius;
+                }
+                else
+                {
+                    connector.Width = source.Width;
+                    connector.Height = source.Height;
+                }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Gives the instance's connectors the size of source.
+        /// </summary>
+        public static bool SetDimentionsByMepCurveConnector(FamilyInstance instance, Connector source)
+        {
+            return SetDimmensionsByMepCurveConnector(source, GetConnectors(instance));
         }
 
         private static double Area(Connector connector)

@@ -218,9 +218,9 @@ namespace Autodesk.Revit.DB
 
     public partial class ConnectorManager
     {
-        private readonly MEPCurve owner;
+        private readonly Element owner;
 
-        internal ConnectorManager(MEPCurve owner) { this.owner = owner; }
+        internal ConnectorManager(Element owner) { this.owner = owner; }
 
         public Element Owner => owner;
 
@@ -229,6 +229,7 @@ namespace Autodesk.Revit.DB
         {
             get
             {
+                if (owner is FamilyInstance instance) return instance.FamilyConnectors();
                 var set = new ConnectorSet();
                 Curve curve = (owner.Location as LocationCurve)?.Curve;
                 if (curve == null) return set;
@@ -246,7 +247,7 @@ namespace Autodesk.Revit.DB
 
     public partial class Connector
     {
-        internal Connector(MEPCurve owner, int id, Transform coordinateSystem)
+        internal Connector(Element owner, int id, Transform coordinateSystem)
         {
             Owner = owner; Id = id; CoordinateSystem = coordinateSystem;
         }
@@ -255,10 +256,10 @@ namespace Autodesk.Revit.DB
         public int Id { get; }
         public Transform CoordinateSystem { get; }
         public XYZ Origin => CoordinateSystem.Origin;
-        public ConnectorProfileType Shape => ((MEPCurve)Owner).Shape;
-        public double Radius => ((MEPCurve)Owner).Diameter / 2;
-        public double Width => ((MEPCurve)Owner).Width;
-        public double Height => ((MEPCurve)Owner).Height;
+        public ConnectorProfileType Shape => Owner is MEPCurve curve ? curve.Shape : ((FamilyInstance)Owner).Symbol.ConnectorShape;
+        public double Radius { get => Size(0); set => SetSize(0, value); }
+        public double Width { get => Size(1); set => SetSize(1, value); }
+        public double Height { get => Size(2); set => SetSize(2, value); }
     }
 
     public partial class ConnectorSet : System.Collections.IEnumerable
