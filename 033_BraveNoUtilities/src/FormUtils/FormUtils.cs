@@ -95,6 +95,15 @@ namespace BraveNo.Utilities
         }
 
         /// <summary>
+        /// The cell of the column with that name, the name compared without case when ignoreCase is set.
+        /// </summary>
+        public static DataGridViewCell Cell(this DataGridViewCellCollection cells, string columnName, bool ignoreCase)
+        {
+            StringComparison comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+            return cells.Cast<DataGridViewCell>().FirstOrDefault(c => string.Equals(c.OwningColumn.Name, columnName, comparison));
+        }
+
+        /// <summary>
         /// The rows whose cell of the column shows the value (compared as text).
         /// </summary>
         public static List<DataGridViewRow> FindRowsByColumnsAndValue(this DataGridView grid, string columnName, object value)

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using BraveNo.Utilities;
 
 namespace BraveNo.Revit.Extentions.Common.Controls
 {
@@ -153,11 +154,11 @@ namespace BraveNo.Revit.Extentions.Common.Controls
         }
 
         /// <summary>
-        /// The columns that have a selected cell, in column order.
+        /// The columns that are selected or hold a selected cell, in display order.
         /// </summary>
         public List<DataGridViewColumn> GetSelectedColumns()
         {
-            return dataGridView.SelectedCells.Cast<DataGridViewCell>().Select(c => c.OwningColumn).Distinct().OrderBy(c => c.Index).ToList();
+            return dataGridView.GetSelectedColumns();
         }
 
         /// <summary>

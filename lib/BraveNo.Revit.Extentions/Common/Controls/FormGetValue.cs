@@ -51,6 +51,10 @@ namespace BraveNo.Revit.Extentions.Common.Controls
 
         public object ReturnValueObject { get; private set; }
 
+        public string ReturnValue => ReturnValueObject as string;
+
+        public TextBox TexBoxValue => _textBox;
+
         /// <summary>
         /// Takes the text as the value when it reads as the asked type (for a length: a number, its
         /// units are read by the caller); otherwise the dialog stays open.
