@@ -93,9 +93,9 @@ namespace BraveNo.ElementExtentions
 
         /// <summary>
         /// Starts a transaction on doc (default: the current project); a failures preprocessor, when
-        /// given, handles its warnings and errors.
+        /// given, handles its warnings and errors. True when it started.
         /// </summary>
-        public TransactionStatus StartTransaction(string name, IFailuresPreprocessor failuresPreprocessor = null, Document doc = null)
+        public bool StartTransaction(string name, IFailuresPreprocessor failuresPreprocessor = null, Document doc = null)
         {
             _transactionDoc = doc ?? CurrentProjectDocument;
             Transaction = new Transaction(_transactionDoc, name);
@@ -105,7 +105,7 @@ namespace BraveNo.ElementExtentions
                 options.SetFailuresPreprocessor(failuresPreprocessor);
                 Transaction.SetFailureHandlingOptions(options);
             }
-            return Transaction.Start();
+            return Transaction.Start() == TransactionStatus.Started;
         }
 
         /// <summary>

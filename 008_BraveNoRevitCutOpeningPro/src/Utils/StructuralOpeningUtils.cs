@@ -23,7 +23,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
     /// Static helpers for structural openings that cut walls for windows. Lengths are read and
     /// written in Revit internal units (feet), as raw parameter doubles.
     /// </summary>
-    public class StructuralOpeningUtils
+    public static class StructuralOpeningUtils
     {
         /// <summary>
         /// FlippingNeeded If the opening is not placed in the correct orientation, i.e.Opening Clip Mode flips the opening
@@ -981,7 +981,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
         /// GlobalParametersOpenings.StructuralOpeningCategories. Null elements, elements without a
         /// category, and errors give false.
         /// </summary>
-        public static bool IsStructuralOpening(Element element)
+        public static bool IsStructuralOpening(this Element element)
         {
             try
             {
