@@ -11,5 +11,13 @@ namespace BelvaTro.Revit.SmartBrowser.CgTraderWeb
         {
             return time.ToString(forFileName ? "yyyyMMdd_HHmm" : "yyyy-MM-dd HH:mm");
         }
+
+        /// <summary>
+        /// The time to the second: "yyyyMMdd_HHmmss" for a file name, else "yyyy-MM-dd HH:mm:ss".
+        /// </summary>
+        public static string GetTimestampWithHoursAndMinutesS(DateTime time, bool forFileName)
+        {
+            return time.ToString(forFileName ? "yyyyMMdd_HHmmss" : "yyyy-MM-dd HH:mm:ss");
+        }
     }
 }

@@ -17,16 +17,16 @@ using Autodesk.Revit.UI.Selection;
 
 using Ac;
 using Ac.Mui;
-using AcRvtUtils = BelvaTro.Revit.Extentions.Utilities;
+using AcRvtUtils = BraveNo.Revit.Extentions.Utilities;
 using ElementId = Autodesk.Revit.DB.ElementId;
 using TextBox = System.Windows.Forms.TextBox;
 using System.Data.Common;
-using static BelvaTro.Revit.Extentions.Common.Controls.DataSerializations.DataSerialize;
+using static BraveNo.Revit.Extentions.Common.Controls.DataSerializations.DataSerialize;
 using BraveNo.Revit.Extentions.Common.Controls;
 using BraveNo.Revit.Extentions.Common.Controls.DataSerializations;
 using BraveNo.Utilities;
 using ApplicationData = BraveNo.Utilities.AppDomainUtils.ApplicationData;
-using DeserializeProcedure = BelvaTro.Revit.Extentions.Common.Controls.DataSerializations.DataSerialize.DeserializeProcedure;
+using DeserializeProcedure = BraveNo.Revit.Extentions.Common.Controls.DataSerializations.DataSerialize.DeserializeProcedure;
 
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 {
@@ -269,7 +269,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
             // made.
             if (SortFilterController != null)
                 _bidBrowser.SetRowFilterEvent +=
-                    new Revit.Extentions.Common.Controls.BidBrowserModify2.ListOfObjectsEventHandler(
+                    new BraveNo.Revit.Extentions.Common.Controls.BidBrowserModify2.ListOfObjectsEventHandler(
                         SortFilterController.SetRowFilter);
 
             OpenConfiguration();
@@ -401,7 +401,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                 configurationName = editNameForm.ReturnValue;
             }
 
-            if (Revit.Extentions.Utilities.FileNameUtils.IsFileNameValid(configurationName, true))
+            if (BraveNo.Revit.Extentions.Utilities.FileNameUtils.IsFileNameValid(configurationName, true))
             {
                 string dspFFN = null;
                 string dsgFFN = null;
@@ -411,7 +411,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                 // name does not block the save.
                 if (InputOutputUtilities.FileExists(dspFFN))
                 {
-                    Revit.Extentions.Utilities.MessageBoxUtilities.ShowText(
+                    BraveNo.Revit.Extentions.Utilities.MessageBoxUtilities.ShowText(
                         Ac.Mui.Localization.GetString("messageConfiguration001", configurationName), MessageBoxIcon.Exclamation);
                     return;
                 }
@@ -442,7 +442,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                 // Events are locked so that selecting the new row does not reopen the files just
                 // written.
                 SetSavedConfigurationItem(true);
-                Revit.Extentions.Utilities.MessageBoxUtilities.ShowMessage1(
+                BraveNo.Revit.Extentions.Utilities.MessageBoxUtilities.ShowMessage1(
                             $"Configuration \'{configurationName}\' was saved", MessageBoxIcon.Information, true, false);
             }
         }
@@ -464,7 +464,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 
                     if (InputOutputUtilities.FileExists(dspFFN))
                     {
-                        Revit.Extentions.Utilities.MessageBoxUtilities.ShowText(Localization.GetString("messageConfiguration001", configurationName),
+                        BraveNo.Revit.Extentions.Utilities.MessageBoxUtilities.ShowText(Localization.GetString("messageConfiguration001", configurationName),
                             MessageBoxIcon.Exclamation);
                         return;
                     }
@@ -490,7 +490,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                         typeof(ElementFilterSelected), SB_CommonControlers.groupingFileName) as ElementFilterSelected;
                     // The whole list is rebuilt from disk here, where Save As only appends a row.
                     SetSavedConfiguration(true);
-                    Revit.Extentions.Utilities.MessageBoxUtilities.ShowMessage1($"Configuration \'{configurationName}\' was saved", MessageBoxIcon.Information, true, false);
+                    BraveNo.Revit.Extentions.Utilities.MessageBoxUtilities.ShowMessage1($"Configuration \'{configurationName}\' was saved", MessageBoxIcon.Information, true, false);
                 }
             }
         }
@@ -528,7 +528,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                 }
 
                 (_comboBoxSavedConfiguration.DataSource as DataView).Delete(selectedIndex);
-                Revit.Extentions.Utilities.MessageBoxUtilities.ShowMessage1(string.Format("Configuration \'{0}\' was deleted", configurationName),
+                BraveNo.Revit.Extentions.Utilities.MessageBoxUtilities.ShowMessage1(string.Format("Configuration \'{0}\' was deleted", configurationName),
                     MessageBoxIcon.Information, true, false);
             }
             catch (System.Exception ex)
@@ -566,7 +566,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                     configurationName = editNameForm.ReturnValue;
                 }
 
-                if (Revit.Extentions.Utilities.FileNameUtils.IsFileNameValid(configurationName, true))
+                if (BraveNo.Revit.Extentions.Utilities.FileNameUtils.IsFileNameValid(configurationName, true))
                 {
                     string dspFFN = null;
                     string dsgFFN = null;
@@ -607,7 +607,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                     _isLoaded = false;
                     _comboBoxSavedConfiguration.SelectedIndex = 0;
                     SetSavedConfigurationItem();
-                    Revit.Extentions.Utilities.MessageBoxUtilities.ShowMessage1(string.Format("Configuration \'{0}\' was renamed to \'{1}\'", selectedSpFile, configurationName),
+                    BraveNo.Revit.Extentions.Utilities.MessageBoxUtilities.ShowMessage1(string.Format("Configuration \'{0}\' was renamed to \'{1}\'", selectedSpFile, configurationName),
                     MessageBoxIcon.Information, true, false);
                     _isLoaded = true;
                 }

@@ -687,7 +687,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
             SBGlobalConstants.ColumnName_AGAFamilyParameters,
         };
 
-        public Dictionary<string, BelvaTro.Revit.Extentions.Utilities.TreeState> TreeStates { get => this._treeStates; set => this._treeStates = value; }
+        public Dictionary<string, BraveNo.Revit.Extentions.Utilities.TreeState> TreeStates { get => this._treeStates; set => this._treeStates = value; }
 
         private string _readingData = Ac.Mui.Localization.GetString("messageReadingData");
 
@@ -742,7 +742,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
         /// <summary>
         /// Temporary old values befor changing any value of parameters.
         /// </summary>
-        private Dictionary<string, BelvaTro.Revit.Extentions.Utilities.TreeState> _treeStates = new Dictionary<string, BelvaTro.Revit.Extentions.Utilities.TreeState>();
+        private Dictionary<string, BraveNo.Revit.Extentions.Utilities.TreeState> _treeStates = new Dictionary<string, BraveNo.Revit.Extentions.Utilities.TreeState>();
         private int cellCount = 0; // Seting for update , for exact count of changed Cells
         private int i; // Count for final change
 

@@ -28,6 +28,10 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
 
         public string ParameterName { get; set; }
         public string ParameterValue { get; set; }
+        /// <summary>
+        /// A number value in the host's internal units, as a job sets it.
+        /// </summary>
+        public double ParameterApiValue { get; set; }
         public bool ParameterIsInstance { get; set; }
         public bool ParameterIsDouble { get; set; }
         public string Formula { get; set; }
