@@ -43,9 +43,13 @@ namespace BraveNo.Revit.Extentions.MEP.DuctAccesories
             ConnectorUtils.SetDimentionsByMepCurveConnector(accesory, vectors.Connector);
             foreach (MEPCurve part in new[] { mepCurve, newMepCurvePart })
             {
-                Connector farEnd = ConnectorUtils.GetConnectors(part).OrderByDescending(x => x.Origin.DistanceTo(point)).First();
-                Connector accesoryEnd = ConnectorUtils.GetConnectorNearest(ConnectorUtils.GetConnectors(accesory), farEnd.Origin);
-                ((LocationCurve)part.Location).Curve = Line.CreateBound(farEnd.Origin, accesoryEnd.Origin);
+                // The part keeps its direction; only its end at the point moves.
+                Curve curve = ((LocationCurve)part.Location).Curve;
+                XYZ start = curve.GetEndPoint(0);
+                XYZ end = curve.GetEndPoint(1);
+                bool startAtPoint = start.DistanceTo(point) < end.DistanceTo(point);
+                Connector accesoryEnd = ConnectorUtils.GetConnectorNearest(ConnectorUtils.GetConnectors(accesory), startAtPoint ? end : start);
+                ((LocationCurve)part.Location).Curve = startAtPoint ? Line.CreateBound(accesoryEnd.Origin, end) : Line.CreateBound(start, accesoryEnd.Origin);
                 ConnectorUtils.GetConnectorNearest(ConnectorUtils.GetConnectors(part), accesoryEnd.Origin).ConnectTo(accesoryEnd);
             }
             return accesory;
