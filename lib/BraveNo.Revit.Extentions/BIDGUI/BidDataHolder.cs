@@ -7,6 +7,7 @@ using Autodesk.Revit.DB;
 
 using BraveNo.ElementExtentions;
 using BraveNo.Revit.Extentions.BIDGUI.BidDataTableBuilder;
+using BraveNo.Revit.Extentions.Migrate2013.Schedules;
 
 namespace BraveNo.Revit.Extentions.BIDGUI
 {
@@ -35,6 +36,11 @@ namespace BraveNo.Revit.Extentions.BIDGUI
         public Dictionary<string, List<string>> FormDefaultGrouping { get; set; } = new Dictionary<string, List<string>>();
         public List<ParameterInfo> BidDataPredefinedParameters { get; set; }
         public bool AddBidGoupingParameters { get; set; }
+
+        /// <summary>
+        /// When set, the grid colours cells of parameters its schedule fields lack.
+        /// </summary>
+        public ScheduleColorController ScheduleColorController { get; set; }
 
         public List<string> HiddenColumns { get; set; } = new List<string>();
         public List<string> AdditionalVisibleColumns { get; set; } = new List<string>();

@@ -393,7 +393,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
         /// <summary>
         /// Выдает набор уникальных PairGuid для элементов датагрида
         /// </summary>
-        public static List<string> GetDistinctPairGuids(DataTable dt)
+        public static List<string> GetDistinctPairGuids(this DataTable dt)
         {
             var oResult = new List<string>();
             try

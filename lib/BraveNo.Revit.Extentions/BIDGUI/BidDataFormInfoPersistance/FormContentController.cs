@@ -1,9 +1,11 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using BraveNo.ElementExtentions;
+using BraveNo.Revit.Extentions.Common.Models;
 
 namespace BraveNo.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
 {
@@ -15,6 +17,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
     public class FormContentController
     {
         private readonly BidDataHolder _holder;
+        private List<string> _groupFields;
 
         public FormContentController(BidDataHolder holder, string settingsFolder, string selectedParametersFile, string groupingFile)
         {
@@ -34,6 +37,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
         public List<string> GetSelectedGroupFields()
         {
             return Read<List<string>>(GroupingFile)
+                   ?? _groupFields
                    ?? _holder?.FormDefaultGrouping?.SelectMany(g => g.Value).ToList()
                    ?? new List<string>();
         }
@@ -45,7 +49,40 @@ namespace BraveNo.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
                    ?? new List<ParameterInfo>();
         }
 
-        public void SaveSelectedGroupFields(List<string> groupFields) => Write(GroupingFile, groupFields);
+        public void SaveSelectedGroupFields(List<string> groupFields)
+        {
+            _groupFields = groupFields;
+            Write(GroupingFile, groupFields);
+        }
+
+        /// <summary>
+        /// Lets the user check the grouping fields, in order, among the table's columns and the given
+        /// additional fields (only among these when onlyAdditionalFields); keeps the choice and tells
+        /// whether it was confirmed.
+        /// </summary>
+        public bool InvokeGroupingSelection(string caption, List<Field> additionalFields, bool onlyAdditionalFields)
+        {
+            var fields = new List<Field>();
+            if (!onlyAdditionalFields && _holder?.DT != null)
+                foreach (System.Data.DataColumn column in _holder.DT.Columns)
+                    if (column.ColumnName != GlobalConstants.ColumnName_ElementInfo && !_holder.HiddenColumns.Contains(column.ColumnName))
+                        fields.Add(new Field { Name = column.ColumnName, Caption = column.ColumnName });
+            fields.AddRange((additionalFields ?? new List<Field>()).Where(f => fields.All(x => x.Name != f.Name)));
+            List<string> selected = GetSelectedGroupFields();
+            using (var form = new Form { Text = caption, StartPosition = FormStartPosition.CenterParent, Size = new System.Drawing.Size(300, 400) })
+            {
+                var list = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true, DisplayMember = nameof(Field.Caption) };
+                foreach (Field field in fields)
+                    list.Items.Add(field, selected.Contains(field.Name));
+                var ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+                form.Controls.Add(list);
+                form.Controls.Add(ok);
+                form.AcceptButton = ok;
+                if (form.ShowDialog() != DialogResult.OK) return false;
+                SaveSelectedGroupFields(list.CheckedItems.Cast<Field>().Select(f => f.Name).ToList());
+                return true;
+            }
+        }
 
         public void SaveSelectedParameters(List<ParameterInfo> parameters) => Write(SelectedParametersFile, parameters);
 

@@ -9,6 +9,7 @@ using Ac.Mui;
 
 using Autodesk.Revit.DB;
 
+using BraveNo.Common.Excecutors.AppDomainBasedStatic;
 using BraveNo.ElementExtentions;
 using BraveNo.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance;
 using BraveNo.Revit.Extentions.BIDGUI.CommandsController;
@@ -40,6 +41,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
         public Button ButtonCancel;
         public Button ButtonSelectCategories;
         public Button buttonConfigureGrouping;
+        public CheckBox checkBoxSectionBox;
 
         public event EventHandler OKClick;
         public event EventHandler CancelClick;
@@ -537,20 +539,51 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
         /// </summary>
         public virtual void buttonConfigureGrouping_Click(object sender, EventArgs e)
         {
-            if (BidDataHolder?.DT == null) return;
-            using (var form = new Form { Text = Localization.GetString("buttonConfigureGrouping"), StartPosition = FormStartPosition.CenterParent, Size = new Size(300, 400) })
+            if (BidDataHolder?.DT == null || FormContentController == null) return;
+            if (FormContentController.InvokeGroupingSelection((sender as Button)?.Text, null, false))
+                UpdateTree();
+        }
+
+        /// <summary>
+        /// Adds the section box check box to the dynamic panel: while it is checked, the active 3D
+        /// view's section box is fitted to the elements of the selected rows (run through the
+        /// modeless domain's executor).
+        /// </summary>
+        public void InitializeDynamicSectionBox(string modelessDomainName, bool isChecked = false)
+        {
+            checkBoxSectionBox = new CheckBox
             {
-                var list = new CheckedListBox { Dock = DockStyle.Fill, CheckOnClick = true };
-                foreach (DataColumn column in BidDataHolder.DT.Columns)
-                    if (column.ColumnName != GlobalConstants.ColumnName_ElementInfo && !BidDataHolder.HiddenColumns.Contains(column.ColumnName))
-                        list.Items.Add(column.ColumnName, GroupFields.Contains(column.ColumnName));
-                var ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
-                form.Controls.Add(list);
-                form.Controls.Add(ok);
-                form.AcceptButton = ok;
-                if (form.ShowDialog(this) != DialogResult.OK) return;
-                SetGroupFields(list.CheckedItems.Cast<string>().ToList());
-            }
+                Name = "checkBoxSectionBox", Text = Localization.GetString("checkBoxSectionBox"), AutoSize = true,
+                Anchor = AnchorStyles.Left, Checked = isChecked
+            };
+            tableLayoutPanelDynamic.ColumnCount += 1;
+            tableLayoutPanelDynamic.ColumnStyles.Add(new ColumnStyle());
+            tableLayoutPanelDynamic.Controls.Add(checkBoxSectionBox, tableLayoutPanelDynamic.ColumnCount - 1, 0);
+            dataGridView.SelectionChanged += (s, e) =>
+            {
+                if (checkBoxSectionBox.Checked)
+                    TaskExecutor.ExecuteTaskModalOrModless(SetSectionBoxToSelectedRows, modelessDomainName);
+            };
+        }
+
+        /// <summary>
+        /// Fits the active 3D view's section box around the project elements of the selected rows.
+        /// </summary>
+        public void SetSectionBoxToSelectedRows()
+        {
+            if (!(DocumentHolder?.ActiveUiDocument?.ActiveView is View3D view)) return;
+            var boxes = BidDataUtils.GetGridViewRowsElementInfos(dataGridView.GetSelectedRows())
+                .Where(ei => ei.Element != null && !DocumentHolder.IsElementLinked(ei.Element))
+                .Select(ei => ei.Element.get_BoundingBox(null)).Where(b => b != null).ToList();
+            if (boxes.Count == 0) return;
+            var box = new BoundingBoxXYZ
+            {
+                Min = new XYZ(boxes.Min(b => b.Min.X), boxes.Min(b => b.Min.Y), boxes.Min(b => b.Min.Z)),
+                Max = new XYZ(boxes.Max(b => b.Max.X), boxes.Max(b => b.Max.Y), boxes.Max(b => b.Max.Z))
+            };
+            StartTransaction(Localization.GetString("checkBoxSectionBox"));
+            view.SetSectionBox(box);
+            EndTransaction(false);
         }
 
         /// <summary>

@@ -50,11 +50,13 @@ namespace BraveNo.Revit.Extentions.BIDGUI.Utils
         }
 
         /// <summary>
-        /// Element infos of the selected rows with their parameters read again.
+        /// The elements of the selected rows, each with its parameters read again into a list of its
+        /// own (the rows' element infos keep theirs).
         /// </summary>
-        public static List<ElementInfoCS> GetSelectedElementsAndReadParameters(DataGridView dgv)
+        public static List<ElementAndParameterInfoList> GetSelectedElementsAndReadParameters(DataGridView dgv)
         {
-            return dgv.GetSelectedRows().Select(r => GetElementInfoFromDataGridRow(r, null, true)).Where(ei => ei != null).Distinct().ToList();
+            return dgv.GetSelectedRows().Select(r => GetElementInfoFromDataGridRow(r)).Where(ei => ei?.Element != null && ei.Element.IsValidObject)
+                .Distinct().Select(ei => new ElementAndParameterInfoList(ei)).ToList();
         }
 
         public static List<Element> GetSelectedElements(DataGridView dgv)
@@ -116,6 +118,19 @@ namespace BraveNo.Revit.Extentions.BIDGUI.Utils
             if (value is T t) return t;
             if (typeof(T) == typeof(string)) return (T)(object)value.ToString();
             return (T)System.Convert.ChangeType(value, typeof(T));
+        }
+    }
+
+    /// <summary>
+    /// A grid row's element with its parameters freshly read.
+    /// </summary>
+    public class ElementAndParameterInfoList : ElementInfoCS
+    {
+        public ElementAndParameterInfoList(ElementInfoCS elementInfo) : base(elementInfo.Element, false)
+        {
+            HostElement = elementInfo.HostElement;
+            AdditionalData = elementInfo.AdditionalData;
+            Init(elementInfo.Element, elementInfo.LinkInstance, true);
         }
     }
 }
