@@ -1,3 +1,4 @@
+using System.Linq;
 using Autodesk.Revit.DB;
 
 namespace BraveNo.MepUtils
@@ -23,6 +24,16 @@ namespace BraveNo.MepUtils
             var toProject = Transform.CreateTranslation(new XYZ(origin.EastWest, origin.NorthSouth, origin.Elevation))
                 .Multiply(Transform.CreateRotation(XYZ.BasisZ, origin.Angle));
             return toModel ? toProject.Inverse.OfPoint(point) : toProject.OfPoint(point);
+        }
+
+        /// <summary>
+        /// A direct shape's placement: the transform of the first instance in its geometry, else the
+        /// identity (its geometry is kept in model coordinates).
+        /// </summary>
+        public static Transform GetTransformForDirectShape(DirectShape shape)
+        {
+            var instance = shape.get_Geometry(new Options())?.OfType<GeometryInstance>().FirstOrDefault();
+            return instance?.Transform ?? Transform.Identity;
         }
     }
 }

@@ -8,6 +8,10 @@ namespace BraveNo.Revit.Extentions.InsertElements.InsertElements
     /// </summary>
     public class MepCurveWHVectors
     {
+        public MepCurveWHVectors()
+        {
+        }
+
         public MepCurveWHVectors(XYZ widthVector, XYZ heigthVector)
         {
             WidthVector = widthVector;

@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using System;
 using System.Collections.Generic;
-using System.Printing.IndexedProperties;
 using BraveNo.Utilities;
 using BraveNo.ElementUtils.PersistanceUtils;
 using BraveNo.ElementUtils.ExtensibleStorageUtils;

@@ -72,6 +72,15 @@ namespace BraveNo.Revit.CutOpeningPro.Models.CuttingElements
         public double InsulationThickness { get; set; }
         public int ProfileShape = -1;
 
+        /// <summary>
+        /// ProfileShape values of the shapes set by name (the host's connector profile types).
+        /// </summary>
+        public static class PipeProfileShape
+        {
+            public const int Rectangle = (int)ConnectorProfileType.Rectangular;
+            public const int Oval = (int)ConnectorProfileType.Oval;
+        }
+
         public CuttingElement()
         {
 

@@ -786,7 +786,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair {
 		/// </summary>
 		/// <param name="e"></param>
 		/// <returns></returns>
-		public static bool IsIfcElement(Element e) {
+		public static bool IsIfcElement(this Element e) {
 			try {
 				if (e is FamilyInstance || e is DirectShape) {
 					if (!string.IsNullOrWhiteSpace(ParameterUtils.GetParameterValueString(e, BuiltInParameter.IFC_GUID))) {

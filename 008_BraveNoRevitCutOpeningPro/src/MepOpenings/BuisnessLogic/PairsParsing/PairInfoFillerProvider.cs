@@ -1,5 +1,6 @@
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers;
 using BraveNo.Revit.CutOpeningPro.Models.Categories;
+using BraveNo.Revit.CutOpeningPro.Models.CuttingElements;
 using BraveNo.Revit.CutOpeningPro.Models.Dimensions;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.Extentions.InsertElements.InsertElements;
