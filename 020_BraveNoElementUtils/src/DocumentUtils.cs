@@ -127,5 +127,13 @@ namespace BraveNo.ElementUtils
                 return null;
             }
         }
+
+        /// <summary>
+        /// The version number of the host application the document is open in.
+        /// </summary>
+        public static string GetAppVersion(this Document doc)
+        {
+            return doc?.Application?.VersionNumber;
+        }
     }
 }

@@ -390,9 +390,9 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
             DocumentHolder.StartTransaction(name);
         }
 
-        public void EndTransaction(bool rollBack)
+        public void EndTransaction(bool rollBack, bool regenerate = false)
         {
-            DocumentHolder.CommitTransaction(rollBack);
+            DocumentHolder.CommitTransaction(rollBack, regenerate);
         }
 
         /// <summary>
