@@ -10,6 +10,7 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
         public string Name { get; set; }
         public FamilyAndTypeInfo TypeStatus { get; set; }
         public List<ParameterData> Parameters { get; set; }
+        public FamilyComparisionResult comparisionResult;
 
         /// <summary>
         /// The family the type belongs to (set after reading, not saved).
