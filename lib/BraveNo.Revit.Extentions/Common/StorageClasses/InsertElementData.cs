@@ -1,3 +1,4 @@
+using System.Xml.Serialization;
 using Autodesk.Revit.DB;
 
 using BraveNo.Geometry;
@@ -17,14 +18,18 @@ namespace BraveNo.Revit.Extentions.Common.StorageClasses
 
     /// <summary>
     /// What an opening needs of an element known only by its geometry (an IFC or DirectShape
-    /// element): its axis end points, section shape and sizes, and width/height directions.
+    /// element): its axis end points, section shape and sizes, and width/height directions. Stored
+    /// with a pair are the category, shape and sizes; the element, points and directions are read
+    /// again from the model.
     /// </summary>
     public class InsertElementData
     {
+        [XmlIgnore]
         public Element CreatedFrom { get; set; }
 
         public BuiltInCategory Category { get; set; }
 
+        [XmlIgnore]
         public PointsPair LocationPoints { get; set; }
 
         public Shape Shape { get; set; }
@@ -35,6 +40,7 @@ namespace BraveNo.Revit.Extentions.Common.StorageClasses
         /// <summary>Second side of the section.</summary>
         public double Dimention1 { get; set; }
 
+        [XmlIgnore]
         public MepCurveWHVectors WHVectors { get; set; }
     }
 }
