@@ -1475,7 +1475,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC
                     else
                     {
                         //No pair in xml file
-                        if (this.COData.Mode == OperationMode.TreeFull)
+                        if (this.COData.Mode == WorkMode.Revision)
                         {
                             return;
                         }
