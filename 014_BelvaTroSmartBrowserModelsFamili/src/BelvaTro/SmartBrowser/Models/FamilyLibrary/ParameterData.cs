@@ -92,6 +92,14 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
             return Equals(obj as ParameterData);
         }
 
+        /// <summary>
+        /// The parameter the description names (by name).
+        /// </summary>
+        public bool isEqual(BraveNo.ElementExtentions.ParameterInfo info)
+        {
+            return info != null && ParameterName == info.Name;
+        }
+
         public bool Equals(ParameterData other)
         {
             return other != null && ParameterNameGuid == other.ParameterNameGuid;
