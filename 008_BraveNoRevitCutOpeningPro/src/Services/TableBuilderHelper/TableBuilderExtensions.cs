@@ -4,7 +4,6 @@ using BraveNo.ElementUtils;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Models.CuttingElements;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
-using BraveNo.Revit.CutOpeningPro.UI.GUI;
 using BraveNo.Revit.CutOpeningPro.Utils;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
 using BraveNo.Revit.Extentions.Common.Enums;
