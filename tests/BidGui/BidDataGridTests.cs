@@ -166,5 +166,26 @@ namespace Tests.BidGui
             Assert.Equal(new[] { "Comments" }, again.BidDataHolder.SelectedParameters.Select(p => p.Name));
             Assert.True(again.BidDataHolder.DT.Columns.Contains("Comments"));
         }
+
+        [Fact]
+        public void The_section_box_follows_the_selected_rows_while_checked()
+        {
+            var view = new View3D(_doc);
+            foreach (var (mark, min, max) in new[] { ("W1", new XYZ(0, 0, 0), new XYZ(1, 1, 3)), ("W3", new XYZ(5, -2, 3), new XYZ(6, 0, 6)) })
+                new FilteredElementCollector(_doc).OfClass(typeof(Wall)).Single(w => w.LookupParameter("Mark").AsString() == mark)
+                    .set_BoundingBox(null, new BoundingBoxXYZ { Min = min, Max = max });
+            var bidData = ShowGrid();
+            bidData.InitializeDynamicSectionBox("section-box-test", true);
+
+            var rows = bidData.dataGridView.Rows.Cast<DataGridViewRow>().ToList();
+            bidData.dataGridView.CurrentCell = rows.First(r => (string)r.Cells["Mark"].Value == "W3").Cells["Mark"];
+
+            BoundingBoxXYZ box = view.GetSectionBox();
+            Assert.Equal(new[] { 5.0, -2, 3, 6, 0, 6 }, new[] { box.Min.X, box.Min.Y, box.Min.Z, box.Max.X, box.Max.Y, box.Max.Z });
+
+            bidData.checkBoxSectionBox.Checked = false;
+            bidData.dataGridView.CurrentCell = rows.First(r => (string)r.Cells["Mark"].Value == "W1").Cells["Mark"];
+            Assert.Same(box, view.GetSectionBox());
+        }
     }
 }
