@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using BraveNo.Revit.WPFStyles.Base;
 using BraveNo.Revit.CutOpeningPro.Persistance.StructuralOpeningsConfig;
 using BraveNo.ElementExtentions;
-using BraveNo.Common.PropertyGrids;
 using BraveNo.Common;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpening.ViewModels;
