@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using Ac.Mui;
@@ -80,26 +82,33 @@ namespace BraveNo.Revit.Extentions.BIDGUI.CommandsController
             _contextMenuItems = new Dictionary<string, ToolStripItem>();
             foreach (var command in _commandManager.Commands)
             {
-                var item = CreateToolStripMenuItem(command.Name, command.Name);
+                // Texts from the strings of the add-in that declares the controller first.
+                var item = CreateToolStripMenuItem(command.Name, command.Name, "", GetType().Assembly);
                 _contextMenuItems.Add(item.Name, item);
             }
         }
 
         /// <summary>
         /// A menu item of the given name with the Mui text of textKey (and its tooltip key), read
-        /// from the strings of the add-in that declares the controller, else from this library's.
+        /// from the strings of the calling add-in, else from this library's.
         /// </summary>
-        public ToolStripMenuItem CreateToolStripMenuItem(string name, string textKey, string toolTipKey = "", string imageKey = "")
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static ToolStripMenuItem CreateToolStripMenuItem(string name, string textKey, string toolTipKey = "", string imageKey = "")
+        {
+            return CreateToolStripMenuItem(name, textKey, toolTipKey, Assembly.GetCallingAssembly());
+        }
+
+        private static ToolStripMenuItem CreateToolStripMenuItem(string name, string textKey, string toolTipKey, Assembly strings)
         {
             return new ToolStripMenuItem
             {
                 Name = name,
-                Text = Text(textKey),
-                ToolTipText = string.IsNullOrEmpty(toolTipKey) ? null : Text(toolTipKey)
+                Text = Text(strings, textKey),
+                ToolTipText = string.IsNullOrEmpty(toolTipKey) ? null : Text(strings, toolTipKey)
             };
         }
 
-        private string Text(string key) => Localization.GetString(GetType().Assembly, key, Localization.GetString(key));
+        private static string Text(Assembly strings, string key) => Localization.GetString(strings, key, Localization.GetString(key));
 
         public virtual void AssignMenuStripItemInstancesToCommandUiInstances()
         {
