@@ -130,8 +130,6 @@ namespace Autodesk.Revit.DB
         public string GetName() => name;
         public void SetName(string name) { this.name = name; }
         public TransactionStatus GetStatus() => status;
-        public bool HasStarted() => status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
 
         public TransactionStatus Start(string name)
         {
@@ -202,8 +200,6 @@ namespace Autodesk.Revit.DB
         public SubTransaction(Document document) { this.document = document; }
 
         public TransactionStatus GetStatus() => status;
-        public bool HasStarted() => status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
 
         public TransactionStatus Start()
         {
@@ -255,8 +251,6 @@ namespace Autodesk.Revit.DB
         public string GetName() => name;
         public void SetName(string name) { this.name = name; }
         public TransactionStatus GetStatus() => status;
-        public bool HasStarted() => status != TransactionStatus.Uninitialized;
-        public bool HasEnded() => status == TransactionStatus.Committed || status == TransactionStatus.RolledBack;
 
         public TransactionStatus Start(string name)
         {
