@@ -1,0 +1,209 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Mechanical;
+using Autodesk.Revit.DB.Plumbing;
+using Autodesk.Revit.UI;
+using BraveNo.Revit.CutOpeningPro;
+using BraveNo.Revit.CutOpeningPro.Enums;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HtmlInterferenceReader;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
+using BraveNo.Revit.CutOpeningPro.FailureHandling;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
+using BraveNo.Revit.CutOpeningPro.Models.Collections;
+using BraveNo.Revit.CutOpeningPro.Models.Pair;
+using BraveNo.Revit.Extentions.Utilities;
+using BraveNo.Utilities.AppDomainUtils;
+using Xunit;
+
+namespace Tests.Openings
+{
+    [Collection("WinForms")]
+    public class MepJobsTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "openings-mep-" + Guid.NewGuid().ToString("N"));
+        private readonly Document _doc = new Document { DisplayUnitSystem = DisplayUnit.METRIC };
+        private readonly UIApplication _uiApp;
+        private readonly Wall _wallA, _wallB;
+        private readonly Floor _floor;
+        private readonly Duct _duct;
+        private readonly Pipe _pipe, _riser;
+
+        public MepJobsTests()
+        {
+            Directory.CreateDirectory(_folder);
+            _uiApp = new UIApplication(_doc.Application) { ActiveUIDocument = new UIDocument(_doc) };
+            var level = new Level(_doc) { Name = "Level 1" };
+            var wallType = new WallType(_doc) { Width = 1, Name = "Generic - 300mm" };
+            _wallA = Add(new Wall(_doc) { TypeId = wallType.Id, LevelId = level.Id, Location = new LocationCurve(Line.CreateBound(XYZ.Zero, new XYZ(20, 0, 0))) }, new XYZ(0, -0.5, 0), new XYZ(20, 0.5, 10));
+            _wallB = Add(new Wall(_doc) { TypeId = wallType.Id, LevelId = level.Id, Location = new LocationCurve(Line.CreateBound(new XYZ(30, 0, 0), new XYZ(30, 20, 0))) }, new XYZ(29.5, 0, 0), new XYZ(30.5, 20, 10));
+            var floorType = new HostObjAttributes(_doc) { Width = 1, Name = "Generic 300mm", BuiltInCategory = BuiltInCategory.OST_Floors };
+            _floor = Add(new Floor(_doc) { TypeId = floorType.Id, LevelId = level.Id }, new XYZ(0, 0, 10), new XYZ(30, 20, 11));
+            _duct = Add(new Duct(_doc) { LevelId = level.Id, Shape = ConnectorProfileType.Rectangular, Location = new LocationCurve(Line.CreateBound(new XYZ(5, -5, 5), new XYZ(5, 5, 5))) }, new XYZ(4, -5, 4.5), new XYZ(6, 5, 5.5));
+            Size(_duct, 2, 1);
+            _duct.AddParameter((BuiltInParameter)(-1114118), 0.0);
+            _pipe = Add(Pipe(0.5, level), new XYZ(25, 9.75, 3.75), new XYZ(35, 10.25, 4.25));
+            _pipe.Location = new LocationCurve(Line.CreateBound(new XYZ(25, 10, 4), new XYZ(35, 10, 4)));
+            _riser = Add(Pipe(0.5, level), new XYZ(14.75, 4.75, 8), new XYZ(15.25, 5.25, 13));
+            _riser.Location = new LocationCurve(Line.CreateBound(new XYZ(15, 5, 8), new XYZ(15, 5, 13)));
+        }
+
+        /// <summary>
+        /// A duct's size as Revit gives it: the width and height parameters (insulation thickness beside them).
+        /// </summary>
+        private static void Size(Duct duct, double width, double height)
+        {
+            duct.Width = width;
+            duct.Height = height;
+            Set(duct, (BuiltInParameter)(-1114101), width);
+            Set(duct, (BuiltInParameter)(-1114102), height);
+        }
+
+        private static void Set(Element element, BuiltInParameter id, double value)
+        {
+            if (element.get_Parameter(id) == null) element.AddParameter(id, value);
+            else element.get_Parameter(id).Set(value);
+        }
+
+        /// <summary>
+        /// A pipe's diameter as Revit gives it: the diameter and outside diameter parameters.
+        /// </summary>
+        private Pipe Pipe(double diameter, Level level)
+        {
+            var pipe = new Pipe(_doc) { LevelId = level.Id, Diameter = diameter };
+            pipe.AddParameter((BuiltInParameter)(-1140225), diameter);
+            pipe.AddParameter((BuiltInParameter)(-1140238), diameter);
+            return pipe;
+        }
+
+        private static T Add<T>(T element, XYZ min, XYZ max) where T : Element
+        {
+            element.AddGeometry(Solid.CreateBox(new BoundingBoxXYZ { Min = min, Max = max }));
+            return element;
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(_folder, true);
+        }
+
+        /// <summary>
+        /// The interference report as Revit writes it: a numbered row a clash, each cell
+        /// "Category : Family : Type : ID n".
+        /// </summary>
+        private string WriteReport()
+        {
+            string Cell(string category, string family, string type, int id) => string.Format("<td>{0} : {1} : {2} : ID {3}</td>", category, family, type, id);
+            var rows = new[]
+            {
+                Cell("Ducts", "Rectangular Duct", "Mitered Elbows", _duct.Id.IntegerValue) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue),
+                Cell("Pipes", "Pipe Types", "Default", _pipe.Id.IntegerValue) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallB.Id.IntegerValue),
+                Cell("Pipes", "Pipe Types", "Default", _riser.Id.IntegerValue) + Cell("Floors", "Floor", "Generic 300mm", _floor.Id.IntegerValue),
+                Cell("Pipes", "Pipe Types", "Default", 99999) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue),
+            };
+            string html = "<html><head><title>Interference Report</title></head><body><h1>Interference Report</h1>"
+                + "<p>Interference Report Project File: C:\\Projects\\Model.rvt<br>Created: Monday, 14 December 2026 17:00:00</p>"
+                + "<table border=\"1\" cellspacing=\"0\" cellpadding=\"5\"><tr><td></td><td align=\"center\"><b>A</b></td><td align=\"center\"><b>B</b></td></tr>"
+                + string.Concat(rows.Select((r, i) => "<tr><td>" + (i + 1) + "</td>" + r + "</tr>"))
+                + "</table><p>End of Interference Report</p></body></html>";
+            string path = Path.Combine(_folder, "report.html");
+            File.WriteAllText(path, html);
+            return path;
+        }
+
+        /// <summary>
+        /// Job 1 from behind the reading window (BrowseInterferenceFileWithDetailedReportExec is
+        /// WPF): the report's rows read, the pairs filled and checked as ReadPairs does.
+        /// </summary>
+        private PairsParsingResult ReadReport()
+        {
+            Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
+            var context = SynchronizationContext.Current;
+            try
+            {
+                SynchronizationContext.SetSynchronizationContext(null);
+                var manager = new CutDocumentManager(_uiApp);
+                var read = new MepHtmlParser(manager).ReadHtml(WriteReport());
+                var parsed = new NewPairsParser(manager).Provide(read.ValidPairs);
+                parsed.AddNonValid(read);
+                return parsed;
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(context);
+            }
+        }
+
+        [Fact]
+        public void The_report_is_read_into_pairs_and_the_unknown_element_is_not_found()
+        {
+            var parsed = ReadReport();
+
+            Assert.Equal(new[] { _duct.Id, _pipe.Id, _riser.Id }, parsed.ValidPairs.Select(p => p.CuttingElement.oElement.Id));
+            Assert.Equal(new[] { _wallA.Id, _wallB.Id, _floor.Id }, parsed.ValidPairs.Select(p => p.HostElement.oElement.Id));
+            var notFound = Assert.Single(parsed.NotFoundElements);
+            Assert.Equal(ExcludeReason.CuttingElementNotFound, notFound.ExcludeReason);
+        }
+
+        /// <summary>
+        /// Job 2 for the pairs to add, as the insert/modify form does with its inserter (built by
+        /// OpeningInserterFactory as InsertModifyOpeningsShowManger builds it): the configuration's
+        /// data, the opening families loaded from the shipped library, an opening a pair, the pairs
+        /// stored.
+        /// </summary>
+        private List<ElementPair> Insert(List<ElementPair> pairs, CutDocumentManager manager)
+        {
+            ConfigAppDomain.SetComponentLibaryPath(LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent));
+            var config = new ConfigurationVM { MainSettings = new MainSettingsVM { UseModelessDialogs = true } };
+            var inserter = new OpeningInserterFactory().Construct(manager);
+            manager.StartTransaction("Insert", new FailureHandlingPreprocessor(_uiApp));
+            Assert.True(CutDocumentManager.LoadOpeningFamilies(_doc));
+            foreach (var pair in pairs)
+            {
+                config.AssignMissingOpeningsData(pair);
+                var result = inserter.Provide(pair);
+                Assert.True(result.IsValid(), pair.CuttingElement.oElement.Id + ": " + result.CreationResultExcludeReason);
+                pair.Depth = result.DimAndShape.Depth;
+                pair.oElement = result.Instance;
+                pair.AssignOpeningInfoAfterInsertion(manager);
+            }
+            manager.CommitTransaction();
+            manager.StartTransaction("Save");
+            ElementPairCollection.SaveElementPairsWithUpdateExisting(_doc, pairs);
+            manager.CommitTransaction();
+            return pairs;
+        }
+
+        [Fact]
+        public void Openings_are_inserted_with_the_size_shape_depth_and_position_of_the_crossing()
+        {
+            var manager = new CutDocumentManager(_uiApp);
+            var pairs = Insert(ReadReport().ValidPairs, manager);
+
+            // The duct's rectangle on wall A's face, its width along the wall; the pipes' circles
+            // on wall B and on the floor's top; each as deep as its host.
+            AssertOpening(pairs[0], "M_Rectangular Face Opening", new XYZ(5, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
+            Assert.True(((FamilyInstance)pairs[0].oElement).HandOrientation.IsAlmostEqualTo(XYZ.BasisX) || ((FamilyInstance)pairs[0].oElement).HandOrientation.IsAlmostEqualTo(-XYZ.BasisX));
+            AssertOpening(pairs[1], "M_Round Face Opening", new XYZ(29.5, 10, 4), _wallB, ("D", 0.5), ("Depth", 1));
+            AssertOpening(pairs[2], "M_Round Face Opening", new XYZ(15, 5, 11), _floor, ("D", 0.5), ("Depth", 1));
+            Assert.Equal(pairs.Select(p => p.oElement.Id.IntegerValue), ElementPairCollection.ReadElementPairCollectionForDocument(_doc).Select(p => p.Id));
+        }
+
+        private static void AssertOpening(ElementPair pair, string family, XYZ position, Element host, params (string Name, double Value)[] sizes)
+        {
+            var opening = (FamilyInstance)pair.oElement;
+            Assert.Equal(family, opening.Symbol.Family.Name);
+            Assert.Same(host, opening.Host);
+            Assert.True(position.IsAlmostEqualTo(((LocationPoint)opening.Location).Point), ((LocationPoint)opening.Location).Point.ToString());
+            foreach (var size in sizes)
+            {
+                Assert.Equal(size.Value, opening.LookupParameter(size.Name).AsDouble(), 6);
+            }
+        }
+    }
+}
