@@ -7,7 +7,7 @@ using Ac21.T4RDock.Models;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using DranoVio.Classes;
+using BraveNo.Common.UI.RevitMenuItems;
 using DranoVio.Commands;
 using DranoVio.UI;
 using DranoVio.UI.Controllers;

@@ -13,7 +13,7 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI;
 using DranoVio;
 using DranoVio.Activation;
-using DranoVio.Classes;
+using BraveNo.Common.UI.RevitMenuItems;
 using DranoVio.Commands;
 using DranoVio.Data.DataProviders;
 using DranoVio.Data.Interfaces;

@@ -1,5 +1,5 @@
 using Ac.Mui;
-using DranoVio.Classes;
+using BraveNo.Common.UI.RevitMenuItems;
 using DranoVio.Commands;
 using DranoVio.Data;
 using DranoVio.Data.DataProviders;

@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using BelvaTro.Revit.SmartBrowser;
 using BelvaTro.SmartBrowser.Mui;
+using BraveNo.Common.UI.RevitMenuItems;
 
 namespace BelvaTro.SmartBrowser.Commands
 {
@@ -17,6 +18,7 @@ namespace BelvaTro.SmartBrowser.Commands
     {
         public static Guid SmartBrowserDockPaneId;
         public static DockablePaneId SmartBrowserDockDockablePaneId;
+        public static DockablePaneToggleButton SmartBorwserDockablePane;
 
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
         {

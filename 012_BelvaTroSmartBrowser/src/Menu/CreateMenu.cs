@@ -7,8 +7,8 @@ namespace BelvaTro.SmartBrowser.Menu
     using System.Linq;
     using System.Reflection;
     using System.Runtime.CompilerServices;
-    using BelvaTro.Common.UI.RevitMenuItems;
-    using BelvaTro.Revit.Extentions;
+    using BraveNo.Common.UI.RevitMenuItems;
+    using AppVerCheckUtils = BraveNo.Revit.Extentions.AppVerCheckUtils;
     using BelvaTro.Revit.SmartBrowser;
     using BraveNo.Revit.WPFStyles;
     using BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewProviders;
@@ -21,7 +21,7 @@ namespace BelvaTro.SmartBrowser.Menu
     using BelvaTro.SmartBrowser.UI.Views.FamiliesBrowses;
     using Autodesk.Revit.UI;
     using BraveNo.Utilities;
-    using BelvaTro.TreeListViewControl;
+    using BraveNo.TreeListViewControl;
     using System.Windows.Forms;
     using BelvaTro.SmartBrowser.Models;
     using BraveNo.Common.Excecutors.Implementations;
@@ -111,7 +111,7 @@ namespace BelvaTro.SmartBrowser.Menu
                         text,
                         Resources.SB_Hiden_32x32,
                         text,
-                        ToggleStatus.Show);
+                        ToggleStatus.VISIBLE);
 
 
                 // Events are wired once per Create call; a second call registers them again on the

@@ -31,6 +31,11 @@ namespace BraveNo.Utilities
             return source;
         }
 
+        public static ImageSource ConvertImageSource(Bitmap bitmap)
+        {
+            return BitmapToImageSource(bitmap);
+        }
+
         /// <summary>
         /// Replaces the image with a copy that carries the badge in its lower right quarter.
         /// </summary>

@@ -30,11 +30,6 @@ namespace Ac21.T4RDock.Style
                 return image;
             }
         }
-
-        public static ImageSource ConvertImageSource(Bitmap bitmap)
-        {
-            return BitmapToImageSource(bitmap);
-        }
     }
 
     /// <summary>

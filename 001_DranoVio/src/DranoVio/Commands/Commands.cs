@@ -1,5 +1,5 @@
 using Ac.Mui;
-using DranoVio.Classes;
+using BraveNo.Common.UI.RevitMenuItems;
 using DranoVio.UI.Views;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.Attributes;

@@ -1,13 +1,12 @@
 using Ac.Mui;
-using DranoVio.UI;
-using Ac21.T4RDock.Style;
+using BraveNo.Utilities;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Events;
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 
-namespace DranoVio.Classes
+namespace BraveNo.Common.UI.RevitMenuItems
 {
     /// <summary>
     /// Keeps a ribbon button's text and icon in step with a dockable pane's visibility. VISIBLE

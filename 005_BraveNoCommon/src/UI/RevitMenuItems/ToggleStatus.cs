@@ -1,4 +1,4 @@
-namespace DranoVio.UI
+namespace BraveNo.Common.UI.RevitMenuItems
 {
     public enum ToggleStatus
     {
