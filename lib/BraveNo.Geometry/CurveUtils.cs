@@ -35,11 +35,11 @@ namespace BraveNo.Geometry
         }
 
         /// <summary>
-        /// True when both ends of the second curve lie on the first.
+        /// True when both ends of the curve lie on the other (which may be unbound).
         /// </summary>
         public static bool IsOnCurve(this Curve curve, Curve other, double tolerance)
         {
-            return IsOnCurve(curve, other.GetEndPoint(0), tolerance) && IsOnCurve(curve, other.GetEndPoint(1), tolerance);
+            return IsOnCurve(other, curve.GetEndPoint(0), tolerance) && IsOnCurve(other, curve.GetEndPoint(1), tolerance);
         }
 
         public static bool IsPointOnCurve(Curve curve, XYZ point)

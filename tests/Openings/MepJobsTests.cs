@@ -12,7 +12,10 @@ using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HtmlInterferenceReader;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
 using BraveNo.Revit.CutOpeningPro.FailureHandling;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider.MainChangeProviders;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
@@ -192,6 +195,41 @@ namespace Tests.Openings
             AssertOpening(pairs[1], "M_Round Face Opening", new XYZ(29.5, 10, 4), _wallB, ("D", 0.5), ("Depth", 1));
             AssertOpening(pairs[2], "M_Round Face Opening", new XYZ(15, 5, 11), _floor, ("D", 0.5), ("Depth", 1));
             Assert.Equal(pairs.Select(p => p.oElement.Id.IntegerValue), ElementPairCollection.ReadElementPairCollectionForDocument(_doc).Select(p => p.Id));
+        }
+
+        /// <summary>
+        /// Job 3 from where InsertModifyOpeningsShowManger.InitFormData starts in revision: the
+        /// stored pairs read and compared with the model, then the changed ones sent through the
+        /// updater it builds, as the form does.
+        /// </summary>
+        [Fact]
+        public void After_a_duct_is_moved_and_resized_revision_finds_it_and_the_updater_moves_and_resizes_its_opening()
+        {
+            Insert(ReadReport().ValidPairs, new CutDocumentManager(_uiApp));
+            using (var t = new Transaction(_doc, "Move"))
+            {
+                t.Start();
+                ((LocationCurve)_duct.Location).Curve = Line.CreateBound(new XYZ(7, -5, 6), new XYZ(7, 5, 6));
+                Size(_duct, 3, 1.5);
+                t.Commit();
+            }
+
+            var manager = new CutDocumentManager(_uiApp, false);
+            var config = new ConfigurationVM { MainSettings = new MainSettingsVM { UseModelessDialogs = true } };
+            var modelData = new ModelDataAnalyzer(manager) { Mode = WorkMode.Revision };
+            modelData.ExtractExistingPairsFromDocument();
+            modelData.CollectElementsForElementPairs(modelData.InsertedPairs);
+            modelData.DefineElementChanges(config, modelData.InsertedPairs);
+
+            var changed = Assert.Single(modelData.InsertedPairs, p => p.PairStateType != ElementChangeType.None);
+            Assert.Equal(_duct.Id, changed.CuttingElement.oElement.Id);
+            var updater = new OpeningUpdaterFactory(manager, new MepOpeningChangesProviderFactory(config).Construct(manager), new MainChangeByPriorityProvider()).Construct(false);
+            manager.StartTransaction("Revision", new FailureHandlingPreprocessor(_uiApp));
+            config.AssignMissingOpeningsData(changed);
+            Assert.NotNull(updater.Provide(changed));
+            manager.CommitTransaction();
+
+            AssertOpening(changed, "M_Rectangular Face Opening", new XYZ(7, 0.5, 6), _wallA, ("b", 3), ("h", 1.5), ("Depth", 1));
         }
 
         private static void AssertOpening(ElementPair pair, string family, XYZ position, Element host, params (string Name, double Value)[] sizes)
