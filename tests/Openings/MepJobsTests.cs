@@ -15,12 +15,14 @@ using BraveNo.Revit.CutOpeningPro.FailureHandling;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider.MainChangeProviders;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.Chain;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.Extentions.Utilities;
+using BraveNo.ElementUtils;
 using BraveNo.Utilities.AppDomainUtils;
 using Xunit;
 
@@ -34,7 +36,7 @@ namespace Tests.Openings
         private readonly UIApplication _uiApp;
         private readonly Wall _wallA, _wallB;
         private readonly Floor _floor;
-        private readonly Duct _duct;
+        private readonly Duct _duct, _duct2;
         private readonly Pipe _pipe, _riser;
 
         public MepJobsTests()
@@ -48,12 +50,14 @@ namespace Tests.Openings
             var floorType = new HostObjAttributes(_doc) { Width = 1, Name = "Generic 300mm", BuiltInCategory = BuiltInCategory.OST_Floors };
             _floor = Add(new Floor(_doc) { TypeId = floorType.Id, LevelId = level.Id }, new XYZ(0, 0, 10), new XYZ(30, 20, 11));
             _duct = Add(new Duct(_doc) { LevelId = level.Id, Shape = ConnectorProfileType.Rectangular, Location = new LocationCurve(Line.CreateBound(new XYZ(5, -5, 5), new XYZ(5, 5, 5))) }, new XYZ(4, -5, 4.5), new XYZ(6, 5, 5.5));
-            Size(_duct, 2, 1);
-            _duct.AddParameter((BuiltInParameter)(-1114118), 0.0);
-            _pipe = Add(Pipe(0.5, level), new XYZ(25, 9.75, 3.75), new XYZ(35, 10.25, 4.25));
-            _pipe.Location = new LocationCurve(Line.CreateBound(new XYZ(25, 10, 4), new XYZ(35, 10, 4)));
-            _riser = Add(Pipe(0.5, level), new XYZ(14.75, 4.75, 8), new XYZ(15.25, 5.25, 13));
-            _riser.Location = new LocationCurve(Line.CreateBound(new XYZ(15, 5, 8), new XYZ(15, 5, 13)));
+            _duct2 = Add(new Duct(_doc) { LevelId = level.Id, Shape = ConnectorProfileType.Rectangular, Location = new LocationCurve(Line.CreateBound(new XYZ(8, -5, 5), new XYZ(8, 5, 5))) }, new XYZ(7, -5, 4.5), new XYZ(9, 5, 5.5));
+            foreach (var duct in new[] { _duct, _duct2 })
+            {
+                Size(duct, 2, 1);
+                duct.AddParameter((BuiltInParameter)(-1114118), 0.0);
+            }
+            _pipe = Add(Pipe(0.5, level, new XYZ(25, 10, 4), new XYZ(35, 10, 4)), new XYZ(25, 9.75, 3.75), new XYZ(35, 10.25, 4.25));
+            _riser = Add(Pipe(0.5, level, new XYZ(15, 5, 8), new XYZ(15, 5, 13)), new XYZ(14.75, 4.75, 8), new XYZ(15.25, 5.25, 13));
         }
 
         /// <summary>
@@ -76,9 +80,9 @@ namespace Tests.Openings
         /// <summary>
         /// A pipe's diameter as Revit gives it: the diameter and outside diameter parameters.
         /// </summary>
-        private Pipe Pipe(double diameter, Level level)
+        private Pipe Pipe(double diameter, Level level, XYZ start, XYZ end)
         {
-            var pipe = new Pipe(_doc) { LevelId = level.Id, Diameter = diameter };
+            var pipe = new Pipe(_doc) { LevelId = level.Id, Diameter = diameter, Location = new LocationCurve(Line.CreateBound(start, end)) };
             pipe.AddParameter((BuiltInParameter)(-1140225), diameter);
             pipe.AddParameter((BuiltInParameter)(-1140238), diameter);
             return pipe;
@@ -105,6 +109,7 @@ namespace Tests.Openings
             var rows = new[]
             {
                 Cell("Ducts", "Rectangular Duct", "Mitered Elbows", _duct.Id.IntegerValue) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue),
+                Cell("Ducts", "Rectangular Duct", "Mitered Elbows", _duct2.Id.IntegerValue) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue),
                 Cell("Pipes", "Pipe Types", "Default", _pipe.Id.IntegerValue) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallB.Id.IntegerValue),
                 Cell("Pipes", "Pipe Types", "Default", _riser.Id.IntegerValue) + Cell("Floors", "Floor", "Generic 300mm", _floor.Id.IntegerValue),
                 Cell("Pipes", "Pipe Types", "Default", 99999) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue),
@@ -121,9 +126,10 @@ namespace Tests.Openings
 
         /// <summary>
         /// Job 1 from behind the reading window (BrowseInterferenceFileWithDetailedReportExec is
-        /// WPF): the report's rows read, the pairs filled and checked as ReadPairs does.
+        /// WPF): the report's rows read, the pairs filled, checked and configured, and those
+        /// already stored in the model left out, as its ReadPairs does.
         /// </summary>
-        private PairsParsingResult ReadReport()
+        private PairsParsingResult ReadReport(out ModelDataAnalyzer modelData)
         {
             Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
             var context = SynchronizationContext.Current;
@@ -134,6 +140,10 @@ namespace Tests.Openings
                 var read = new MepHtmlParser(manager).ReadHtml(WriteReport());
                 var parsed = new NewPairsParser(manager).Provide(read.ValidPairs);
                 parsed.AddNonValid(read);
+                modelData = new ModelDataAnalyzer(manager) { ReadPairs = parsed.ValidPairs.Concat(parsed.NotFoundElements).ToList() };
+                new ConfigurationVM().ProceedCutElements(modelData.ReadPairs);
+                modelData.ExtractExistingPairsFromDocument();
+                modelData.FilterReadPairsByAlreadyInsertedForHtmRead();
                 return parsed;
             }
             finally
@@ -142,15 +152,19 @@ namespace Tests.Openings
             }
         }
 
+        private List<ElementPair> ReadReport() => ReadReport(out _).ValidPairs;
+
         [Fact]
         public void The_report_is_read_into_pairs_and_the_unknown_element_is_not_found()
         {
-            var parsed = ReadReport();
+            var parsed = ReadReport(out var modelData);
 
-            Assert.Equal(new[] { _duct.Id, _pipe.Id, _riser.Id }, parsed.ValidPairs.Select(p => p.CuttingElement.oElement.Id));
-            Assert.Equal(new[] { _wallA.Id, _wallB.Id, _floor.Id }, parsed.ValidPairs.Select(p => p.HostElement.oElement.Id));
+            Assert.Equal(new[] { _duct.Id, _duct2.Id, _pipe.Id, _riser.Id }, parsed.ValidPairs.Select(p => p.CuttingElement.oElement.Id));
+            Assert.Equal(new[] { _wallA.Id, _wallA.Id, _wallB.Id, _floor.Id }, parsed.ValidPairs.Select(p => p.HostElement.oElement.Id));
             var notFound = Assert.Single(parsed.NotFoundElements);
             Assert.Equal(ExcludeReason.CuttingElementNotFound, notFound.ExcludeReason);
+            Assert.Equal(new[] { OpeningShape.Rectangle, OpeningShape.Rectangle, OpeningShape.Round, OpeningShape.Round }, parsed.ValidPairs.Select(p => p.ElementForm).ToArray());
+            Assert.Equal(5, modelData.ReadPairs.Count);
         }
 
         /// <summary>
@@ -186,15 +200,19 @@ namespace Tests.Openings
         public void Openings_are_inserted_with_the_size_shape_depth_and_position_of_the_crossing()
         {
             var manager = new CutDocumentManager(_uiApp);
-            var pairs = Insert(ReadReport().ValidPairs, manager);
+            var pairs = Insert(ReadReport(), manager);
 
             // The duct's rectangle on wall A's face, its width along the wall; the pipes' circles
             // on wall B and on the floor's top; each as deep as its host.
             AssertOpening(pairs[0], "M_Rectangular Face Opening", new XYZ(5, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
             Assert.True(((FamilyInstance)pairs[0].oElement).HandOrientation.IsAlmostEqualTo(XYZ.BasisX) || ((FamilyInstance)pairs[0].oElement).HandOrientation.IsAlmostEqualTo(-XYZ.BasisX));
-            AssertOpening(pairs[1], "M_Round Face Opening", new XYZ(29.5, 10, 4), _wallB, ("D", 0.5), ("Depth", 1));
-            AssertOpening(pairs[2], "M_Round Face Opening", new XYZ(15, 5, 11), _floor, ("D", 0.5), ("Depth", 1));
+            AssertOpening(pairs[2], "M_Round Face Opening", new XYZ(29.5, 10, 4), _wallB, ("D", 0.5), ("Depth", 1));
+            AssertOpening(pairs[3], "M_Round Face Opening", new XYZ(15, 5, 11), _floor, ("D", 0.5), ("Depth", 1));
             Assert.Equal(pairs.Select(p => p.oElement.Id.IntegerValue), ElementPairCollection.ReadElementPairCollectionForDocument(_doc).Select(p => p.Id));
+
+            // Read again, the report has nothing left to add.
+            ReadReport(out var again);
+            Assert.Equal(new[] { ExcludeReason.CuttingElementNotFound }, again.ReadPairs.Select(p => p.ExcludeReason).ToArray());
         }
 
         /// <summary>
@@ -205,7 +223,7 @@ namespace Tests.Openings
         [Fact]
         public void After_a_duct_is_moved_and_resized_revision_finds_it_and_the_updater_moves_and_resizes_its_opening()
         {
-            Insert(ReadReport().ValidPairs, new CutDocumentManager(_uiApp));
+            Insert(ReadReport(), new CutDocumentManager(_uiApp));
             using (var t = new Transaction(_doc, "Move"))
             {
                 t.Start();
@@ -230,6 +248,78 @@ namespace Tests.Openings
             manager.CommitTransaction();
 
             AssertOpening(changed, "M_Rectangular Face Opening", new XYZ(7, 0.5, 6), _wallA, ("b", 3), ("h", 1.5), ("Depth", 1));
+        }
+
+        /// <summary>
+        /// The openings stored in the model as InsertModifyOpeningsShowManger.InitFormData reads
+        /// them for the form.
+        /// </summary>
+        private static ModelDataAnalyzer Stored(CutDocumentManager manager)
+        {
+            var modelData = new ModelDataAnalyzer(manager);
+            modelData.ExtractExistingPairsFromDocument();
+            modelData.CollectElementsForElementPairs(modelData.InsertedPairs);
+            return modelData;
+        }
+
+        /// <summary>
+        /// Job 4 through the join and unjoin chains InsertModifyOpeningsShowManger builds, run as
+        /// the form's join and unjoin tasks run them.
+        /// </summary>
+        [Fact]
+        public void Two_near_openings_are_joined_into_one_and_unjoined_again()
+        {
+            var manager = new CutDocumentManager(_uiApp);
+            Insert(ReadReport(), manager);
+            var modelData = Stored(manager);
+            var near = modelData.InsertedPairs.Where(p => p.HostElement.oElement == _wallA).ToList();
+            var singles = near.Select(p => p.oElement).ToList();
+
+            manager.StartTransaction("Join", new FailureHandlingPreprocessor(_uiApp));
+            var joined = Assert.Single(new OpeningJoinChainFactory().Construct(manager).ProcessOpenings(near, modelData.InsertedPairs));
+            manager.CommitTransaction();
+
+            Assert.All(singles, o => Assert.False(o.IsValidObject));
+            Assert.Equal(2, joined.SubElementPairs.Count);
+            AssertOpening(joined, "M_Rectangular Face Opening", new XYZ(6.5, 0.5, 5), _wallA, ("b", 5), ("h", 1), ("Depth", 1));
+
+            var unjoiner = new OpeningUnjoinChainFactory(new RecalculatedPairProvider(manager, new PairInfoFillerProvider(manager)), new OpeningInserterFactory().Construct(manager)).Construct(manager);
+            manager.StartTransaction("Unjoin", new FailureHandlingPreprocessor(_uiApp));
+            var unjoined = unjoiner.ProcessOpenings(new List<ElementPair> { joined }, modelData.InsertedPairs);
+            manager.CommitTransaction();
+
+            Assert.False(joined.oElement?.IsValidObject ?? false);
+            Assert.Equal(2, unjoined.Count);
+            AssertOpening(unjoined[0], "M_Rectangular Face Opening", new XYZ(5, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
+            AssertOpening(unjoined[1], "M_Rectangular Face Opening", new XYZ(8, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
+        }
+
+        /// <summary>
+        /// Job 5 as Core.DeleteAllOpenings runs it once the user has confirmed (Core, behind the
+        /// licence gate, is not reachable): every stored opening deleted, then the stored pairs.
+        /// </summary>
+        [Fact]
+        public void Delete_all_removes_every_opening_and_the_stored_pairs()
+        {
+            Insert(ReadReport(), new CutDocumentManager(_uiApp));
+            var manager = new CutDocumentManager(_uiApp, false);
+            var pairs = ElementPairCollection.ExtractExistingPairsFromDocument(manager);
+            var structural = StructuralElementPairCollection.ExtractExistingStructuralPairsFromDocument(manager) ?? new List<ElementPair>();
+            Assert.Equal(4, pairs.Count);
+
+            manager.StartTransaction("Delete", new FailureHandlingPreprocessor(_uiApp));
+            manager.CollectElementsForOpeningElementPairs(pairs);
+            manager.CollectElementsForStructuralOpeningElementPairs(structural);
+            var openings = pairs.Where(x => x.oElement != null).Select(x => x.oElement).Concat(structural.Where(x => x.oElement != null).Select(x => x.oElement)).ToList();
+            DocumentUtils.DeleteElements(openings, _doc);
+            ElementPairCollection.DeleteElementPairsData(_doc);
+            StructuralElementPairCollection.DeleteElementPairsData(_doc);
+            manager.CommitTransaction();
+
+            Assert.Equal(4, openings.Count);
+            Assert.Empty(new FilteredElementCollector(_doc).OfClass(typeof(FamilyInstance)));
+            Assert.Null(ElementPairCollection.ReadElementPairCollectionForDocument(_doc));
+            Assert.Empty(new FilteredElementCollector(_doc).OfClass(typeof(Autodesk.Revit.DB.ExtensibleStorage.DataStorage)));
         }
 
         private static void AssertOpening(ElementPair pair, string family, XYZ position, Element host, params (string Name, double Value)[] sizes)
