@@ -21,6 +21,7 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
+using BraveNo.Revit.CutOpeningPro.Persistance.MepOpeningFamilies;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.ElementUtils;
 using BraveNo.Utilities.AppDomainUtils;
@@ -168,15 +169,31 @@ namespace Tests.Openings
         }
 
         /// <summary>
-        /// Job 2 for the pairs to add, as the insert/modify form does with its inserter (built by
-        /// OpeningInserterFactory as InsertModifyOpeningsShowManger builds it): the configuration's
-        /// data, the opening families loaded from the shipped library, an opening a pair, the pairs
-        /// stored.
+        /// Job 2 from where InsertModifyOpeningsShowManger.InitFormData starts: the reader's pairs
+        /// saved as the reading form saves them and read back as the insert/modify form reads
+        /// them (AnalyzeXMLData), the opening families chosen from the shipped library as Core
+        /// chooses them; then, as the form inserts the pairs to add with the inserter
+        /// the show manager builds, the configuration's data, the opening families loaded from the
+        /// shipped library, an opening a pair, the pairs stored.
         /// </summary>
-        private List<ElementPair> Insert(List<ElementPair> pairs, CutDocumentManager manager)
+        private List<ElementPair> Insert(List<ElementPair> readPairs, CutDocumentManager manager)
         {
-            ConfigAppDomain.SetComponentLibaryPath(LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent));
+            string xml = Path.Combine(_folder, "pairs.xml");
+            ApplicationData.SerializeXml(new ElementPairCollection(readPairs), xml);
+            string library = LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent);
+            ConfigAppDomain.SetComponentLibaryPath(library);
+            var families = SelectedOpeningFamilyNames.OpenConfig(_folder, _doc.DisplayUnitSystem);
+            Assert.True(families.ExtractAvailableFamiliesAndCheckSelected(LibraryUtilities.GetLibraryLocation(_doc.DisplayUnitSystem, library, false)));
+            families.AssignGlobalConstants();
             var config = new ConfigurationVM { MainSettings = new MainSettingsVM { UseModelessDialogs = true } };
+            var modelData = Stored(manager);
+            modelData.ReadPairs = ElementPairCollection.OpenXmlFile(xml);
+            modelData.FilterReadPairsByAlreadyInsertedForXMLRead();
+            config.AssignMissingOpeningsData(modelData.ReadPairs);
+            var exported = new List<BraveNo.ElementExtentions.ParameterInfo>();
+            modelData.AnalyzeReadPairsFromXML(ref exported);
+            var pairs = modelData.ReadPairs.Where(p => p.PairStateType == ElementChangeType.Add).ToList();
+
             var inserter = new OpeningInserterFactory().Construct(manager);
             manager.StartTransaction("Insert", new FailureHandlingPreprocessor(_uiApp));
             Assert.True(CutDocumentManager.LoadOpeningFamilies(_doc));
