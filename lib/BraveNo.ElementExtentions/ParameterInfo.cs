@@ -66,6 +66,11 @@ namespace BraveNo.ElementExtentions
 
         public bool IsReadOnly { get; set; }
 
+        /// <summary>
+        /// A parameter of a family file itself (not of its types).
+        /// </summary>
+        public bool FamilyParam { get; set; }
+
         public bool IsShared { get; set; }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 
 namespace BelvaTro.Revit.SmartBrowser.CommonFunctions
@@ -42,6 +43,29 @@ namespace BelvaTro.Revit.SmartBrowser.CommonFunctions
         {
             return !string.IsNullOrEmpty(path) && Path.GetDirectoryName(path).Split('\\', '/')
                 .Any(s => s.Equals("Archive", StringComparison.OrdinalIgnoreCase));
+        }
+
+        /// <summary>
+        /// The user's data-load configuration (its library files); a new one when there is none.
+        /// </summary>
+        public static DataLoadConfigurationFields GetXMLConfiguration()
+        {
+            return Forms.FormBrowserOptions.Read(SBGlobalConstants.File_XMLDataLoadConfigurationFile);
+        }
+
+        /// <summary>
+        /// A formula can be read when it is not blank, its brackets pair up and it does not end in an operator.
+        /// </summary>
+        public static bool ValidateFormula(string formula)
+        {
+            if (string.IsNullOrWhiteSpace(formula)) return false;
+            int depth = 0;
+            foreach (char c in formula)
+            {
+                if (c == '(') depth++;
+                else if (c == ')' && --depth < 0) return false;
+            }
+            return depth == 0 && "+-*/^=<>,".IndexOf(formula.Trim().Last()) < 0;
         }
 
         /// <summary>

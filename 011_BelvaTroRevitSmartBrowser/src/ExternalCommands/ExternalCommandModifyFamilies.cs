@@ -5,7 +5,6 @@ using Autodesk.Revit.UI;
 using Ac;
 using Ac.Mui;
 using BraveNo.Utilities.AppDomainUtils;
-using BelvaTro.Revit.Extentions.Utilities;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using BraveNo.Utilities;
@@ -14,18 +13,15 @@ using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using System.Data;
 using BelvaTro.Revit.SmartBrowser.CommonFunctions;
 using Autodesk.Revit.DB.Electrical;
-using BelvaTro.Revit.SmartBrowser.Models;
 using System.Linq;
 using BelvaTro.Revit.SmartBrowser.CgTraderWeb;
 using BelvaTro.Revit.SmartBrowser.ModifyManager;
-using BelvaTro.Revit.SmartBrowser.Repositiries;
 using BelvaTro.Revit.SmartBrowser.Forms;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
+using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
 using BelvaTro.SmartBrowser.Common;
-using BraveNo.Revit.UnitUtilities.Utilities;
 using Autodesk.Revit.DB.Plumbing;
 using BelvaTro.Revit.SmartBrowser.ExternalCommands;
-using BelvaTro.Revit.SmartBrowser.ElementFunctions;
 
 namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
 {

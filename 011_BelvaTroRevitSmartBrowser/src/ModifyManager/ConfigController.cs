@@ -9,7 +9,6 @@ using System.Drawing;
 using System.Text;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
@@ -21,12 +20,9 @@ using AcRvtUtils = BraveNo.Revit.Extentions.Utilities;
 using ElementId = Autodesk.Revit.DB.ElementId;
 using TextBox = System.Windows.Forms.TextBox;
 using System.Data.Common;
-using static BraveNo.Revit.Extentions.Common.Controls.DataSerializations.DataSerialize;
 using BraveNo.Revit.Extentions.Common.Controls;
-using BraveNo.Revit.Extentions.Common.Controls.DataSerializations;
 using BraveNo.Utilities;
 using ApplicationData = BraveNo.Utilities.AppDomainUtils.ApplicationData;
-using DeserializeProcedure = BraveNo.Revit.Extentions.Common.Controls.DataSerializations.DataSerialize.DeserializeProcedure;
 
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 {

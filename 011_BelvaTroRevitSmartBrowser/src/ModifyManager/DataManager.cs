@@ -32,6 +32,22 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                     currentRows.Add((string)row[SBGlobalConstants.ColumnName_GUID]);
         }
 
+        /// <summary>
+        /// The table of the families: a column for each parameter (also where a family lacks it) and the
+        /// rows of every family; the rows' type infos are put in familyTypeInfos.
+        /// </summary>
+        public static DataTable BuildDataTableWithoutWorker(Families families, Dictionary<string, List<ParameterData>> parameters, Document document, List<FamilyTypeInfo> familyTypeInfos)
+        {
+            var dataTable = new DataTable();
+            foreach (string name in (parameters ?? new Dictionary<string, List<ParameterData>>()).Keys)
+                AddColumn(dataTable, name, typeof(string));
+            familyTypeInfos?.Clear();
+            foreach (oFamily family in families.Family ?? new List<oFamily>())
+                foreach (DataRow row in AddRows(dataTable, family))
+                    familyTypeInfos?.Add((FamilyTypeInfo)row[SBGlobalConstants.ColumnName_AGACurrentFamilyTypeInfo]);
+            return dataTable;
+        }
+
         private static List<DataRow> AddRows(DataTable dataTable, oFamily family)
         {
             AddColumn(dataTable, SBGlobalConstants.ColumnName_Category, typeof(string));

@@ -17,5 +17,8 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
         public bool renamedType;
         public bool changeCategory;
         public bool createSubcategories;
+
+        /// <summary>The type's parameter shown in the column of that name (by name or GUID); none gives null.</summary>
+        public ParameterData this[string columnName] => typeParamsCurrent.Find(p => p.ParameterName == columnName || p.ParameterNameGuid == columnName);
     }
 }

@@ -194,12 +194,12 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
             // A null or empty name writes to the shared default file.
             if (string.IsNullOrEmpty(tmpFileName))
             {
-                AppDomainUtils.ApplicationData.SerializeXml(selectedParameters,
+                BraveNo.Utilities.AppDomainUtils.ApplicationData.SerializeXml(selectedParameters,
                     SB_CommonControlers.selectedParametersFileName);
             }
             else
             {
-                AppDomainUtils.ApplicationData.SerializeXml(selectedParameters,
+                BraveNo.Utilities.AppDomainUtils.ApplicationData.SerializeXml(selectedParameters,
                     tmpFileName);
             }
         }
@@ -220,7 +220,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                     this.FillParameters();
                 }
 
-                List<ParameterInfo> selectedParameters = (List<ParameterInfo>)AppDomainUtils.ApplicationData.DeserializeXml(typeof(List<ParameterInfo>),
+                List<ParameterInfo> selectedParameters = (List<ParameterInfo>)BraveNo.Utilities.AppDomainUtils.ApplicationData.DeserializeXml(typeof(List<ParameterInfo>),
                     SB_CommonControlers.selectedParametersFileName);
 
                 if (selectedParameters != null && selectedParameters.Count > 0)

@@ -1,5 +1,3 @@
-using BraveNo.Revit.Extentions.BidBrowser;
-using BraveNo.Revit.Extentions.BidBrowser.Descriptor;
 using BraveNo.Revit.Extentions.Common;
 using BraveNo.Revit.Extentions.Common.Controls;
 using BraveNo.Revit.Extentions.UniformatClasificationReader;

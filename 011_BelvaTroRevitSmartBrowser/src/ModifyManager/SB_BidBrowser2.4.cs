@@ -1,9 +1,7 @@
 using BraveNo.ElementExtentions;
-using BraveNo.Revit.Extentions.Common.Collections;
 using BraveNo.Revit.Extentions.Common.Controls;
 using BraveNo.Revit.Extentions.Utilities;
 using BelvaTro.Revit.SmartBrowser.CgTraderWeb;
-using BelvaTro.Revit.SmartBrowser.FamilyUpdate;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using Autodesk.Revit.DB;

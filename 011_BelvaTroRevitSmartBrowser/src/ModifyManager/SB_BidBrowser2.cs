@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Ac;
 using BraveNo.Revit.Extentions;
 using BraveNo.Revit.Extentions.Common.Controls;
-using BraveNo.Revit.Extentions.Schedule;
 using BraveNo.Revit.UnitUtilities;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
@@ -18,7 +17,6 @@ using BraveNo.ElementExtentions;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure.StructuralSections;
 using Autodesk.Revit.UI.Events;
-using CButtonLib;
 using BraveNo.ElementUtils;
 
 namespace BelvaTro.Revit.SmartBrowser.ModifyManager
@@ -139,7 +137,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                 ParameterData parameterData = this.ExtractParameterDataFromCell(this.dataGridView.SelectedCells[0], ref tempTypeInfo);
                 if (parameterData != null)
                 {
-                    if (!ParameterUtils.ValidateValue(this._document, parameterData.ParameterIsDouble, parameterData.BuiltInStorageType,
+                    if (!BraveNo.ElementUtils.ParameterUtils.ValidateValue(this._document, parameterData.ParameterIsDouble, parameterData.BuiltInStorageType,
                     parameterData.BuiltInParameterType, parameterData.UnitTypeByDisplayUnitType, e.FormattedValue.ToString()))
                     {
                         // Cancelling validation keeps the cell in edit mode until the text passes

@@ -13,5 +13,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
         public static string groupingFileName;
 
         public List<BraveNo.ElementExtentions.ParameterInfo> FormDefaultParameters { get; set; }
+
+        public override string GroupingFileName => groupingFileName;
     }
 }

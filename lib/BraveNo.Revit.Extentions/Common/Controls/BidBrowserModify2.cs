@@ -33,6 +33,13 @@ namespace BraveNo.Revit.Extentions.Common.Controls
         public List<string> _visibleColumns;
         protected List<string> _groupFields = new List<string>();
         public Dictionary<TreeNode, List<DataRow>> _treeRows = new Dictionary<TreeNode, List<DataRow>>();
+        /// <summary>The grouping file and fields the controller gives (read in Init and by the grouping button).</summary>
+        protected GroupingFilter _filter;
+        protected ElementFilterSelected _filterSelected;
+
+        public delegate void ListOfObjectsEventHandler(object sender, List<object> values);
+        /// <summary>Raised with the filter text when the rows are filtered by it.</summary>
+        public event ListOfObjectsEventHandler SetRowFilterEvent;
 
         public EventHandler BeforeConfigure;
         public EventHandler AfterConfigure;
@@ -45,7 +52,7 @@ namespace BraveNo.Revit.Extentions.Common.Controls
         public BidBrowserModify2()
         {
             treeView = new TreeView { Dock = DockStyle.Fill, HideSelection = false };
-            dataGridView = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false, ReadOnly = true };
+            dataGridView = new DataGridView { Dock = DockStyle.Fill, AllowUserToAddRows = false, AllowUserToDeleteRows = false };
             menuItemChangeValue = new ToolStripMenuItem(Ac.Mui.Localization.GetString("menuItemChangeValue"));
             menuItemDeleteRows = new ToolStripMenuItem(Ac.Mui.Localization.GetString("menuItemDeleteRows"));
             cmGrid = new ContextMenuStrip();
@@ -68,7 +75,11 @@ namespace BraveNo.Revit.Extentions.Common.Controls
             buttonDrawTable.Click += (s, e) => buttonDrawTable_Click(s, e);
             buttonExport2Excel.Click += (s, e) => buttonExport2Excel_Click(s, e);
             treeView.AfterSelect += (s, e) => ShowNodeRows(e.Node);
-            textBoxFilter.TextChanged += (s, e) => ShowNodeRows(treeView.SelectedNode);
+            textBoxFilter.TextChanged += (s, e) =>
+            {
+                ShowNodeRows(treeView.SelectedNode);
+                SetRowFilterEvent?.Invoke(this, new List<object> { textBoxFilter.Text });
+            };
         }
 
         public TreeView TreeView => treeView;
@@ -87,6 +98,14 @@ namespace BraveNo.Revit.Extentions.Common.Controls
             _controler = controler;
             if (_visibleColumns == null)
                 _visibleColumns = dataTable?.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList() ?? new List<string>();
+            if (_controler != null)
+            {
+                // Columns of values (not of objects kept for the rows) can group the rows.
+                _controler.GroupingFields = _visibleColumns.Where(c => dataTable != null && dataTable.Columns.Contains(c)
+                    && (dataTable.Columns[c].DataType == typeof(string) || dataTable.Columns[c].DataType.IsValueType)).ToList();
+                _controler.GetFilter(out _filter, out _filterSelected);
+                _groupFields = _filterSelected.Fields;
+            }
             UpdateTree();
         }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using BraveNo.Utilities.AppDomainUtils;
 
 namespace BraveNo.Revit.Extentions.Common.Controls
@@ -8,6 +9,9 @@ namespace BraveNo.Revit.Extentions.Common.Controls
     public class ElementFilterSelected
     {
         public string ConfigurationName { get; set; }
+
+        /// <summary>The group fields, outermost first.</summary>
+        public List<string> Fields { get; set; } = new List<string>();
 
         /// <summary>
         /// Stores the setup's name in the grouping file at the path (a missing or unreadable file is left as it is).

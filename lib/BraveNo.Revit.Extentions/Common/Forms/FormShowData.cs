@@ -22,6 +22,11 @@ namespace BraveNo.Revit.Extentions.Common.Forms
         /// </summary>
         public bool _isLoded;
 
+        /// <summary>
+        /// Opens the form at the mouse instead of over its parent.
+        /// </summary>
+        public bool SetFormLocationByMouse { get; set; }
+
         public FormShowData(DataView dataView, string caption, DataGridViewSelectionMode selectionMode, bool[] columnsVisibilityMatrix, int[] columnsWidthsMatrix, string[] columnsHeaderTextsMatrix, bool readOnly)
         {
             Text = caption;
@@ -44,6 +49,7 @@ namespace BraveNo.Revit.Extentions.Common.Forms
                 if (columnsHeaderTextsMatrix != null && i < columnsHeaderTextsMatrix.Length) dataGrid.Columns[i].HeaderText = columnsHeaderTextsMatrix[i];
             }
             Shown += (s, e) => _isLoded = true;
+            Load += (s, e) => { if (SetFormLocationByMouse) BraveNo.Revit.Extentions.Common.Controls.MyGUI.SetFormLocationByMouse(this); };
         }
     }
 }

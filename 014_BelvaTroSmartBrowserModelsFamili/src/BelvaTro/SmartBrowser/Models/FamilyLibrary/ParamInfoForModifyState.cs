@@ -16,5 +16,7 @@ namespace BelvaTro.SmartBrowser.Models.FamilyLibrary
         public bool renamedParameter { get; set; }
         public bool replaceParam { get; set; }
         public List<string> oldParameterName { get; set; }
+        /// <summary>The shared parameter a replaced parameter becomes (none: the family's own).</summary>
+        public SharedParametersSettings sharedParametersSettings { get; set; }
     }
 }
