@@ -112,6 +112,9 @@ namespace BelvaTro.Revit.SmartBrowser.Core
                 case "InternalFamilyBrowser":
                     Result = new ExternalCommandInternalFamilyBrowser().AGAExecute(uiApp, ref message, elements);
                     break;
+                case "CommandModifyFamilies":
+                    Result = ExternalCommandModifyFamilies.ModifyFamilies(uiApp, null);
+                    break;
                 case "CommandOpenAndModifyFamilies":
                     Result = ExternalCommandOpenAndModifyFamilies.AGAExecute(uiApp, ref message, elements);
                     break;
