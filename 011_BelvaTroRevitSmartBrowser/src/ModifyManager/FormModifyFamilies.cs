@@ -44,6 +44,8 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
             ClientSize = new System.Drawing.Size(1000, 650);
             StartPosition = FormStartPosition.CenterScreen;
             bidBrowser = new SB_BidBrowser2 { Dock = DockStyle.Fill, FormModifyFamilies = this, UserFamilies = families };
+            // A typed value is checked against its parameter's storage and units before it is taken.
+            bidBrowser.dataGridView.CellValidating += bidBrowser.dataGridView_CellValidating;
             Controls.Add(bidBrowser);
             Controls.Add(_tableLayoutPanelControllers);
         }
@@ -84,7 +86,8 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
             configController.ComboBoxSavedConfiguration.Enabled = true;
             configController.ButtonSaveAs.Enabled = true;
 
-            bidBrowser.RefillData(_families.Family);
+            // A copy: the refill empties the grid's list before it takes the new one.
+            bidBrowser.RefillData(_families.Family.ToList());
         }
     }
 }

@@ -101,7 +101,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
             if (newStep)
             {
                 steps++;
-                RefillData(UserFamilies.Family);
+                RefillData(UserFamilies.Family.ToList()); // a copy: the refill empties the old list
             }
             else
             {

@@ -1,0 +1,180 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using BelvaTro.Revit.SmartBrowser;
+using BelvaTro.Revit.SmartBrowser.ExternalCommands;
+using BelvaTro.Revit.SmartBrowser.ModifyManager;
+using BelvaTro.Revit.SmartBrowser.XMLDataClases;
+using BelvaTro.SmartBrowser.Models;
+using BelvaTro.SmartBrowser.Models.FamilyLibrary;
+using BraveNo.Revit.Extentions.Common.Controls;
+using Xunit;
+using Forms = System.Windows.Forms;
+using SBCore = BelvaTro.Revit.SmartBrowser.Core.Core;
+
+namespace Tests.Browser
+{
+    /// <summary>
+    /// The job editor on a library made by the read job, opened from the modify command's chooser.
+    /// SavedJobs.xml in the application data folder is put back as it was and the job's folder removed.
+    /// </summary>
+    [Collection("WinForms")]
+    public class JobEditorTests : IDisposable
+    {
+        private readonly BrowserLibraryFixture _library = new BrowserLibraryFixture();
+        private readonly string _savedJobs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020", "SavedJobs.xml");
+        private readonly byte[] _savedJobsBefore;
+        private readonly string _jobsFolder;
+
+        public JobEditorTests()
+        {
+            new SBCore().Start(); // sets the application data folder up, as the ribbon's first command does
+            if (File.Exists(_savedJobs)) _savedJobsBefore = File.ReadAllBytes(_savedJobs);
+            File.Delete(_savedJobs);
+            _jobsFolder = Path.Combine(SBGlobalConstants.InitialDirectory, "Library");
+            if (Directory.Exists(_jobsFolder)) Directory.Delete(_jobsFolder, true);
+        }
+
+        public void Dispose()
+        {
+            if (_savedJobsBefore != null) File.WriteAllBytes(_savedJobs, _savedJobsBefore);
+            else if (File.Exists(_savedJobs)) File.Delete(_savedJobs);
+            if (Directory.Exists(_jobsFolder)) Directory.Delete(_jobsFolder, true);
+            _library.Dispose();
+        }
+
+        /// <summary>
+        /// Reads the library, lists it for the modify command and opens it there (the first row of the
+        /// chooser); the editor is handed to the action once shown, dialogs it opens to answer.
+        /// </summary>
+        private void RunEditor(Action<FormModifyFamilies> edit, Func<Forms.Form, bool> answer, string gateWidthFormula = null)
+        {
+            _library.WriteFamily("Door.rfa", "OST_Doors", 300, 600);
+            string gate = _library.WriteFamily("Gate.rfa", "OST_Doors", 900);
+            if (gateWidthFormula != null)
+            {
+                XDocument family = XDocument.Load(gate);
+                family.Root.Elements("familyParameter").Single(p => (string)p.Attribute("name") == "Width").SetAttributeValue("formula", gateWidthFormula);
+                family.Save(gate);
+            }
+            _library.Run(ReaderMode.Read);
+            string project = Path.Combine(_library.Root, "Project.rvt");
+            new XElement("model", new XAttribute("kind", "project"), new XAttribute("units", "METRIC")).Save(project);
+            _library.DocH.UiApp.OpenAndActivateDocument(project);
+
+            bool busy = false, edited = false;
+            Exception failure = null;
+            var timer = new Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Forms.Form dialog = Forms.Application.OpenForms.Cast<Forms.Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (dialog != null && answer(dialog)) return;
+                if (busy) return;
+                busy = true;
+                try
+                {
+                    if (dialog is FormSelectItem chooser)
+                    {
+                        chooser.dataGrid.Rows[0].Cells[SBGlobalConstants.ColumnName_Select].Value = true;
+                        chooser.buttonOK.PerformClick();
+                    }
+                    else if (dialog is FormModifyFamilies editor && !edited)
+                    {
+                        // Run from the message loop, not in the tick, so the timer answers the
+                        // dialogs the edits open.
+                        edited = true;
+                        editor.BeginInvoke((Action)(() =>
+                        {
+                            try { edit(editor); }
+                            catch (Exception ex) { failure = ex; }
+                            editor.Close();
+                        }));
+                    }
+                }
+                finally { busy = false; }
+            };
+            timer.Start();
+            ExternalCommandModifyFamilies.ModifyFamilies(_library.DocH.UiApp, new List<string> { _library.LibraryFile });
+            timer.Dispose();
+            if (failure != null) throw failure;
+            Assert.True(edited);
+        }
+
+        private static Forms.DataGridViewRow Row(SB_BidBrowser2 grid, string family, string type) =>
+            grid.dataGridView.Rows.Cast<Forms.DataGridViewRow>().Single(r =>
+                (string)r.Cells[SBGlobalConstants.ColumnName_FamilyName].Value == family && (string)r.Cells[SBGlobalConstants.ColumnName_TypeName].Value == type);
+
+        private static void Menu(SB_BidBrowser2 grid, Forms.DataGridViewCell cell, string item)
+        {
+            grid.dataGridView.ClearSelection();
+            cell.Selected = true;
+            grid.cmGrid.Items[item].PerformClick();
+        }
+
+        [Fact]
+        public void ChosenLibraryBecomesAJobWhoseGridEditsAreSavedAsABackup()
+        {
+            RunEditor(editor =>
+            {
+                SB_BidBrowser2 grid = editor.bidBrowser;
+                Forms.DataGridViewCell width = Row(grid, "Door", "300 mm").Cells["Width"];
+                grid.dataGridView.ClearSelection();
+                width.Selected = true;
+                width.Value = "450";
+                Menu(grid, Row(grid, "Gate", "900 mm").Cells["Width"], "menuItemAddFormula");
+                Menu(grid, Row(grid, "Gate", "900 mm").Cells[SBGlobalConstants.ColumnName_TypeName], "menuItemRenameTypeName");
+                Menu(grid, Row(grid, "Door", "600 mm").Cells[SBGlobalConstants.ColumnName_TypeName], "menuItemDeleteType");
+                editor.XmlController.SaveAs();
+            }, dialog =>
+            {
+                if (dialog is FormGetValue rename) { rename.TexBoxValue.Text = "Wide gate"; rename.AcceptButton.PerformClick(); return true; }
+                if (dialog is FormFormulaManager formula)
+                {
+                    formula.Controls.OfType<Forms.TextBox>().Single().Text = "1000 / 2";
+                    formula.AcceptButton.PerformClick();
+                    return true;
+                }
+                return false;
+            });
+
+            SavedJob job = SavedJobsData.GetExistingSavedJobs().SavedJobs.Single();
+            Assert.Equal("Library", job.JobName);
+            Assert.Equal(_library.LibraryFile, job.OriginalFilePath);
+            string backup = SavedJobsData.GetAllBackUpFiles(Path.GetDirectoryName(job.JobOriginalFilePath)).Single();
+            Families saved = FamiliesUtils.OpenFamiliesLibraryFromPath(backup, false);
+            oFamily door = saved.Family.Single(f => f.FamilyName == "Door");
+            ParameterData width450 = door.Types.Single(t => t.Name == "300 mm").Parameters.Single(p => p.ParameterName == "Width");
+            Assert.Equal("450", width450.ParameterValue);
+            Assert.True(width450.parameterState.changedValue);
+            Assert.Equal(ActionStatus.Delete, door.Types.Single(t => t.Name == "600 mm").TypeStatus.action);
+            oType gate = saved.Family.Single(f => f.FamilyName == "Gate").Types.Single();
+            Assert.Equal("Wide gate", gate.Name);
+            Assert.Equal("1000 / 2", gate.Parameters.Single(p => p.ParameterName == "Width").Formula);
+            foreach (string note in new[] { "messageParametersValuesChanged", "messageParametersFormulaAdded", "messageRenamedTypes", "messageDeletedTypes" })
+                Assert.Contains(note, saved.XmlInformation.ModificationDescription);
+        }
+
+        [Fact]
+        public void EditsOfFormulaDrivenParametersAndValuesThatAreNoLengthAreRefused()
+        {
+            RunEditor(editor =>
+            {
+                SB_BidBrowser2 grid = editor.bidBrowser;
+                Forms.DataGridViewCell locked = Row(grid, "Gate", "900 mm").Cells["Width"];
+                Assert.True(locked.ReadOnly);
+                grid.dataGridView.CurrentCell = locked;
+                Assert.False(grid.dataGridView.BeginEdit(false), "locked");
+
+                Forms.DataGridViewCell width = Row(grid, "Door", "300 mm").Cells["Width"];
+                grid.dataGridView.CurrentCell = width;
+                Assert.True(grid.dataGridView.BeginEdit(false));
+                grid.dataGridView.EditingControl.Text = "wide";
+                Assert.False(grid.dataGridView.EndEdit(), "validated");
+                grid.dataGridView.CancelEdit();
+                Assert.Equal("300", grid.UserFamilies.Family.Single(f => f.FamilyName == "Door").Types[0].Parameters.Single(p => p.ParameterName == "Width").ParameterValue);
+            }, dialog => false, "1000 / 2");
+        }
+    }
+}
