@@ -133,15 +133,24 @@ namespace BraveNo.CommonControls.UI.TreeConfiguration.Configuration
     public class ConfigManagerBase
     {
         protected readonly Autodesk.Revit.DB.Document _doc;
-        protected readonly TreeConfigMainWindow _form;
-        protected ComboBox cbConfigs;
+        // The window and its box are kept as object, so the class (and its statics) loads without WPF.
+        private readonly object _window;
+        private object _configsBox;
         protected string _defaultConfigName;
 
         public ConfigManagerBase(Autodesk.Revit.DB.Document doc, TreeConfigMainWindow form)
         {
             _doc = doc;
-            _form = form;
+            _window = form;
             cbConfigs = form?.cbConfigsA;
+        }
+
+        protected TreeConfigMainWindow _form => (TreeConfigMainWindow)_window;
+
+        protected ComboBox cbConfigs
+        {
+            get => (ComboBox)_configsBox;
+            set => _configsBox = value;
         }
 
         public string PathToConfigs { get; set; }
