@@ -288,7 +288,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.Controllers
 					}
 					catch (Exception ex)
 					{
-						FormReportIssue formRessue = new FormReportIssue(ex, Ac.Mui.Localization.GetString("ChangeValueForm"), GlobalParameters.AppName, BidDataHolder.DocumentHolder.CurrentProjectDocument.GetAppVersion(), BidDataHolder.DocumentHolder.UiApp.Application.VersionName);
+						FormReportIssue formRessue = new FormReportIssue(ex, Ac.Mui.Localization.GetString("ChangeValueForm"), Utilities.AppDomainUtils.ConfigAppDomain.GetComponentName(), BidDataHolder.DocumentHolder.CurrentProjectDocument.GetAppVersion(), BidDataHolder.DocumentHolder.UiApp.Application.VersionName);
 						formRessue.Show();
 					}
 					finally

@@ -9,11 +9,10 @@ using BraveNo.Repository;
 using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
 using BraveNo.Revit.CutOpeningPro.Persistance.DampersMapping;
 using BraveNo.Revit.Extentions;
-using BraveNo.Revit.Extentions.BIDGUI.Controllers;
-using BraveNo.Revit.Extentions.BIDGUI.TreeViewUtils;
 using BraveNo.Revit.Extentions.BIDGUI.Utils;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Utilities;
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
 {

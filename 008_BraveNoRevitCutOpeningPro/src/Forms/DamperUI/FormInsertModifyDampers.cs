@@ -1,15 +1,12 @@
 using BraveNo.Common;
 using BraveNo.Common.Excecutors.AppDomainBasedStatic;
-using BraveNo.Common.Excecutors.AppDomainBasedStatic.ExternalEvents.Base;
 using BraveNo.ElementExtentions;
 using BraveNo.ElementUtils;
 using BraveNo.ElementUtils.StorageClasses;
 using BraveNo.Geometry;
 using BraveNo.MepUtils.StorageClasses;
 using BraveNo.Revit.CutOpeningPro.Commands;
-using BraveNo.Revit.CutOpeningPro.Constants;
 using BraveNo.Revit.CutOpeningPro.Enums;
-using BraveNo.Revit.CutOpeningPro.Extentions.HelperClasses;
 using BraveNo.Revit.CutOpeningPro.FailureHandling;
 using BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile;
 using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
@@ -18,8 +15,6 @@ using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair;
 using BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper;
 using BraveNo.Revit.Extentions.BIDGUI.Interfaces;
-using BraveNo.Revit.Extentions.BIDGUI.TableBuilding.TreeRowsCollector;
-using BraveNo.Revit.Extentions.BIDGUI.TableBuilding.TreeRowsCollector.Interfaces;
 using BraveNo.Revit.Extentions.Common;
 using BraveNo.Revit.Extentions.MEP.DuctAccesories;
 using BraveNo.Revit.Extentions.Sketchs;
@@ -33,6 +28,7 @@ using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
 {

@@ -138,7 +138,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
             if (!this.formInserModify.bidData.COData.InsertedPairs.IsNullOrEmptyIList())
             {
                 this.formInserModify.bidData.BidDataHolder.AllElements = formInserModify.bidData.COData.InsertedPairs.ConvertElementPairsToElementInfoCSList(this._docHolder.CurrentProjectDocument);
-                var selectedDampers = _docHolder.ActiveUiDocument.GetElementsFromSelection(new System.Collections.Generic.List<int>() { (int)GlobalConstants.Elements.BuiltInCategory.OST_DuctAccessory });
+                var selectedDampers = _docHolder.ActiveUiDocument.GetElementsFromSelection(new System.Collections.Generic.List<int>() { (int)BuiltInCategory.OST_DuctAccessory });
                 if (!selectedDampers.IsNullOrEmpty())
                 {
                     // Matches the current Revit selection to table rows by comparing the pair GUID
@@ -325,7 +325,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                 {
                     foreach (Element item in elementsForDelete)
                     {
-                        if (item != null && item.Category != null && item.Category.Id.IntegerValue == (int)BraveNo.GlobalConstants.Elements.BuiltInCategory.OST_DuctAccessory)
+                        if (item != null && item.Category != null && item.Category.Id.IntegerValue == (int)BuiltInCategory.OST_DuctAccessory)
                         {
                             deleteSet.Insert(item);
                         }

@@ -1,6 +1,5 @@
 using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
 using BraveNo.Revit.CutOpeningPro.Forms.DamperUI;
-using BraveNo.Revit.CutOpeningPro.Models.DamperItem;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.Extentions.BIDGUI.CommandManager;
 using BraveNo.Revit.Extentions.BIDGUI.CommandsController;

@@ -16,6 +16,7 @@ using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
 using BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.MenuControllers
 {

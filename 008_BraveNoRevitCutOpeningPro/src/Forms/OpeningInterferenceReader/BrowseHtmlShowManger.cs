@@ -6,13 +6,8 @@ using BraveNo.Common.UI;
 using BraveNo.Global;
 using BraveNo.Common.Excecutors.Implementations;
 
-using BraveNo.ElementsExtentions.EntityExtentions;
-using BraveNo.Revit.JobEntitiesExtentions;
 using BraveNo.Revit.Extentions;
-using BraveNo.BimCore.File.Settings;
 
-using BraveNo.Revit.UIExtentions.Forms;
-using BraveNo.Revit.UIExtentions.ViewModels;
 
 using BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
@@ -20,6 +15,7 @@ using BraveNo.Revit.CutOpeningPro.Services;
 using BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair;
 using BraveNo.Revit.CutOpeningPro.Properties;
 using BraveNo.Revit.CutOpeningPro.Commands;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.WPF;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
 {

@@ -10,7 +10,6 @@ using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.ElementExtentions;
 using BraveNo.Repository;
 using BraveNo.Utilities;
-using BraveNo.Revit.CutOpeningPro.CommandUtilities;
 using BraveNo.Revit.CutOpeningPro.Commands;
 using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
 using BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile;
@@ -20,6 +19,7 @@ using BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper;
 using BraveNo.Revit.Extentions.BIDGUI.Interfaces;
 using BraveNo.Revit.CutOpeningPro.Models.CuttingElements;
 using BraveNo.Revit.Extentions.Common.Forms;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
 using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Utilities;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
 {

@@ -27,6 +27,7 @@ using BraveNo.Revit.Extentions.Utilities;
 using BraveNo.Utilities;
 using Autodesk.Revit.DB;
 using Mui = Ac.Mui;
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
 {

@@ -26,6 +26,7 @@ using BraveNo.Revit.Extentions.BIDGUI.CommandsController;
 using BraveNo.Revit.Extentions.Common;
 using BraveNo.Revit.Extentions.Common.Controls.Modify2.Controllers.ModifyModlessFormControls;
 using BraveNo.Revit.Extentions.Utilities;
+using AppDomainUtils = BraveNo.Utilities.AppDomainUtils;
 
 namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using BraveNo.ElementExtentions;
 using BraveNo.ElementUtils.StorageClasses;
-using BraveNo.Revit.CutOpeningPro.Constants;
 using BraveNo.Revit.CutOpeningPro.DTOs;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.FailureHandling;

@@ -1,35 +1,24 @@
 namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
 {
     using Autodesk.Revit.DB;
-    using Autodesk.Revit.DB.Architecture;
     using Autodesk.Revit.UI;
     using Autodesk.Revit.UI.Events;
-    using BraveNo.Collections.Sets;
     using BraveNo.ElementExtentions;
     using BraveNo.ElementUtils;
     using BraveNo.Global;
     using BraveNo.Geometry;
     using BraveNo.GeometryAnalyzer;
-    using BraveNo.GlobalConstants;
     using BraveNo.MepUtils;
-    using BraveNo.Revit.CutOpeningPro.Data.MepDataTable;
     using BraveNo.Revit.CutOpeningPro.Forms;
     using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
     using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
     using BraveNo.Revit.CutOpeningPro.Models;
-    using BraveNo.Revit.CutOpeningPro.Models.OpeningGeometry;
     using BraveNo.Revit.CutOpeningPro.Models.Pair;
-    using BraveNo.Revit.CutOpeningPro.MVVM.ViewModels.AppOptions.RecurringOptions;
     using BraveNo.Revit.CutOpeningPro.Persistance;
     using BraveNo.Revit.CutOpeningPro.Services;
     using BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair;
-    using BraveNo.Revit.CutOpeningPro.Services.Placing;
     using BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper;
-    using BraveNo.Revit.CutOpeningPro.Services.ViewCuttingHolder;
-    using BraveNo.Revit.CutOpeningPro.Services.ViewVisibilityManager;
     using BraveNo.Revit.Extentions;
-    using BraveNo.Revit.Extentions.Modification.Parameters;
-    using BraveNo.Revit.Extentions.Selection;
     using BraveNo.Revit.Extentions.Utilities;
     using BraveNo.Utilities;
     using Ac.Mui;

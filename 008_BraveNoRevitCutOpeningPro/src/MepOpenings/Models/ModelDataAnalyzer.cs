@@ -11,6 +11,8 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Pro
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider.MainChangeProviders;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
 using BraveNo.Utilities;
+using BraveNo.Revit.CutOpeningPro.Persistance.StructuralOpeningsConfig;
+using BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using System.Collections.Generic;
@@ -315,6 +317,40 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.Models
 			}
 		}
 		#endregion
+
+		#endregion
+
+		#region Structural openings
+
+		// Structural openings (windows and doors in structural walls) are still found and compared by
+		// the older analyzer, on the same document and the same pair lists.
+		public StructuralOpeningsSettings StructuralOpeningsInsertionConfig { get; set; }
+
+		public bool ExtractStructuralPairs()
+		{
+			ModelDataAnalyzerOld old = this;
+			bool found = old.ExtractStructuralPairs();
+			ReadPairs = old.ReadPairs;
+			InsertedPairs = old.InsertedPairs;
+			return found;
+		}
+
+		public void DefineStructuralOpeningsElementChanges(List<ElementPair> elementPairs)
+		{
+			((ModelDataAnalyzerOld)this).DefineStructuralOpeningsElementChanges(elementPairs);
+		}
+
+		public static implicit operator ModelDataAnalyzerOld(ModelDataAnalyzer data)
+		{
+			return new ModelDataAnalyzerOld(data.DocManager) { ReadPairs = data.ReadPairs, InsertedPairs = data.InsertedPairs, Mode = data.Mode,
+				ModelessDomainName = data.ModelessDomainName, StructuralOpeningsInsertionConfig = data.StructuralOpeningsInsertionConfig };
+		}
+
+		public static implicit operator ModelDataAnalyzer(ModelDataAnalyzerOld data)
+		{
+			return new ModelDataAnalyzer(data.DocManager) { ReadPairs = data.ReadPairs, InsertedPairs = data.InsertedPairs, Mode = data.Mode,
+				ModelessDomainName = data.ModelessDomainName, StructuralOpeningsInsertionConfig = data.StructuralOpeningsInsertionConfig };
+		}
 
 		#endregion
 	}
