@@ -1,3 +1,5 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 
 using Ac.Mui;
@@ -10,11 +12,12 @@ namespace BraveNo.Revit.Extentions.Utilities
     public static class MessageBoxUtilities
     {
         /// <summary>
-        /// Shows the Mui text of the key.
+        /// Shows the Mui text of the key, from the calling add-in's table.
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DialogResult ShowMessage(string messageKey, MessageBoxIcon icon = MessageBoxIcon.Information)
         {
-            return ShowText(Localization.GetString(messageKey), icon);
+            return ShowText(Localization.GetString(Assembly.GetCallingAssembly(), messageKey, ""), icon);
         }
 
         /// <summary>
