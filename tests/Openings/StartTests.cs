@@ -82,7 +82,7 @@ namespace Tests.Openings
         }
 
         [Fact]
-        public void Without_its_package_file_the_add_in_says_so_and_fails_the_check()
+        public void Without_its_package_file_the_add_in_says_so_and_fails_its_start()
         {
             // A copy of the program's folder without the package file, in a domain of its own, as
             // the package types stay unusable in a domain once their loading failed.
@@ -97,7 +97,7 @@ namespace Tests.Openings
                 domain = AppDomain.CreateDomain("openings-nopackage", null, new AppDomainSetup { ApplicationBase = folder });
                 domain.DoCallBack(CheckInThisDomain);
 
-                Assert.False((bool)domain.GetData("checked"));
+                Assert.Equal(Result.Failed, (Result)domain.GetData("started"));
                 string[] told = (string[])domain.GetData("told");
                 Assert.Contains(told, x => x.Contains("Unable to load product information."));
                 Assert.Contains(told, x => x.Contains("Failed to load product information for software"));
@@ -127,7 +127,8 @@ namespace Tests.Openings
             timer.Start();
             try
             {
-                AppDomain.CurrentDomain.SetData("checked", CheckCurrentPackageAndSoftware.Check());
+                var application = new UIControlledApplication(new UIApplication(new Autodesk.Revit.ApplicationServices.Application()));
+                AppDomain.CurrentDomain.SetData("started", new BraveNo.Revit.CutOpeningPro.Applications.StartUp().OnStartup(application));
             }
             finally
             {
