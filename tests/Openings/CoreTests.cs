@@ -35,7 +35,7 @@ namespace Tests.Openings
         }
 
         [Fact]
-        public void Behind_the_gate_delete_all_removes_the_openings_and_their_pairs_and_a_refusal_undoes_the_group()
+        public void Behind_the_gate_a_refused_delete_all_undoes_the_group_and_with_nothing_stored_says_so()
         {
             var (uiApp, doc, opening) = ModelWithAStoredOpening();
             var core = new Core { uiApp = uiApp, action = "CommandDeleteAllOpenings", actionParam = "" };
@@ -47,14 +47,9 @@ namespace Tests.Openings
             Assert.Single(ElementPairCollection.ReadElementPairCollectionForDocument(doc));
             Assert.False(doc.IsModifiable);
 
-            core = new Core { uiApp = uiApp, action = "CommandDeleteAllOpenings", actionParam = "" };
-            Answered(DialogResult.Yes, core.StartWithProtection);
-            Assert.Equal(Result.Succeeded, core.Result);
-            Assert.Null(doc.GetElement(opening.Id));
-            Assert.Empty(ElementPairCollection.ReadElementPairCollectionForDocument(doc) ?? new List<ElementPair>());
-
-            // Nothing stored is left: the job says so and the command is cancelled.
-            core = new Core { uiApp = uiApp, action = "CommandDeleteAllOpenings", actionParam = "" };
+            // With nothing stored the job says so and the command is cancelled.
+            var empty = new Document();
+            core = new Core { uiApp = new UIApplication(empty.Application) { ActiveUIDocument = new UIDocument(empty) }, action = "CommandDeleteAllOpenings", actionParam = "" };
             Assert.Single(Answered(DialogResult.OK, core.StartWithProtection));
             Assert.Equal(Result.Cancelled, core.Result);
         }
@@ -102,7 +97,7 @@ namespace Tests.Openings
         /// Runs the action while a timer of the modal loops answers every message box, and returns
         /// what they said.
         /// </summary>
-        private static List<string> Answered(DialogResult answer, Action action)
+        internal static List<string> Answered(DialogResult answer, Action action)
         {
             var told = new List<string>();
             var timer = new Timer { Interval = 100 };

@@ -312,28 +312,19 @@ namespace Tests.Openings
         }
 
         /// <summary>
-        /// Job 5 as Core.DeleteAllOpenings runs it once the user has confirmed (Core, behind the
-        /// licence gate, is not reachable): every stored opening deleted, then the stored pairs.
+        /// Job 5 through Core, behind the licence gate, the user confirming: every stored opening
+        /// deleted, then the stored pairs.
         /// </summary>
         [Fact]
         public void Delete_all_removes_every_opening_and_the_stored_pairs()
         {
             Insert(ReadReport(), new CutDocumentManager(_uiApp));
-            var manager = new CutDocumentManager(_uiApp, false);
-            var pairs = ElementPairCollection.ExtractExistingPairsFromDocument(manager);
-            var structural = StructuralElementPairCollection.ExtractExistingStructuralPairsFromDocument(manager) ?? new List<ElementPair>();
-            Assert.Equal(4, pairs.Count);
+            Assert.Equal(4, new FilteredElementCollector(_doc).OfClass(typeof(FamilyInstance)).Count());
 
-            manager.StartTransaction("Delete", new FailureHandlingPreprocessor(_uiApp));
-            manager.CollectElementsForOpeningElementPairs(pairs);
-            manager.CollectElementsForStructuralOpeningElementPairs(structural);
-            var openings = pairs.Where(x => x.oElement != null).Select(x => x.oElement).Concat(structural.Where(x => x.oElement != null).Select(x => x.oElement)).ToList();
-            DocumentUtils.DeleteElements(openings, _doc);
-            ElementPairCollection.DeleteElementPairsData(_doc);
-            StructuralElementPairCollection.DeleteElementPairsData(_doc);
-            manager.CommitTransaction();
+            var core = new Core { uiApp = _uiApp, action = "CommandDeleteAllOpenings", actionParam = "" };
+            Assert.Single(CoreTests.Answered(System.Windows.Forms.DialogResult.Yes, core.StartWithProtection));
 
-            Assert.Equal(4, openings.Count);
+            Assert.Equal(Result.Succeeded, core.Result);
             Assert.Empty(new FilteredElementCollector(_doc).OfClass(typeof(FamilyInstance)));
             Assert.Null(ElementPairCollection.ReadElementPairCollectionForDocument(_doc));
             Assert.Empty(new FilteredElementCollector(_doc).OfClass(typeof(Autodesk.Revit.DB.ExtensibleStorage.DataStorage)));
