@@ -104,21 +104,21 @@ namespace Tests.Openings
         /// The interference report as Revit writes it: a numbered row a clash, each cell
         /// "Category : Family : Type : ID n".
         /// </summary>
-        private string WriteReport()
+        private string WriteReport(bool hostFirst)
         {
             string Cell(string category, string family, string type, int id) => string.Format("<td>{0} : {1} : {2} : ID {3}</td>", category, family, type, id);
             var rows = new[]
             {
-                Cell("Ducts", "Rectangular Duct", "Mitered Elbows", _duct.Id.IntegerValue) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue),
-                Cell("Ducts", "Rectangular Duct", "Mitered Elbows", _duct2.Id.IntegerValue) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue),
-                Cell("Pipes", "Pipe Types", "Default", _pipe.Id.IntegerValue) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallB.Id.IntegerValue),
-                Cell("Pipes", "Pipe Types", "Default", _riser.Id.IntegerValue) + Cell("Floors", "Floor", "Generic 300mm", _floor.Id.IntegerValue),
-                Cell("Pipes", "Pipe Types", "Default", 99999) + Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue),
+                Tuple.Create(Cell("Ducts", "Rectangular Duct", "Mitered Elbows", _duct.Id.IntegerValue), Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue)),
+                Tuple.Create(Cell("Ducts", "Rectangular Duct", "Mitered Elbows", _duct2.Id.IntegerValue), Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue)),
+                Tuple.Create(Cell("Pipes", "Pipe Types", "Default", _pipe.Id.IntegerValue), Cell("Walls", "Basic Wall", "Generic - 300mm", _wallB.Id.IntegerValue)),
+                Tuple.Create(Cell("Pipes", "Pipe Types", "Default", _riser.Id.IntegerValue), Cell("Floors", "Floor", "Generic 300mm", _floor.Id.IntegerValue)),
+                Tuple.Create(Cell("Pipes", "Pipe Types", "Default", 99999), Cell("Walls", "Basic Wall", "Generic - 300mm", _wallA.Id.IntegerValue)),
             };
             string html = "<html><head><title>Interference Report</title></head><body><h1>Interference Report</h1>"
                 + "<p>Interference Report Project File: C:\\Projects\\Model.rvt<br>Created: Monday, 14 December 2026 17:00:00</p>"
                 + "<table border=\"1\" cellspacing=\"0\" cellpadding=\"5\"><tr><td></td><td align=\"center\"><b>A</b></td><td align=\"center\"><b>B</b></td></tr>"
-                + string.Concat(rows.Select((r, i) => "<tr><td>" + (i + 1) + "</td>" + r + "</tr>"))
+                + string.Concat(rows.Select((r, i) => "<tr><td>" + (i + 1) + "</td>" + (hostFirst ? r.Item2 + r.Item1 : r.Item1 + r.Item2) + "</tr>"))
                 + "</table><p>End of Interference Report</p></body></html>";
             string path = Path.Combine(_folder, "report.html");
             File.WriteAllText(path, html);
@@ -130,7 +130,7 @@ namespace Tests.Openings
         /// WPF): the report's rows read, the pairs filled, checked and configured, and those
         /// already stored in the model left out, as its ReadPairs does.
         /// </summary>
-        private PairsParsingResult ReadReport(out ModelDataAnalyzer modelData)
+        private PairsParsingResult ReadReport(out ModelDataAnalyzer modelData, bool hostFirst = false)
         {
             Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
             var context = SynchronizationContext.Current;
@@ -138,7 +138,7 @@ namespace Tests.Openings
             {
                 SynchronizationContext.SetSynchronizationContext(null);
                 var manager = new CutDocumentManager(_uiApp);
-                var read = new MepHtmlParser(manager).ReadHtml(WriteReport());
+                var read = new MepHtmlParser(manager).ReadHtml(WriteReport(hostFirst));
                 var parsed = new NewPairsParser(manager).Provide(read.ValidPairs);
                 parsed.AddNonValid(read);
                 modelData = new ModelDataAnalyzer(manager) { ReadPairs = parsed.ValidPairs.Concat(parsed.NotFoundElements).ToList() };
@@ -166,6 +166,9 @@ namespace Tests.Openings
             Assert.Equal(ExcludeReason.CuttingElementNotFound, notFound.ExcludeReason);
             Assert.Equal(new[] { OpeningShape.Rectangle, OpeningShape.Rectangle, OpeningShape.Round, OpeningShape.Round }, parsed.ValidPairs.Select(p => p.ElementForm).ToArray());
             Assert.Equal(5, modelData.ReadPairs.Count);
+
+            // Where the hosts were picked as A, Revit writes them first: the columns are told from the elements.
+            Assert.Equal(parsed.ValidPairs.Select(p => p.CuttingElement.oElement.Id), ReadReport(out _, true).ValidPairs.Select(p => p.CuttingElement.oElement.Id));
         }
 
         /// <summary>
