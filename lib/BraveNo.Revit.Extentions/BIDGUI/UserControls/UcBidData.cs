@@ -220,6 +220,15 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
             _newOldRows = new Dictionary<DataRow, DataRow>();
             ViewGridRows(t, node, ViewOnlyElements);
             dataGridView.DataSource = t;
+            SetUpColumns();
+        }
+
+        /// <summary>
+        /// Hidden columns, captions and cell colours; again whenever the grid makes its columns anew
+        /// (as when a form filled before it is shown is shown).
+        /// </summary>
+        private void SetUpColumns()
+        {
             foreach (DataGridViewColumn column in dataGridView.Columns)
             {
                 column.Visible = column.Name != GlobalConstants.ColumnName_ElementInfo && !BidDataHolder.HiddenColumns.Contains(column.Name);
@@ -632,7 +641,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
             dataGridView.CellValueChanged += (s, e) => dataGridView_CellValueChanged(s, e);
             dataGridView.CellDoubleClick += (s, e) => dataGridView_CellDoubleClick(s, e);
             dataGridView.SelectionChanged += (s, e) => CommandsController?.UpdateCommandsState();
-            dataGridView.DataBindingComplete += (s, e) => ColorCells();
+            dataGridView.DataBindingComplete += (s, e) => SetUpColumns();
             buttonConfigureGrouping.Click += (s, e) => buttonConfigureGrouping_Click(s, e);
             ButtonOK.Click += (s, e) => OKClick?.Invoke(this, e);
             ButtonCancel.Click += (s, e) => CancelClick?.Invoke(this, e);

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using BraveNo.Common.Excecutors.AppDomainBasedStatic;
 using BraveNo.Global;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Forms.Controllers;
@@ -52,7 +53,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.InsertModifyOpenings
             _docHolder = new CutDocumentManager(uiApp, false);
             _config = config;
             _initialXmlPath = initialXmlPath;
+            // Modeless also when Core set up the modeless queue but passes no configuration (not PRO).
             FormDialogType = config != null && config.MainSettings.UseModelessDialogs
+                || TaskExecutor.GetModellesTaskExecutor(ModelessDomainName) == (Action<Action>)EnqueueTask
                 ? FormDialogType.Modeless
                 : FormDialogType.Modal;
         }
