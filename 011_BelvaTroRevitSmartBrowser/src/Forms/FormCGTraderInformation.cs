@@ -16,7 +16,7 @@ namespace BelvaTro.Revit.SmartBrowser.Forms {
             this.FillData();
             // Only at run time, so the designer preview is not moved to the pointer.
             if (this.DesignMode == false)
-                Extentions.Common.Controls.MyGUI.SetFormLocationByMouse(this);
+                BraveNo.Revit.Extentions.Common.Controls.MyGUI.SetFormLocationByMouse(this);
         }
         private void FillData() {
             // Scroll bars are turned off, so this text must fit the 784 by 152 area or it is

@@ -1,12 +1,10 @@
 using BraveNo.Revit.Extentions.Common.Controls;
 using BraveNo.Revit.Extentions.Utilities;
-using BelvaTro.Revit.SmartBrowser.Common;
 using BelvaTro.Revit.SmartBrowser.ModifyManager;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BraveNo.Utilities;
 using Autodesk.Revit.UI;
-using Jalvavel.Agent;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -378,12 +376,12 @@ namespace BelvaTro.Revit.SmartBrowser.ProjectManager
             // name writes a file this class never reads.
             if (string.IsNullOrEmpty(tmpFileName))
             {
-                AppDomainUtils.ApplicationData.SerializeXml(selectedParameters,
+                BraveNo.Utilities.AppDomainUtils.ApplicationData.SerializeXml(selectedParameters,
                                                             SB_CommonControlers.selectedParametersFileName);
             }
             else
             {
-                AppDomainUtils.ApplicationData.SerializeXml(selectedParameters,
+                BraveNo.Utilities.AppDomainUtils.ApplicationData.SerializeXml(selectedParameters,
                                                             tmpFileName);
             }
         }
@@ -401,7 +399,7 @@ namespace BelvaTro.Revit.SmartBrowser.ProjectManager
                 }
                 // Stored parameters whose names are no longer in allParameters are dropped, and
                 // the pruned list is written back. The result is null when the file yields null.
-                var parameterNames = (List<BraveNo.ElementExtentions.ParameterInfo>)AppDomainUtils.ApplicationData.DeserializeXml(typeof(List<BraveNo.ElementExtentions.ParameterInfo>), SB_CommonControlers.selectedParametersFileName);
+                var parameterNames = (List<BraveNo.ElementExtentions.ParameterInfo>)BraveNo.Utilities.AppDomainUtils.ApplicationData.DeserializeXml(typeof(List<BraveNo.ElementExtentions.ParameterInfo>), SB_CommonControlers.selectedParametersFileName);
                 if (parameterNames != null && parameterNames.Count > 0 && this.allParameters != null)
                 {
                     // kontrola jestli jsou parametry ulozene v *.xml opravdu v allParameters
