@@ -4,10 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using BelvaTro.Revit.SmartBrowser;
-using BelvaTro.Revit.SmartBrowser.ExternalCommands;
+using BelvaTro.Revit.SmartBrowser.Forms;
 using BelvaTro.Revit.SmartBrowser.ModifyManager;
 using BelvaTro.Revit.SmartBrowser.XMLDataClases;
 using BelvaTro.SmartBrowser.Models;
+using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BraveNo.Revit.Extentions.Common.Controls;
 using Xunit;
@@ -17,37 +18,45 @@ using SBCore = BelvaTro.Revit.SmartBrowser.Core.Core;
 namespace Tests.Browser
 {
     /// <summary>
-    /// The job editor on a library made by the read job, opened from the modify command's chooser.
-    /// SavedJobs.xml in the application data folder is put back as it was and the job's folder removed.
+    /// The job editor on a library made by the read job and listed in the load configuration, opened
+    /// through the modify command's chooser. SavedJobs.xml and the load configuration in the application
+    /// data folder are put back as they were and the job's folder removed.
     /// </summary>
     [Collection("WinForms")]
     public class JobEditorTests : IDisposable
     {
         private readonly BrowserLibraryFixture _library = new BrowserLibraryFixture();
-        private readonly string _savedJobs = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020", "SavedJobs.xml");
-        private readonly byte[] _savedJobsBefore;
+        private readonly Dictionary<string, byte[]> _settingsBefore = new Dictionary<string, byte[]>();
         private readonly string _jobsFolder;
 
         public JobEditorTests()
         {
             new SBCore().Start(); // sets the application data folder up, as the ribbon's first command does
-            if (File.Exists(_savedJobs)) _savedJobsBefore = File.ReadAllBytes(_savedJobs);
-            File.Delete(_savedJobs);
+            foreach (string file in new[] { SBGlobalConstants.File_SavedJobs, SBGlobalConstants.File_XMLDataLoadConfigurationFile })
+            {
+                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020", file);
+                _settingsBefore[path] = File.Exists(path) ? File.ReadAllBytes(path) : null;
+                File.Delete(path);
+            }
             _jobsFolder = Path.Combine(SBGlobalConstants.InitialDirectory, "Library");
             if (Directory.Exists(_jobsFolder)) Directory.Delete(_jobsFolder, true);
         }
 
         public void Dispose()
         {
-            if (_savedJobsBefore != null) File.WriteAllBytes(_savedJobs, _savedJobsBefore);
-            else if (File.Exists(_savedJobs)) File.Delete(_savedJobs);
+            foreach (var file in _settingsBefore)
+            {
+                if (file.Value != null) File.WriteAllBytes(file.Key, file.Value);
+                else File.Delete(file.Key);
+            }
             if (Directory.Exists(_jobsFolder)) Directory.Delete(_jobsFolder, true);
             _library.Dispose();
         }
 
         /// <summary>
-        /// Reads the library, lists it for the modify command and opens it there (the first row of the
-        /// chooser); the editor is handed to the action once shown, dialogs it opens to answer.
+        /// Reads the library, lists it in the load configuration and opens it through the modify command
+        /// (the first row of its chooser); the editor is handed to the action once shown, the dialogs it
+        /// opens to answer.
         /// </summary>
         private void RunEditor(Action<FormModifyFamilies> edit, Func<Forms.Form, bool> answer, string gateWidthFormula = null)
         {
@@ -60,6 +69,7 @@ namespace Tests.Browser
                 family.Save(gate);
             }
             _library.Run(ReaderMode.Read);
+            FormBrowserOptions.Save(new DataLoadConfigurationFields { Paths = new List<string> { _library.LibraryFile } }, SBGlobalConstants.File_XMLDataLoadConfigurationFile);
             string project = Path.Combine(_library.Root, "Project.rvt");
             new XElement("model", new XAttribute("kind", "project"), new XAttribute("units", "METRIC")).Save(project);
             _library.DocH.UiApp.OpenAndActivateDocument(project);
@@ -96,7 +106,7 @@ namespace Tests.Browser
                 finally { busy = false; }
             };
             timer.Start();
-            ExternalCommandModifyFamilies.ModifyFamilies(_library.DocH.UiApp, new List<string> { _library.LibraryFile });
+            new SBCore { uiApp = _library.DocH.UiApp, action = "CommandModifyFamilies" }.Start();
             timer.Dispose();
             if (failure != null) throw failure;
             Assert.True(edited);
