@@ -8,6 +8,8 @@ using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.Revit.CutOpeningPro.Commands;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.InsertModifyOpenings;
+using BraveNo.Common.Excecutors.AppDomainBasedStatic;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using Xunit;
@@ -70,17 +72,24 @@ namespace Tests.Openings
                 Assert.Equal(job.Value, Assert.Single(Answered(DialogResult.OK, core.StartWithProtection)));
                 Assert.Equal(Result.Cancelled, core.Result);
             }
+            // The revision's form over the stored openings is modeless: made now, shown at the host's
+            // next idle moment (the grid's tests show it).
+            var revision = new Core { uiApp = uiApp, action = "commandMepOpeningsRevision", actionParam = "" };
+            Assert.Empty(Answered(DialogResult.OK, revision.StartWithProtection));
+            Assert.Equal(Result.Succeeded, revision.Result);
+            TaskExecutor.SetModellesTaskExecutor(null, InsertModifyOpeningsShowManger.ModelessDomainName);
             // The fire dampers' job opens its WPF report window first, which Mono cannot load: the
             // job fails before it tells anything, and the group is undone.
             var dampers = new Core { uiApp = uiApp, action = "commandInsertUpdateFireDampers", actionParam = "" };
             Assert.Empty(Answered(DialogResult.OK, dampers.StartWithProtection));
             Assert.Equal(Result.Failed, dampers.Result);
+            TaskExecutor.SetModellesTaskExecutor(null, BraveNo.Revit.CutOpeningPro.Forms.DamperUI.InsertModifyDampersShowManger.ModelessDomainName);
             Assert.False(doc.IsModifiable);
         }
 
         private static (UIApplication, Document, FamilyInstance) ModelWithAStoredOpening()
         {
-            var doc = new Document();
+            var doc = new Document { DisplayUnitSystem = DisplayUnit.METRIC };
             var wall = new Wall(doc);
             var opening = new FamilyInstance(doc) { BuiltInCategory = BuiltInCategory.OST_GenericModel };
             var pair = new ElementPair(new Duct(doc), wall) { GUID = opening.UniqueId };
@@ -105,7 +114,7 @@ namespace Tests.Openings
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
                 {
-                    told.Add(form.Text + ": " + form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+                    told.Add(form.Text + ": " + (form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) ?? form.GetType().Name));
                     if (form.Modal) form.DialogResult = answer; else form.Close();
                 }
             };
