@@ -50,17 +50,18 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 
         private static List<DataRow> AddRows(DataTable dataTable, oFamily family)
         {
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_Category, typeof(string));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_FamilyName, typeof(string));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_TypeName, typeof(string));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_GUID, typeof(string));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_FullPath, typeof(string));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_PngPath, typeof(string));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_DwfxPath, typeof(string));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_AGAOriginalFamily, typeof(oFamily));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_AGACurrentFamilyTypeInfo, typeof(FamilyTypeInfo));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_AGAoType, typeof(oType));
-            AddColumn(dataTable, SBGlobalConstants.ColumnName_AGAFamilyParameters, typeof(List<ParameterData>));
+            // The family, type and row columns are not typed in (the grid's menu renames).
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_Category, typeof(string), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_FamilyName, typeof(string), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_TypeName, typeof(string), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_GUID, typeof(string), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_FullPath, typeof(string), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_PngPath, typeof(string), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_DwfxPath, typeof(string), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_AGAOriginalFamily, typeof(oFamily), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_AGACurrentFamilyTypeInfo, typeof(FamilyTypeInfo), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_AGAoType, typeof(oType), true);
+            AddColumn(dataTable, SBGlobalConstants.ColumnName_AGAFamilyParameters, typeof(List<ParameterData>), true);
 
             var rows = new List<DataRow>();
             foreach (oType type in family.Types ?? new List<oType>())
@@ -98,10 +99,10 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
             return rows;
         }
 
-        private static void AddColumn(DataTable dataTable, string name, Type type)
+        private static void AddColumn(DataTable dataTable, string name, Type type, bool readOnly = false)
         {
             if (!dataTable.Columns.Contains(name))
-                dataTable.Columns.Add(name, type);
+                dataTable.Columns.Add(name, type).ReadOnly = readOnly;
         }
     }
 }
