@@ -7,28 +7,28 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Plumbing;
 using Autodesk.Revit.UI;
+using BraveNo.Common.Excecutors.AppDomainBasedStatic;
+using BraveNo.Repository.Common;
 using BraveNo.Revit.CutOpeningPro;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HtmlInterferenceReader;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
-using BraveNo.Revit.CutOpeningPro.FailureHandling;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection.Provider.MainChangeProviders;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.Chain;
-using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.InsertModifyOpenings;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.Persistance.MepOpeningFamilies;
 using BraveNo.Revit.Extentions.Utilities;
-using BraveNo.ElementUtils;
 using BraveNo.Utilities.AppDomainUtils;
 using Xunit;
 
 namespace Tests.Openings
 {
+    /// <summary>
+    /// The MEP openings' jobs on a model of two walls, a floor, two ducts and two pipes, and
+    /// Revit's interference report of their clashes.
+    /// </summary>
     [Collection("WinForms")]
     public class MepJobsTests : IDisposable
     {
@@ -172,55 +172,49 @@ namespace Tests.Openings
         }
 
         /// <summary>
-        /// Job 2 from where InsertModifyOpeningsShowManger.InitFormData starts: the reader's pairs
-        /// saved as the reading form saves them and read back as the insert/modify form reads
-        /// them (AnalyzeXMLData), the opening families chosen from the shipped library as Core
-        /// chooses them; then, as the form inserts the pairs to add with the inserter
-        /// the show manager builds, the configuration's data, the opening families loaded from the
-        /// shipped library, an opening a pair, the pairs stored.
+        /// The insert/modify form as Core opens it behind the licence gate and the WPF file picker
+        /// (for revision, without a file), with the shipped default configuration and modal
+        /// dialogs and the opening families chosen from the shipped library. The form itself is
+        /// not shown: Mono cannot give it the host's window as owner.
         /// </summary>
-        private List<ElementPair> Insert(List<ElementPair> readPairs, CutDocumentManager manager)
+        private InsertModifyOpeningsShowManger ShowForm(string xml, bool revision)
+        {
+            string library = LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent);
+            ConfigAppDomain.SetComponentLibaryPath(library);
+            string metric = LibraryUtilities.GetLibraryLocation(_doc.DisplayUnitSystem, library, true);
+            var config = new SerializedTypeProvider(Path.Combine(metric, "Configs")).GetObjectsAndFileInfoFromPath<ConfigurationVM>(true).Single().Item;
+            config.MainSettings.UseModelessDialogs = false;
+            var families = SelectedOpeningFamilyNames.OpenConfig(_folder, _doc.DisplayUnitSystem);
+            Assert.True(families.ExtractAvailableFamiliesAndCheckSelected(metric));
+
+            TaskExecutor.SetModellesTaskExecutor(null, InsertModifyOpeningsShowManger.ModelessDomainName);
+            var show = new InsertModifyOpeningsShowManger(_uiApp, config, xml);
+            Assert.True(show.InitFormData(families, metric, revision));
+            return show;
+        }
+
+        /// <summary>
+        /// Job 2: the reader's pairs saved as the reading form saves them, the form over that file
+        /// and its Insert button. Gives the stored pairs of the ducts and pipes.
+        /// </summary>
+        private List<ElementPair> Insert(List<ElementPair> readPairs)
         {
             string xml = Path.Combine(_folder, "pairs.xml");
             ApplicationData.SerializeXml(new ElementPairCollection(readPairs), xml);
-            string library = LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent);
-            ConfigAppDomain.SetComponentLibaryPath(library);
-            var families = SelectedOpeningFamilyNames.OpenConfig(_folder, _doc.DisplayUnitSystem);
-            Assert.True(families.ExtractAvailableFamiliesAndCheckSelected(LibraryUtilities.GetLibraryLocation(_doc.DisplayUnitSystem, library, false)));
-            families.AssignGlobalConstants();
-            var config = new ConfigurationVM { MainSettings = new MainSettingsVM { UseModelessDialogs = true } };
-            var modelData = Stored(manager);
-            modelData.ReadPairs = ElementPairCollection.OpenXmlFile(xml);
-            modelData.FilterReadPairsByAlreadyInsertedForXMLRead();
-            config.AssignMissingOpeningsData(modelData.ReadPairs);
-            var exported = new List<BraveNo.ElementExtentions.ParameterInfo>();
-            modelData.AnalyzeReadPairsFromXML(ref exported);
-            var pairs = modelData.ReadPairs.Where(p => p.PairStateType == ElementChangeType.Add).ToList();
+            var show = ShowForm(xml, false);
+            // The summary, then the table has nothing left.
+            Assert.Equal(2, Told(() => show.formInsertModify.buttonAgreeAndProceed_Click(null, EventArgs.Empty)).Count);
+            show.formInsertModify.Dispose();
 
-            var inserter = new OpeningInserterFactory().Construct(manager);
-            manager.StartTransaction("Insert", new FailureHandlingPreprocessor(_uiApp));
-            Assert.True(CutDocumentManager.LoadOpeningFamilies(_doc));
-            foreach (var pair in pairs)
-            {
-                config.AssignMissingOpeningsData(pair);
-                var result = inserter.Provide(pair);
-                Assert.True(result.IsValid(), pair.CuttingElement.oElement.Id + ": " + result.CreationResultExcludeReason);
-                pair.Depth = result.DimAndShape.Depth;
-                pair.oElement = result.Instance;
-                pair.AssignOpeningInfoAfterInsertion(manager);
-            }
-            manager.CommitTransaction();
-            manager.StartTransaction("Save");
-            ElementPairCollection.SaveElementPairsWithUpdateExisting(_doc, pairs);
-            manager.CommitTransaction();
-            return pairs;
+            var stored = ElementPairCollection.ReadElementPairCollectionForDocument(_doc);
+            new CutDocumentManager(_uiApp).CollectElementsForOpeningElementPairs(stored);
+            return new Element[] { _duct, _duct2, _pipe, _riser }.Select(x => stored.Single(p => p.CuttingElement.OriginalId == x.Id.IntegerValue)).ToList();
         }
 
         [Fact]
         public void Openings_are_inserted_with_the_size_shape_depth_and_position_of_the_crossing()
         {
-            var manager = new CutDocumentManager(_uiApp);
-            var pairs = Insert(ReadReport(), manager);
+            var pairs = Insert(ReadReport());
 
             // The duct's rectangle on wall A's face, its width along the wall; the pipes' circles
             // on wall B and on the floor's top; each as deep as its host.
@@ -228,7 +222,6 @@ namespace Tests.Openings
             Assert.True(((FamilyInstance)pairs[0].oElement).HandOrientation.IsAlmostEqualTo(XYZ.BasisX) || ((FamilyInstance)pairs[0].oElement).HandOrientation.IsAlmostEqualTo(-XYZ.BasisX));
             AssertOpening(pairs[2], "M_Round Face Opening", new XYZ(29.5, 10, 4), _wallB, ("D", 0.5), ("Depth", 1));
             AssertOpening(pairs[3], "M_Round Face Opening", new XYZ(15, 5, 11), _floor, ("D", 0.5), ("Depth", 1));
-            Assert.Equal(pairs.Select(p => p.oElement.Id.IntegerValue), ElementPairCollection.ReadElementPairCollectionForDocument(_doc).Select(p => p.Id));
 
             // Read again, the report has nothing left to add.
             ReadReport(out var again);
@@ -236,14 +229,13 @@ namespace Tests.Openings
         }
 
         /// <summary>
-        /// Job 3 from where InsertModifyOpeningsShowManger.InitFormData starts in revision: the
-        /// stored pairs read and compared with the model, then the changed ones sent through the
-        /// updater it builds, as the form does.
+        /// Job 3: the revision form over the stored openings finds the changed pair; its Insert
+        /// button sends it through the updater.
         /// </summary>
         [Fact]
         public void After_a_duct_is_moved_and_resized_revision_finds_it_and_the_updater_moves_and_resizes_its_opening()
         {
-            Insert(ReadReport(), new CutDocumentManager(_uiApp));
+            Insert(ReadReport());
             using (var t = new Transaction(_doc, "Move"))
             {
                 t.Start();
@@ -252,63 +244,44 @@ namespace Tests.Openings
                 t.Commit();
             }
 
-            var manager = new CutDocumentManager(_uiApp, false);
-            var config = new ConfigurationVM { MainSettings = new MainSettingsVM { UseModelessDialogs = true } };
-            var modelData = new ModelDataAnalyzer(manager) { Mode = WorkMode.Revision };
-            modelData.ExtractExistingPairsFromDocument();
-            modelData.CollectElementsForElementPairs(modelData.InsertedPairs);
-            modelData.DefineElementChanges(config, modelData.InsertedPairs);
-
-            var changed = Assert.Single(modelData.InsertedPairs, p => p.PairStateType != ElementChangeType.None);
+            var show = ShowForm(string.Empty, true);
+            var changed = Assert.Single(show.formInsertModify.bidData.COData.InsertedPairs, p => p.PairStateType != ElementChangeType.None);
             Assert.Equal(_duct.Id, changed.CuttingElement.oElement.Id);
-            var updater = new OpeningUpdaterFactory(manager, new MepOpeningChangesProviderFactory(config).Construct(manager), new MainChangeByPriorityProvider()).Construct(false);
-            manager.StartTransaction("Revision", new FailureHandlingPreprocessor(_uiApp));
-            config.AssignMissingOpeningsData(changed);
-            Assert.NotNull(updater.Provide(changed));
-            manager.CommitTransaction();
+            Told(() => show.formInsertModify.buttonAgreeAndProceed_Click(null, EventArgs.Empty));
+            show.formInsertModify.Dispose();
 
             AssertOpening(changed, "M_Rectangular Face Opening", new XYZ(7, 0.5, 6), _wallA, ("b", 3), ("h", 1.5), ("Depth", 1));
         }
 
         /// <summary>
-        /// The openings stored in the model as InsertModifyOpeningsShowManger.InitFormData reads
-        /// them for the form.
+        /// Job 4 through Core, behind the licence gate, on the openings selected in the model.
+        /// Gives the stored openings' pairs.
         /// </summary>
-        private static ModelDataAnalyzer Stored(CutDocumentManager manager)
+        private List<ElementPair> JoinUnjoin(params Element[] selected)
         {
-            var modelData = new ModelDataAnalyzer(manager);
-            modelData.ExtractExistingPairsFromDocument();
-            modelData.CollectElementsForElementPairs(modelData.InsertedPairs);
-            return modelData;
+            _uiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(x => x.Id).ToList());
+            var core = new Core { uiApp = _uiApp, action = "CommandJoinUnjoinOpenings", actionParam = "" };
+            Assert.Empty(Told(core.StartWithProtection));
+            Assert.Equal(Result.Succeeded, core.Result);
+            var manager = new CutDocumentManager(_uiApp);
+            var stored = ElementPairCollection.ExtractExistingPairsFromDocument(manager);
+            manager.CollectElementsForOpeningElementPairs(stored);
+            return stored;
         }
 
-        /// <summary>
-        /// Job 4 through the join and unjoin chains InsertModifyOpeningsShowManger builds, run as
-        /// the form's join and unjoin tasks run them.
-        /// </summary>
         [Fact]
         public void Two_near_openings_are_joined_into_one_and_unjoined_again()
         {
-            var manager = new CutDocumentManager(_uiApp);
-            Insert(ReadReport(), manager);
-            var modelData = Stored(manager);
-            var near = modelData.InsertedPairs.Where(p => p.HostElement.oElement == _wallA).ToList();
-            var singles = near.Select(p => p.oElement).ToList();
+            var pairs = Insert(ReadReport());
+            var singles = pairs.Take(2).Select(p => p.oElement).ToArray();
 
-            manager.StartTransaction("Join", new FailureHandlingPreprocessor(_uiApp));
-            var joined = Assert.Single(new OpeningJoinChainFactory().Construct(manager).ProcessOpenings(near, modelData.InsertedPairs));
-            manager.CommitTransaction();
-
+            var joined = Assert.Single(JoinUnjoin(singles), p => p.IsJoined);
             Assert.All(singles, o => Assert.False(o.IsValidObject));
             Assert.Equal(2, joined.SubElementPairs.Count);
             AssertOpening(joined, "M_Rectangular Face Opening", new XYZ(6.5, 0.5, 5), _wallA, ("b", 5), ("h", 1), ("Depth", 1));
 
-            var unjoiner = new OpeningUnjoinChainFactory(new RecalculatedPairProvider(manager, new PairInfoFillerProvider(manager)), new OpeningInserterFactory().Construct(manager)).Construct(manager);
-            manager.StartTransaction("Unjoin", new FailureHandlingPreprocessor(_uiApp));
-            var unjoined = unjoiner.ProcessOpenings(new List<ElementPair> { joined }, modelData.InsertedPairs);
-            manager.CommitTransaction();
-
-            Assert.False(joined.oElement?.IsValidObject ?? false);
+            var unjoined = JoinUnjoin(joined.oElement).Where(p => p.HostElement.oElement == _wallA).OrderBy(p => ((LocationPoint)p.oElement.Location).Point.X).ToList();
+            Assert.False(joined.oElement.IsValidObject);
             Assert.Equal(2, unjoined.Count);
             AssertOpening(unjoined[0], "M_Rectangular Face Opening", new XYZ(5, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
             AssertOpening(unjoined[1], "M_Rectangular Face Opening", new XYZ(8, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
@@ -321,7 +294,7 @@ namespace Tests.Openings
         [Fact]
         public void Delete_all_removes_every_opening_and_the_stored_pairs()
         {
-            Insert(ReadReport(), new CutDocumentManager(_uiApp));
+            Insert(ReadReport());
             Assert.Equal(4, new FilteredElementCollector(_doc).OfClass(typeof(FamilyInstance)).Count());
 
             var core = new Core { uiApp = _uiApp, action = "CommandDeleteAllOpenings", actionParam = "" };
@@ -331,6 +304,30 @@ namespace Tests.Openings
             Assert.Empty(new FilteredElementCollector(_doc).OfClass(typeof(FamilyInstance)));
             Assert.Null(ElementPairCollection.ReadElementPairCollectionForDocument(_doc));
             Assert.Empty(new FilteredElementCollector(_doc).OfClass(typeof(Autodesk.Revit.DB.ExtensibleStorage.DataStorage)));
+        }
+
+        /// <summary>
+        /// Runs the action, answering OK to each message box it shows; gives their texts.
+        /// </summary>
+        private static List<string> Told(Action action)
+        {
+            var told = new List<string>();
+            var text = typeof(System.Windows.Forms.MessageBox).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm")
+                .GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().Where(f => text.DeclaringType.IsInstanceOfType(f)).ToList())
+                    {
+                        told.Add((string)text.GetValue(box));
+                        box.DialogResult = System.Windows.Forms.DialogResult.OK;
+                    }
+                };
+                timer.Start();
+                action();
+            }
+            return told;
         }
 
         private static void AssertOpening(ElementPair pair, string family, XYZ position, Element host, params (string Name, double Value)[] sizes)
