@@ -37,6 +37,17 @@ namespace Tests.Openings
         }
 
         [Fact]
+        public void About_tells_the_package_the_component_and_that_it_is_not_licensed()
+        {
+            string message = "";
+            string told = Assert.Single(Answered(DialogResult.OK, () =>
+                Assert.Equal(Result.Succeeded, new About().Execute(new ExternalCommandData(new UIApplication(new Autodesk.Revit.ApplicationServices.Application())), ref message, new ElementSet()))));
+            Assert.StartsWith(CurrentPackage.Package.DisplayName + ": " + CurrentPackage.Package.DisplayName + " ", told);
+            Assert.Contains(CurrentComponent.Component.DisplayName, told);
+            Assert.EndsWith("Not licensed", told);
+        }
+
+        [Fact]
         public void Behind_the_gate_a_refused_delete_all_undoes_the_group_and_with_nothing_stored_says_so()
         {
             var (uiApp, doc, opening) = ModelWithAStoredOpening();
