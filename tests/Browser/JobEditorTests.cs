@@ -80,7 +80,16 @@ namespace Tests.Browser
             timer.Tick += (s, e) =>
             {
                 Forms.Form dialog = Forms.Application.OpenForms.Cast<Forms.Form>().LastOrDefault(f => f.Visible && f.Modal);
-                if (dialog != null && answer(dialog)) return;
+                try
+                {
+                    if (dialog != null && answer(dialog)) return;
+                }
+                catch (Exception ex)
+                {
+                    failure = ex;
+                    dialog.Close();
+                    return;
+                }
                 if (busy) return;
                 busy = true;
                 try
@@ -124,11 +133,13 @@ namespace Tests.Browser
         }
 
         [Fact]
-        public void ChosenLibraryBecomesAJobWhoseGridEditsAreSavedAsABackup()
+        public void ChosenLibraryBecomesAJobWhoseGroupedGridEditsAreSavedAsABackup()
         {
             RunEditor(editor =>
             {
                 SB_BidBrowser2 grid = editor.bidBrowser;
+                grid.buttonConfigureGrouping.PerformClick();
+                Assert.Equal(new[] { "Door", "Gate" }, grid.treeView.Nodes[0].Nodes.Cast<Forms.TreeNode>().Select(n => n.Text));
                 Forms.DataGridViewCell width = Row(grid, "Door", "300 mm").Cells["Width"];
                 grid.dataGridView.ClearSelection();
                 width.Selected = true;
@@ -139,6 +150,12 @@ namespace Tests.Browser
                 editor.XmlController.SaveAs();
             }, dialog =>
             {
+                if (dialog is FormConfgirueFilterModify2 grouping)
+                {
+                    grouping.checkedListBoxFields.SetItemChecked(grouping.checkedListBoxFields.Items.IndexOf(SBGlobalConstants.ColumnName_FamilyName), true);
+                    grouping.buttonOK.PerformClick();
+                    return true;
+                }
                 if (dialog is FormGetValue rename) { rename.TexBoxValue.Text = "Wide gate"; rename.AcceptButton.PerformClick(); return true; }
                 if (dialog is FormFormulaManager formula)
                 {

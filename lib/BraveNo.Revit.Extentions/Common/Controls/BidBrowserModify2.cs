@@ -100,13 +100,13 @@ namespace BraveNo.Revit.Extentions.Common.Controls
                 _visibleColumns = dataTable?.Columns.Cast<DataColumn>().Select(c => c.ColumnName).ToList() ?? new List<string>();
             if (_controler != null)
             {
-                // Columns of values (not of objects kept for the rows) can group the rows.
-                _controler.GroupingFields = _visibleColumns.Where(c => dataTable != null && dataTable.Columns.Contains(c)
-                    && (dataTable.Columns[c].DataType == typeof(string) || dataTable.Columns[c].DataType.IsValueType)).ToList();
                 _controler.GetFilter(out _filter, out _filterSelected);
                 _groupFields = _filterSelected.Fields;
             }
             UpdateTree();
+            // The columns shown can group the rows.
+            if (_controler != null)
+                _controler.GroupingFields = dataGridView.Columns.Cast<DataGridViewColumn>().Where(c => c.Visible).Select(c => c.Name).ToList();
         }
 
         public void Init(UIApplication uiApp, DataTable dataTable, List<string> visibleColumns, BidBrowserControler controler)
