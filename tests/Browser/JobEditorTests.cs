@@ -27,6 +27,8 @@ namespace Tests.Browser
     {
         private readonly BrowserLibraryFixture _library = new BrowserLibraryFixture();
         private readonly Dictionary<string, byte[]> _settingsBefore = new Dictionary<string, byte[]>();
+        private readonly string _settings = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020");
+        private readonly string[] _gridFilesBefore;
         private readonly string _jobsFolder;
 
         public JobEditorTests()
@@ -34,10 +36,11 @@ namespace Tests.Browser
             new SBCore().Start(); // sets the application data folder up, as the ribbon's first command does
             foreach (string file in new[] { SBGlobalConstants.File_SavedJobs, SBGlobalConstants.File_XMLDataLoadConfigurationFile })
             {
-                string path = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020", file);
+                string path = Path.Combine(_settings, file);
                 _settingsBefore[path] = File.Exists(path) ? File.ReadAllBytes(path) : null;
                 File.Delete(path);
             }
+            _gridFilesBefore = Directory.CreateDirectory(_settings).GetFiles("_s*.xml").Select(f => f.FullName).ToArray();
             _jobsFolder = Path.Combine(SBGlobalConstants.InitialDirectory, "Library");
             if (Directory.Exists(_jobsFolder)) Directory.Delete(_jobsFolder, true);
         }
@@ -50,6 +53,8 @@ namespace Tests.Browser
                 else File.Delete(file.Key);
             }
             if (Directory.Exists(_jobsFolder)) Directory.Delete(_jobsFolder, true);
+            foreach (string gridFile in Directory.GetFiles(_settings, "_s*.xml").Except(_gridFilesBefore))
+                File.Delete(gridFile); // the job grid's column and grouping files
             _library.Dispose();
         }
 
@@ -133,7 +138,7 @@ namespace Tests.Browser
         }
 
         [Fact]
-        public void ChosenLibraryBecomesAJobWhoseGroupedGridEditsAreSavedAsABackup()
+        public void ChosenLibraryBecomesAJobWhoseGridEditsAreSavedAsABackupAndAppliedToTheFamilies()
         {
             RunEditor(editor =>
             {
@@ -181,6 +186,25 @@ namespace Tests.Browser
             Assert.Equal("1000 / 2", gate.Parameters.Single(p => p.ParameterName == "Width").Formula);
             foreach (string note in new[] { "messageParametersValuesChanged", "messageParametersFormulaAdded", "messageRenamedTypes", "messageDeletedTypes" })
                 Assert.Contains(note, saved.XmlInformation.ModificationDescription);
+
+            // The saved job applied to the family files, as the open-and-modify command lists it.
+            var timer = new Forms.Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                FormSelectItem form = Forms.Application.OpenForms.OfType<FormSelectItem>().FirstOrDefault(f => f.Visible);
+                if (form == null) return;
+                timer.Stop();
+                form.dataGrid.Rows[0].Cells[SBGlobalConstants.ColumnName_Select].Value = true;
+                form.buttonOK.PerformClick();
+            };
+            timer.Start();
+            new SBCore { uiApp = _library.DocH.UiApp, action = "CommandOpenAndModifyFamilies" }.Start();
+            timer.Dispose();
+            Families read = _library.Load();
+            Assert.Equal(new[] { "300 mm" }, read.Family.Single(f => f.FamilyName == "Door").Types.Select(t => t.Name));
+            Assert.Equal("450", read.Family.Single(f => f.FamilyName == "Door").Types[0].Parameters.Single(p => p.ParameterName == "Width").ParameterValue);
+            Assert.Equal(new[] { "Wide gate" }, read.Family.Single(f => f.FamilyName == "Gate").Types.Select(t => t.Name));
+            Assert.Contains("formula=\"1000 / 2\"", File.ReadAllText(Path.Combine(_library.Families, "Gate.rfa")));
         }
 
         [Fact]
