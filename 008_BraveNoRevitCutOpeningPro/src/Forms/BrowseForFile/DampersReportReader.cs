@@ -35,6 +35,8 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile
                 return null;
             }
             modelData.AnalyzeHtmlDataForReport(ref notFound, ref notSupported, ref notSupportedIntersection, ref intersectionNotFound);
+            // A damper goes in the middle of the host: the insert point of each pair read.
+            modelData.CalculateInitialInsertionPoints(modelData.ReadPairs, ref intersectionNotFound);
             modelData.ExtractExistingDampersFromDocument();
             modelData.FilterReadPairsByAlreadyInsertedForHtmRead();
 

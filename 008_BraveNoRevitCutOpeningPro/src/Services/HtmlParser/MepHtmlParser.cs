@@ -105,14 +105,13 @@ namespace BraveNo.Revit.CutOpeningPro.Services.HtmlParser
             {
                 if (OpenHtmlDocument(ref fullFilePath))
                 {
-                    // The document is read straight after setting the Url; DoEvents pumps pending
-                    // messages so the rows have a chance to load before they are queried.
-                    HtmlDocument doc = wbData.Document;
+                    // DoEvents pumps the pending load messages, so the document is read once loaded.
                     try
                     {
                         Application.DoEvents();
                     }
                     catch { }
+                    HtmlDocument doc = wbData.Document;
                     var htmlTableRowElems = doc.GetElementsByTagName("tr");
                     bool isLinkedInverseDoc = false;
                     var htmlWasChecked = false;
