@@ -46,9 +46,17 @@ namespace RevitHost
                     continue;
                 }
                 var application = (IExternalApplication)Activator.CreateInstance(type);
-                Result started = application.OnStartup(controlled);
-                Console.WriteLine("OnStartup " + className + ": " + started);
-                applications.Add(application);
+                try
+                {
+                    Result started = application.OnStartup(controlled);
+                    Console.WriteLine("OnStartup " + className + ": " + started);
+                    applications.Add(application);
+                }
+                catch (Exception e)
+                {
+                    // As the host does, an add-in whose start throws is reported and not loaded.
+                    Console.WriteLine("OnStartup " + className + ": failed with " + e.GetType().Name + ": " + e.Message);
+                }
             }
             PrintRibbon(controlled, uiApplication);
             Idle(uiApplication);
