@@ -2,9 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
 using System.Text.RegularExpressions;
+using Autodesk.Revit.DB;
+using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
+using BelvaTro.Revit.SmartBrowser.Properties;
 using BelvaTro.SmartBrowser.Models.BrowserSettings.Obsolete;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
+using BraveNo.Utilities.AppDomainUtils;
+using OpenMcdf;
 
 namespace BelvaTro.Revit.SmartBrowser.CommonFunctions
 {
@@ -19,6 +25,13 @@ namespace BelvaTro.Revit.SmartBrowser.CommonFunctions
         public const string CurrentXmlVersion = "5.0";
 
         private static readonly Regex BackupFile = new Regex(@"\.\d{4}\.rfa$", RegexOptions.IgnoreCase);
+
+        /// <summary>
+        /// The host release a family file was saved in, as its BasicFileInfo stream gives it.
+        /// </summary>
+        private static readonly Regex FileYear = new Regex(@"(?:Format: |Autodesk Revit )(20\d\d)");
+
+        private static readonly byte[] PngSignature = { 0x89, 0x50, 0x4E, 0x47, 0x0D, 0x0A, 0x1A, 0x0A };
 
         /// <summary>
         /// A library without a header, or with a header of another format version, is old.
@@ -82,6 +95,131 @@ namespace BelvaTro.Revit.SmartBrowser.CommonFunctions
                 .Where(f => !IsFromArchiveFolder(f) && !CheckIfFileIsBackupFile(f))
                 .OrderBy(f => f, StringComparer.OrdinalIgnoreCase)
                 .ToList();
+        }
+
+        /// <summary>
+        /// The library file in the data-load configuration's folder; in the application data folder
+        /// (the default library folder) when that folder is not set, missing or cannot be written.
+        /// </summary>
+        public static void GetXMLFilePathWithPermissionCheck(ref string xmlFilePath)
+        {
+            string folder = GetXMLConfiguration().Path;
+            if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder) || !ApplicationData.CheckWritePermissionsInApplicationDataFolder(folder))
+            {
+                folder = ApplicationData.GetFolderPath(Resources.ApplicationData_ProductC70, Resources.ApplicationData_SubProductC70);
+            }
+            xmlFilePath = Path.Combine(folder, SBGlobalConstants.File_FamiliesXML);
+        }
+
+        /// <summary>
+        /// Reads the family file's compound storage: the release year it was saved in (from
+        /// BasicFileInfo) into dateCreated, and the preview PNG (from RevitPreview4.0) into pngPath.
+        /// True when the PNG was written, else isFamilyCreated; logErrors logs a file that cannot
+        /// be read.
+        /// </summary>
+        public static bool CreatePngFromOleStorage(string path, string pngPath, bool isFamilyCreated, ref string dateCreated, bool logErrors)
+        {
+            try
+            {
+                using (RootStorage root = RootStorage.OpenRead(path))
+                {
+                    CfbStream stream;
+                    if (root.TryOpenStream("BasicFileInfo", out stream))
+                    {
+                        Match year = FileYear.Match(Encoding.Unicode.GetString(ReadAll(stream)));
+                        if (year.Success)
+                        {
+                            dateCreated = year.Groups[1].Value;
+                        }
+                    }
+                    if (root.TryOpenStream("RevitPreview4.0", out stream))
+                    {
+                        byte[] preview = ReadAll(stream);
+                        for (int start = 0; start <= preview.Length - PngSignature.Length; start++)
+                        {
+                            if (PngSignature.SequenceEqual(new ArraySegment<byte>(preview, start, PngSignature.Length)))
+                            {
+                                File.WriteAllBytes(pngPath, preview.Skip(start).ToArray());
+                                return true;
+                            }
+                        }
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                if (logErrors)
+                {
+                    LoggingUtilities.WriteToLogFileMessage(ex.Message, path);
+                }
+            }
+            return isFamilyCreated;
+        }
+
+        private static byte[] ReadAll(Stream stream)
+        {
+            using (stream)
+            using (MemoryStream memory = new MemoryStream())
+            {
+                stream.CopyTo(memory);
+                return memory.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// Writes the thumbnail creator's image of the family file to pngPath unless the PNG was
+        /// already made (isFamilyCreated); logErrors logs a failure with the number of families read.
+        /// </summary>
+        public static void CreatePngWithThumbnailCreator(ThumbnailCreator.ThumbnailCreator thumbnailCreator, string path, string pngPath, bool isFamilyCreated, int count, bool logErrors)
+        {
+            if (isFamilyCreated)
+            {
+                return;
+            }
+            try
+            {
+                thumbnailCreator.CreateThumbnail(path, pngPath);
+            }
+            catch (Exception ex)
+            {
+                if (logErrors)
+                {
+                    LoggingUtilities.WriteToLogFile(ex.Message, path, count);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Exports the family's active view as "&lt;nameFile without .rfa&gt;.dwfx" into
+        /// pngDwfxLocation, or into folder when that is empty, and sets the entry's DWFXPath and
+        /// DWFXFiles. An open transaction is committed first (exports run outside transactions);
+        /// a failure is logged with the number of families read.
+        /// </summary>
+        public static void ExportDWFXFileForFamily(oFamily family, Document doc, Transaction trans, string path, string nameFile, string folder, int count, string pngDwfxLocation)
+        {
+            try
+            {
+                if (trans != null && trans.GetStatus() == TransactionStatus.Started)
+                {
+                    trans.Commit();
+                }
+                if (!string.IsNullOrEmpty(pngDwfxLocation))
+                {
+                    folder = pngDwfxLocation;
+                }
+                ViewSet views = new ViewSet();
+                views.Insert(doc.ActiveView);
+                string dwfxName = Path.GetFileNameWithoutExtension(nameFile) + ".dwfx";
+                if (doc.Export(folder, dwfxName, views, new DWFXExportOptions()))
+                {
+                    family.DWFXPath = Path.Combine(folder, dwfxName);
+                    family.DWFXFiles = new List<string> { family.DWFXPath };
+                }
+            }
+            catch (Exception ex)
+            {
+                LoggingUtilities.WriteToLogFile(ex.Message, path, count);
+            }
         }
     }
 }

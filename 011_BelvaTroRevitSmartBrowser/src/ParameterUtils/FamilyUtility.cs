@@ -79,7 +79,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                     UnitType = doc.DisplayUnitSystem.ToString(),
                     Category = doc.OwnerFamily.FamilyCategory?.Name,
                     CategoryID = doc.OwnerFamily.FamilyCategoryId.IntegerValue,
-                    HostType = GetHostTypeName(doc) + SmartBrowserMui.GetString("messageBased", " based"),
+                    HostType = HostTypeManager.GetFamilyHostType(doc, doc.FamilyManager, true) + SmartBrowserMui.GetString("messageBased", " based"),
                     OmniclassTitle = doc.OwnerFamily.get_Parameter(BuiltInParameter.OMNICLASS_DESCRIPTION)?.AsString(),
                     Types = ReadTypes(doc, Path.GetFileNameWithoutExtension(path)),
                     FamilyParameters = ReadFamilyElementParameters(doc),
@@ -387,15 +387,6 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
         }
 
         /// <summary>
-        /// The family's Host parameter (Wall, Floor, Face…), else None.
-        /// </summary>
-        private static string GetHostTypeName(Document doc)
-        {
-            string host = doc.OwnerFamily.LookupParameter("Host")?.AsValueString();
-            return string.IsNullOrEmpty(host) ? "None" : host;
-        }
-
-        /// <summary>
         /// Unnamed types are skipped when there are several; a single unnamed type takes the family
         /// name.
         /// </summary>
@@ -419,7 +410,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                 {
                     if (!string.IsNullOrEmpty(parameter.Definition.Name))
                     {
-                        oType.Parameters.Add(ToParameterData(parameter, GetValue(doc, type, parameter)));
+                        oType.Parameters.Add(ToParameterData(parameter, GetFamilyParameters.GetParameterValueAsString(doc, type, parameter)));
                     }
                 }
                 result.Add(oType);
@@ -445,25 +436,6 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                     ? (isShared ? ParameterSource.InstanceShared : ParameterSource.Instance)
                     : (isShared ? ParameterSource.TypeShared : ParameterSource.Type),
             };
-        }
-
-        /// <summary>
-        /// The value as the host shows it; an element id as the element's name.
-        /// </summary>
-        private static string GetValue(Document doc, FamilyType type, FamilyParameter parameter)
-        {
-            switch (parameter.StorageType)
-            {
-                case StorageType.Double:
-                    return type.AsValueString(parameter);
-                case StorageType.Integer:
-                    return type.AsInteger(parameter)?.ToString();
-                case StorageType.ElementId:
-                    ElementId id = type.AsElementId(parameter);
-                    return id == null || id == ElementId.InvalidElementId ? string.Empty : doc.GetElement(id)?.Name;
-                default:
-                    return type.AsString(parameter);
-            }
         }
 
         /// <summary>
@@ -502,14 +474,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
             });
             if (create3DDwf)
             {
-                ViewSet views = new ViewSet();
-                views.Insert(doc.ActiveView);
-                string dwfxName = Path.GetFileNameWithoutExtension(family.Path) + ".dwfx";
-                if (doc.Export(folder, dwfxName, views, new DWFXExportOptions()))
-                {
-                    family.DWFXPath = Path.Combine(folder, dwfxName);
-                    family.DWFXFiles = new List<string> { family.DWFXPath };
-                }
+                CommonFunctions.CommonFunctions.ExportDWFXFileForFamily(family, doc, null, family.Path, fileName, folder, Count, string.Empty);
             }
         }
     }

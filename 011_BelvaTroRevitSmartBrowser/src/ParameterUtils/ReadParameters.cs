@@ -1,4 +1,4 @@
-using BelvaTro.Revit.Extentions.MEP.Global;
+using BraveNo.Revit.Extentions.MEP.Global;
 using BelvaTro.Revit.SmartBrowser.CommonFunctions;
 using BelvaTro.Revit.SmartBrowser.FailuresHandling;
 using BelvaTro.Revit.SmartBrowser.LoggerUtilities;
