@@ -6,21 +6,17 @@ using System.Threading;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.UI;
+using BraveNo.Common.Excecutors.AppDomainBasedStatic;
 using BraveNo.ElementExtentions;
-using BraveNo.ElementUtils.StorageClasses;
-using BraveNo.Geometry;
 using BraveNo.MepUtils;
-using BraveNo.Revit.CutOpeningPro;
 using BraveNo.Revit.CutOpeningPro.DampersUtils;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile;
+using BraveNo.Revit.CutOpeningPro.Forms.DamperUI;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
-using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.Persistance.DampersMapping;
 using BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair;
-using BraveNo.Revit.Extentions.Sketchs;
 using Xunit;
-using DuctAccesories = BraveNo.Revit.Extentions.MEP.DuctAccesories.Utilities;
 
 namespace Tests.Openings
 {
@@ -39,10 +35,13 @@ namespace Tests.Openings
         private readonly Wall _wall;
         private readonly Duct _duct;
         private readonly FamilySymbol _rectangular, _round;
+        private readonly string _report;
+        private InsertModifyDampersShowManger _manager;
 
         public DamperJobsTests()
         {
             Directory.CreateDirectory(_folder);
+            _report = Path.Combine(_folder, "report.html");
             _uiApp = new UIApplication(_doc.Application) { ActiveUIDocument = new UIDocument(_doc) };
             var level = new Level(_doc) { Name = "Level 1" };
             _wallType = new WallType(_doc) { Width = 1, Name = "Fire 300", FamilyName = "Basic Wall" };
@@ -70,6 +69,9 @@ namespace Tests.Openings
 
         public void Dispose()
         {
+            _manager?.formInserModify?.Dispose();
+            _uiApp.RaiseIdling();
+            TaskExecutor.SetModellesTaskExecutor(null, InsertModifyDampersShowManger.ModelessDomainName);
             Directory.Delete(_folder, true);
         }
 
@@ -114,10 +116,9 @@ namespace Tests.Openings
         /// The interference report with the duct crossing the wall, read for dampers as
         /// BrowseInterferenceFileWithReportDampers does.
         /// </summary>
-        private ModelDataAnalyzerOld ReadReport(out string report)
+        private ModelDataAnalyzerOld ReadReport()
         {
-            string path = Path.Combine(_folder, "report.html");
-            File.WriteAllText(path, "<html><body><table><tr><td></td><td>A</td><td>B</td></tr><tr><td>1</td>"
+            File.WriteAllText(_report, "<html><body><table><tr><td></td><td>A</td><td>B</td></tr><tr><td>1</td>"
                 + string.Format("<td>Ducts : Rectangular Duct : Mitered Elbows : ID {0}</td><td>Walls : Basic Wall : Fire 300 : ID {1}</td>", _duct.Id.IntegerValue, _wall.Id.IntegerValue)
                 + "</tr></table></body></html>");
             Environment.SetEnvironmentVariable("MONO_BROWSER_ENGINE", "webkit");
@@ -125,7 +126,7 @@ namespace Tests.Openings
             try
             {
                 SynchronizationContext.SetSynchronizationContext(null);
-                return DampersReportReader.Read(_uiApp, "dampers-test", path, out report);
+                return DampersReportReader.Read(_uiApp, InsertModifyDampersShowManger.ModelessDomainName, _report, out _);
             }
             finally
             {
@@ -133,44 +134,46 @@ namespace Tests.Openings
             }
         }
 
+        /// <summary>
+        /// Job 6 after the report window, as Core goes on: the modeless queue set up, the form built
+        /// by its manager over the read data and shown (Mono cannot give it the host's window as
+        /// owner, so the test shows it), then its OK button and the idle moment that runs the work.
+        /// </summary>
+        private void InsertUpdate(ModelDataAnalyzerOld read, MappingInfo mapping)
+        {
+            TaskExecutor.SetModellesTaskExecutor(InsertModifyDampersShowManger.EnqueueTask, InsertModifyDampersShowManger.ModelessDomainName);
+            _manager?.formInserModify?.Dispose();
+            _manager = new InsertModifyDampersShowManger(_uiApp);
+            Assert.True(_manager.InitFormData(_folder, read, mapping, _report));
+            Assert.Equal(Result.Succeeded, _manager.ShowInsertModifyOpeningsForm());
+            _manager.formInserModify.Show();
+            _uiApp.RaiseIdling();
+            MepJobsTests.Told(() =>
+            {
+                _manager.formInserModify.bidData.ButtonOK.PerformClick();
+                _uiApp.RaiseIdling();
+            });
+        }
+
         [Fact]
         public void A_damper_is_put_in_the_wall_turned_to_the_duct_recorded_and_moved_back_after_the_duct_run_moved()
         {
             MappingInfo mapping = MapWallTypeToDampers();
-            ModelDataAnalyzerOld read = ReadReport(out string report);
-            ElementPair pair = Assert.Single(read.ReadPairs);
-            Assert.Equal(ElementChangeType.Add, pair.PairStateType);
+            ModelDataAnalyzerOld read = ReadReport();
+            Assert.Equal(ElementChangeType.Add, Assert.Single(read.ReadPairs).PairStateType);
+            InsertUpdate(read, mapping);
 
-            // FormInsertModifyDampers.InsertModifyDamper for the row: the duct broken at the wall
-            // and the mapped damper put in, then the pair stored.
-            CutDocumentManager manager = read.DocManager;
-            manager.StartTransaction("Dampers");
-            var ducts = new MepCurvesAndLocationSplidDataDictionary(new List<MepCurveAndLocation> { new MepCurveAndLocation(_duct, pair.CuttingElement.LocationLine.GetGeometryLine()) });
-            FamilySymbol symbol = mapping.GetFamilySymbolByConfig(_doc, pair.HostElement.oElement, pair.CuttingElement.ProfileShape);
-            XYZ point = pair.CalculatedInsertPoint.GetXYZ();
-            MEPCurve newPart = null;
-            FamilyInstance damper = DuctAccesories.InsertAccesory(_doc, symbol, point, ducts.GetPipeForSplitByOriginalPipeGuidAndPoint(pair.CuttingElement.GUID, point).MepCurve, ref newPart);
-            pair.oElement = damper;
-            pair.ChangeTypes = new List<ElementChangeType> { ElementChangeType.None };
-            pair.InsertedPoint = new XYZPoint(LocationUtils.GetLocationPointPoint(damper));
-            pair.GUID = damper.UniqueId;
-            pair.Id = damper.Id.IntegerValue;
-            manager.CommitTransaction();
-            List<ElementPair> inserted = ModelDataAnalyzerOld.CheckPairsForInvalidAfterTransactionCommit(new List<ElementPair> { pair });
-            read.UpdateInsertedElementPairs(inserted);
-            read.CollectCuttingElementsForInsertedDampers(read.InsertedPairs);
-            manager.StartTransaction("Store");
-            DampersCollection.SaveElementPairs(_doc, inserted);
-            manager.CommitTransaction();
-
+            FamilyInstance damper = new FilteredElementCollector(_doc).OfClass(typeof(FamilyInstance)).Cast<FamilyInstance>().Single();
             Assert.Same(_rectangular, damper.Symbol);
             Assert.True(new XYZ(5, 0, 5).IsAlmostEqualTo(((LocationPoint)damper.Location).Point), ((LocationPoint)damper.Location).Point.ToString());
             Assert.True(ConnectorUtils.GetLineBetweenTwoConnector(damper).Direction.CrossProduct(XYZ.BasisY).IsZeroLength());
-            Assert.Equal(new[] { _duct.Id, newPart.Id }, DamperUtils.GetStartAndEndMepCurvesForElementWith2Connectors(damper).Select(c => c.Id).OrderBy(i => i.IntegerValue));
+            List<MEPCurve> ducts = DamperUtils.GetStartAndEndMepCurvesForElementWith2Connectors(damper);
+            Assert.Equal(2, ducts.Count);
+            Assert.Contains(_duct, ducts);
             Assert.Equal(damper.Id.IntegerValue, Assert.Single(DampersCollection.ReadElementPairCollectionForDocument(_doc)).Id);
 
             // Read again: the crossing holds its damper already.
-            read = ReadReport(out report);
+            read = ReadReport();
             Assert.Empty(read.ReadPairs);
             Assert.Single(read.InsertedPairs);
 
@@ -178,19 +181,11 @@ namespace Tests.Openings
             using (var transaction = new Transaction(_doc, "Move"))
             {
                 transaction.Start();
-                foreach (Element moved in new Element[] { _duct, newPart, damper })
+                foreach (Element moved in ducts.Concat(new Element[] { damper }))
                     ElementTransformUtils.MoveElement(_doc, moved.Id, XYZ.BasisY);
                 transaction.Commit();
             }
-            var update = new ModelDataAnalyzerOld(new CutDocumentManager(_uiApp, false));
-            update.ExtractExistingDampersFromDocument();
-            update.CollectElementsForDamperElementPairs(update.InsertedPairs);
-            ElementPair stored = Assert.Single(update.InsertedPairs);
-            stored.DefineDamperChange(update.DocManager, mapping);
-            Assert.Equal(ElementChangeType.ChangePosition, Assert.Single(stored.ChangeTypes));
-            update.DocManager.StartTransaction("Update");
-            stored.UpdatePosition(_uiApp);
-            update.DocManager.CommitTransaction();
+            InsertUpdate(ReadReport(), mapping);
             Assert.True(new XYZ(5, 0, 5).IsAlmostEqualTo(((LocationPoint)damper.Location).Point), ((LocationPoint)damper.Location).Point.ToString());
         }
     }

@@ -309,7 +309,7 @@ namespace Tests.Openings
         /// <summary>
         /// Runs the action, answering OK to each message box it shows; gives their texts.
         /// </summary>
-        private static List<string> Told(Action action)
+        internal static List<string> Told(Action action)
         {
             var told = new List<string>();
             var text = typeof(System.Windows.Forms.MessageBox).Assembly.GetType("System.Windows.Forms.MessageBox+MessageBoxForm")

@@ -44,10 +44,15 @@ namespace BraveNo.Revit.Extentions.Common
 
         /// <summary>
         /// Shows the lines, one a row (the row's Tag is its element), until the user closes the
-        /// window; selectionChanged is raised by the grid when the selected rows change.
+        /// window; selectionChanged is raised by the grid when the selected rows change. Nothing
+        /// shows while there is no line.
         /// </summary>
         public static void ShowLoggerWithElementSelection(string title, EventHandler selectionChanged)
         {
+            if (!HasEntries())
+            {
+                return;
+            }
             using (var form = new Form { Text = title, Size = new Size(700, 400), StartPosition = FormStartPosition.CenterScreen, ShowInTaskbar = false })
             using (var grid = new DataGridView
             {

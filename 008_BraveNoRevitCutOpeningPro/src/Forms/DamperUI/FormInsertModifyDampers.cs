@@ -231,14 +231,11 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                 List<ElementPair> pairs = TableBuilderExtensions.ExtractElementPairs(rowsToProceed);
                 if (!CollectionUtils.IsNullOrEmptyIList(pairs))
                 {
-                    // The group and transaction are opened only for a modal dialog. Revit edits
-                    // need an open transaction, so in modeless mode one must already be open when
-                    // this runs.
-                    if (FormDialogType == Global.FormDialogType.Modal)
+                    // The group and transaction are opened here whether the dialog is modal or
+                    // modeless: the modeless queue runs this at an idle moment, with none open.
                     {
                         bidData.COData.DocManager.StartTransactionGroup(AppDomainUtils.ConfigAppDomain.GetComponentDisplayName());
                     }
-                    if (FormDialogType == Global.FormDialogType.Modal)
                     {
                         bidData.COData.DocManager.StartTransaction(Text, new FailureHandlingPreprocessor(bidData.COData.DocManager.UiApp), null); ;
                     }
@@ -357,7 +354,6 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                         // geometry.
                         bidData.COData.DocManager.RegenerateWithRefreshActiveView();
 
-                        if (FormDialogType == Global.FormDialogType.Modal)
                         {
                             bidData.COData.DocManager.CommitTransaction(false, false);
                         }
@@ -393,7 +389,6 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                             {
                                 bidData.COData.CollectCuttingElementsForInsertedDampers(bidData.COData.InsertedPairs);
                             }
-                            if (FormDialogType == Global.FormDialogType.Modal)
                             {
                                 // The first transaction is already committed, so storing the pairs
                                 // needs a new one.
@@ -402,11 +397,9 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                             
                             DampersCollection.SaveElementPairs(bidData.COData.DocManager.CurrentProjectDocument, invalidPairs);
 
-                            if (FormDialogType == Global.FormDialogType.Modal)
                             {
                                 bidData.COData.DocManager.CommitTransaction(false, false);
                             }
-                            if (FormDialogType == Global.FormDialogType.Modal)
                             {
                                bidData.COData.DocManager.CommitTransactionGroup(false);
                             }
@@ -446,11 +439,9 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                             {
                                 bidData.UpdateDataTableAfterInsert(allPairsForDamperModel);
                             }
-                            if (FormDialogType == Global.FormDialogType.Modal)
                             {
                                 bidData.COData.DocManager.CommitTransaction(true, false);
                             }
-                            if (FormDialogType == Global.FormDialogType.Modal)
                             {
                                 bidData.COData.DocManager.CommitTransactionGroup(true);
                             }
