@@ -1,3 +1,4 @@
+extern alias Dock;
 using System;
 using System.Linq;
 using System.Windows.Forms;
@@ -5,6 +6,7 @@ using BraveNo.Revit.Extentions.Licencing;
 using Jalvavel.Agent;
 using Jalvavel.Agent.Execution;
 using Xunit;
+using SpAgent = Dock::Jalvavel.Agent.SpAgent;
 
 namespace Tests.Licensing
 {
