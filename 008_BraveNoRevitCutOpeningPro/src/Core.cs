@@ -314,6 +314,8 @@ namespace BraveNo.Revit.CutOpeningPro
             StructuralOpeningsShowManger manager = new StructuralOpeningsShowManger(uiApp, config);
             if (manager.InitFormData(pathToLibrary))
             {
+                // The modal form opens its own group and transactions, so none may stay open.
+                try { currentTransaction.Commit(); } catch { }
                 return manager.ShowInsertModifyStructuralOpeningsForm();
             }
             return Result.Cancelled;

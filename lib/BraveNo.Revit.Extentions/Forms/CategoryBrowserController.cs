@@ -9,12 +9,13 @@ using BraveNo.Revit.UnitUtilities;
 namespace BraveNo.Revit.Extentions.Forms
 {
     /// <summary>
-    /// Browses the family types of categories (by default the generic models the openings are):
+    /// Browses the family types of categories (by default the windows and doors the structural
+    /// openings are):
     /// fills a tree with the families and their types and names new types by their sizes.
     /// </summary>
     public class CategoryBrowserController
     {
-        public List<BuiltInCategory> Categories { get; set; } = new List<BuiltInCategory> { BuiltInCategory.OST_GenericModel };
+        public List<BuiltInCategory> Categories { get; set; } = new List<BuiltInCategory> { BuiltInCategory.OST_Windows, BuiltInCategory.OST_Doors };
 
         /// <summary>
         /// The families of the categories as nodes, their types as child nodes tagged with the

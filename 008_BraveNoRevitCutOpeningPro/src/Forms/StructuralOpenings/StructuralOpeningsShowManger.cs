@@ -258,11 +258,10 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
                 formInserModify.bidData.OKClick += this.formInserModify.buttonProceed_Click;
                 if (FormDialogType == FormDialogType.Modal)
                 {
-                    DialogResult dr = formInserModify.ShowDialog();
-                    if (dr == DialogResult.OK)
-                    {
-                        result = Result.Succeeded;
-                    }
+                    // The form closes only through Cancel; what it did is kept by its own
+                    // transactions, so the command's group keeps it too.
+                    formInserModify.ShowDialog();
+                    result = Result.Succeeded;
                 }
                 else if (FormDialogType == FormDialogType.Modeless)
                 {
