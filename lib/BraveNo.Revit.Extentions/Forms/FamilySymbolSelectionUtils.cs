@@ -26,9 +26,11 @@ namespace BraveNo.Revit.Extentions.Forms
                 form.AcceptButton = ok;
                 form.CancelButton = cancel;
                 controller.FillTree(tree, uiApp.ActiveUIDocument.Document);
-                tree.AfterSelect += (s, e) => ok.Enabled = e.Node?.Tag is FamilySymbol;
+                // The choice is kept as it is made: a closed tree need not keep its selection.
+                FamilySymbol chosen = null;
+                tree.AfterSelect += (s, e) => ok.Enabled = (chosen = e.Node?.Tag as FamilySymbol) != null;
                 tree.NodeMouseDoubleClick += (s, e) => { if (e.Node?.Tag is FamilySymbol) form.DialogResult = DialogResult.OK; };
-                return form.ShowDialog() == DialogResult.OK ? tree.SelectedNode?.Tag as FamilySymbol : null;
+                return form.ShowDialog() == DialogResult.OK ? chosen : null;
             }
         }
     }
