@@ -50,13 +50,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile
 
         private void Browse()
         {
-            using (var dialog = new System.Windows.Forms.OpenFileDialog { Filter = FileFilter, CheckFileExists = true })
-            {
-                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                {
-                    _path.Text = dialog.FileName;
-                }
-            }
+            _path.Text = BraveNo.Revit.Extentions.Utilities.BrowseUtilities.BrowseForFilePath(_path.Text, FileFilter, false, true);
         }
 
         private void Accept()

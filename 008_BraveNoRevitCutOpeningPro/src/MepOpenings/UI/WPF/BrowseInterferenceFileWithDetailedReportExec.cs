@@ -86,13 +86,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.WPF
 
         private void Browse()
         {
-            using (var dialog = new System.Windows.Forms.OpenFileDialog { Filter = "HTML files (*.html;*.htm)|*.html;*.htm", CheckFileExists = true })
-            {
-                if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
-                {
-                    _path.Text = dialog.FileName;
-                }
-            }
+            _path.Text = BraveNo.Revit.Extentions.Utilities.BrowseUtilities.BrowseForFilePath(_path.Text, "HTML files (*.html;*.htm)|*.html;*.htm", false, true);
         }
 
         private void Read()
