@@ -107,6 +107,35 @@ namespace Tests.Browser
             Assert.Equal("D-02", saved.Types.Single(t => t.Name == "700 mm").Parameters.Single(p => p.ParameterName == "Mark").ParameterValue);
         }
 
+        [Fact]
+        public void SortMark_writes_the_marks_of_a_family_with_a_type_catalog_into_its_file_its_catalog_and_the_library()
+        {
+            string door = _lib.WriteFamily("Panel door.rfa", "OST_Doors", 900, 800);
+            XDocument file = XDocument.Load(door);
+            file.Root.Elements("familyParameter").Single(p => (string)p.Attribute("name") == "Mark").SetAttributeValue("instance", "false");
+            file.Save(door);
+            string catalog = Path.ChangeExtension(door, ".txt");
+            File.WriteAllLines(catalog, new[] { ",Width##LENGTH##MILLIMETERS", "900 mm,900", "800 mm,800" });
+            _lib.Run(ReaderMode.Read);
+            var repository = new FamiliesXmlLibraryRepositoryFactory().Construct(_lib.Location);
+            Families lib = repository.Load();
+            ParameterData width = lib.Family[0].Types[0].Parameters.Single(p => p.ParameterName == "Width");
+            ParameterData mark = lib.Family[0].Types[0].Parameters.Single(p => p.ParameterName == "Mark");
+            var config = new SBSortMarkConfiguration { MarkParameter = mark, ParamsSortBy = { width }, ParamsNumberBy = { width } };
+            config.SortMarkParts.Add(new NumberingPart<ParameterData>(AdditionalCalculatedParameterDataUtils.ConstructSortMarkNumberParameterData(), true) { Prefix = "D-" });
+            var marks = new LibraryFamiliesRenumberer(_lib.DocH, _lib.Dialogs, new BrowserLibraryFixture.Progress())
+                .RenumberElements(config, lib.Family, new AvailableTypeFiltersByParameterDataProvider(_lib.DocH).Provide(new[] { width, mark }));
+
+            var numberer = new SortMarkFamiliesNumberer(_lib.DocH, new EventAggregator(), new BrowserViewModelTests.Executor(), _lib.Dialogs, new BrowserLibraryFixture.Progress());
+            var result = (NumberingResult)Invoke(numberer, "WriteCalculatedMarks", mark, marks);
+            Assert.Null(result.RenumberedFamilies.Single().RenumberingMessage);
+            Assert.Equal(new[] { "900 mm=D-2", "800 mm=D-1" }, Marks(door));
+            Assert.Equal(new[] { "900 mm,900,D-2", "800 mm,800,D-1" }, File.ReadAllLines(catalog).Skip(1));
+
+            Invoke(numberer, "UpdateFamiliesInLibrary", repository, lib, result.RenumberedFamilies);
+            Assert.Equal(new[] { "D-2", "D-1" }, _lib.Load().Family.Single().Types.Select(t => t.Parameters.Single(p => p.ParameterName == "Mark").ParameterValue));
+        }
+
         private static object Invoke(object target, string method, params object[] args)
         {
             return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);

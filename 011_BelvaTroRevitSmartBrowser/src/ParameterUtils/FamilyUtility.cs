@@ -350,10 +350,21 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
         }
 
         /// <summary>
-        /// The family document with the types of its type catalog: the family is loaded into a new
-        /// project (which reads the catalog) and opened from there.
+        /// The family document with the types of its type catalog, as the document of the family
+        /// file: opened from a project (which has no file for it), it is saved over the file, so
+        /// that it is saved there again and its catalog written beside it.
         /// </summary>
         public Document GetFamilyDocumentForFamilyWithTXT(string path)
+        {
+            Document doc = EditFamilyWithTXT(path);
+            doc.SaveAs(path, new SaveAsOptions { OverwriteExistingFile = true });
+            return doc;
+        }
+
+        /// <summary>
+        /// The family is loaded into a new project (which reads the catalog) and opened from there.
+        /// </summary>
+        private Document EditFamilyWithTXT(string path)
         {
             Document project = UIApp.Application.NewProjectDocument(UnitSystem.Metric);
             Family family;
@@ -370,7 +381,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
         {
             // A type catalog beside the family gives the types (ReadParameters' second branch).
             return InputOutputUtilities.FileExists(Path.ChangeExtension(path, ".txt"))
-                ? GetFamilyDocumentForFamilyWithTXT(path)
+                ? EditFamilyWithTXT(path)
                 : UIApp.Application.OpenDocumentFile(path);
         }
 
