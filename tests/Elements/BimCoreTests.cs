@@ -4,6 +4,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using BraveNo.BimCore.Filtering;
 using BraveNo.BimCore.Models.BimElement;
+using BraveNo.BimCore.Models.Parameters;
 using BraveNo.BimCore.Services.ElementFilterProviders;
 using BraveNo.BimCore.Services.ElementProviders;
 using BraveNo.BimCore.Services.GroupingKeys;
@@ -11,7 +12,6 @@ using BraveNo.BimCore.Services.Parameters;
 using BraveNo.Common.Filtering.Implementations.FilterCriteria;
 using BraveNo.Common.Grouping;
 using BraveNo.Common.ValueConverter.Implementations;
-using BraveNo.Common.ValueProviders.Implementations.Parameters;
 using BraveNo.ElementExtentions;
 using Xunit;
 
@@ -23,34 +23,38 @@ namespace Tests.Elements
     /// </summary>
     public class BimCoreTests
     {
-        private static FamilyInstance Placed(Document doc, BuiltInCategory category, double z, string comment)
+        private static FamilyInstance Placed(Document doc, BuiltInCategory category, double z, string comment, double width)
         {
-            var instance = new FamilyInstance(doc) { BuiltInCategory = category, Location = new LocationPoint(new XYZ(0, 0, z)) };
+            var type = new FamilySymbol(doc) { BuiltInCategory = category };
+            type.AddParameter("Width", width);
+            var instance = new FamilyInstance(doc) { BuiltInCategory = category, TypeId = type.Id, Location = new LocationPoint(new XYZ(0, 0, z)) };
             instance.AddParameter("Comments", comment);
             return instance;
         }
 
-        [Fact]
-        public void Elements_of_chosen_categories_are_filtered_and_grouped_by_a_parameter_and_by_level()
+        private static List<IBimElement> DoorsAndWindows(out DocumentContainer docH, out Element[] expected)
         {
             var project = new Document();
             new Level(project) { Name = "Ground", Elevation = 0 };
             new Level(project) { Name = "First", Elevation = 10 };
-            var door = Placed(project, BuiltInCategory.OST_Doors, 1, "A");
-            var window = Placed(project, BuiltInCategory.OST_Windows, 12, "B");
-            Placed(project, BuiltInCategory.OST_GenericModel, 1, "A");
+            var door = Placed(project, BuiltInCategory.OST_Doors, 1, "A", 3);
+            var window = Placed(project, BuiltInCategory.OST_Windows, 12, "B", 4);
+            Placed(project, BuiltInCategory.OST_GenericModel, 1, "A", 5);
             var linked = new Document();
-            var linkedDoor = Placed(linked, BuiltInCategory.OST_Doors, 1, "A");
+            var linkedDoor = Placed(linked, BuiltInCategory.OST_Doors, 1, "A", 2.5);
             // The link is raised by 10, so its door stands on the first level of the project.
             new RevitLinkInstance(project) { LinkDocument = linked, Location = new LocationPoint(new XYZ(0, 0, 10)) };
-            var docH = new DocumentContainer(new UIApplication(project.Application) { ActiveUIDocument = new UIDocument(project) });
-
-            var elements = new ElementsProviderByCategories(new List<BuiltInCategory> { BuiltInCategory.OST_Doors, BuiltInCategory.OST_Windows },
+            docH = new DocumentContainer(new UIApplication(project.Application) { ActiveUIDocument = new UIDocument(project) });
+            expected = new Element[] { door, window, linkedDoor };
+            return new ElementsProviderByCategories(new List<BuiltInCategory> { BuiltInCategory.OST_Doors, BuiltInCategory.OST_Windows },
                 new CategoryNotTypeElementsFilterProvider()).Provide(docH.AllDocumentsInfo).ToList();
-            Assert.Equal(new[] { door.Id, window.Id, linkedDoor.Id }, elements.Select(x => x.E.Id));
+        }
 
-            var comments = new ParamInfosByElementsProvider(docH).Provide(elements).Single(x => x.Name == "Comments");
-            comments.ParameterProvider.ParameterProvider = new ParameterByParameterNameProviderAndSharedOrNot(comments.Name, false);
+        /// <summary>Filters the elements on Comments "A" and groups them by Width (and the keys added).</summary>
+        private static void AssertFilteredAndGrouped(List<IBimElement> elements, IEnumerable<ParamInfo> columns, Element[] expectedFiltered,
+            string[] expectedGroups, params IKeyProvider<IBimElement>[] moreKeys)
+        {
+            var comments = columns.First(x => x?.Name == "Comments");
             var filter = new ParameterValueIBimElemFilter
             {
                 ValueProvider = comments.ParameterProvider,
@@ -58,12 +62,32 @@ namespace Tests.Elements
                 CriteriaValueConverterToApi = new EmptyValueConverter(),
                 Criteria = "A",
             };
-            Assert.Equal(new[] { door.Id, linkedDoor.Id }, elements.Where(filter.Belongs).Select(x => x.E.Id));
+            Assert.Equal(expectedFiltered.Select(x => x.Id), elements.Where(filter.Belongs).Select(x => x.E.Id));
 
-            var keys = new GroupingKeyProvidersByParamInfoProvider<IBimElement>(new KeyValueFormatterProvider()).Provide(new[] { comments }).ToList();
-            keys.Add(new LevelNamebyZKeyProvider<IBimElement>());
+            var keys = new GroupingKeyProvidersByParamInfoProvider<IBimElement>(new KeyValueFormatterProvider())
+                .Provide(new[] { columns.First(x => x?.Name == "Width") }).Concat(moreKeys).ToList();
             var groups = new Grouper<IBimElement>(new GroupKeyConstructor<IBimElement>(keys)).Group(elements);
-            Assert.Equal(new[] { "-A-Ground", "-B-First", "-A-First" }, groups.Select(x => x.Key));
+            Assert.Equal(expectedGroups, groups.Select(x => x.Key));
+        }
+
+        [Fact]
+        public void Elements_of_chosen_categories_are_filtered_and_grouped_by_their_parameter_columns_and_by_level()
+        {
+            var elements = DoorsAndWindows(out var docH, out var e);
+            Assert.Equal(e.Select(x => x.Id), elements.Select(x => x.E.Id));
+
+            AssertFilteredAndGrouped(elements, new ParamInfosByElementsProvider(docH).Provide(elements), new[] { e[0], e[2] },
+                new[] { "-3-Ground", "-4-First", "-2.5-First" }, new LevelNamebyZKeyProvider<IBimElement>());
+        }
+
+        [Fact]
+        public void Elements_are_filtered_and_grouped_through_the_parameter_infos_of_ParamInfoProvider()
+        {
+            var elements = DoorsAndWindows(out var docH, out var e);
+            var columns = new ElementsParametersInfoProviderLazy(new ParamInfoProvider(docH.Doc, new ParameterValueProviderFactory(), null),
+                new ElementInstanceParametersProvider(), new ElementTypeParametersProvider(), new FamilyParametersProvider()).Provide(elements).ToList();
+
+            AssertFilteredAndGrouped(elements, columns, new[] { e[0], e[2] }, new[] { "-3", "-4", "-2.5" });
         }
     }
 }

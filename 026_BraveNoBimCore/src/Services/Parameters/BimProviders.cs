@@ -286,7 +286,7 @@ namespace BraveNo.BimCore.Services.Parameters
             return string.Format("{0}-{1}-{2}-{3}", name, parameterSource.ToString(), shared, (int)bip);
         }
 
-        private static Common.ValueProviders.Interfaces.IValueProvider<Element, Parameter> GetParameterProvider(Parameter p, ParameterSource source, BuiltInParameter bip)
+        internal static Common.ValueProviders.Interfaces.IValueProvider<Element, Parameter> GetParameterProvider(Parameter p, ParameterSource source, BuiltInParameter bip)
         {
 
             Common.ValueProviders.Interfaces.IValueProvider<Element, Parameter> parameterProvider = new EmptyParameterProvider();

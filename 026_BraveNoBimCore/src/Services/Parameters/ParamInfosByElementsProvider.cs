@@ -188,6 +188,11 @@ namespace BraveNo.BimCore.Services.Parameters
                 // had the parameter.
                 parameters = parameters.Distinct(_parameterEqualityComparer).ToList();
 
+                // Each column finds its parameter on any element as ParamInfoProvider looks it up.
+                foreach (var info in parameters)
+                    if (info.ParameterProvider is ParameterValueProvider reader)
+                        reader.ParameterProvider = ParamInfoProvider.GetParameterProvider(info.P, info.Source, info.BiP);
+
                 // The link transform is taken from the first element only and is applied to the
                 // X/Y/Z columns of every element.
                 var kInfo = input.FirstOrDefault()?.DocInst;

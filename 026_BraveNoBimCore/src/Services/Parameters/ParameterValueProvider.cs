@@ -5,6 +5,7 @@ using Autodesk.Revit.DB;
 using BraveNo.BimCore.Enums;
 using BraveNo.Common.ValueProviders.Interfaces;
 using BraveNo.ElementUtils;
+using BraveNo.Repository.Data.Factory.Interfaces;
 
 namespace BraveNo.BimCore.Services.Parameters
 {
@@ -57,6 +58,16 @@ namespace BraveNo.BimCore.Services.Parameters
                     break;
             }
         }
+    }
+
+    /// <summary>
+    /// Makes the value reader of a parameter, its source told by the element that holds the
+    /// parameter; the caller gives the reader its lookup.
+    /// </summary>
+    public class ParameterValueProviderFactory : IFactory<IValueGeterAndSetter<Element, Parameter, object>, Parameter>
+    {
+        public IValueGeterAndSetter<Element, Parameter, object> Construct(Parameter p) =>
+            new ParameterValueProvider((p.Element is ElementType ? ParameterSource.Type : p.Element is Family ? ParameterSource.Family : ParameterSource.Instance) + (p.IsShared ? 1 : 0));
     }
 
     /// <summary>
