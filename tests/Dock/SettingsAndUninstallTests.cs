@@ -1,8 +1,10 @@
 using System.IO;
 using System.Linq;
+using Ac.Mui;
 using DranoVio.Data.DataProviders;
 using DranoVio.Data.Repositories;
 using DranoVio.Events;
+using DranoVio.UI.ViewModels.Notification;
 using Prism.Events;
 using Xunit;
 
@@ -21,6 +23,21 @@ namespace Tests.Dock
                     "<?xml version=\"1.0\"?><DockSettingsProvider><DockSettings><LanguageTwoLetters>de</LanguageTwoLetters></DockSettings></DockSettingsProvider>");
 
                 Assert.Equal("de", DockSettingsProvider.ConstructRepository().Load().DockSettings.LanguageTwoLetters);
+            }
+        }
+
+        [Fact]
+        public void The_dock_texts_are_looked_up_in_the_Mui_tables_and_keep_the_default_where_none_holds_the_key()
+        {
+            Assert.Equal("Update", new UpdateNotificationViewModel(new EventAggregator()).Button1Text);
+            Localization.DebugMode = true;
+            try
+            {
+                Assert.Equal("buttonUpdate", new UpdateNotificationViewModel(new EventAggregator()).Button1Text);
+            }
+            finally
+            {
+                Localization.DebugMode = false;
             }
         }
 

@@ -1,13 +1,14 @@
 namespace Ac21.T4RDock.Mui
 {
     /// <summary>
-    /// The dock's texts. No translation data ships with the dock, so every text is its default.
+    /// The dock's texts: the dock's own Mui table in the chosen language (Localization.Language),
+    /// else the caller's default.
     /// </summary>
     public static class MuiHelper
     {
         public static string TranslateText(string key, string defaultText)
         {
-            return defaultText;
+            return Ac.Mui.Localization.GetString(typeof(MuiHelper).Assembly, key, defaultText);
         }
     }
 
