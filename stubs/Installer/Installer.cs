@@ -1,6 +1,8 @@
 // Stand-in for Windows Installer (msiexec), which cannot run here: takes msiexec's arguments
-// (/i <package> [/qn] [/norestart] TARGETDIR=<folder>), "installs" by unpacking the package (a zip)
+// (/i <package> [/qn] [/norestart] [TARGETDIR=<folder>]), "installs" by unpacking the package (a zip)
 // or copying it (any other file) into the folder, and records its arguments in <folder>/installer.log.
+// Without TARGETDIR msiexec installs where the package says; a stand-in package says nothing, so the
+// folder is the package's own.
 using System;
 using System.IO;
 using System.IO.Compression;
@@ -17,12 +19,14 @@ namespace Installer
         {
             int install = Array.IndexOf(args, "/i");
             string target = args.FirstOrDefault(a => a.StartsWith("TARGETDIR=", StringComparison.OrdinalIgnoreCase))?.Substring("TARGETDIR=".Length);
-            if (install < 0 || install + 1 >= args.Length || string.IsNullOrWhiteSpace(target))
+            if (install < 0 || install + 1 >= args.Length)
             {
-                Console.Error.WriteLine("usage: Installer.exe /i <package> [/qn] [/norestart] TARGETDIR=<folder>");
+                Console.Error.WriteLine("usage: Installer.exe /i <package> [/qn] [/norestart] [TARGETDIR=<folder>]");
                 return InvalidCommandLine;
             }
-            string package = args[install + 1];
+            string package = Path.GetFullPath(args[install + 1]);
+            if (string.IsNullOrWhiteSpace(target))
+                target = Path.GetDirectoryName(package);
             try
             {
                 Directory.CreateDirectory(target);
@@ -39,7 +43,9 @@ namespace Installer
                 }
                 else
                 {
-                    File.Copy(package, Path.Combine(target, Path.GetFileName(package)), true);
+                    string copy = Path.GetFullPath(Path.Combine(target, Path.GetFileName(package)));
+                    if (copy != package)
+                        File.Copy(package, copy, true);
                 }
                 return Success;
             }

@@ -5,6 +5,8 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
+using System.Threading.Tasks;
+using Ac21.MsiAppInstaller.Controllers;
 using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Models.DTO;
 using Ac21.T4RDock.Services;
@@ -69,6 +71,33 @@ namespace Tests.Dock
                 controller.CheckForDockUpdates();
 
                 Assert.Equal(expected, controller.DockUpdateAvailable);
+            }
+        }
+
+        [Fact]
+        public async Task The_dock_update_is_downloaded_and_run_by_the_tools_installer_program()
+        {
+            string program = AppInstaller.InstallerProgram;
+            using (var env = new DockEnvironment())
+            using (WebServiceStandIn service = StartService(env))
+            {
+                Directory.CreateDirectory(Path.Combine(env.TempFolder, "installers"));
+                File.WriteAllText(Path.Combine(env.TempFolder, "installers", "DockSetup.msi"), "dock");
+                var controller = (DockUpdateController)FormatterServices.GetUninitializedObject(typeof(DockUpdateController));
+                Set(controller, "_eventAggregator", new EventAggregator());
+                AppInstaller.InstallerProgram = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Installer.exe");
+                try
+                {
+                    string package = await controller.DownloadDockUpdate(service.BaseAddress + "installers/DockSetup.msi");
+
+                    Assert.Equal(0, controller.InstallDockUpdate(package));
+                    Assert.Contains("/i " + package, File.ReadAllText(Path.Combine(Path.GetDirectoryName(package), "installer.log")));
+                    Directory.Delete(Path.GetDirectoryName(package), true);
+                }
+                finally
+                {
+                    AppInstaller.InstallerProgram = program;
+                }
             }
         }
 

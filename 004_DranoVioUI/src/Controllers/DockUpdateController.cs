@@ -8,6 +8,7 @@ using DranoVio.Data.Repositories;
 using DranoVio.Events;
 using Ac21.T4RDock.Models.DTO;
 using Ac21.MsiAppInstaller;
+using Ac21.MsiAppInstaller.Controllers;
 using Ac21.T4RDock.Services.Utils;
 using Ac21.T4RDock.Mui;
 using Ac21.Utilities;
@@ -89,7 +90,7 @@ namespace DranoVio.UI.Controllers
 
                 string filename = Path.GetFileName(installerUrl);
 
-                string downloadPath = tempFolder + "\\" + filename;
+                string downloadPath = Path.Combine(tempFolder, filename);
 
                 _client.DownloadProgressChanged +=
                   new DownloadProgressChangedEventHandler(OnDockDownloadProgressChanged);
@@ -122,7 +123,7 @@ namespace DranoVio.UI.Controllers
         {
             Process cmd = new Process();
             cmd.StartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            cmd.StartInfo.FileName = "msiexec";
+            cmd.StartInfo.FileName = AppInstaller.InstallerProgram;
             cmd.StartInfo.Verb = "runas";
             cmd.StartInfo.Arguments = "/i \"" + installerLocation + "\"" + " " + "/norestart" + " /qn";
             cmd.Start();
