@@ -22,6 +22,8 @@ using DranoVio.Events;
 using DranoVio.UI;
 using DranoVio.UI.Controllers;
 using DranoVio.UI.ViewModels;
+using DranoVio.UI.ViewModels.Notification;
+using BraveNo.Repository.Repositories.Interfaces;
 using Prism.Events;
 using WebService;
 using Xunit;
@@ -160,6 +162,22 @@ namespace Tests.Dock
                 Assert.Equal("failed", main.ModalContent.Message);
                 dock.Aggregator.GetEvent<AddToRecentlyUsedProductsEvent>().Publish(new AddToRecentlyUsedProductsEventArgs { ProductGuid = product.Guid, ProductName = product.Name });
                 Assert.Equal(product.Guid, RecentlyUsedAppsOrderProvider.ConstructRepository().Load().RecentlyUsedApps.Keys.Single().Guid);
+            }
+        }
+
+        [Fact]
+        public void The_first_open_shows_the_intro_page_shipped_beside_the_dock()
+        {
+            using (var dock = new Dock())
+            {
+                UpdateAndNewsTests.WriteVendorFile(dock.Env.TempFolder, "intro.json", "[\"First\",\"Second\"]");
+                IRepository<DockLoadingSettings> settings = DockLoadingSettings.ConstructRepository();
+
+                new GeneralNotificationViewModel(dock.Aggregator, settings).Button1Command.Execute(null);
+
+                Assert.Equal(ModalContentWindowType.LoadingIntro, dock.Main.ModalContent.WindowType);
+                Assert.Contains("<title>TOOLS 4 BIM Dock</title>", File.ReadAllText(new Uri(dock.Main.ModalContent.IntroUrl).LocalPath));
+                Assert.False(settings.Load().DockOpenFirstTime);
             }
         }
 

@@ -1,8 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Threading.Tasks;
 using System.Web;
 using System.Windows;
+using DranoVio.Data.Repositories;
 using DranoVio.Events;
 using DranoVio.UI.ViewModels;
 using Ac21.T4RDock.Mui;
@@ -116,9 +119,10 @@ namespace DranoVio.UI.Utils
             var modalContentViewModel = new ModalContentViewModel(_eventAggregator);
 
             var localBase = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
-            // The folder path keeps its backslashes. welcome.htm must sit in a WelcomeWindow
-            // folder beside this assembly.
-            modalContentViewModel.IntroUrl = $@"file:///{localBase}\WelcomeWindow\welcome.htm";
+            // welcome.htm must sit in a WelcomeWindow folder beside this assembly.
+            modalContentViewModel.IntroUrl = new Uri(Path.Combine(localBase, "WelcomeWindow", "welcome.htm")).AbsoluteUri;
+            // The intro texts of the web service, one a line; none when it can't be reached.
+            modalContentViewModel.Message = string.Join(Environment.NewLine, new WelcomeDataRepository().GetWelcomeData() ?? new List<string>());
 
 
             modalContentViewModel.WindowType = ModalContentWindowType.LoadingIntro;
