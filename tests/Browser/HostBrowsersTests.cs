@@ -92,9 +92,7 @@ namespace Tests.Browser
             UIApplication uiApp = OpenProject();
             Document doc = uiApp.ActiveUIDocument.Document;
 
-            var core = new SBCore { uiApp = uiApp, action = "InternalFamilyBrowser" };
-            core.Start();
-            Assert.Equal(Result.Succeeded, core.Result);
+            Assert.Equal(Result.Succeeded, new CommandInternalFamilyBrowser().Start(uiApp));
             uiApp.RaiseIdling();
             var form = Forms.Application.OpenForms.OfType<InternalFamilyLoadAndSearchForm>().Single(f => f.Visible);
             try

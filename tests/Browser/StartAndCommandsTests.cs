@@ -14,6 +14,9 @@ using BelvaTro.Revit.SmartBrowser.Forms;
 using BelvaTro.Revit.SmartBrowser.Menu;
 using BelvaTro.Revit.SmartBrowser.SharedParameterCreationManager;
 using BelvaTro.Revit.SmartBrowser.SubCategoryManager;
+using BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository;
+using BelvaTro.SmartBrowser.Models;
+using BelvaTro.SmartBrowser.Models.BrowserSettings;
 using BraveNo.Revit.Extentions.AppVerCheckUtils;
 using Xunit;
 using Forms = System.Windows.Forms;
@@ -30,7 +33,7 @@ namespace Tests.Browser
     [Collection("WinForms")]
     public class StartAndCommandsTests : IDisposable
     {
-        private static readonly string[] SettingsFiles = { "PurgeSettings.xml", "XMLDataLoadConfiguration.xml", "XMLCompanyDataLoadConfiguration.xml", "GeneralConfigurationFile.xml" };
+        private static readonly string[] SettingsFiles = { "PurgeSettings.xml", "XMLDataLoadConfiguration.xml", "XMLCompanyDataLoadConfiguration.xml", "GeneralConfigurationFile.xml", "BrowserLibrariesConfiguration.xml" };
         private readonly string _settingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020");
         private readonly Dictionary<string, byte[]> _savedSettings = new Dictionary<string, byte[]>();
         private readonly string _temp = Path.Combine(Path.GetTempPath(), "BrowserStart_" + Guid.NewGuid().ToString("N"));
@@ -133,11 +136,13 @@ namespace Tests.Browser
                     menus[edition] = RibbonCommands(application, edition == "FreeSmart" ? null : "TOOLS 4 BIM");
                 }
 
-                Assert.Equal(new[] { "CommandProjectFamilyBrowser", "EHelpWeb", "CommandGeneralConfiguration" }, menus["FreeSmart"]);
-                Assert.Equal(new[] { "CommandProjectFamilyBrowser", "CommandUpdateFamiliesFromLibrary", "CommandSubCategoriesDataLoadConfiguration", "EHelpWeb", "CommandGeneralConfiguration" }, menus["ProSimple"]);
-                Assert.Equal(new[] { "CommandProjectFamilyBrowser", "CommandUpdateFamiliesFromLibrary", "CommandSubCategoriesDataLoadConfiguration",
+                string[] browsers = { "CommandFamilyBrowser", "CommandInternalFamilyBrowser", "CommandProjectFamilyBrowser" };
+                Assert.Equal(browsers.Concat(new[] { "CommandBrowserOptions", "CommandExportImageForSell", "EHelpWeb", "CommandGeneralConfiguration" }), menus["FreeSmart"]);
+                Assert.Equal(browsers.Concat(new[] { "CommandUpdateFamiliesFromLibrary", "CommandBrowserOptions", "CommandSubCategoriesDataLoadConfiguration",
+                    "CommandExportImageForSell", "EHelpWeb", "CommandGeneralConfiguration" }), menus["ProSimple"]);
+                Assert.Equal(browsers.Concat(new[] { "CommandUpdateFamiliesFromLibrary", "CommandBrowserOptions", "CommandSubCategoriesDataLoadConfiguration",
                     "CommandModifyFamilies", "CommandOpenAndModifyFamilies", "CommandCreateSharedParameters", "CommandTransferUnits",
-                    "CommandUpgradeFamilies", "CommandUpgradeProjects", "EHelpWeb", "CommandGeneralConfiguration" }, menus["Power"]);
+                    "CommandUpgradeFamilies", "CommandUpgradeProjects", "EHelpWeb", "CommandGeneralConfiguration" }), menus["Power"]);
             }
             finally
             {
@@ -281,7 +286,7 @@ namespace Tests.Browser
             string image = Path.Combine(_temp, "Chair.jpg");
             using (var answers = new DialogAnswers(f => AnswerSaveFileDialog(f, image)))
             {
-                Assert.Equal(Result.Succeeded, Run(uiApp, "ExportImageForSell"));
+                Assert.Equal(Result.Succeeded, new CommandExportImageForSell().Start(uiApp));
                 answers.AssertAllAnswered();
             }
 
@@ -353,8 +358,8 @@ namespace Tests.Browser
                     form.buttonCancel.PerformClick();
                 })))
             {
-                Assert.Equal(Result.Succeeded, Run(uiApp, "BrowserOptions"));
-                Assert.Equal(Result.Succeeded, Run(uiApp, "BrowserOptions"));
+                Assert.Equal(Result.Succeeded, new CommandBrowserOptions().Start(uiApp));
+                Assert.Equal(Result.Succeeded, new CommandBrowserOptions().Start(uiApp));
                 Assert.Equal(Result.Succeeded, new CommandGeneralConfiguration().Start(uiApp));
                 Assert.Equal(Result.Succeeded, new CommandGeneralConfiguration().Start(uiApp));
                 answers.AssertAllAnswered();
@@ -370,7 +375,7 @@ namespace Tests.Browser
             Environment.SetEnvironmentVariable("EXTERNALPROGRAM_LOG", log);
             try
             {
-                Assert.Equal(Result.Succeeded, Run(Open(CopyExample("Chair.rfa")), "FamilyBrowser"));
+                Assert.Equal(Result.Succeeded, new CommandFamilyBrowser().Start(Open(CopyExample("Chair.rfa"))));
                 for (int i = 0; i < 100 && !File.Exists(log); i++) System.Threading.Thread.Sleep(100);
                 Assert.Equal("en|Smart Browser", File.ReadAllText(log).Trim());
             }
@@ -417,6 +422,125 @@ namespace Tests.Browser
             }
         }
 
+        /// <summary>
+        /// The file as an older host saved it.
+        /// </summary>
+        private static string SaveAsOlder(string source, string path, string units = "METRIC")
+        {
+            XDocument file = XDocument.Load(source);
+            file.Root.SetAttributeValue("version", "2019");
+            file.Root.SetAttributeValue("units", units);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            file.Save(path);
+            return path;
+        }
+
+        [Fact]
+        public void Project_families_the_active_library_holds_are_loaded_again_from_its_files()
+        {
+            using (var library = new BrowserLibraryFixture())
+            {
+                string projectsDoor = Path.Combine(_temp, "Door.rfa");
+                File.Copy(library.WriteFamily(@"Doors\Door.rfa", "OST_Doors", 300), projectsDoor);
+                library.WriteFamily(@"Doors\Door.rfa", "OST_Doors", 300, 600);
+                library.Run(ReaderMode.Read);
+                new SBCore().Start(); // the application data folder, as the ribbon's first command sets it
+                LibraryLocation location = library.Location;
+                new LibrariesConfigFactory().Construct().Save(new BrowserLibrariesConfiguration { AvailableLibraries = { location }, ActiveLibraryID = location.ID });
+                UIApplication uiApp = Open(WriteProject());
+                Document doc = uiApp.ActiveUIDocument.Document;
+                using (var transaction = new Transaction(doc, "Load"))
+                {
+                    transaction.Start();
+                    doc.LoadFamily(projectsDoor);
+                    doc.LoadFamily(CopyExample("Chair.rfa"));
+                    transaction.Commit();
+                }
+                UIApplication family = Open(CopyExample("Stool.rfa"));
+
+                var told = new List<string>();
+                using (var answers = new DialogAnswers(f => AnswerMessageBox(f, Forms.DialogResult.OK, told), f => AnswerMessageBox(f, Forms.DialogResult.OK, told)))
+                {
+                    Assert.Equal(Result.Succeeded, new CommandUpdateFamiliesFromLibrary().Start(uiApp));
+                    Assert.Equal(Result.Cancelled, new CommandUpdateFamiliesFromLibrary().Start(family));
+                    answers.AssertAllAnswered();
+                }
+
+                Assert.Equal(new[] { "Chair:Standard", "Door:300 mm", "Door:600 mm" },
+                    new FilteredElementCollector(doc).OfClass(typeof(FamilySymbol)).Cast<FamilySymbol>().Select(s => s.Family.Name + ":" + s.Name).OrderBy(n => n));
+                Assert.Equal(new[] { "Updated from the library \"Library\": Door\nNot in the library: Chair", "Families are updated from the library in a project only." }, told);
+            }
+        }
+
+        [Fact]
+        public void Families_and_projects_of_a_folder_are_saved_in_the_hosts_version_without_their_backups()
+        {
+            string families = Path.Combine(_temp, "Families"), projects = Path.Combine(_temp, "Projects"), empty = Path.Combine(_temp, "Empty");
+            string[] upgraded = { SaveAsOlder(Example, Path.Combine(families, "Chair.rfa")), SaveAsOlder(Example, Path.Combine(families, "Seating", "Stool.rfa")),
+                SaveAsOlder(WriteProject(), Path.Combine(projects, "Office.rvt")) };
+            string[] backups = { SaveAsOlder(Example, Path.Combine(families, "Chair.0001.rfa")), SaveAsOlder(WriteProject(), Path.Combine(projects, "Office.0002.rvt")) };
+            Directory.CreateDirectory(empty);
+            UIApplication uiApp = Open(WriteProject());
+
+            var told = new List<string>();
+            using (var answers = new DialogAnswers(
+                f => AnswerFolderBrowser(f, families), f => AnswerMessageBox(f, Forms.DialogResult.OK, told),
+                f => AnswerFolderBrowser(f, projects), f => AnswerMessageBox(f, Forms.DialogResult.OK, told),
+                f => AnswerFolderBrowser(f, empty), f => AnswerMessageBox(f, Forms.DialogResult.OK, told)))
+            {
+                Assert.Equal(Result.Succeeded, new CommandUpgradeFamilies().Start(uiApp));
+                Assert.Equal(Result.Succeeded, new CommandUpgradeProjects().Start(uiApp));
+                Assert.Equal(Result.Cancelled, new CommandUpgradeFamilies().Start(uiApp));
+                answers.AssertAllAnswered();
+            }
+
+            Assert.All(upgraded, file => Assert.Equal("2021", (string)XDocument.Load(file).Root.Attribute("version")));
+            Assert.All(backups, file => Assert.False(File.Exists(file)));
+            Assert.Equal(new[] { "2 files were saved in version 2021; 0 could not be opened or saved (see the log).",
+                "1 files were saved in version 2021; 0 could not be opened or saved (see the log).",
+                "The folder holds no family files. Select another folder." }, told);
+        }
+
+        [Fact]
+        public void The_active_documents_units_are_given_to_every_family_of_a_folder()
+        {
+            string folder = Path.Combine(_temp, "Families");
+            string[] families = { SaveAsOlder(Example, Path.Combine(folder, "Chair.rfa"), "IMPERIAL"), SaveAsOlder(Example, Path.Combine(folder, "Seating", "Stool.rfa"), "IMPERIAL") };
+            UIApplication uiApp = Open(WriteProject());
+
+            var told = new List<string>();
+            using (var answers = new DialogAnswers(f => AnswerFolderBrowser(f, folder), f => AnswerMessageBox(f, Forms.DialogResult.OK, told)))
+            {
+                Assert.Equal(Result.Succeeded, new CommandTransferUnits().Start(uiApp));
+                answers.AssertAllAnswered();
+            }
+
+            Assert.All(families, file => Assert.Equal("METRIC", (string)XDocument.Load(file).Root.Attribute("units")));
+            Assert.Equal(new[] { "The units of Project were given to 2 families; 0 could not be opened or saved (see the log)." }, told);
+        }
+
+        [Fact]
+        public void The_active_familys_types_are_written_to_its_type_catalog_and_kept()
+        {
+            string chair = CopyExample("Chair.rfa");
+            XDocument file = XDocument.Load(chair);
+            file.Root.Add(new XElement("familyType", new XAttribute("name", "Wide"), new XElement("value", new XAttribute("parameter", "Width"), new XAttribute("value", "2"))));
+            file.Save(chair);
+            UIApplication family = Open(chair);
+
+            var told = new List<string>();
+            using (var answers = new DialogAnswers(f => AnswerMessageBox(f, Forms.DialogResult.OK, told), f => AnswerMessageBox(f, Forms.DialogResult.OK, told)))
+            {
+                Assert.Equal(Result.Succeeded, new CommandExportFamilyToTypeCatalog().Start(family));
+                Assert.Equal(Result.Cancelled, new CommandExportFamilyToTypeCatalog().Start(Open(WriteProject())));
+                answers.AssertAllAnswered();
+            }
+
+            Assert.Equal(new[] { ",Width##OTHER##", "Standard,1.5", "Wide,2" }, File.ReadAllLines(Path.Combine(_temp, "Chair.txt")));
+            Assert.Equal(2, family.ActiveUIDocument.Document.FamilyManager.Types.Size);
+            Assert.Equal(new[] { "The type catalog was written: " + Path.Combine(_temp, "Chair.txt"), "A type catalog is exported from a family document only." }, told);
+        }
+
         [Fact]
         public void A_key_no_job_answers_fails()
         {
@@ -438,9 +562,13 @@ namespace Tests.Browser
             return true;
         }
 
-        private static bool AnswerMessageBox(Forms.Form f, Forms.DialogResult result)
+        /// <summary>
+        /// Answers a message box; its text goes to told when given.
+        /// </summary>
+        private static bool AnswerMessageBox(Forms.Form f, Forms.DialogResult result, List<string> told = null)
         {
             if (f.GetType().Name != "MessageBoxForm") return false;
+            told?.Add((string)f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f));
             f.DialogResult = result;
             return true;
         }

@@ -560,4 +560,148 @@ namespace BelvaTro.Revit.SmartBrowser.Commands
 
     }
 
+    /// <summary>
+    /// Starts the external family browser. The key drops the Command prefix.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class CommandFamilyBrowser : IExternalCommand, IExternalCommandAvailability, ISmartRevitAppWithResult
+    {
+        #region Methods
+
+        // Public Shared Functions ---------------------------------------------
+
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            return Start(commandData.Application);
+        }
+
+        public bool IsCommandAvailable(UIApplication applicationData,
+            CategorySet selectedCategories)
+        {
+            return true;
+        }
+
+        public Result Start(UIApplication UiApp)
+        {
+            Core.Core tCore = new Core.Core();
+            tCore.uiApp = UiApp;
+            tCore.action = "FamilyBrowser";
+            tCore.actionParam = "";
+            tCore.Start();
+            return tCore.Result;
+        }
+
+        #endregion
+
+    }
+
+    /// <summary>
+    /// Opens the internal family browser. The key drops the Command prefix.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class CommandInternalFamilyBrowser : IExternalCommand, IExternalCommandAvailability, ISmartRevitAppWithResult
+    {
+        #region Methods
+
+        // Public Shared Functions ---------------------------------------------
+
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            return Start(commandData.Application);
+        }
+
+        public bool IsCommandAvailable(UIApplication applicationData,
+            CategorySet selectedCategories)
+        {
+            return true;
+        }
+
+        public Result Start(UIApplication UiApp)
+        {
+            Core.Core tCore = new Core.Core();
+            tCore.uiApp = UiApp;
+            tCore.action = "InternalFamilyBrowser";
+            tCore.actionParam = "";
+            tCore.Start();
+            return tCore.Result;
+        }
+
+        #endregion
+
+    }
+
+    /// <summary>
+    /// Opens the browser's library options. The key drops the Command prefix.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class CommandBrowserOptions : IExternalCommand, IExternalCommandAvailability, ISmartRevitAppWithResult
+    {
+        #region Methods
+
+        // Public Shared Functions ---------------------------------------------
+
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            return Start(commandData.Application);
+        }
+
+        public bool IsCommandAvailable(UIApplication applicationData,
+            CategorySet selectedCategories)
+        {
+            return true;
+        }
+
+        public Result Start(UIApplication UiApp)
+        {
+            Core.Core tCore = new Core.Core();
+            tCore.uiApp = UiApp;
+            tCore.action = "BrowserOptions";
+            tCore.actionParam = "";
+            tCore.Start();
+            return tCore.Result;
+        }
+
+        #endregion
+
+    }
+
+    /// <summary>
+    /// Exports the active view as the image for sale. The key drops the Command prefix.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    [Regeneration(RegenerationOption.Manual)]
+    public class CommandExportImageForSell : IExternalCommand, IExternalCommandAvailability, ISmartRevitAppWithResult
+    {
+        #region Methods
+
+        // Public Shared Functions ---------------------------------------------
+
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements)
+        {
+            return Start(commandData.Application);
+        }
+
+        public bool IsCommandAvailable(UIApplication applicationData,
+            CategorySet selectedCategories)
+        {
+            return true;
+        }
+
+        public Result Start(UIApplication UiApp)
+        {
+            Core.Core tCore = new Core.Core();
+            tCore.uiApp = UiApp;
+            tCore.action = "ExportImageForSell";
+            tCore.actionParam = "";
+            tCore.Start();
+            return tCore.Result;
+        }
+
+        #endregion
+
+    }
+
 }

@@ -24,7 +24,7 @@ namespace BelvaTro.Revit.SmartBrowser.CommonFunctions
         /// </summary>
         public const string CurrentXmlVersion = "5.0";
 
-        private static readonly Regex BackupFile = new Regex(@"\.\d{4}\.rfa$", RegexOptions.IgnoreCase);
+        private static readonly Regex BackupFile = new Regex(@"\.\d{4}\.(rfa|rvt)$", RegexOptions.IgnoreCase);
 
         /// <summary>
         /// The host release a family file was saved in, as its BasicFileInfo stream gives it.
@@ -42,7 +42,7 @@ namespace BelvaTro.Revit.SmartBrowser.CommonFunctions
         }
 
         /// <summary>
-        /// The host's backup copies are named like "Door.0001.rfa".
+        /// The host's backup copies are named like "Door.0001.rfa" (projects "Model.0001.rvt").
         /// </summary>
         public static bool CheckIfFileIsBackupFile(string path)
         {

@@ -118,6 +118,21 @@ namespace BelvaTro.Revit.SmartBrowser.Core
                 case "CommandOpenAndModifyFamilies":
                     Result = ExternalCommandOpenAndModifyFamilies.AGAExecute(uiApp, ref message, elements);
                     break;
+                case "CommandUpdateFamiliesFromLibraryWithSmartFamilyBrowser":
+                    Result = ExternalCommandUpdateFamiliesFromLibrary.AGAExecute(uiApp, ref message, elements);
+                    break;
+                case "CommandUpgradeFamilies":
+                    Result = ExternalCommandUpgradeFamilies.AGAExecute(uiApp, ref message, elements, false);
+                    break;
+                case "CommandUpgradeProjects":
+                    Result = ExternalCommandUpgradeFamilies.AGAExecute(uiApp, ref message, elements, true);
+                    break;
+                case "CommandTransferUnits":
+                    Result = ExternalCommandTransferUnits.AGAExecute(uiApp, ref message, elements);
+                    break;
+                case "CommandExportFamilyToTypeCatalog":
+                    Result = ExternalCommandExportFamilyToTypeCatalog.AGAExecute(uiApp, ref message, elements);
+                    break;
                 default:
                     message = Localization.GetString("messageUnknownCommand", "No job answers this command.") + " " + action;
                     break;

@@ -13,9 +13,10 @@ using BelvaTro.Revit.SmartBrowser.Properties;
 namespace BelvaTro.Revit.SmartBrowser.Menu
 {
     /// <summary>
-    /// Builds the ribbon panel for the edition StartUp's switches name: the browser pull-down for
-    /// all, the library and subcategory commands unless Free, the family jobs for Power, help and
-    /// (when a later build exists) the update page.
+    /// Builds the ribbon panel for the edition StartUp's switches name: the browser pull-down (the
+    /// browsers and their options) for all, the library and subcategory commands unless Free, the
+    /// family jobs for Power, the image for sale where the shop's tabs show, help and (when a later
+    /// build exists) the update page.
     /// </summary>
     internal class CreateMenu
     {
@@ -47,11 +48,14 @@ namespace BelvaTro.Revit.SmartBrowser.Menu
             PulldownButtonData browserData = new PulldownButtonData("SmartBrowser", CurrentComponent.Component.DisplayName);
             SetImages(browserData, mainButton.LargeImage);
             PulldownButton browser = panel.CreatedPanel.AddItem(browserData) as PulldownButton;
+            browser.AddPushButton(ButtonData(typeof(CommandFamilyBrowser), "commandFamilyBrowser", path));
+            browser.AddPushButton(ButtonData(typeof(CommandInternalFamilyBrowser), "commandInternalFamilyBrowser", path));
             browser.AddPushButton(ButtonData(typeof(CommandProjectFamilyBrowser), "commandProjectFamilyBrowser", path));
             if (StartUp.IncludeFamilyReload)
             {
                 browser.AddPushButton(ButtonData(typeof(CommandUpdateFamiliesFromLibrary), "CommandUpdateFamiliesFromLibrary", path));
             }
+            browser.AddPushButton(ButtonData(typeof(CommandBrowserOptions), "commandBrowserOptions", path));
 
             if (!StartUp.Free && StartUp.IncludeSubCategories)
             {
@@ -86,6 +90,11 @@ namespace BelvaTro.Revit.SmartBrowser.Menu
                 panel.CreatedPanel.AddStackedItems(
                     ButtonData(typeof(CommandUpgradeFamilies), "CommandUpgradeFamilies", path),
                     ButtonData(typeof(CommandUpgradeProjects), "CommandUpgradeProjects", path));
+            }
+            // The image for sale goes with the shop's tabs, which HideTabs hides.
+            if (!StartUp.HideTabs)
+            {
+                panel.CreatedPanel.AddItem(ButtonData(typeof(CommandExportImageForSell), "commandExportImageForSell", path));
             }
             PushButtonData help = ButtonData(typeof(EHelpWeb), "commandHelp", path);
             PushButtonData configuration = ButtonData(typeof(CommandGeneralConfiguration), "commandGeneralConfiguration", path);

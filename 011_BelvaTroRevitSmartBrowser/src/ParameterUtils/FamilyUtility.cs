@@ -186,7 +186,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
         }
 
         /// <summary>
-        /// Deletes the host's backups of the family file ("Door.0001.rfa" …) beside it.
+        /// Deletes the host's backups of the family (or project) file ("Door.0001.rfa" …) beside it.
         /// </summary>
         public static void DeleteBackupFiles(string path)
         {
@@ -198,7 +198,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                     return;
                 }
                 string name = Path.GetFileNameWithoutExtension(path);
-                foreach (string file in Directory.GetFiles(directory, name + ".*.rfa"))
+                foreach (string file in Directory.GetFiles(directory, name + ".*" + Path.GetExtension(path)))
                 {
                     if (CommonFunctions.CommonFunctions.CheckIfFileIsBackupFile(file))
                     {

@@ -2,7 +2,7 @@
 //
 // Model file format (any extension: .rvt and .rfa alike). One XML document:
 //
-//   <model kind="project|family" nextId="2000" units="IMPERIAL|METRIC">
+//   <model kind="project|family" nextId="2000" units="IMPERIAL|METRIC" version="2021">   version: the host's that saved it last
 //     <element class="Wall" id="1001" uniqueId="..." name="..." category="OST_Walls" type="1000" level="900">
 //       <parameter name="Mark" storage="String" value="A1" />            a stored parameter; optional attributes:
 //           builtIn="GENERIC_WIDTH" guid="<shared parameter GUID>" readOnly="true"
@@ -229,7 +229,8 @@ namespace Autodesk.Revit.DB
         internal static string Write(Document document)
         {
             var root = new XElement("model", new XAttribute("kind", document.IsFamilyDocument ? "family" : "project"),
-                new XAttribute("nextId", document.nextId), new XAttribute("units", document.DisplayUnitSystem));
+                new XAttribute("nextId", document.nextId), new XAttribute("units", document.DisplayUnitSystem),
+                new XAttribute("version", document.Application.VersionNumber));
             foreach (Element element in document.elements.Values) root.Add(WriteElement(element));
             if (document.IsFamilyDocument)
             {

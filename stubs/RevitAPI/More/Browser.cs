@@ -1,5 +1,5 @@
 // Stand-in for the host's API (Revit): the parts the family browser calls beyond the bulk — a new
-// project document by unit system, and the DWFX export of views.
+// project document by unit system, a document's units set, and the DWFX export of views.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -35,6 +35,13 @@ namespace Autodesk.Revit.DB
 
     public partial class Document
     {
+        /// <summary>The document takes the units' system (kept in its file).</summary>
+        public void SetUnits(Units units)
+        {
+            CheckModifiable();
+            DisplayUnitSystem = units.UnitSystem == UnitSystem.Metric ? DisplayUnit.METRIC : DisplayUnit.IMPERIAL;
+        }
+
         /// <summary>
         /// Writes "name.dwfx" in the folder: a stand-in package (XML) listing the document and its
         /// views by name; false when there is no view.
