@@ -16,6 +16,7 @@ using BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.PairsParsing;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.Models;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.InsertModifyOpenings;
+using BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceReader;
 using BraveNo.Revit.CutOpeningPro.Models.Collections;
 using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.Persistance.MepOpeningFamilies;
@@ -177,11 +178,16 @@ namespace Tests.Openings
         /// dialogs and the opening families chosen from the shipped library. The form itself is
         /// not shown: Mono cannot give it the host's window as owner.
         /// </summary>
-        private InsertModifyOpeningsShowManger ShowForm(string xml, bool revision)
+        private string Library()
         {
             string library = LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent);
             ConfigAppDomain.SetComponentLibaryPath(library);
-            string metric = LibraryUtilities.GetLibraryLocation(_doc.DisplayUnitSystem, library, true);
+            return LibraryUtilities.GetLibraryLocation(_doc.DisplayUnitSystem, library, true);
+        }
+
+        private InsertModifyOpeningsShowManger ShowForm(string xml, bool revision)
+        {
+            string metric = Library();
             var config = new SerializedTypeProvider(Path.Combine(metric, "Configs")).GetObjectsAndFileInfoFromPath<ConfigurationVM>(true).Single().Item;
             config.MainSettings.UseModelessDialogs = false;
             var families = SelectedOpeningFamilyNames.OpenConfig(_folder, _doc.DisplayUnitSystem);
@@ -201,6 +207,11 @@ namespace Tests.Openings
         {
             string xml = Path.Combine(_folder, "pairs.xml");
             ApplicationData.SerializeXml(new ElementPairCollection(readPairs), xml);
+            return Insert(xml);
+        }
+
+        private List<ElementPair> Insert(string xml)
+        {
             var show = ShowForm(xml, false);
             // The summary, then the table has nothing left.
             Assert.Equal(2, Told(() => show.formInsertModify.buttonAgreeAndProceed_Click(null, EventArgs.Empty)).Count);
@@ -226,6 +237,54 @@ namespace Tests.Openings
             // Read again, the report has nothing left to add.
             ReadReport(out var again);
             Assert.Equal(new[] { ExcludeReason.CuttingElementNotFound }, again.ReadPairs.Select(p => p.ExcludeReason).ToArray());
+        }
+
+        /// <summary>
+        /// Job 1's end: the reader form as Core opens it over the read report (modal, as the
+        /// configuration may ask: Mono cannot give a modeless form the host's window as owner);
+        /// its Save, the file named in the save dialog, then the form closed. The insert form
+        /// then reads that file.
+        /// </summary>
+        [Fact]
+        public void The_reader_form_saves_the_read_pairs_and_the_insert_form_inserts_them_from_that_file()
+        {
+            ReadReport(out var modelData);
+            string xml = Path.Combine(_folder, "saved pairs.xml");
+            var steps = new Queue<Func<System.Windows.Forms.Form, bool>>(new Func<System.Windows.Forms.Form, bool>[]
+            {
+                f =>
+                {
+                    if (!(f is FormHtmlReader reader) || reader.bidData.dataGridView.Rows.Count == 0) return false;
+                    reader.BeginInvoke((Action)reader.bidData.ButtonOK.PerformClick);
+                    return true;
+                },
+                f =>
+                {
+                    if (!(f.GetType().GetField("owner", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(f) is System.Windows.Forms.SaveFileDialog)) return false;
+                    f.Controls.OfType<System.Windows.Forms.ComboBox>().Where(c => c.GetType() == typeof(System.Windows.Forms.ComboBox)).Skip(1).First().Text = xml;
+                    f.Controls.OfType<System.Windows.Forms.Button>().First(b => b.Text == "Save").PerformClick();
+                    return true;
+                },
+                f => f.GetType().Name == "MessageBoxForm" && (f.DialogResult = System.Windows.Forms.DialogResult.OK) == System.Windows.Forms.DialogResult.OK,
+                f => f is FormHtmlReader && (f.DialogResult = System.Windows.Forms.DialogResult.Cancel) == System.Windows.Forms.DialogResult.Cancel,
+            });
+            int ticks = 0;
+            using (var timer = new System.Windows.Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    var form = System.Windows.Forms.Application.OpenForms.Cast<System.Windows.Forms.Form>().LastOrDefault(f => f.Visible && f.Modal);
+                    if (form != null && steps.Count > 0 && steps.Peek()(form)) steps.Dequeue();
+                    else if (form != null && ++ticks > 300) form.DialogResult = System.Windows.Forms.DialogResult.Cancel;
+                };
+                timer.Start();
+                Core.InvokeReaderForm(_uiApp, modelData, new ConfigurationVM { MainSettings = { UseModelessDialogs = false } }, Path.Combine(_folder, "report.html"), Library());
+            }
+
+            Assert.Empty(steps);
+            var pairs = Insert(xml);
+            AssertOpening(pairs[0], "M_Rectangular Face Opening", new XYZ(5, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
+            AssertOpening(pairs[3], "M_Round Face Opening", new XYZ(15, 5, 11), _floor, ("D", 0.5), ("Depth", 1));
         }
 
         /// <summary>

@@ -59,7 +59,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI
         public Func<ElementSet, ElementSet> FilterElementsForDelete { get; set; }
 
         /// <summary>
-        /// Builds DT: the hidden element-info column, the grouping columns, the selected parameters
+        /// Builds DT: the hidden element-info and parameter-list columns, the grouping columns, the selected parameters
         /// and one row per element of the allowed categories; then the caller's additional data.
         /// Balloon (bid item) definitions come from no worksheet here, so the first flag changes
         /// nothing; the second keeps the rows of a table already built and adds only new elements.
@@ -81,6 +81,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI
             {
                 DT = new DataTable("BidData");
                 DT.Columns.Add(GlobalConstants.ColumnName_ElementInfo, typeof(object));
+                DT.Columns.Add(GlobalConstants.ColumnName_ParameterInfoList, typeof(object));
                 TableBuilder.CreateTableColumns(BidDataBidGroupingConstants.GetBidGroupingParameterInfos(AddBidGoupingParameters), DT);
             }
             TableBuilder.CreateTableColumns(SelectedParameters, DT);
@@ -90,6 +91,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI
             {
                 DataRow row = DT.NewRow();
                 row[GlobalConstants.ColumnName_ElementInfo] = ei;
+                row[GlobalConstants.ColumnName_ParameterInfoList] = ei.ParameterInfoList;
                 TableBuilder.AddBidGroupingValuesToRow(ei, ref row);
                 TableBuilder.AddMissingValues(SelectedParameters, row);
                 DT.Rows.Add(row);

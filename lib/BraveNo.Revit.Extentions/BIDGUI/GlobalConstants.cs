@@ -25,6 +25,11 @@ namespace BraveNo.Revit.Extentions.BIDGUI
         public const string ColumnName_ElementInfo = "AGAElementHid";
 
         /// <summary>
+        /// Hidden column of the table that holds each row's parameter list (the element's, or a pair's exported one).
+        /// </summary>
+        public const string ColumnName_ParameterInfoList = "ParameterInfoList";
+
+        /// <summary>
         /// Order of the grid commands in the context menu; a sub menu has no leading separator.
         /// </summary>
         public static List<string> GetMainElementContextMenuCommandsOrder(bool subMenuCommand)

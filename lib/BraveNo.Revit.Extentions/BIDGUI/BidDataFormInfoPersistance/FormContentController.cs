@@ -65,7 +65,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.BidDataFormInfoPersistance
             var fields = new List<Field>();
             if (!onlyAdditionalFields && _holder?.DT != null)
                 foreach (System.Data.DataColumn column in _holder.DT.Columns)
-                    if (column.ColumnName != GlobalConstants.ColumnName_ElementInfo && !_holder.HiddenColumns.Contains(column.ColumnName))
+                    if (column.ColumnName != GlobalConstants.ColumnName_ElementInfo && column.ColumnName != GlobalConstants.ColumnName_ParameterInfoList && !_holder.HiddenColumns.Contains(column.ColumnName))
                         fields.Add(new Field { Name = column.ColumnName, Caption = column.ColumnName });
             fields.AddRange((additionalFields ?? new List<Field>()).Where(f => fields.All(x => x.Name != f.Name)));
             List<string> selected = GetSelectedGroupFields();

@@ -231,7 +231,7 @@ namespace BraveNo.Revit.Extentions.BIDGUI.UserControls
         {
             foreach (DataGridViewColumn column in dataGridView.Columns)
             {
-                column.Visible = column.Name != GlobalConstants.ColumnName_ElementInfo && !BidDataHolder.HiddenColumns.Contains(column.Name);
+                column.Visible = column.Name != GlobalConstants.ColumnName_ElementInfo && column.Name != GlobalConstants.ColumnName_ParameterInfoList && !BidDataHolder.HiddenColumns.Contains(column.Name);
                 column.SortMode = DataGridViewColumnSortMode.Programmatic;
             }
             SetGridMultiLanguage();
