@@ -16,6 +16,7 @@ using BraveNo.Utilities.AppDomainUtils;
 using BraveNo.Common.Excecutors.AppDomainBasedStatic;
 using BraveNo.Global;
 using BraveNo.Revit.Extentions.BIDGUI;
+using BraveNo.Revit.Extentions.BIDGUI.Utils;
 using BraveNo.Revit.Extentions.Common.Controls;
 using Xunit;
 
@@ -143,27 +144,45 @@ namespace Tests.Openings
             grid.dataGridView.CurrentCell = rows[0].Cells["globalCaptionMarking"];
             rows[1].Cells["globalCaptionMarking"].Selected = true;
 
-            var timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
-            {
-                foreach (FormGetValue form in Application.OpenForms.OfType<FormGetValue>().ToList())
-                {
-                    form.TexBoxValue.Text = "OP-7";
-                    form.Accept();
-                }
-            };
-            timer.Start();
-            try
-            {
-                Click(grid, GlobalConstants.menuItemChangeValue);
-            }
-            finally
-            {
-                timer.Dispose();
-            }
+            Typed("OP-7", () => Click(grid, GlobalConstants.menuItemChangeValue));
 
             Assert.All(_openings, o => Assert.Equal("OP-7", o.LookupParameter("Opening Mark").AsString()));
             Assert.Equal(new[] { "", "", "", "OP-7", "", "OP-7" }, Shown(grid, "globalCaptionMarking"));
+        }
+
+        [Fact]
+        public void A_value_typed_after_a_double_click_on_a_marking_cell_is_written_to_its_opening()
+        {
+            UcBidDataCO grid = Open();
+            DataGridViewRow row = grid.dataGridView.Rows.Cast<DataGridViewRow>().First(r => (string)r.Cells["Category"].Value == "Generic Models");
+            grid.dataGridView.CurrentCell = row.Cells["globalCaptionMarking"];
+
+            Typed("OP-9", () => typeof(DataGridView).GetMethod("OnCellDoubleClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(grid.dataGridView, new object[] { new DataGridViewCellEventArgs(row.Cells["globalCaptionMarking"].ColumnIndex, row.Index) }));
+            _uiApp.RaiseIdling();
+
+            Assert.Equal("OP-9", ((Element)BidDataUtils.GetElementInfoFromDataGridRow(row).Element).LookupParameter("Opening Mark").AsString());
+            Assert.Equal("OP-9", row.Cells["globalCaptionMarking"].Value);
+        }
+
+        /// <summary>
+        /// Runs the action, typing the value into each change-value dialog it opens.
+        /// </summary>
+        private static void Typed(string value, Action action)
+        {
+            using (var timer = new Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (FormGetValue form in Application.OpenForms.OfType<FormGetValue>().ToList())
+                    {
+                        form.TexBoxValue.Text = value;
+                        form.Accept();
+                    }
+                };
+                timer.Start();
+                action();
+            }
         }
     }
 }

@@ -780,10 +780,11 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC
                 case "globalCaptionDepthOffset":
                 case "globalCaptionAdditionalTopCutOffset":
                 case "globalCaptionAdditionalBottomCutOffset":
-                    // Read only cells are left alone. Editable ones open the change value dialog.
+                    // Read only cells are left alone. Editable ones open the change value dialog,
+                    // as its menu item does, so the value typed there is written.
                     if (!this.dataGridView.SelectedCells[0].ReadOnly)
                     {
-                        this.menuItemChangeValue_Click(sender, e);
+                        this.menuItemChangeValue_Click(CommandsController.contextMenuStrip.Items[BraveNo.Revit.Extentions.BIDGUI.GlobalConstants.menuItemChangeValue], e);
                     }
                     break;
 
