@@ -400,6 +400,9 @@ namespace DranoVio.Activation
 
             _eventAggregator.GetEvent<BorrowLicenseEvent>()
                .Subscribe(BorrowLicense);
+
+            // A checkout screen shown here in place of the network licences goes back to them.
+            _eventAggregator.GetEvent<ShowNlmMainViewEvent>().Subscribe(() => CurrentContentTemplate = Nlm);
         }
 
         /// <summary>
@@ -427,10 +430,12 @@ namespace DranoVio.Activation
             _nlm.LoadNetworkLicenseList();
 
             // The manual activation view model is only created when offline, using the key as it
-            // stands at load time. Otherwise ManualActivationModel stays null.
+            // stands at load time, and its request is asked for as the screen shows it. Otherwise
+            // ManualActivationModel stays null.
             if (IsOffline)
             {
                 ManualActivationModel = new ManualActivationViewModel(_activatedAppsRepository, ActivationKey);
+                ManualActivationModel.GenerateManualActivationRequest();
             }
 
             CurrentContentTemplate = this; //Initial Template Set

@@ -153,10 +153,9 @@ namespace Tests.Dock
         {
             using (var session = new Session())
             {
-                var repository = new ActivatedAppsRepository(session.Aggregator);
-                var manual = new ManualActivationViewModel(repository, Key);
+                VendorWebService.BaseAddress = $"http://127.0.0.1:{FreePort()}/";
+                var manual = session.LoadedActivation().ManualActivationModel;
 
-                manual.GenerateManualActivationRequest();
                 Assert.True(string.IsNullOrEmpty(manual.ManualActivationRequest));
                 Assert.False(manual.SaveAsTxtCommand.CanExecute(null));
 
@@ -165,6 +164,7 @@ namespace Tests.Dock
                 Assert.True(manual.InstallLicenseManuallyCommand.CanExecute(null));
                 manual.InstallLicenseManuallyCommand.Execute(null);
 
+                var repository = new ActivatedAppsRepository(session.Aggregator);
                 repository.ReadLicenses();
                 Assert.Empty(repository.Licenses);
             }
