@@ -4,7 +4,9 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
+using Ac21.AppRemover.Model;
 using Ac21.MsiAppInstaller;
+using Ac21.MsiAppInstaller.Models;
 using Ac21.MsiAppInstaller.Controllers;
 using Ac21.T4RDock.Models;
 using Ac21.T4RDock.Services;
@@ -13,6 +15,7 @@ using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.UI;
 using DranoVio;
 using DranoVio.Activation;
+using DranoVio.Activation.Events;
 using BraveNo.Common.UI.RevitMenuItems;
 using DranoVio.Commands;
 using DranoVio.Data.DataProviders;
@@ -22,6 +25,7 @@ using DranoVio.Events;
 using DranoVio.UI;
 using DranoVio.UI.Controllers;
 using DranoVio.UI.ViewModels;
+using Microsoft.Win32;
 using DranoVio.UI.ViewModels.Notification;
 using BraveNo.Repository.Repositories.Interfaces;
 using Prism.Events;
@@ -162,6 +166,77 @@ namespace Tests.Dock
                 Assert.Equal("failed", main.ModalContent.Message);
                 dock.Aggregator.GetEvent<AddToRecentlyUsedProductsEvent>().Publish(new AddToRecentlyUsedProductsEventArgs { ProductGuid = product.Guid, ProductName = product.Name });
                 Assert.Equal(product.Guid, RecentlyUsedAppsOrderProvider.ConstructRepository().Load().RecentlyUsedApps.Keys.Single().Guid);
+            }
+        }
+
+        [Fact]
+        public void The_activation_screen_reaches_network_licences_advanced_options_the_licence_list_and_free_tool_registration()
+        {
+            using (var dock = new Dock())
+            {
+                var main = dock.Main;
+                var activation = main.ActivationViewModel;
+                bool reloaded = false;
+                dock.Aggregator.GetEvent<ReloadAllAppsEvent>().Subscribe(() => reloaded = true);
+
+                activation.ManageNetworkLicensesCommand.Execute(null);
+                Assert.Same(activation, main.CurrentViewModel);
+                Assert.Same(activation.Nlm, activation.CurrentContentTemplate);
+                activation.Nlm.CloseNlmCommand.Execute(null);
+                Assert.True(activation.IsLicenseManagementMode);
+                Assert.Same(activation, activation.CurrentContentTemplate);
+
+                activation.ShowAdvancedOptionsCommand.Execute(null);
+                Assert.IsType<AdvancedOptionsViewModel>(activation.CurrentContentTemplate).CloseAdvancedOptionsCommand.Execute(null);
+                Assert.Same(activation, activation.CurrentContentTemplate);
+
+                activation.LicenseListModel.SelectedLicenses.Add(new LicenseListItemModel { LicenseKey = "ABCDE-FGHIJ-KLMNO-PQRST-UVWXY", Features = { "ToolA" } });
+                activation.LicenseListModel.DeactivateCommand.Execute(null);
+                Assert.True(reloaded);
+
+                dock.Aggregator.GetEvent<StartFreeToolActivationEvent>().Publish(new StartFreeToolActivationEventArgs { PackName = "Tool A" });
+                Assert.True(activation.IsFreeToolRegistration);
+                activation.CancelFreeToolRegistrationCommand.Execute(null);
+                Assert.False(activation.IsFreeToolRegistration);
+                Assert.Null(main.CurrentViewModel);
+            }
+        }
+
+        [Fact]
+        public void The_licence_events_reach_the_dock_the_lists_and_the_network_licences()
+        {
+            using (var dock = new Dock())
+            {
+                var main = dock.Main;
+                var activation = main.ActivationViewModel;
+                bool readAgain = false;
+                dock.Aggregator.GetEvent<ReloadActivatedAppsEvent>().Subscribe(() => readAgain = true);
+
+                activation.LicenseListModel.AllActiveLicenses.Add(new LicenseListItemModel());
+                dock.Aggregator.GetEvent<FreeToolLoadEvent>().Publish();
+                Assert.Empty(activation.LicenseListModel.AllActiveLicenses);
+
+                activation.LicenseListModel.OpenProductDetailsCommand.Execute(new LicenseListItemModel { ProductFull = dock.Product });
+                var detail = Assert.IsType<ProductDetailViewModel>(main.CurrentViewModel);
+                detail.ReturnLicenseCommand.Execute(null);
+                Assert.True(readAgain);
+                detail.BorrowLicenseCommand.Execute(null);
+                Assert.IsType<AvailableCheckoutsViewModel>(activation.CurrentContentTemplate).CancelCommand.Execute(null);
+                Assert.Same(activation.Nlm, activation.CurrentContentTemplate);
+
+                string dockKey = string.Join("\\", RegistyConstants.Software, RegistyConstants.Owner, RegistyConstants.LauncherName);
+                using (var key = Registry.LocalMachine.CreateSubKey(dockKey))
+                    key.SetValue(nameof(SettingsModel.UseNetworkLicences), "True");
+                try
+                {
+                    dock.Aggregator.GetEvent<UpdateDockSettingsEvent>().Publish();
+                    Assert.True(SettingsModel.UseNetworkLicences);
+                }
+                finally
+                {
+                    Registry.LocalMachine.DeleteSubKeyTree(RegistyConstants.Software + "\\" + RegistyConstants.Owner, false);
+                    SettingsModel.UseNetworkLicences = false;
+                }
             }
         }
 

@@ -57,6 +57,8 @@ namespace DranoVio.UI.ViewModels
             get { return _currentViewModel; }
             set
             {
+                if (value == _currentViewModel)
+                    return;
                 _previousViewModel = _currentViewModel;
                 _currentViewModel = value;
                 OnPropertyChanged(nameof(CurrentViewModel));
@@ -138,6 +140,10 @@ namespace DranoVio.UI.ViewModels
             _eventAggregator.GetEvent<ShowMessageEvent>().Subscribe(a => ModalContent = ModalContentUtilities.ShowMessage(a.Message));
             _eventAggregator.GetEvent<ShowWelcomeDataTestEvent>().Subscribe(() => ModalContent = ModalContentUtilities.ShowLoadingIntroScreen());
             _eventAggregator.GetEvent<DownloadAndInstallDockUpdate>().Subscribe(UpdateDock);
+            _eventAggregator.GetEvent<StartNlmManagementEvent>().Subscribe(() => CurrentViewModel = _activationViewModel);
+            _eventAggregator.GetEvent<FreeToolLoadEvent>().Subscribe(ReloadAllProducts);
+            _eventAggregator.GetEvent<UpdateDockSettingsEvent>().Subscribe(() => OptionsController.RetrieveOptionsFromRegister(null));
+            _eventAggregator.GetEvent<OpenProductDetailsFromActivationEvent>().Subscribe(a => CurrentViewModel = new ProductDetailViewModel(_eventAggregator, a.Product, null));
         }
 
         private void OpenView(OpenViewEventArgs args)
@@ -186,6 +192,7 @@ namespace DranoVio.UI.ViewModels
         {
             _allAppsRepo.Reload();
             _eventAggregator.GetEvent<ReloadAllAppsEvent>().Publish();
+            _eventAggregator.GetEvent<ReloadLicenseListEvent>().Publish();
         }
 
         /// <summary>

@@ -13,7 +13,7 @@ namespace DranoVio.UI.ViewModels
 {
     /// <summary>
     /// The page of a product the user may use: its tools' dock menus, install (only when licensed,
-    /// as on the list) or uninstall, help and, for network licences, borrowing.
+    /// as on the list) or uninstall, help and, for network licences, borrowing and returning.
     /// </summary>
     public class ProductDetailViewModel : ModelBase, IViewModel
     {
@@ -34,6 +34,7 @@ namespace DranoVio.UI.ViewModels
         public ICommand InstallationCommand { get; private set; }
         public ICommand HelpCommand { get; private set; }
         public ICommand BorrowLicenseCommand { get; private set; }
+        public ICommand ReturnLicenseCommand { get; private set; }
 
         public ProductDetailViewModel(IEventAggregator eventAggregator, ProductModel product, ProductModel productGroup)
         {
@@ -47,6 +48,7 @@ namespace DranoVio.UI.ViewModels
             InstallationCommand = new RelayCommand(InstallOrUninstall);
             HelpCommand = new RelayCommand(ShowHelp);
             BorrowLicenseCommand = new RelayCommand(o => _eventAggregator.GetEvent<BorrowLicenseEvent>().Publish(new BorrowLicenseEventArgs { ProductToBorrow = Product }));
+            ReturnLicenseCommand = new RelayCommand(o => _eventAggregator.GetEvent<ReleaseLicenseEvent>().Publish());
         }
 
         private void InstallOrUninstall(object obj)
