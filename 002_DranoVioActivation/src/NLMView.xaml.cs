@@ -1,5 +1,7 @@
 using System;
+using System.Windows;
 using System.Windows.Controls;
+using DranoVio.Activation.NLM;
 
 namespace DranoVio.Activation
 {
@@ -22,5 +24,13 @@ namespace DranoVio.Activation
 
         }
 
+        /// <summary>
+        /// The network licences selected in the list are the view model's SelectedLicenses.
+        /// </summary>
+        private void NetworkLicenses_Loaded(object sender, RoutedEventArgs e)
+        {
+            var list = (ListView)sender;
+            new ListViewSelectedLicenseListItemBehaviour { SelectedItems = ((NLMViewModel)list.DataContext).SelectedLicenses }.Attach(list);
+        }
     }
 }

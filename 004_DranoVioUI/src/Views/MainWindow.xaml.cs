@@ -1,6 +1,9 @@
 using Autodesk.Revit.UI;
+using DranoVio.Activation;
+using DranoVio.Activation.MainViewModel;
 using DranoVio.UI.ViewModels;
 using Prism.Events;
+using System.Windows;
 using System.Windows.Controls;
 
 namespace DranoVio.UI.Views
@@ -24,6 +27,15 @@ namespace DranoVio.UI.Views
         {
             data.FrameworkElement = this;
             data.VisibleByDefault = true;
+        }
+
+        /// <summary>
+        /// The rows selected in the licence list are its view model's SelectedLicenses.
+        /// </summary>
+        private void LicenseGrid_Loaded(object sender, RoutedEventArgs e)
+        {
+            var grid = (DataGrid)sender;
+            new DataGridSelectedLicenseListItemBehaviour { SelectedItems = ((LicenseListViewModel)grid.DataContext).SelectedLicenses }.Attach(grid);
         }
     }
 }
