@@ -328,22 +328,31 @@ namespace Tests.Openings
             return stored;
         }
 
+        /// <summary>
+        /// Join works on openings inserted, saved with the model and opened again.
+        /// </summary>
         [Fact]
-        public void Two_near_openings_are_joined_into_one_and_unjoined_again()
+        public void Two_near_openings_of_a_model_saved_and_opened_again_are_joined_into_one_and_unjoined_again()
         {
-            var pairs = Insert(ReadReport());
-            var singles = pairs.Take(2).Select(p => p.oElement).ToArray();
+            var ids = Insert(ReadReport()).Take(2).Select(p => p.oElement.Id).ToList();
+            string path = Path.Combine(_folder, "model.rvt");
+            _doc.SaveAs(path);
+            _doc.Close(false);
+            Document doc = _doc.Application.OpenDocumentFile(path);
+            _uiApp.ActiveUIDocument = new UIDocument(doc);
+            Element wallA = doc.GetElement(_wallA.Id);
+            var singles = ids.Select(doc.GetElement).ToArray();
 
             var joined = Assert.Single(JoinUnjoin(singles), p => p.IsJoined);
             Assert.All(singles, o => Assert.False(o.IsValidObject));
             Assert.Equal(2, joined.SubElementPairs.Count);
-            AssertOpening(joined, "M_Rectangular Face Opening", new XYZ(6.5, 0.5, 5), _wallA, ("b", 5), ("h", 1), ("Depth", 1));
+            AssertOpening(joined, "M_Rectangular Face Opening", new XYZ(6.5, 0.5, 5), wallA, ("b", 5), ("h", 1), ("Depth", 1));
 
-            var unjoined = JoinUnjoin(joined.oElement).Where(p => p.HostElement.oElement == _wallA).OrderBy(p => ((LocationPoint)p.oElement.Location).Point.X).ToList();
+            var unjoined = JoinUnjoin(joined.oElement).Where(p => p.HostElement.oElement == wallA).OrderBy(p => ((LocationPoint)p.oElement.Location).Point.X).ToList();
             Assert.False(joined.oElement.IsValidObject);
             Assert.Equal(2, unjoined.Count);
-            AssertOpening(unjoined[0], "M_Rectangular Face Opening", new XYZ(5, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
-            AssertOpening(unjoined[1], "M_Rectangular Face Opening", new XYZ(8, 0.5, 5), _wallA, ("b", 2), ("h", 1), ("Depth", 1));
+            AssertOpening(unjoined[0], "M_Rectangular Face Opening", new XYZ(5, 0.5, 5), wallA, ("b", 2), ("h", 1), ("Depth", 1));
+            AssertOpening(unjoined[1], "M_Rectangular Face Opening", new XYZ(8, 0.5, 5), wallA, ("b", 2), ("h", 1), ("Depth", 1));
         }
 
         /// <summary>

@@ -13,6 +13,8 @@
 //           <arc cx= cy= cz= radius= xx= xy= xz= yx= yy= yz= start= end= />, <spline><p x= y= z= />...</spline>
 //       <box minX= minY= minZ= maxX= maxY= maxZ= [transform="ox oy oz xx xy xz yx yy yz zx zy zz"] />   the bounding box
 //       <solid ...same attributes as box... />                            a box solid of the element's geometry
+//       <hostFace element="1001" face="2" />                              a family instance's host face: the host (in this model)
+//           and the face's index among its box solids' faces
 //       <entity schema="<GUID>" schemaName="..."><field name="Data" type="System.String">text</field></entity>
 //       <family><model kind="family">...</model></family>              a loaded family's own model (Family elements)
 //     </element>
@@ -107,6 +109,9 @@ namespace Autodesk.Revit.DB
         /// <summary>Class properties, once every element has its name (they may point at other elements).</summary>
         private static void ReadProperties(Element element, XElement node)
         {
+            XElement face = node.Element("hostFace");
+            if (face != null && element is FamilyInstance instance)
+                instance.HostFace = Faces(element.Document.GetElement(new ElementId((int)face.Attribute("element"))))[(int)face.Attribute("face")].Reference;
             foreach (XElement p in node.Elements("property"))
             {
                 PropertyInfo property = element.GetType().GetProperty((string)p.Attribute("name"))
@@ -275,6 +280,9 @@ namespace Autodesk.Revit.DB
             }
             if (element.Location != null) node.Add(new XElement("location", WriteLocation(element.Location)));
             if (element.boundingBox != null) node.Add(WriteBox("box", element.boundingBox));
+            if (element is FamilyInstance instance && instance.HostFace?.Target is Face face && face.Owner?.Document == element.Document
+                && instance.HostFace.LinkedElementId == ElementId.InvalidElementId && Faces(face.Owner).Contains(face))
+                node.Add(new XElement("hostFace", new XAttribute("element", face.Owner.Id.IntegerValue), new XAttribute("face", Faces(face.Owner).IndexOf(face))));
             foreach (Solid solid in element.geometry.OfType<Solid>().Where(s => s.Box != null)) node.Add(WriteBox("solid", solid.Box));
             foreach (var pair in element.entities)
                 node.Add(new XElement("entity", new XAttribute("schema", pair.Key), new XAttribute("schemaName", pair.Value.Schema.SchemaName),
@@ -284,6 +292,8 @@ namespace Autodesk.Revit.DB
                 node.Add(new XElement("family", XElement.Parse(family.familyModel)));
             return node;
         }
+
+        private static List<Face> Faces(Element element) => element.geometry.OfType<Solid>().Where(s => s.Box != null).SelectMany(s => s.faces).ToList();
 
         private static XElement WriteLocation(Location location)
         {
