@@ -33,7 +33,7 @@ namespace Tests.Browser
     [Collection("WinForms")]
     public class StartAndCommandsTests : IDisposable
     {
-        private static readonly string[] SettingsFiles = { "PurgeSettings.xml", "XMLDataLoadConfiguration.xml", "XMLCompanyDataLoadConfiguration.xml", "GeneralConfigurationFile.xml", "BrowserLibrariesConfiguration.xml" };
+        private static readonly string[] SettingsFiles = { "PurgeSettings.xml", "XMLDataLoadConfiguration.xml", "XMLCompanyDataLoadConfiguration.xml", "GeneralConfigurationFile.xml", "BrowserLibrariesConfiguration.xml", "SubCategoriesConfiguration.xml" };
         private readonly string _settingsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020");
         private readonly Dictionary<string, byte[]> _savedSettings = new Dictionary<string, byte[]>();
         private readonly string _temp = Path.Combine(Path.GetTempPath(), "BrowserStart_" + Guid.NewGuid().ToString("N"));
@@ -231,6 +231,34 @@ namespace Tests.Browser
                 answers.AssertAllAnswered();
             }
             Assert.False(project.ActiveUIDocument.Document.Settings.Categories.get_Item(BuiltInCategory.OST_GenericModel).SubCategories.Contains("Seat Frame"));
+        }
+
+        [Fact]
+        public void The_subcategories_of_the_configured_data_for_the_familys_category_are_offered_and_made()
+        {
+            string data = Path.Combine(_temp, "Subcategories.txt");
+            File.WriteAllLines(data, new[] { "CategoryName\tSubCategoryName", "Generic Models\tLegs", "Doors\tPanel", "Generic Models\tCushion" });
+            UIApplication family = Open(CopyExample("Chair.rfa"));
+            using (var answers = new DialogAnswers(
+                f => Answer<LoadSettingsForm>(f, form =>
+                {
+                    form.textBoxSubCategoriesFile.Text = data;
+                    form.buttonOK.PerformClick();
+                }),
+                f => Answer<SubCategoryDataForm>(f, form =>
+                {
+                    Assert.Equal(new[] { "Legs", "Cushion" }, form.listBoxData.Items.Cast<string>());
+                    form.listBoxData.SelectedItem = "Cushion";
+                    form.buttonAdd.PerformClick();
+                    Assert.Equal(new[] { "Legs" }, form.listBoxData.Items.Cast<string>());
+                    form.buttonOK.PerformClick();
+                })))
+            {
+                Assert.Equal(Result.Succeeded, Run(family, "CommandSubCategoriesDataLoadConfiguration"));
+                Assert.Equal(Result.Succeeded, Run(family, "CreateSubCategory"));
+                answers.AssertAllAnswered();
+            }
+            Assert.Equal(new[] { "Cushion" }, family.ActiveUIDocument.Document.OwnerFamily.FamilyCategory.SubCategories.Cast<Category>().Select(c => c.Name));
         }
 
         private string WriteSharedParameterFile()
