@@ -18,6 +18,7 @@
 //       <entity schema="<GUID>" schemaName="..."><field name="Data" type="System.String">text</field></entity>
 //       <family><model kind="family">...</model></family>              a loaded family's own model (Family elements)
 //     </element>
+//     <subcategory category="OST_Doors" name="Panel" />                 a subcategory made in the document
 //     <familyParameter name="Width" storage="Double" parameterType="Length" group="PG_GEOMETRY" instance="false" formula="" />
 //     <familyType name="600 x 600" current="true"><value parameter="Width" value="1.9685" /></familyType>
 //   </model>
@@ -64,6 +65,8 @@ namespace Autodesk.Revit.DB
             }
             foreach (var pair in read) ReadElement(pair.Item1, pair.Item2);
             foreach (var pair in read) ReadProperties(pair.Item1, pair.Item2);
+            foreach (XElement s in root.Elements("subcategory"))
+                document.Settings.Categories.NewSubcategory(document.Settings.Categories.Find(ParseEnum<BuiltInCategory>((string)s.Attribute("category"))), (string)s.Attribute("name"));
             if (document.IsFamilyDocument) ReadFamily(document.FamilyManager, root);
             document.nextId = Math.Max(document.nextId, (int?)root.Attribute("nextId") ?? 0);
             document.IsModified = false;
@@ -237,6 +240,9 @@ namespace Autodesk.Revit.DB
                 new XAttribute("nextId", document.nextId), new XAttribute("units", document.DisplayUnitSystem),
                 new XAttribute("version", document.Application.VersionNumber));
             foreach (Element element in document.elements.Values) root.Add(WriteElement(element));
+            foreach (Category category in document.Settings.Categories)
+                foreach (Category subcategory in category.SubCategories)
+                    root.Add(new XElement("subcategory", new XAttribute("category", category.BuiltInCategory), new XAttribute("name", subcategory.Name)));
             if (document.IsFamilyDocument)
             {
                 FamilyManager manager = document.FamilyManager;
