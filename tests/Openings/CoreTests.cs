@@ -123,10 +123,11 @@ namespace Tests.Openings
             var timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                // Progress windows are the job's own (not modal): it shows and closes them.
+                foreach (Form form in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
                     told.Add(form.Text + ": " + (form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form) ?? form.GetType().Name));
-                    if (form.Modal) form.DialogResult = answer; else form.Close();
+                    form.DialogResult = answer;
                 }
             };
             timer.Start();
