@@ -83,7 +83,17 @@ namespace RevitHost
                 Console.WriteLine("Saved: " + save);
             }
             foreach (IExternalApplication application in applications)
-                Console.WriteLine("OnShutdown " + application.GetType().FullName + ": " + application.OnShutdown(controlled));
+            {
+                try
+                {
+                    Console.WriteLine("OnShutdown " + application.GetType().FullName + ": " + application.OnShutdown(controlled));
+                }
+                catch (Exception e)
+                {
+                    // Reported as a throwing start is; the other add-ins still shut down.
+                    Console.WriteLine("OnShutdown " + application.GetType().FullName + ": failed with " + e.GetType().Name + ": " + e.Message);
+                }
+            }
             return 0;
         }
 
