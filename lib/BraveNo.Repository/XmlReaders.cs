@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Xml;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using BraveNo.Repository.Data.Xml.Interfaces;
@@ -156,7 +158,12 @@ namespace BraveNo.Repository.Data.Xml.Implemantations
                 {
                     doc.Add(element);
                 }
-                doc.Save(_path);
+                // UTF-8 without a byte order mark, which the browser's plain-text library readers
+                // do not skip.
+                using (var writer = XmlWriter.Create(_path, new XmlWriterSettings { Encoding = new UTF8Encoding(false), Indent = true }))
+                {
+                    doc.Save(writer);
+                }
                 return true;
             }
             catch

@@ -14,6 +14,10 @@ using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BraveNo.CommonControls.UI.DialogService;
 using BraveNo.CommonControls.UI.Progress;
 using BraveNo.ElementExtentions;
+using BraveNo.Repository.Data.Xml.Implemantations;
+using BraveNo.Repository.Repositories;
+using BraveNo.Repository.Repositories.Implementations;
+using BelvaTro.SmartBrowser.UI.ViewModels.LibraryInformation;
 
 namespace Tests.Browser
 {
@@ -75,6 +79,18 @@ namespace Tests.Browser
                 new RfaFamilySynchronizer(DocH, Dialogs, new Progress(), repositories), Dialogs);
             var config = new BrowserLibrariesConfiguration { Create3DDwf = create3DDwf, Create3DDwfOnSynchronization = create3DDwf };
             return reader.Provide(new LibraryReaderArgs(mode, Location, Families, Previews, config, LibraryStatus._undefined));
+        }
+
+        /// <summary>
+        /// The header saved again, as its dialog (over XmlInformationProvider's repository) does
+        /// when the library is read a second time.
+        /// </summary>
+        public void SaveHeader()
+        {
+            var header = new FileInformationViewModel(Dialogs, new XmlFileRepository<XmlInformation>(LibraryFile,
+                new XmlPartialReader<XmlInformation>(LibraryFile, "XmlInformation"), new XmlInformationDefaultFactory()) { Mode = RepositoryMode.Xml }, BraveNo.Global.FormState.New);
+            header.ViewLoaded();
+            header.OkCommand.Execute(null);
         }
 
         public Families Load() => new FamiliesXmlLibraryRepositoryFactory().Construct(Location).Load();

@@ -118,6 +118,8 @@ namespace Tests.Browser
         {
             _lib.WriteFamily("Door.rfa", "OST_Doors", 600);
             _lib.Run(ReaderMode.Read);
+            // Read a second time: its header dialog saves the header again.
+            _lib.SaveHeader();
             string copyFolder = Path.Combine(_lib.Root, "Copy");
             Directory.CreateDirectory(copyFolder);
             string copy = Path.Combine(copyFolder, "Company.xml");
