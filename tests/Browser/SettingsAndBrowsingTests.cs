@@ -33,6 +33,9 @@ namespace Tests.Browser
         {
             _lib.WriteFamily("Door.rfa", "OST_Doors", 600);
             _lib.Run(ReaderMode.Read);
+            _lib.SaveHeader();
+            string other = Path.Combine(_lib.Root, "Other.xml");
+            File.Copy(_lib.LibraryFile, other);
             var saved = SettingsFiles.ToDictionary(f => f, f => ApplicationData.GetFileName(f, false));
             var kept = saved.Where(f => File.Exists(f.Value)).ToDictionary(f => f.Key, f => File.ReadAllBytes(f.Value));
             try
@@ -49,13 +52,13 @@ namespace Tests.Browser
                 Assert.True(migrated.Create3DDwf);
                 Assert.Equal(library.ID, migrated.ActiveLibraryID);
 
-                // The v2 settings, when the oldest file is gone.
+                // The v2 settings, when the oldest file is gone: its active library, the second, stays active.
                 File.Delete(saved["XMLDataLoadConfiguration.xml"]);
                 Serializer.SerializeXml(new BrowseSettingsv2
                 {
                     DeleteBackupsOnSynchronization = true,
                     ActiveLibraryID = "old",
-                    AvailableLibraries = new List<LibraryLocationv2> { new LibraryLocationv2 { ID = "old", StorageLocation = _lib.LibraryFile, FamiliesLocations = new List<string> { _lib.Families, Path.Combine(_lib.Root, "gone") } } }
+                    AvailableLibraries = new List<LibraryLocationv2> { new LibraryLocationv2 { ID = "other", StorageLocation = other }, new LibraryLocationv2 { ID = "old", StorageLocation = _lib.LibraryFile, FamiliesLocations = new List<string> { _lib.Families, Path.Combine(_lib.Root, "gone") } } }
                 }, saved["BrowserSettings.xml"]);
                 migrated = new LibrariesConfigFactory().Construct().Load();
                 Assert.True(migrated.DeleteBackupsOnSynchronization);

@@ -51,8 +51,9 @@ namespace BelvaTro.SmartBrowser.DAL.BrowserSettingsRepository.MigrationReaders
                         {
                             if (libraryLocation.StorageLocation.FileExists())
                             {
+                                // The old ID is kept, so the active library below is found.
                                 var newLibraryLocation = new LibraryLocation(
-                                    libraryLocation.StorageLocation);
+                                    libraryLocation.StorageLocation) { ID = libraryLocation.ID };
                                 if (libraryLocation.FamiliesLocations.IsNullOrEmptyIList() == false)
                                 {
                                     // Folders that no longer exist are dropped; when the old list
