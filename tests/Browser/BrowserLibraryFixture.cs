@@ -93,6 +93,21 @@ namespace Tests.Browser
             header.OkCommand.Execute(null);
         }
 
+        /// <summary>
+        /// The texts a window shows: of its controls, their context menus and grid column headers.
+        /// </summary>
+        public static IEnumerable<string> Texts(System.Windows.Forms.Control control) =>
+            new[] { control.Text }
+                .Concat((control as System.Windows.Forms.DataGridView)?.Columns.Cast<System.Windows.Forms.DataGridViewColumn>().Select(c => c.HeaderText) ?? new string[0])
+                .Concat(control.ContextMenuStrip?.Items.Cast<System.Windows.Forms.ToolStripItem>().Select(i => i.Text) ?? new string[0])
+                .Concat(control.Controls.Cast<System.Windows.Forms.Control>().SelectMany(Texts));
+
+        /// <summary>
+        /// A text that is a resource key shown as it is (no text found for it).
+        /// </summary>
+        public static bool IsBareKey(string text) =>
+            System.Text.RegularExpressions.Regex.IsMatch(text ?? "", "^(Form|button|menuItem|message|label|column_|globalCaption|comboBoxItem)[A-Z0-9_]");
+
         public Families Load() => new FamiliesXmlLibraryRepositoryFactory().Construct(Location).Load();
 
         public class Header : IXmlInformationProvider

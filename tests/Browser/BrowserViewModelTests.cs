@@ -151,6 +151,9 @@ namespace Tests.Browser
             Assert.False(File.Exists(backup));
             Assert.Equal(new[] { _lib.LibraryFile, copy }, settings.AvailableLibraries.Select(l => l.StorageLocation));
             Assert.Equal(library.ID, settings.ActiveLibraryID);
+            // Its confirmations (backup, delete) show texts, no bare keys.
+            Assert.Contains("Make a backup copy of the library?", _lib.Dialogs.Shown);
+            Assert.DoesNotContain(_lib.Dialogs.Shown, BrowserLibraryFixture.IsBareKey);
         }
 
         [Fact]

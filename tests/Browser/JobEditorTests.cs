@@ -30,6 +30,7 @@ namespace Tests.Browser
         private readonly string _settings = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Autodesk;C70;SmartBrowser", "V2020");
         private readonly string[] _gridFilesBefore;
         private readonly string _jobsFolder;
+        private readonly HashSet<string> _shown = new HashSet<string>();
 
         public JobEditorTests()
         {
@@ -85,6 +86,7 @@ namespace Tests.Browser
             timer.Tick += (s, e) =>
             {
                 Forms.Form dialog = Forms.Application.OpenForms.Cast<Forms.Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (dialog != null) _shown.UnionWith(BrowserLibraryFixture.Texts(dialog));
                 try
                 {
                     if (dialog != null && answer(dialog)) return;
@@ -184,7 +186,7 @@ namespace Tests.Browser
             oType gate = saved.Family.Single(f => f.FamilyName == "Gate").Types.Single();
             Assert.Equal("Wide gate", gate.Name);
             Assert.Equal("1000 / 2", gate.Parameters.Single(p => p.ParameterName == "Width").Formula);
-            foreach (string note in new[] { "messageParametersValuesChanged", "messageParametersFormulaAdded", "messageRenamedTypes", "messageDeletedTypes" })
+            foreach (string note in new[] { "Values changed: Door:300 mm - Width", "Formula added: ", "Types renamed:", "Types deleted:" })
                 Assert.Contains(note, saved.XmlInformation.ModificationDescription);
 
             // The saved job applied to the family files, as the open-and-modify command lists it.
@@ -194,6 +196,7 @@ namespace Tests.Browser
                 FormSelectItem form = Forms.Application.OpenForms.OfType<FormSelectItem>().FirstOrDefault(f => f.Visible);
                 if (form == null) return;
                 timer.Stop();
+                _shown.UnionWith(BrowserLibraryFixture.Texts(form));
                 form.dataGrid.Rows[0].Cells[SBGlobalConstants.ColumnName_Select].Value = true;
                 form.buttonOK.PerformClick();
             };
@@ -205,6 +208,9 @@ namespace Tests.Browser
             Assert.Equal("450", read.Family.Single(f => f.FamilyName == "Door").Types[0].Parameters.Single(p => p.ParameterName == "Width").ParameterValue);
             Assert.Equal(new[] { "Wide gate" }, read.Family.Single(f => f.FamilyName == "Gate").Types.Select(t => t.Name));
             Assert.Contains("formula=\"1000 / 2\"", File.ReadAllText(Path.Combine(_library.Families, "Gate.rfa")));
+            // The chooser, the editor, its grid, menus and dialogs, and the job list show texts, no bare keys.
+            Assert.Contains("Select a Job or Library", _shown);
+            Assert.DoesNotContain(_shown, BrowserLibraryFixture.IsBareKey);
         }
 
         [Fact]
