@@ -12,14 +12,16 @@ namespace Mono.WebKit
 {
     /// <summary>
     /// The engine: loads a page into a <see cref="Document"/> and raises the load events on the message
-    /// loop of the thread that asked for it, so the caller pumps (Application.DoEvents) as on Windows.
+    /// loop of the thread that owns its window, so the caller pumps (Application.DoEvents) as on Windows.
     /// </summary>
     public class WebBrowser : IWebBrowser, INavigation
     {
         private Document document;
+        private IntPtr window;
 
         public bool Load(IntPtr handle, int width, int height)
         {
+            window = handle;
             document = new Document(Document.Parse("<html><head></head><body></body></html>"), "about:blank", this);
             return true;
         }
@@ -85,10 +87,12 @@ namespace Mono.WebKit
                 ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(1, 1));
                 LoadFinished?.Invoke(this, new LoadFinishedEventArgs(url));
             };
-            var loop = SynchronizationContext.Current;
-            if (loop != null)
+            // The loop of the thread that made the browser's window: WinForms' own synchronization
+            // context posts to whichever thread first made one, which may not be the browser's.
+            var control = System.Windows.Forms.Control.FromHandle(window);
+            if (control != null)
             {
-                loop.Post(load, null);
+                control.BeginInvoke(load, new object[] { null });
             }
             else
             {
