@@ -398,8 +398,8 @@ namespace Tests.Browser
         public void The_external_browser_is_started_with_the_language_and_name()
         {
             string log = Path.Combine(_temp, "started.log");
-            string program = Path.Combine(Path.GetDirectoryName(typeof(StartAndCommandsTests).Assembly.Location), "ExternalProgram.exe");
-            Environment.SetEnvironmentVariable("SMARTBROWSER_EXTERNAL", program);
+            string folder = Path.GetDirectoryName(typeof(SBCore).Assembly.Location), program = Path.Combine(folder, "BelvaTro.Revit.SmartBrowserExternal.exe");
+            File.Copy(Path.Combine(folder, "ExternalProgram.exe"), program, true);
             Environment.SetEnvironmentVariable("EXTERNALPROGRAM_LOG", log);
             try
             {
@@ -409,7 +409,7 @@ namespace Tests.Browser
             }
             finally
             {
-                Environment.SetEnvironmentVariable("SMARTBROWSER_EXTERNAL", null);
+                File.Delete(program);
                 Environment.SetEnvironmentVariable("EXTERNALPROGRAM_LOG", null);
             }
         }
@@ -507,6 +507,8 @@ namespace Tests.Browser
             string[] upgraded = { SaveAsOlder(Example, Path.Combine(families, "Chair.rfa")), SaveAsOlder(Example, Path.Combine(families, "Seating", "Stool.rfa")),
                 SaveAsOlder(WriteProject(), Path.Combine(projects, "Office.rvt")) };
             string[] backups = { SaveAsOlder(Example, Path.Combine(families, "Chair.0001.rfa")), SaveAsOlder(WriteProject(), Path.Combine(projects, "Office.0002.rvt")) };
+            string brokensBackup = SaveAsOlder(Example, Path.Combine(families, "Broken.0001.rfa"));
+            File.WriteAllText(Path.Combine(families, "Broken.rfa"), "not a model");
             Directory.CreateDirectory(empty);
             UIApplication uiApp = Open(WriteProject());
 
@@ -524,7 +526,8 @@ namespace Tests.Browser
 
             Assert.All(upgraded, file => Assert.Equal("2021", (string)XDocument.Load(file).Root.Attribute("version")));
             Assert.All(backups, file => Assert.False(File.Exists(file)));
-            Assert.Equal(new[] { "2 files were saved in version 2021; 0 could not be opened or saved (see the log).",
+            Assert.True(File.Exists(brokensBackup));
+            Assert.Equal(new[] { "2 files were saved in version 2021; 1 could not be opened or saved (see the log).",
                 "1 files were saved in version 2021; 0 could not be opened or saved (see the log).",
                 "The folder holds no family files. Select another folder." }, told);
         }
@@ -552,7 +555,14 @@ namespace Tests.Browser
         {
             string chair = CopyExample("Chair.rfa");
             XDocument file = XDocument.Load(chair);
-            file.Root.Add(new XElement("familyType", new XAttribute("name", "Wide"), new XElement("value", new XAttribute("parameter", "Width"), new XAttribute("value", "2"))));
+            file.Root.Elements("familyType").Remove();
+            Func<string, string, string, XElement> parameter = (name, storage, type) => new XElement("familyParameter",
+                new XAttribute("name", name), new XAttribute("storage", storage), new XAttribute("parameterType", type), new XAttribute("instance", "false"));
+            Func<string, string[], XElement> familyType = (name, values) => new XElement("familyType", new XAttribute("name", name),
+                new[] { "Width", "Shelves", "Finish", "Body Material", "Tilt" }.Zip(values, (p, v) => new XElement("value", new XAttribute("parameter", p), new XAttribute("value", v))));
+            file.Root.Add(parameter("Shelves", "Integer", "Integer"), parameter("Finish", "String", "Text"), parameter("Body Material", "ElementId", "Material"),
+                parameter("Tilt", "Double", "Angle"), familyType("S 600", new[] { "1.9685039370078738", "3", "oiled", "1010", "0" }),
+                familyType("M 762", new[] { "2.5", "4", "lacquered, white", "1011", "0.7853981633974483" }));
             file.Save(chair);
             UIApplication family = Open(chair);
 
@@ -564,7 +574,8 @@ namespace Tests.Browser
                 answers.AssertAllAnswered();
             }
 
-            Assert.Equal(new[] { ",Width##OTHER##", "Standard,1.5", "Wide,2" }, File.ReadAllLines(Path.Combine(_temp, "Chair.txt")));
+            Assert.Equal(new[] { ",Width##LENGTH##FEET,Shelves##OTHER##,Finish##OTHER##,Body Material##OTHER##,Tilt##ANGLE##DEGREES",
+                "S 600,1.9685039370078738,3,oiled,Oak,0", "M 762,2.5,4,\"lacquered, white\",Unused Steel,45" }, File.ReadAllLines(Path.Combine(_temp, "Chair.txt")));
             Assert.Equal(2, family.ActiveUIDocument.Document.FamilyManager.Types.Size);
             Assert.Equal(new[] { "The type catalog was written: " + Path.Combine(_temp, "Chair.txt"), "A type catalog is exported from a family document only." }, told);
         }

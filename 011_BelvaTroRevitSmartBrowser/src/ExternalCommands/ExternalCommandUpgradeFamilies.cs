@@ -63,7 +63,7 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
         }
 
         /// <summary>
-        /// Opens each file, changes it in one transaction when change is given, saves it and
+        /// Opens each file, changes it in one transaction when change is given, saves it and then
         /// deletes the host's backups of it; the host's dialogs are answered meanwhile. Gives how
         /// many were saved; the others are logged.
         /// </summary>
@@ -90,6 +90,7 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
                         }
                         doc.Save(FamilyVersionUpgrade.SetPreviewImageForSaveOptions(doc));
                         saved++;
+                        FamilyUtility.DeleteBackupFiles(file);
                     }
                     catch (Exception ex)
                     {
@@ -99,7 +100,6 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
                     {
                         doc?.Close(false);
                     }
-                    FamilyUtility.DeleteBackupFiles(file);
                 }
             }
             finally

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.DB;
@@ -45,7 +46,7 @@ namespace BraveNo.ElementUtils.TypeCatalogUtilities
             FamilyManager manager = _doc.FamilyManager;
             List<FamilyType> types = manager.Types.Cast<FamilyType>().ToList();
             _rows.Clear();
-            _rows.AddRange(types.Select(t => new[] { t.Name }.Concat(_parameters.Select(p => t.AsValueString(p) ?? t.AsString(p) ?? "")).ToList()));
+            _rows.AddRange(types.Select(t => new[] { t.Name }.Concat(_parameters.Select(p => Value(t, p))).Select(Quoted).ToList()));
             foreach (FamilyType type in types.Skip(1))
             {
                 manager.CurrentType = type;
@@ -63,11 +64,45 @@ namespace BraveNo.ElementUtils.TypeCatalogUtilities
             {
                 return false;
             }
-            IEnumerable<string> lines = new[] { "," + string.Join(",", ParameterNames.Select(n => n + "##OTHER##")) }
+            IEnumerable<string> lines = new[] { "," + string.Join(",", _parameters.Select(p => p.Definition.Name + "##" + Unit(p).Header)) }
                 .Concat(_rows.Select(r => string.Join(",", r)));
             File.WriteAllLines(Path.ChangeExtension(_doc.PathName, ".txt"), lines);
             return true;
         }
+
+        /// <summary>
+        /// The catalog's type and unit of a parameter ("LENGTH##FEET"; "OTHER##" for a value
+        /// without a unit) and the unit its numbers are written in.
+        /// </summary>
+        private static (string Header, DisplayUnitType Unit) Unit(FamilyParameter parameter)
+        {
+            switch (parameter.Definition.ParameterType)
+            {
+                case ParameterType.Length: return ("LENGTH##FEET", DisplayUnitType.DUT_DECIMAL_FEET);
+                case ParameterType.Area: return ("AREA##SQUARE_FEET", DisplayUnitType.DUT_SQUARE_FEET);
+                case ParameterType.Volume: return ("VOLUME##CUBIC_FEET", DisplayUnitType.DUT_CUBIC_FEET);
+                case ParameterType.Angle: return ("ANGLE##DEGREES", DisplayUnitType.DUT_DECIMAL_DEGREES);
+                default: return ("OTHER##", DisplayUnitType.DUT_GENERAL);
+            }
+        }
+
+        /// <summary>
+        /// A number in its catalog unit, unrounded; any other value as the host shows it (a
+        /// material by its name).
+        /// </summary>
+        private static string Value(FamilyType type, FamilyParameter parameter)
+        {
+            double? number = type.AsDouble(parameter);
+            return number.HasValue
+                ? UnitUtils.ConvertFromInternalUnits(number.Value, Unit(parameter).Unit).ToString("R", CultureInfo.InvariantCulture)
+                : type.AsValueString(parameter) ?? type.AsString(parameter) ?? "";
+        }
+
+        /// <summary>
+        /// A value holding the delimiter (or a quote) is quoted, its quotes doubled.
+        /// </summary>
+        private static string Quoted(string value) =>
+            value.IndexOfAny(new[] { ',', '"' }) < 0 ? value : "\"" + value.Replace("\"", "\"\"") + "\"";
 
         /// <summary>
         /// Null for a missing or empty file.

@@ -107,7 +107,9 @@ namespace Autodesk.Revit.DB
     {
         internal Dictionary<string, object> values = new Dictionary<string, object>();
 
-        internal FamilyType(string name) { Name = name; }
+        private readonly Document document;
+
+        internal FamilyType(string name, Document document) { Name = name; this.document = document; }
 
         public string Name { get; internal set; }
 
@@ -118,7 +120,8 @@ namespace Autodesk.Revit.DB
         public ElementId AsElementId(FamilyParameter parameter) => Value(parameter) as ElementId;
 
         public string AsValueString(FamilyParameter parameter) =>
-            Value(parameter) is double d ? d.ToString("0.###", CultureInfo.InvariantCulture) : Value(parameter)?.ToString();
+            Value(parameter) is double d ? d.ToString("0.###", CultureInfo.InvariantCulture)
+            : Value(parameter) is ElementId id ? document.GetElement(id)?.Name ?? id.ToString() : Value(parameter)?.ToString();
 
         private object Value(FamilyParameter parameter) => values.TryGetValue(parameter.Definition.Name, out object value) ? value : null;
     }
@@ -140,7 +143,7 @@ namespace Autodesk.Revit.DB
         internal List<FamilyParameter> parameters = new List<FamilyParameter>();
         internal List<FamilyType> types = new List<FamilyType>();
         internal FamilyType currentType;
-        private readonly Document document;
+        internal readonly Document document;
 
         internal FamilyManager(Document document) { this.document = document; }
 
@@ -195,7 +198,7 @@ namespace Autodesk.Revit.DB
         {
             document.CheckModifiable();
             if (types.Any(t => t.Name == typeName)) throw new ArgumentException("A type named " + typeName + " exists already.");
-            var type = new FamilyType(typeName);
+            var type = new FamilyType(typeName, document);
             if (currentType != null) type.values = new Dictionary<string, object>(currentType.values);
             types.Add(type);
             currentType = type;

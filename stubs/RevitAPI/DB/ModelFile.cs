@@ -148,7 +148,7 @@ namespace Autodesk.Revit.DB
             }
             foreach (XElement t in root.Elements("familyType"))
             {
-                var type = new FamilyType((string)t.Attribute("name"));
+                var type = new FamilyType((string)t.Attribute("name"), manager.document);
                 foreach (XElement v in t.Elements("value"))
                 {
                     FamilyParameter parameter = manager.get_Parameter((string)v.Attribute("parameter"));
