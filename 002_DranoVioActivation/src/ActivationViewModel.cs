@@ -1122,8 +1122,8 @@ namespace DranoVio.Activation
 
                 if (type == typeof(ClientInfoViewModel))
                 {
-                    CurrentCheckoutViewModel ccv = new CurrentCheckoutViewModel(_eventAggregator);
-                    CurrentContentTemplate = ccv;
+                    ClientInfoViewModel = new ClientInfoViewModel(_eventAggregator, _clientInfoProvider);
+                    CurrentContentTemplate = ClientInfoViewModel;
                 }
 
                 if (type == typeof(ActivationViewModel))
