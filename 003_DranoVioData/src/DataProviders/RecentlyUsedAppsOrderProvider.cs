@@ -52,7 +52,7 @@ namespace DranoVio.Data.DataProviders
     }
 
     /// <summary>
-    /// Key for RecentlyUsedApps. It holds two strings and shows no equality override.
+    /// Key for RecentlyUsedApps. It holds two strings and compares by both values.
     /// </summary>
     public class AppNameAndGuid
     {
@@ -75,6 +75,20 @@ namespace DranoVio.Data.DataProviders
         {
             Guid = guid;
             Name = name;
+        }
+
+        public override bool Equals(object obj)
+        {
+            var other = obj as AppNameAndGuid;
+            return other != null && string.Equals(Name, other.Name) && string.Equals(Guid, other.Guid);
+        }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                return ((Name != null ? Name.GetHashCode() : 0) * 397) ^ (Guid != null ? Guid.GetHashCode() : 0);
+            }
         }
     }
 
