@@ -57,7 +57,7 @@ public class RepositoryMerger : IRepositoryMerger
                 {
                     // This is the loosest step: the feature set alone decides, whatever the names
                     // are.
-                    matchingProductFromSource = appStoreProducts.Where(a => a.Features.All(p => product.Features.Any(f => f.Guid == p.Guid)) && a.Features.Count == product.Features.Count).FirstOrDefault();
+                    matchingProductFromSource = appStoreProducts.Where(a => a.Features.Count > 0 && a.Features.All(p => product.Features.Any(f => f.Guid == p.Guid)) && a.Features.Count == product.Features.Count).FirstOrDefault();
                 }
 
                 if (matchingProductFromSource != null)
@@ -160,12 +160,14 @@ public class RepositoryMerger : IRepositoryMerger
             {
                 if (product.Type == ProductType.Product)
                 {
-                    // Sizes are added onto whatever Size already holds, without a reset. For
-                    // example, a product holding 10 with features of 3 and 4 ends at 17.
+                    // Size is reset and recomputed from the features on every pass. For
+                    // example, a product with features of 3 and 4 ends at 7.
+                    product.Size = 0;
                     product.Features.ForEach(s => product.Size += s.Size);
                 }
                 else if (product.Type == ProductType.ProductGroup)
                 {
+                    product.Size = 0;
                     product.Products.ForEach(p => p.Features.ForEach(f => product.Size += f.Size));
                 }
 
