@@ -48,7 +48,7 @@ namespace DranoVio.Data.Repositories
                     {
                         var toolsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), AppInstallConstants.FolderDockTools, AppInstallConstants.CurrentRevitVersion);
                         var appFolder = Path.Combine(toolsFolder, app.Name);
-                        if (Directory.Exists(appFolder))
+                        if (!string.IsNullOrWhiteSpace(app.Name) && Directory.Exists(appFolder))
                             subRegForDeleting.Add(appFolder);
 
                         try
@@ -63,7 +63,7 @@ namespace DranoVio.Data.Repositories
                                 int toolsIndex = pathParts.FindIndex(p => p == AppInstallConstants.FolderDockTools);
                                 // Index 0 is excluded, so a path that starts with the tools folder
                                 // name adds no config folder.
-                                if (toolsIndex > 0)
+                                if (toolsIndex > 0 && !string.IsNullOrWhiteSpace(pathParts[toolsIndex + 2]))
                                 {
                                     var configFolder = Path.Combine(toolsFolder, pathParts[toolsIndex + 2]);
                                     if (Directory.Exists(configFolder))
@@ -82,7 +82,7 @@ namespace DranoVio.Data.Repositories
                         // Per-user installs may also use a folder named after the app plus the
                         // Revit version, so both variants are collected.
                         var appVersionFolder = Path.Combine(toolsFolder, app.Name + " " + AppInstallConstants.CurrentRevitVersion);
-                        if (Directory.Exists(appFolder))
+                        if (!string.IsNullOrWhiteSpace(app.Name) && Directory.Exists(appFolder))
                             subRegForDeleting.Add(appFolder);
                         if (Directory.Exists(appVersionFolder))
                             subRegForDeleting.Add(appVersionFolder);
@@ -93,7 +93,7 @@ namespace DranoVio.Data.Repositories
                             {
                                 var pathParts = app.AppConfigLocation.Split(new char[] { '\\' }).ToList();
                                 int toolsIndex = pathParts.FindIndex(p => p == AppInstallConstants.FolderDockTools);
-                                if (toolsIndex > 0)
+                                if (toolsIndex > 0 && !string.IsNullOrWhiteSpace(pathParts[toolsIndex + 2]))
                                 {
                                     var configFolder = Path.Combine(toolsFolder, pathParts[toolsIndex + 2]);
                                     if (Directory.Exists(configFolder))
