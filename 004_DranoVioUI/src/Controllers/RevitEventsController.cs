@@ -529,6 +529,11 @@ namespace DranoVio.UI.Controllers
                     activeView = FindChildWindow(Autodesk.Windows.ComponentManager.ApplicationWindow, null, activeViewName);
                 }
 
+                if (activeView == IntPtr.Zero)
+                {
+                    return;
+                }
+
                 ClickOnPoint(activeView, new System.Drawing.Point(10, 10));
                 SetActiveWindow(activeView);
             }
