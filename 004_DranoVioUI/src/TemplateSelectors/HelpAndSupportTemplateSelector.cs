@@ -1,3 +1,6 @@
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using DranoVio.UI.ViewModels;
@@ -24,6 +27,8 @@ public class HelpAndSupportTemplateSelector : DataTemplateSelector
     /// </summary>
     public DataTemplate HelpSupportRequestSent { get; set; } = null!;
 
+    private readonly ConditionalWeakTable<DependencyObject, Tuple<HelpAndSupportViewModel, PropertyChangedEventHandler>> _handlers = new();
+
     /// <summary>
     /// Selects the template based on current view type.
     /// </summary>
@@ -34,7 +39,13 @@ public class HelpAndSupportTemplateSelector : DataTemplateSelector
     {
         // A null item gets no template and no PropertyChanged handler.
         if (item is null) return null;
-        (item as HelpAndSupportViewModel).PropertyChanged += (o, args) =>
+        var viewModel = item as HelpAndSupportViewModel;
+        if (container != null && _handlers.TryGetValue(container, out var previous))
+        {
+            previous.Item1.PropertyChanged -= previous.Item2;
+            _handlers.Remove(container);
+        }
+        PropertyChangedEventHandler handler = (o, args) =>
         {
             // Only a change of CurrentViewTemplate forces reselection; changes to other properties
             // keep the current template.
@@ -49,6 +60,11 @@ public class HelpAndSupportTemplateSelector : DataTemplateSelector
                 contentPresenter.ContentTemplateSelector = this;
             }
         };
+        viewModel.PropertyChanged += handler;
+        if (container != null)
+        {
+            _handlers.Add(container, Tuple.Create(viewModel, handler));
+        }
 
         switch ((item as HelpAndSupportViewModel).CurrentViewTemplate)
         {
