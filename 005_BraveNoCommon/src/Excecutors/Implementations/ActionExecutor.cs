@@ -93,7 +93,7 @@ namespace BraveNo.Common.Excecutors.Implementations
 
         /// <summary>
         /// With runAll false, at most one task runs per call, which keeps each idling call short.
-        /// An exception stops the current pass, and the failing task is already dequeued.
+        /// With runAll false, an exception stops the current pass; the failing task is already dequeued.
         /// </summary>
         private void ProceedTasks(bool runAll = false)
         {
@@ -105,7 +105,13 @@ namespace BraveNo.Common.Excecutors.Implementations
                     {
                         while (_tasks.Count > 0)
                         {
-                            _tasks.Dequeue().Invoke();
+                            try
+                            {
+                                _tasks.Dequeue().Invoke();
+                            }
+                            catch (Exception)
+                            {
+                            }
                         }
                     }
                 }
