@@ -97,8 +97,8 @@ namespace BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels
         }
         /// <summary>
         /// Same rule as in RepositoryManager: a default is built, written and added only when no
-        /// profile is shown. The list here is a plain List, so the addition raises no collection
-        /// change notification.
+        /// profile is shown. The list here is a plain List, so it is replaced with a new list
+        /// holding the default, which notifies the binding.
         /// </summary>
         private void AddDefaultIfEmpty(List<DeserializedObjectFromFile<T>> availableNotFilteredConfigs)
         {
@@ -120,7 +120,7 @@ namespace BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels
                 var newDefItem = new DeserializedObjectFromFile<T>(item, path);
                 newDefItem.FileRep = _fileRepFactory.Construct(path);
 
-                AvailableConfigurations.Add(newDefItem);
+                AvailableConfigurations = new List<DeserializedObjectFromFile<T>> { newDefItem };
             }
         }
         #region OkCommand
@@ -133,14 +133,14 @@ namespace BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels
         }
         private void ExecuteOkCommand(object obj)
         {
-            // The result is OK, and the dialog closes with true even when storing the choice
-            // fails, because that failure is swallowed.
-            VmResult = BraveNo.Revit.WPFStyles.Base.ViewModelResult.OK;
+            // The result is OK, and the dialog closes with true only when storing the choice
+            // succeeds; otherwise the dialog stays open.
             try
             {
                 this.SetCurrentRep();
             }
-            catch { }
+            catch { return; }
+            VmResult = BraveNo.Revit.WPFStyles.Base.ViewModelResult.OK;
             CloseView(true);
         }
         #endregion
