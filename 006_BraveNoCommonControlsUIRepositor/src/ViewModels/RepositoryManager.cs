@@ -235,9 +235,11 @@ namespace BraveNo.CommonControls.UI.RepositoriesUI.RepositoryManager.ViewModels
         /// </summary>
         public void SaveAsItem(T item)
         {
+            var previousConfig = _currentConfig;
             _currentConfig.Item = item;
             this.SaveAsItem();
-            this.SetCurrentRep();
+            if (!ReferenceEquals(previousConfig, _currentConfig))
+                this.SetCurrentRep();
         }
 
         /// <summary>
