@@ -624,7 +624,7 @@ namespace BraveNo.Revit.CutOpeningPro
 
                 if (elPair.Id != -1)
                 {
-                    return GetOpening(elPair.Id);
+                    return GetDamperById(elPair.Id);
                 }
 
             }
@@ -647,6 +647,30 @@ namespace BraveNo.Revit.CutOpeningPro
                         if (opening != null && opening.Category != null && opening.Category.Id.IntegerValue == (int)BuiltInCategory.OST_DuctAccessory)
                         {
                             return opening;
+                        }
+                    }
+                }
+            }
+            catch
+            {
+
+            }
+
+            return null;
+        }
+
+        private Element GetDamperById(int damperId)
+        {
+            try
+            {
+                foreach (Document doc in AllDocuments)
+                {
+                    if (doc != null)
+                    {
+                        Element damper = CollectorUtils.GetElement(doc, damperId);
+                        if (damper != null && damper.Category != null && damper.Category.Id.IntegerValue == (int)BuiltInCategory.OST_DuctAccessory)
+                        {
+                            return damper;
                         }
                     }
                 }
@@ -1011,7 +1035,7 @@ namespace BraveNo.Revit.CutOpeningPro
                                     if (Double.TryParse(item.Value, out myItemValue))
                                     {
                                         double changedValue = MyUnit.CovertBetweenValues(myItemValue, item.DisplayUnitType, parameter.DisplayUnitType);
-                                        parameter.Set(MyUnit.CovertToAPI(changedValue, item.DisplayUnitType));
+                                        parameter.Set(MyUnit.CovertToAPI(changedValue, parameter.DisplayUnitType));
                                     }
                                 }
                             }
