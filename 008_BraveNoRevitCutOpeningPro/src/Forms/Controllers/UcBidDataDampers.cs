@@ -165,12 +165,14 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.Controllers
 
 					EndTransaction(false, false);
 				}
-				catch
+				catch (Exception ex)
 				{
+					FormReportIssue formRessue = new FormReportIssue(ex, Ac.Mui.Localization.GetString("messageBoxCaptionDeletingElements"), Utilities.AppDomainUtils.ConfigAppDomain.GetComponentName(), BidDataHolder.DocumentHolder.CurrentProjectDocument.GetAppVersion(), BidDataHolder.DocumentHolder.UiApp.Application.VersionName);
+					formRessue.Show();
 				}
 				finally
 				{
-					// Runs after the commit on success and also after any swallowed exception; the
+					// Runs after the commit on success and also after any reported exception; the
 					// first argument is true only here, so this call closes whatever is still open
 					// after a failure. AfterDelete then fires again, so handlers see it twice on
 					// the normal path.

@@ -38,6 +38,7 @@ using BraveNo.Utilities;
 using BraveNo.ElementUtils;
 using DataTable = System.Data.DataTable;
 using BraveNo.Revit.Extentions.BIDGUI.CommandManager;
+using BraveNo.Revit.WPFStyles.Forms;
 using BraveNo.Revit.Extentions.BIDGUI.CommandsController;
 using BraveNo.Revit.CutOpeningPro.Forms.MenuControllers;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
@@ -2400,8 +2401,10 @@ UnitUtilities.MyUnit.ConvertToApiFromVisibleStringValue(cuttingElementRow.GetRow
                     this.UpdateTree();
                     this.EndTransaction(false);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    FormReportIssue formRessue = new FormReportIssue(ex, Localization.GetString("messageBoxCaptionDeletingElements"), Utilities.AppDomainUtils.ConfigAppDomain.GetComponentName(), this.BidDataHolder.DocumentHolder.CurrentProjectDocument.GetAppVersion(), this.BidDataHolder.DocumentHolder.UiApp.Application.VersionName);
+                    formRessue.Show();
                 }
                 finally
                 {
@@ -2708,8 +2711,10 @@ UnitUtilities.MyUnit.ConvertToApiFromVisibleStringValue(cuttingElementRow.GetRow
                     this.UpdateTree();
                     this.EndTransaction(false);
                 }
-                catch
+                catch (Exception ex)
                 {
+                    FormReportIssue formRessue = new FormReportIssue(ex, Localization.GetString("messageBoxCaptionDeletingElements"), Utilities.AppDomainUtils.ConfigAppDomain.GetComponentName(), this.BidDataHolder.DocumentHolder.CurrentProjectDocument.GetAppVersion(), this.BidDataHolder.DocumentHolder.UiApp.Application.VersionName);
+                    formRessue.Show();
                 }
                 finally
                 {
