@@ -252,6 +252,8 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                         var allPairsForDamperModel = new List<ElementPair>();
                         var newInsertedPairs = new List<ElementPair>();
                         var updatedPairs = new List<ElementPair>();
+                        try
+                        {
                         for (int i = 0; i < pairs.Count; i++)
                         {
                             ProgressUtilities.SetStatus(String.Format(Ac.Mui.Localization.GetString("messageProcessingElements"), i + 1, rowsToProceed.Count));
@@ -347,6 +349,14 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                             }
                             ProgressUtilities.IncrementProgressCounter(false);
 
+                        }
+                        }
+                        catch
+                        {
+                            ProgressUtilities.Hide();
+                            bidData.COData.DocManager.CommitTransaction(true, false);
+                            bidData.COData.DocManager.CommitTransactionGroup(true);
+                            throw;
                         }
 
 
@@ -446,6 +456,11 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                                 bidData.COData.DocManager.CommitTransactionGroup(true);
                             }
                         }
+                    }
+                    else
+                    {
+                        bidData.COData.DocManager.CommitTransaction(true, false);
+                        bidData.COData.DocManager.CommitTransactionGroup(true);
                     }
                     ProgressUtilities.Hide();
                     Logger.ShowLoggerWithElementSelection(Ac.Mui.Localization.GetString("commandInsertDuctAccesories"), Revit.Extentions.Common.EventHandlers.DataGridViewSelectionChangedEvents.LoggerDataGrid_SelectionChanged);
