@@ -152,13 +152,13 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.MenuControllers
                 if (!selectedElementsInfoCS.IsNullOrEmpty())
                 {
                     // Delete is enabled when any selected row carries an ElementPair with an
-                    // oElement. The "as" cast means a non-pair AdditionalData throws a
-                    // NullReferenceException, and this line sits outside the try.
+                    // oElement. A non-pair AdditionalData is treated as having no oElement,
+                    // since this line sits outside the try.
                     bool deleteEnabled = selectedElementsInfoCS
                         .Any(x => x != null
                             && x.Element != null
                             && x.AdditionalData != null
-                            && (x.AdditionalData as ElementPair).oElement != null);
+                            && (x.AdditionalData as ElementPair)?.oElement != null);
                     EnableCommand(GlobalConstants.menuItemDeleteRows, deleteEnabled);
 
                     // Both flags start false, so when the try block throws or finds no candidates,
