@@ -84,9 +84,11 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
         {
             // The executor created in InitData is disposed here because a modeless window has no
             // caller waiting to clean up after it.
-            fBIF.TaskExecutor.Dispose();
+            var closedForm = (BrowseInterferenceFileWithDetailedReportExec)sender;
+            closedForm.TaskExecutor.Dispose();
             Closed = true;
-            fBIF = null;
+            if (ReferenceEquals(fBIF, closedForm))
+                fBIF = null;
         }
         #endregion
     }
