@@ -155,6 +155,11 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
 
                 if (pairs.IsNullOrEmptyIList())
                 {
+                    if (FormDialogType == BraveNo.Global.FormDialogType.Modal)
+                    {
+                        bidData.COData.DocManager.CommitTransaction(true, false);
+                        bidData.COData.DocManager.CommitTransactionGroup(true);
+                    }
                     ProgressUtilities.Hide();
                     return;
                 }
@@ -170,6 +175,11 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpenings
 
                     if (cuttingElementFamilySymbolWindow == null)
                     {
+                        if (FormDialogType == BraveNo.Global.FormDialogType.Modal)
+                        {
+                            bidData.COData.DocManager.CommitTransaction(true, false);
+                            bidData.COData.DocManager.CommitTransactionGroup(true);
+                        }
                         return;
                     }
                 }
