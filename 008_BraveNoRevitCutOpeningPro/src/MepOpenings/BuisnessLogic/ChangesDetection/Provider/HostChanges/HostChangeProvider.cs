@@ -31,7 +31,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection
                 ElementInfoCS info = null;
                 // Host comparison is only done when the host is not in a linked document; linked
                 // hosts fall through to the existence check only.
-                if (item.oElement != null && item.HostElement.DocInfo != null && item.HostElement.DocInfo.LinkDocInst == null)
+                if (item.oElement != null && item.HostElement?.DocInfo != null && item.HostElement.DocInfo.LinkDocInst == null)
                 {
                     if ((info = ElementInfoCS.GetHostData(item.oElement))?.HostElement != null)
                     {
