@@ -109,43 +109,48 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.ChangesDetection
                     var isNotClosed = _docH.StartTransaction(
                         Localization.GetString("commandMepOpeningsRevision"));
 
-                    var jampOpeningInsertionData = _joinedOpeningUpdatedInsertionDataProvider.Provide(item);
-                    if (jampOpeningInsertionData != null &&
-                        jampOpeningInsertionData.Boundary != null)
+                    try
                     {
-                        var parameterDepth = item.oElement.GetMultiLanguageParameter(
-                            GlobalParametersOpenings.ParameterName_Depth);
-                        if (parameterDepth != null &&
-                            parameterDepth.StorageType == StorageType.Double)
+                        var jampOpeningInsertionData = _joinedOpeningUpdatedInsertionDataProvider.Provide(item);
+                        if (jampOpeningInsertionData != null &&
+                            jampOpeningInsertionData.Boundary != null)
                         {
-                            var depth = parameterDepth.GetParameterValueAsDoubleNotNullable();
-                            // A zero boundary depth falls back to the deepest sub-pair, e.g. pair
-                            // depths 0.5 and 0.8 give 0.8.
-                            if (DoubleUtilities.IsDoublesEqual(jampOpeningInsertionData.Boundary.Depth, 0))
+                            var parameterDepth = item.oElement.GetMultiLanguageParameter(
+                                GlobalParametersOpenings.ParameterName_Depth);
+                            if (parameterDepth != null &&
+                                parameterDepth.StorageType == StorageType.Double)
                             {
-                                jampOpeningInsertionData.Boundary.Depth =
-                                    jampOpeningInsertionData.Pairs.Max(x => x.Depth);
-                            }
-                            // Depths within 0.002 internal units count as equal.
-                            if (!DoubleUtilities.IsDoublesEqual(depth, jampOpeningInsertionData.Boundary.Depth, 0.002))
-                            {
-                                result = ElementChangeType.ChangeDepth;
+                                var depth = parameterDepth.GetParameterValueAsDoubleNotNullable();
+                                // A zero boundary depth falls back to the deepest sub-pair, e.g. pair
+                                // depths 0.5 and 0.8 give 0.8.
+                                if (DoubleUtilities.IsDoublesEqual(jampOpeningInsertionData.Boundary.Depth, 0))
+                                {
+                                    jampOpeningInsertionData.Boundary.Depth =
+                                        jampOpeningInsertionData.Pairs.Max(x => x.Depth);
+                                }
+                                // Depths within 0.002 internal units count as equal.
+                                if (!DoubleUtilities.IsDoublesEqual(depth, jampOpeningInsertionData.Boundary.Depth, 0.002))
+                                {
+                                    result = ElementChangeType.ChangeDepth;
+                                }
                             }
                         }
                     }
-
-                    // If an exception is thrown above, the catch skips this commit and the restart
-                    // of the earlier transaction.
-                    if (isNotClosed)
+                    finally
                     {
-                        _docH.CommitTransaction();
-                    }
+                        // Runs even if an exception is thrown above, so the commit and the restart
+                        // of the earlier transaction always happen.
+                        if (isNotClosed)
+                        {
+                            _docH.CommitTransaction();
+                        }
 
-                    // Reopens the earlier transaction under its old name so the caller still finds
-                    // one started.
-                    if (isTransaction)
-                    {
-                        _docH.StartTransaction(transactionName);
+                        // Reopens the earlier transaction under its old name so the caller still finds
+                        // one started.
+                        if (isTransaction)
+                        {
+                            _docH.StartTransaction(transactionName);
+                        }
                     }
                 }
                 else
