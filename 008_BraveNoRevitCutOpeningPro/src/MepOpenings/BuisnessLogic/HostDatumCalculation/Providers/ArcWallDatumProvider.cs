@@ -85,7 +85,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HostDatumCalcula
                         hostObjectDatumInfo.AdditionalData["ExteriorCurvePlaneNearlyUnbound"] = AC.HostObjectUtilities.GetCylindricalFaceOnArc(ExteriorCurveUnbounded as Arc);
                         hostObjectDatumInfo.AdditionalData["InteriorCurvePlaneNearlyUnbound"] = AC.HostObjectUtilities.GetCylindricalFaceOnArc(InteriorCurveUnbounded as Arc);
 
-                        // Runs last, after every curve and face entry is filled, so that all three
+                        // Runs last, after every curve and face entry is filled, so that all four
                         // pairs are swapped together.
                         SwapInteriorWithExteriorAndMakeExteriorOuter(hostObjectDatumInfo);
                         return hostObjectDatumInfo;
@@ -99,7 +99,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HostDatumCalcula
 
         /// <summary>
         /// Makes the exterior set the one farther from the arc centre. Curves, face lists and
-        /// cylindrical faces are swapped as a unit. The "NearlyUnbound" faces are not swapped. Any
+        /// cylindrical faces are swapped as a unit. The "NearlyUnbound" faces are swapped too. Any
         /// failure leaves the data unchanged.
         /// </summary>
         private void SwapInteriorWithExteriorAndMakeExteriorOuter(HostObjectDatumInfo hostDatumInfo)
@@ -140,6 +140,11 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HostDatumCalcula
                         SwapUtills.Swap(ref exteriorFace, ref interiorFace);
                         hostDatumInfo.AdditionalData["ExteriorCurvePlane"] = exteriorFace;
                         hostDatumInfo.AdditionalData["InteriorCurvePlane"] = interiorFace;
+
+                        var exteriorFaceNearlyUnbound = hostDatumInfo.AdditionalData["ExteriorCurvePlaneNearlyUnbound"];
+                        var interiorFaceNearlyUnbound = hostDatumInfo.AdditionalData["InteriorCurvePlaneNearlyUnbound"];
+                        hostDatumInfo.AdditionalData["ExteriorCurvePlaneNearlyUnbound"] = interiorFaceNearlyUnbound;
+                        hostDatumInfo.AdditionalData["InteriorCurvePlaneNearlyUnbound"] = exteriorFaceNearlyUnbound;
                     }
                 }
             }
