@@ -189,8 +189,11 @@ namespace BraveNo.Revit.CutOpeningPro.Services.HtmlParser
 
             foreach (HtmlElement row in htmlTableRowElems)
             {
-                // Rows with fewer cells than the column index throw here, as no try block guards
-                // this loop.
+                // A row with fewer than three cells, such as a header row, is skipped.
+                if (row.Children == null || row.Children.Count <= Math.Max(pipeColumnIndex, hostColumnIndex))
+                {
+                    continue;
+                }
                 HtmlElement pipeNode = row.Children[pipeColumnIndex];
 
                 if (pipeNode.InnerText != null)

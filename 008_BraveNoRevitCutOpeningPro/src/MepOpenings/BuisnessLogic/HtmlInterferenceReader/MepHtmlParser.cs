@@ -103,8 +103,11 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.HtmlInterference
                     ProgressUtilities.IncrementProgressCounter(true);
                     ProgressUtilities.SetComment(string.Format(Ac.Mui.Localization.GetString("messageReadingInterferenceCheckRows", "Reading interference report rows : {0}/{1}"), counter, htmlTableRowElems.Count), true);
                 }
-                // This throws for a row with fewer than three cells, such as a header row. The
-                // exception goes up to ReadHtml's catch and stops parsing of every later row.
+                // A row with fewer than three cells, such as a header row, is skipped.
+                if (row.Children == null || row.Children.Count <= Math.Max(pipeColumnIndex, hostColumnIndex))
+                {
+                    continue;
+                }
                 HtmlElement cell1 = row.Children[pipeColumnIndex];
                 if (cell1.InnerText != null)
                 {
