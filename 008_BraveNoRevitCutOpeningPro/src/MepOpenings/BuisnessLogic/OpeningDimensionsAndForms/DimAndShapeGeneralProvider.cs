@@ -131,9 +131,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimension
                          var wvp = LineUtils.NewLineUnbound(item.InsertionData.InsertionPoint, item.InsertionData.WVonHost);
                          var hvp = LineUtils.NewLineUnbound(item.InsertionData.InsertionPoint, item.InsertionData.HVonHost);
                          var pointsW = ProjectionUtils.GetPointsProjectedPerpendicular(wvp, pointsSet);
-                         pointsW = PointUtils.SortPointsInDirection(pointsW, symbolTransform.OfVector(item.InsertionData.WVonHost));
+                         pointsW = PointUtils.SortPointsInDirection(pointsW, item.InsertionData.WVonHost);
                          var pointsH = ProjectionUtils.GetPointsProjectedPerpendicular(hvp, pointsSet);
-                         pointsH = PointUtils.SortPointsInDirection(pointsH, symbolTransform.OfVector(item.InsertionData.HVonHost));
+                         pointsH = PointUtils.SortPointsInDirection(pointsH, item.InsertionData.HVonHost);
                          // The extent along each axis is the distance between the extreme
                          // projected points after sorting in that direction.
                          var calcW = pointsW.First().DistanceTo(pointsW.Last());
