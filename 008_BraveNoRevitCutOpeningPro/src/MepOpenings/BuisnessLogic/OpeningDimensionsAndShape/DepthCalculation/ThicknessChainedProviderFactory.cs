@@ -55,6 +55,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimension
             // These null checks cover everything the partial-depth provider then uses without
             // checking: the height and width vectors, the intersection point and the face normal.
             bool value = !IsStructuralFraming(arg) &&
+                SimpleWallInsertionDataProvider.IsSimpleWall(arg.Pair) &&
                 !arg.InsertionData.FullIntersection &&
                 arg.Pair.CuttingElement.ElementCategory == ElementCategory.Beams &&
                 arg.Pair.HeightVector != null &&
