@@ -185,10 +185,21 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion
                         XYZ closesPt = tr.OfPoint(creationData.InsertionData.InsertionPoint).FindNearestPoint(pts);
                         if (closesPt != null)
                         {
+                            Reference hostRef = creationData.InsertionData.InsertionReference;
+                            XYZ facing = tr.OfVector(creationData.InsertionData.WVonHost);
+                            var docInfo = creationData.Pair.HostElement.DocInfo;
+                            if (docInfo != null && docInfo.LinkDocInst != null)
+                            {
+                                // The host is in a linked model, so the reference, the point and
+                                // the facing vector are converted into main-document space.
+                                hostRef = hostRef.CreateLinkReference(docInfo.LinkDocInst as RevitLinkInstance);
+                                closesPt = docInfo.OfPointInMainDocument(closesPt);
+                                facing = docInfo.OfVectorInMainDocument(creationData.InsertionData.WVonHost);
+                            }
                             rs = CreateFamilyInstanceUtils.NewFamilyInstance(oFamilySymbol.Document,
-                                creationData.InsertionData.InsertionReference,
+                                hostRef,
                                 closesPt,
-                                tr.OfVector(creationData.InsertionData.WVonHost),
+                                facing,
                                 oFamilySymbol);
                         }
 
