@@ -46,9 +46,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion
         exteriorIntersections = FaceInfo.FindIntersectionsByFacePlanes(curve, hostDatumInfo.ExteriorFaces);
       }
       
-      // Null only when neither side is hit; if one side is hit, the other side's list may still be
-      // empty.
-      if (interiorIntersections.Count < 1 && exteriorIntersections.Count < 1)
+      // Null when either side is not hit, since both sides are needed for the result.
+      if (interiorIntersections.Count < 1 || exteriorIntersections.Count < 1)
       {
         return null;
       }
@@ -64,8 +63,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion
         result.Layer = LayerType.Unflipped;
       }
 
-      // If only one side was hit, the opposite list is empty and indexing it throws; callers must
-      // be ready for that.
+      // Both sides were hit here, so each list holds at least one intersection.
       result.Intersection = result.Layer == LayerType.Flipped ? exteriorIntersections[0].Item2[0] : interiorIntersections[0].Item2[0];
       result.IntersectionOposite = result.Layer == LayerType.Flipped ? interiorIntersections[0].Item2[0] : exteriorIntersections[0].Item2[0];
 
