@@ -53,7 +53,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.I
                                     // For a host in a linked document, the face reference is
                                     // converted into a link reference before it is resolved on the
                                     // host element.
-                                    if (originalHostElement.DocInfo.LinkDocInst != null) hostElementFaceReference = hostElementFaceReference.CreateReferenceInLink();
+                                    if (originalHostElement.DocInfo.LinkDocInst != null) hostElementFaceReference = hostElementFaceReference?.CreateReferenceInLink();
                                     if (hostElementFaceReference != null)
                                     {
                                         var f = originalHostElement.oElement.GetGeometryObjectFromReference(hostElementFaceReference) as Face;
