@@ -38,9 +38,11 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.I
                 if (!CollectionUtils.IsNullOrEmptyIList(opBPointslst))
                 {
 
-                    // Only the two farthest boundary points are kept; the box corners added below
-                    // fill out the outline.
-                    List<XYZ> points = opBPointslst.SelectMany(x => x.AllPoints).ToList().GetMostDistantTwoPoints();
+                    // All boundary points are kept, together with the two farthest; the box corners
+                    // added below fill out the outline.
+                    List<XYZ> allBoundaryPoints = opBPointslst.SelectMany(x => x.AllPoints).ToList();
+                    List<XYZ> points = allBoundaryPoints.GetMostDistantTwoPoints();
+                    points.AddRange(allBoundaryPoints);
 
 
                     foreach (var item in pairs)
