@@ -150,6 +150,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.J
             {
                 // Rolls back on any exception so deleted openings are restored.
                 _docH.CommitSubTransaction(true, false);
+                newOpening = null;
             }
 
             return newOpening;
