@@ -37,6 +37,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.O
                     reference = reference.CreateLinkReference(insertionData.Host.DocInst as RevitLinkInstance);
 
                     point = insertionData.Host.DocInst.GetTransform().OfPoint(point);
+
+                    direction = insertionData.Host.DocInst.GetTransform().OfVector(direction);
                 }
 
                 insertedOpening = CreateFamilyInstanceUtils.NewFamilyInstance(_docH.CurrentProjectDocument, reference, point, direction, insertionData.FS);
