@@ -79,12 +79,13 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 				// The existing opening is deleted and the document regenerated inside a
 				// subtransaction before the intersection is calculated, so the old opening's own
 				// cut does not affect the result.
-				_docH.StartSubTransaction(null);
+				var subTransaction = new SubTransaction(_docH.Doc);
+				subTransaction.Start();
                 DocumentUtils.DeleteElement(_docH.Doc, item.oElement);
 				_docH.RegenerateDocument();
 
                 var insertionData = _insertionDataProvider.Provide(toCalculate);
-				_docH.CommitSubTransaction();
+				subTransaction.RollBack();
                 if (insertionData != null &&
 					insertionData.InsertionStatus == ExcludeReason.NotExcluded &&
 					insertionData.IntersectionPoint != null)

@@ -71,13 +71,13 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 				if (insertionData != null && insertionData.IsValid())
 				{
 					// A temporary instance is created only to find the new location point and
-					// shape. Its point is read before the subtransaction is committed.
+					// shape. Its point is read before the subtransaction is rolled back.
 					var instanceResult = _openingCreator.Provide(new OpeningCreationData() { Pair = toCalculate, InsertionData = insertionData });
 					if (instanceResult != null &&
 						instanceResult.IsValid())
 					{
                         var point = instanceResult.Instance.GetLocationPointPoint();
-                        _docH.CommitSubTransaction();
+                        _docH.CommitSubTransaction(true);
                         // The original element is moved to the calculated point, so its identity
                         // is kept.
                         item.oElement.GetLocationPoint().Point = point;
