@@ -72,9 +72,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 
 			var exculdeCatOk = toCalculate.ExcludeCategory == ExcludeCategory.None;
 			var exludeReasonOk = toCalculate.ExcludeReason == ExcludeReason.NotExcluded;
-			// Recalculation goes ahead if either exclusion check passes; it is skipped only when
-			// both the category and the reason exclude the pair.
-			if (exculdeCatOk || exludeReasonOk)
+			// Recalculation goes ahead only when neither the category nor the reason excludes the
+			// pair.
+			if (exculdeCatOk && exludeReasonOk)
 			{
 				// The existing opening is deleted and the document regenerated inside a
 				// subtransaction before the intersection is calculated, so the old opening's own

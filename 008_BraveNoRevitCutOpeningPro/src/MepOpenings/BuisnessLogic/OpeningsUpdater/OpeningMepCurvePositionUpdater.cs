@@ -58,7 +58,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 			var toCalculate = _elementPairRecalculationProvider.Provide(item);
 			var exculdeCatOk = toCalculate.ExcludeCategory == ExcludeCategory.None;
 			var exludeReasonOk = toCalculate.ExcludeReason == ExcludeReason.NotExcluded;
-			if (exculdeCatOk || exludeReasonOk)
+			if (exculdeCatOk && exludeReasonOk)
 			{
 				// The old opening is deleted, and the document regenerated, inside a
 				// subtransaction before calculating, so its own geometry does not affect the new
