@@ -72,9 +72,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
                         Pair = item,
                     };
 
-                    // ChangeTypeId returning InvalidElementId counts as a failure, as does finding
-                    // no symbol at all.
-                    if (element != null && item.oElement.ChangeTypeId(element.Id) != ElementId.InvalidElementId)
+                    // The type counts as changed when ChangeTypeId re-creates the element or the
+                    // element now carries the symbol's type; finding no symbol at all is a failure.
+                    if (element != null && (item.oElement.ChangeTypeId(element.Id) != ElementId.InvalidElementId || item.oElement.GetTypeId() == element.Id))
                     {
                         updateResult.UpdateResult = ElementChangeTypeResult.Updated;
 
