@@ -620,7 +620,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers
 
                             if (ifcData.WHVectors != null)
                             {
-                                if (loops.All(edge => false))
+                                if (loops.All(loop => loop.All(edge => edge is Arc)))
                                 {
                                     CalculateDiameter(ifcData, loops);
                                     if (DoubleUtilities.IsDoublesEqual(ifcData.Dimention0, 0) == false)
@@ -628,7 +628,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers
                                         return ifcData;
                                     }
                                 }
-                                else if (loops.All(edge => false) && loops[0].AreCurveDirectionWithAngle0or90())
+                                else if (loops.All(loop => loop.All(edge => edge is Line)) && loops[0].AreCurveDirectionWithAngle0or90())
                                 {
                                     // Попытка парсинга по габаритам
                                     CalculateDimensionsByBoundingPlanes(ifcData);
@@ -970,9 +970,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.Providers
                     ifcData.Dimention0 = minstart.DistanceTo(maxend);
                     ifcData.Shape = Shape.round;
                     ifcData.Category = (BuiltInCategory)element.Category.Id.IntegerValue;
+                    return ifcData;
                 }
-
-                return ifcData;
             }
             catch (Exception)
             {
