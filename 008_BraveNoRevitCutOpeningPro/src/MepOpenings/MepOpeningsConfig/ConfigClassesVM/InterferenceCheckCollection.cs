@@ -91,6 +91,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
         #region CTORs
         public InterferenceCheckCollection()
         {
+            _interferences.ItemPropertyChanged += Interferences_ItemPropertyChanged;
         }
 
         #endregion CTORs
@@ -580,7 +581,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                         if (lastItemTo > maxValue && lastItemFrom < maxValue)
                         {
                             //If the last one is overlap
-                            list.Last().To = lastItemTo < maxChecker || (lastItemTo - maxChecker).IsDoublesEqual(0) ? maxChecker : lastItemFrom;
+                            list.Last().To = lastItemTo < maxChecker || (lastItemTo - maxChecker).IsDoublesEqual(0) ? maxChecker : lastItemTo;
                         }
                         else
                         {
@@ -601,9 +602,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
 
                 }
 
-                // Assigns the field directly, so the Interferences setter does not run: no change
-                // notification is raised and the ItemPropertyChanged handler is not attached here.
-                _interferences = new ObservableCollectionWithItemChangeEvent<InterferenceVM>(list);
+                // Assigns through the Interferences setter, so a change notification is raised and
+                // the ItemPropertyChanged handler is attached here.
+                Interferences = new ObservableCollectionWithItemChangeEvent<InterferenceVM>(list);
             }
 
 
