@@ -51,7 +51,10 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
             set
             {
                 // Edits elsewhere always build a new collection and assign it here, so this setter
-                // is the single place where change events get re-attached.
+                // is the single place where change events get re-attached. The replaced
+                // collection is unsubscribed first.
+                if (_interferences != null)
+                    _interferences.ItemPropertyChanged -= Interferences_ItemPropertyChanged;
                 SetProperty(ref _interferences, value);
                 // The handler must be attached to every new instance, otherwise edits to To on
                 // rows in the replaced collection would no longer re-chain the ranges.
@@ -582,6 +585,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                         {
                             //If the last one is overlap
                             list.Last().To = lastItemTo < maxChecker || (lastItemTo - maxChecker).IsDoublesEqual(0) ? maxChecker : lastItemTo;
+                            list.Last().Insulation = Math.Max(list.Last().Insulation, cutElement.CuttingElement.InsulationThickness);
+                            list.Last().ShowNotificationCircle = true;
                         }
                         else
                         {

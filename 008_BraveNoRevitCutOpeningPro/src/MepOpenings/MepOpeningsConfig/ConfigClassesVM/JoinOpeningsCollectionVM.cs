@@ -56,7 +56,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
             {
                 // The handler goes on the new collection because edits assign a fresh one; without
                 // it, later To edits would no longer re-chain the ranges. The replaced collection
-                // keeps its subscription.
+                // is unsubscribed first.
+                if (_joinOpenings != null)
+                    _joinOpenings.ItemPropertyChanged -= JoinOpenings_ItemPropertyChanged;
                 SetProperty(ref _joinOpenings, value);
                 _joinOpenings.ItemPropertyChanged += JoinOpenings_ItemPropertyChanged;
             }
@@ -445,9 +447,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                                                                                         )).OrderBy(offset => offset.From).LastOrDefault();
             }
             // In Preview, an unmatched element widens an existing rule or adds a new one so it
-            // becomes covered. The changed rule is marked with the notification circle. The field
-            // is assigned directly, so the setter's subscription and change notification are
-            // skipped.
+            // becomes covered. The changed rule is marked with the notification circle. The new
+            // list is assigned through the setter, which subscribes it and raises the change
+            // notification.
             if (action == PerformAction.Preview && offset == null)
             {
                 if (_joinOpenings == null)
@@ -498,10 +500,13 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                         var from = l.Last().From;
                         var to = l.Last().To;
                         // If the last rule straddles min, it is stretched to max when To is at or
-                        // below max. Otherwise its To is set equal to its From.
+                        // below max. Otherwise its To is kept. Its insulation is raised to the
+                        // element's when smaller, and the rule is marked.
                         if (to > min && from < min)
                         {
-                            l.Last().To = to < max || (to - max).IsDoublesEqual(0) ? max : from;
+                            l.Last().To = to < max || (to - max).IsDoublesEqual(0) ? max : to;
+                            l.Last().Insulation = Math.Max(l.Last().Insulation, cutElement.CuttingElement.InsulationThickness);
+                            l.Last().ShowNotificationCircle = true;
                         }
                         else
                         {
@@ -517,7 +522,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                         l = _rangeCollectionItemsManager.ProcessToFromRanges(l, 0);
                     }
                 }
-                _joinOpenings = new ObservableCollectionWithItemChangeEvent<JoinOpeningsVM>(l);
+                JoinOpenings = new ObservableCollectionWithItemChangeEvent<JoinOpeningsVM>(l);
             }
 
             // A rule flagged with the notification circle, including one just adjusted by Preview,

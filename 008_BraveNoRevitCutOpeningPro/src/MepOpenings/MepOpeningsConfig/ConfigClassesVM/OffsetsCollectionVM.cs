@@ -49,9 +49,11 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
             get { return _offsets; }
             set
             {
+                if (_offsets != null)
+                    _offsets.ItemPropertyChanged -= Offsets_ItemPropertyChanged;
                 SetProperty(ref _offsets, value);
-                // A replacement collection is subscribed here, so edits to To on its items still
-                // reach the re-chaining handler.
+                // A replacement collection is subscribed here, and the replaced one unsubscribed
+                // above, so edits to To on its items reach the re-chaining handler once.
                 _offsets.ItemPropertyChanged += Offsets_ItemPropertyChanged;
             }
         }
@@ -560,6 +562,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                             if (lastTo > minDim && lastFrom < minDim)
                             {
                                 offsets.Last().To = lastTo < maxDim || DoubleUtilities.IsDoublesEqual(lastTo - maxDim, 0) ? maxDim : lastFrom;
+                                offsets.Last().Insulation = Math.Max(offsets.Last().Insulation, cutElement.CuttingElement.InsulationThickness);
+                                offsets.Last().ShowNotificationCircle = true;
                             }
                             else
                             {
