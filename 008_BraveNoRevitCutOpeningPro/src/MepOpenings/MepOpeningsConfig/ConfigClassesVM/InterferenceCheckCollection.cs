@@ -241,7 +241,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                     // An empty list starts at 0; otherwise the new row continues from the last
                     // row's To, so the ranges stay contiguous.
                     interferenceVM.From = currentInterferences.Count == 0 ? 0 : currentInterferences.Last().To;
-                    interferenceVM.To = interferenceVM.From + (displayUnit == DisplayUnit.IMPERIAL ? GlobalParametersOpenings.AdditionToOffsetM : GlobalParametersOpenings.AdditionToOffsetI);
+                    interferenceVM.To = interferenceVM.From + (displayUnit == DisplayUnit.IMPERIAL ? GlobalParametersOpenings.AdditionToOffsetI : GlobalParametersOpenings.AdditionToOffsetM);
                     interferenceVM.Insulation = doubleOpeningShape.Insulation;
 
                     currentInterferences.Add(interferenceVM);

@@ -199,7 +199,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                 OffsetsVM item = new OffsetsVM(doubleOpeningShape.OpeningShape)
                 {
                     From = items.Count == 0 ? 0 : items.Last().To,
-                    To = (items.Count == 0 ? 0 : items.Last().To) + (un == DisplayUnit.IMPERIAL ? GlobalParametersOpenings.AdditionToOffsetM : GlobalParametersOpenings.AdditionToOffsetI),
+                    To = (items.Count == 0 ? 0 : items.Last().To) + (un == DisplayUnit.IMPERIAL ? GlobalParametersOpenings.AdditionToOffsetI : GlobalParametersOpenings.AdditionToOffsetM),
                     Insulation = doubleOpeningShape.Insulation,
                     CutOffset = doubleOpeningShape.Insulation
                 };
@@ -561,7 +561,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                             // of a new row being added.
                             if (lastTo > minDim && lastFrom < minDim)
                             {
-                                offsets.Last().To = lastTo < maxDim || DoubleUtilities.IsDoublesEqual(lastTo - maxDim, 0) ? maxDim : lastFrom;
+                                offsets.Last().To = lastTo < maxDim || DoubleUtilities.IsDoublesEqual(lastTo - maxDim, 0) ? maxDim : lastTo;
                                 offsets.Last().Insulation = Math.Max(offsets.Last().Insulation, cutElement.CuttingElement.InsulationThickness);
                                 offsets.Last().ShowNotificationCircle = true;
                             }
@@ -594,9 +594,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClasse
                     // Creating a rule still reports the element as not found, so the new entry
                     // gets reviewed.
                     excludeReason = ExcludeReason.CutElementOffsetConfigNotFound;
-                    // Assigning the field skips the Offsets setter, so no change notification is
-                    // raised and the item handler is not attached to this collection.
-                    _offsets = new ObservableCollectionWithItemChangeEvent<OffsetsVM>(offsets);
+                    // Assigning through the Offsets setter raises the change notification and
+                    // attaches the item handler to this collection.
+                    Offsets = new ObservableCollectionWithItemChangeEvent<OffsetsVM>(offsets);
                 }
             }
         }
