@@ -37,8 +37,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig
             {
                 _defaultConfigName = initialConfig.ConfigurationName;
                 // The configuration passed in from the caller is pushed into the repository. In
-                // the list it replaces the loaded entry with the same name, so selecting
-                // initialConfig by reference below finds the same object.
+                // the list it replaces the loaded entry with the same name, or is appended when no
+                // entry has that name, so selecting initialConfig by reference below finds the
+                // same object.
                 _repository.UpdateConfigs(initialConfig);
                 if (!configNames.IsNullOrEmptyIList())
                 {
@@ -49,6 +50,10 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig
                             configNames[i] = initialConfig;
                             break;
                         }
+                    }
+                    if (!configNames.Any(x => ReferenceEquals(x, initialConfig)))
+                    {
+                        configNames.Add(initialConfig);
                     }
                 }
                 else
@@ -343,16 +348,32 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig
                     configToReplaceName = form.tbValue.Text;
                     if (FileNameUtils.IsFileNameValid(configToReplaceName, true))
                     {
-                        // The old file is deleted before the item is persisted under the new name.
-                        // If Persist fails, the old file is already gone, and this method has no
-                        // catch around it.
-                        DeleteFile(configItem.ConfigurationName);
-                        configItem.ConfigurationName = configToReplaceName;
-                        configItem.Persist("");
+                        // The item is persisted under the new name before the old file is deleted.
+                        // If Persist fails, the old name is restored and the old file is kept. The
+                        // old file is deleted only when the new name maps to another file.
+                        string oldConfigName = configItem.ConfigurationName;
+                        try
+                        {
+                            configItem.ConfigurationName = configToReplaceName;
+                            configItem.Persist("");
+                        }
+                        catch
+                        {
+                            configItem.ConfigurationName = oldConfigName;
+                            return;
+                        }
+                        try
+                        {
+                            if (!String.Equals((oldConfigName ?? "").Replace(" ", ""), configToReplaceName.Replace(" ", ""), StringComparison.OrdinalIgnoreCase))
+                            {
+                                DeleteFile(oldConfigName);
+                            }
+                        }
+                        catch { }
                         _defaultConfigName = configToReplaceName;
-                        // Reload(false) rebuilds the list without rebinding the form, because the
-                        // bound item is the same object that was just renamed.
-                        Reload(false);
+                        // Reload(true) rebuilds the list and rebinds the form to the reloaded
+                        // item carrying the new name.
+                        Reload(true);
                     }
                 }
             }
