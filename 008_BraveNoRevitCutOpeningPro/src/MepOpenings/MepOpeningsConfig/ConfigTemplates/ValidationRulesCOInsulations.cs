@@ -86,6 +86,9 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigTempla
                     }
                 }
 
+                if (result && inputValue < 0 && !inputValue.IsDoublesEqual(0))
+                    result = false;
+
                 // Duplicates are compared with tolerance, so 25 and 25.0000001 count as the same
                 // thickness.
                 if (result && allInsulations.Any(x => x.IsDoublesEqual(inputValue)))
