@@ -46,9 +46,10 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigTempla
                     }
                     else
                     {
-                        // The parse can set result true through the ref argument even when the
-                        // value is zero or negative, so such input also passes.
-                        if (MyUnit.ConvertToApiFromVisibleStringValue(Offset, projectDoc, UnitType.UT_Length, ref result) > 0)
+                        // The parse reports success through the ref argument into a separate flag,
+                        // so only a converted value above zero passes.
+                        bool parsed = false;
+                        if (MyUnit.ConvertToApiFromVisibleStringValue(Offset, projectDoc, UnitType.UT_Length, ref parsed) > 0)
                         {
                             result = true;
                         }
