@@ -17,7 +17,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
     {
         /// <summary>
         /// Static, so only one browse window is tracked at a time. A second call replaces the
-        /// reference, and the earlier window's Closed handler then nulls the newer one.
+        /// reference; a window's Closed handler clears it only while it still points to that window.
         /// </summary>
         public static BrowseInterferenceFileWithDetailedReportExec fBIF;
         private UIApplication revitApp;
@@ -73,9 +73,11 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.OpeningInterferenceRe
         /// </summary>
         private void fBIF_Closed(object sender, EventArgs e)
         {
-            ((IDisposable)fBIF.TaskExecutor).Dispose();
+            var window = (BrowseInterferenceFileWithDetailedReportExec)sender;
+            ((IDisposable)window.TaskExecutor).Dispose();
             Closed = true;
-            fBIF = null;
+            if (ReferenceEquals(fBIF, window))
+                fBIF = null;
         }
     }
 }
