@@ -1063,8 +1063,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC
                 if (changeValueForm.DialogResult == DialogResult.OK)
                 {
                     // A concrete shape is written to every selected cell. "By element" instead
-                    // takes the shape stored on the pair (ElementForm) and writes that to every
-                    // selected cell.
+                    // takes, for each selected cell, the shape stored on that row's pair
+                    // (ElementForm) and writes it to the cell.
                     if (!changeValueForm.comboBoxValues.Text.Equals(Localization.GetString("globalCaptionByElement")))
                     {
                         string currentValueOfAllSelected = changeValueForm.comboBoxValues.Text;
@@ -1097,14 +1097,15 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC
                             try
                             {
                                 string prevValue = cell.Value.ToString();
+                                ElementPair cellPair = BidDataUtils.GetElementInfoFromDataGridRow(cell.OwningRow, null, false).AdditionalData as ElementPair;
                                 cell.Value =
-                                    EnumHelper.GetDescription((elementInfo.AdditionalData as ElementPair).ElementForm);
+                                    EnumHelper.GetDescription(cellPair.ElementForm);
                                 BidDataUtils.UpdateValueInMainTableByRowGuid(
                                     this.BidDataHolder.DT, cell.OwningColumn.Name, cell.Value,
                                     cell.OwningRow.Cells["COPseudoUID"].Value.ToString());
                                 // With "By element", the offsets are cleared only when the shape
                                 // actually changes from Rectangle to Round.
-                                if ((elementInfo.AdditionalData as ElementPair).ElementForm == OpeningShape.Round
+                                if (cellPair.ElementForm == OpeningShape.Round
                                     && prevValue == EnumHelper.GetDescription(OpeningShape.Rectangle))
                                 {
                                     ResetAdditionalOffsets(cell);
@@ -1191,9 +1192,10 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC
                     // size type.
                     if (GlobalParametersOpenings.EnumTryParse<OpeningSizeType>(currentValueOfAllSelected, out currType))
                     {
-                        pair.OpeningDimensionsType = currType;
+                        List<ElementPair> selectedPairs = this.dataGridView.SelectedCells.Cast<DataGridViewCell>().Select(c => BidDataUtils.GetElementInfoFromDataGridRow(c.OwningRow, null, false)?.AdditionalData as ElementPair).Where(x => x != null).ToList();
+                        selectedPairs.ForEach(x => x.OpeningDimensionsType = currType);
                         List<ElementPair> allPairs = this.COData.ReadPairs;
-                        ElementPairUtils.UpdateElementPairEntries(new List<ElementPair>() { pair }, ref allPairs);
+                        ElementPairUtils.UpdateElementPairEntries(selectedPairs, ref allPairs);
                         int columnBefore = this.BidDataHolder.AdditionalVisibleColumns.Count;
                         // When every pair uses by offset, only the offset columns are shown. When
                         // every pair uses defined size, only the size columns are shown. A mix
@@ -1304,13 +1306,14 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC
                             this.BidDataHolder.DT, cell.OwningColumn.Name, currentValueOfAllSelected,
                             cell.OwningRow.Cells["COPseudoUID"].Value.ToString());
                         //here we need to recalculate and display value
-                        if (CommonOpening.IsOpening(pair.oElement))
+                        ElementPair cellPair = BidDataUtils.GetElementInfoFromDataGridRow(cell.OwningRow, null, false).AdditionalData as ElementPair;
+                        if (CommonOpening.IsOpening(cellPair.oElement))
                         {
-                            // Each selected cell queues its own task, but the recalculation always
-                            // uses the pair of the clicked row, not the pair of that cell's row.
+                            // Each selected cell queues its own task, and the recalculation uses
+                            // the pair of that cell's row.
                             TaskExecutor.ExecuteTaskModalOrModless(() =>
                             {
-                                this.RecalcualteElevation(cell.OwningRow, pair);
+                                this.RecalcualteElevation(cell.OwningRow, cellPair);
                             }, ModelessDomainName);
                         }
                     }
@@ -1376,11 +1379,12 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.UI.Forms.UC
                             cell.OwningRow.Cells["COPseudoUID"].Value.ToString());
 
                         //here we need to recalculate and display value
-                        if (CommonOpening.IsOpening(pair.oElement))
+                        ElementPair cellPair = BidDataUtils.GetElementInfoFromDataGridRow(cell.OwningRow, null, false).AdditionalData as ElementPair;
+                        if (CommonOpening.IsOpening(cellPair.oElement))
                         {
                             TaskExecutor.ExecuteTaskModalOrModless(() =>
                             {
-                                this.RecalcualteElevation(cell.OwningRow, pair);
+                                this.RecalcualteElevation(cell.OwningRow, cellPair);
                             }, ModelessDomainName);
                         }
                     }
