@@ -72,6 +72,14 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Collections
             if(!CollectionUtils.IsNullOrEmptyIList(elementPairs))
             {
                 var existingPairs = ReadElementPairCollectionForDocument(doc);
+                if (existingPairs == null)
+                {
+                    var existingEntity = GetSchemaEntity(doc);
+                    if (existingEntity != null && existingEntity.IsValid())
+                    {
+                        return;
+                    }
+                }
                 ModelDataAnalyzerOld.UpdateElementPairEntries(elementPairs, ref existingPairs);
                 if (CollectionUtils.IsNullOrEmptyIList(existingPairs))
                 {
