@@ -94,7 +94,15 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Collections
         /// </summary>
         public static void SaveElementPairsWithUpdateExisting(Document doc, List<ElementPair> elementPairs)
         {
-            var existingPairs = ReadElementPairCollectionForDocument(doc);
+            List<ElementPair> existingPairs;
+            try
+            {
+                existingPairs = ReadElementPairCollectionForDocument(doc, true);
+            }
+            catch
+            {
+                return;
+            }
             ModelDataAnalyzerOld.UpdateElementPairEntries(elementPairs, ref existingPairs);
             if (CollectionUtils.IsNullOrEmptyIList(existingPairs))
             {
@@ -148,6 +156,11 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Collections
         /// </summary>
         public static List<ElementPair> ReadElementPairCollectionForDocument(Document doc)
         {
+            return ReadElementPairCollectionForDocument(doc, false);
+        }
+
+        private static List<ElementPair> ReadElementPairCollectionForDocument(Document doc, bool throwOnFailure)
+        {
             try
             {
                 var entites = BraveNo.ElementUtils.PersistanceUtils.DataStorageUtils.GetSchemaEntities(doc, GetOrCreateSchema());
@@ -172,7 +185,13 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Collections
                     }
                 }
             }
-            catch { }
+            catch
+            {
+                if (throwOnFailure)
+                {
+                    throw;
+                }
+            }
             return null;
         }
 

@@ -70,7 +70,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Collections
         /// </summary>
         public static void SaveElementPairs(Document doc, List<ElementPair> elementPairs)
         {
-            var existingPairs = ReadElementPairCollectionForDocument(doc);
+            var existingPairs = ReadElementPairCollectionForDocument(doc, true);
             UpdateElementPairEntries(elementPairs, ref existingPairs);
             if(CollectionUtils.IsNullOrEmptyIList(existingPairs))
             {
@@ -153,6 +153,11 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Collections
         /// </summary>
         public static List<ElementPair> ReadElementPairCollectionForDocument(Document doc)
         {
+            return ReadElementPairCollectionForDocument(doc, false);
+        }
+
+        private static List<ElementPair> ReadElementPairCollectionForDocument(Document doc, bool throwOnFailure)
+        {
             try
             {
                 var entites = BraveNo.ElementUtils.PersistanceUtils.DataStorageUtils.GetSchemaEntities(doc, StructuralElementPairCollection.GetOrCreateSchema());
@@ -177,7 +182,13 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Collections
                     }
                 }
             }
-            catch { }
+            catch
+            {
+                if (throwOnFailure)
+                {
+                    throw;
+                }
+            }
             return null;
         }
 
