@@ -1409,7 +1409,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                 if (oElement != null)
                 {
                     List<MEPCurve> secondConnection = DamperUtils.GetStartAndEndMepCurvesForElementWith2Connectors(oElement);
-                    if (CollectionUtils.IsNullOrEmptyIList(secondConnection) && secondConnection.Count != 2)
+                    if (CollectionUtils.IsNullOrEmptyIList(secondConnection) || secondConnection.Count != 2)
                     {
                         PairStateType = ElementChangeType.NotConnected;
                         return;
@@ -2206,7 +2206,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                             // The slant correction is only applied when the cutting line hits
                             // exactly two wall planes. Otherwise the raw values read from the
                             // opening stay in place.
-                            if (intersectingPoints?.Count == 2)
+                            if (intersectingPoints?.Count == 2 && newDimInfo != null)
                             {
                                 double hostThickness = HostObjectUtilities.GetHostThickness(HostElement.oElement);
 
@@ -2318,7 +2318,8 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                 ElementInfoCS newHostData = null;
                 if (CheckHost(ref newHostData) != ElementChangeType.None)
                 {
-                    HostElement = new HostElement(newHostData.Element);
+                    HostElement = new HostElement(newHostData.HostElement, HostElement.DocInfo);
+                    HostElement.PairGuid = PairGuid;
                     AssignHostSharedParameter();
                 }
 
@@ -2832,7 +2833,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                 // CuttingElementChangedDimensions, not ChangeDimension.
                 if (changeType == ElementChangeType.None && CuttingElement.oElement != null)
                 {
-                    newInsulationThickness = MepCurveUtils.GetInsullationThickness(oElement);
+                    newInsulationThickness = MepCurveUtils.GetInsullationThickness(CuttingElement.oElement);
                     if (!DoubleUtilities.IsDoublesEqual(newInsulationThickness, CuttingElement.InsulationThickness))
                     {
                         changeType = ElementChangeType.ChangeDimension;
@@ -3117,13 +3118,21 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
 
                     Face insertionFace = intersectingFaces[0];
 
-                    // The first guess is the midpoint of the two hits, which lies halfway through
-                    // the host.
-                    XYZ insertionPoint = (intersectingPoints[0] + intersectingPoints[1]) / 2;
-                    // When only one hit lies on the cutting line, the cut enters the host but does
-                    // not pass through. The point and face move to that hit and FullIntersect
-                    // becomes false.
-                    FullIntersect = RecalculateInsertionPointAndFaceForNotFullIntersection(intersectingFaces, intersectingPoints, ref insertionPoint, ref insertionFace);
+                    XYZ insertionPoint = null;
+                    if (intersectingPoints != null && intersectingPoints.Count == 2)
+                    {
+                        // The first guess is the midpoint of the two hits, which lies halfway through
+                        // the host.
+                        insertionPoint = (intersectingPoints[0] + intersectingPoints[1]) / 2;
+                        // When only one hit lies on the cutting line, the cut enters the host but does
+                        // not pass through. The point and face move to that hit and FullIntersect
+                        // becomes false.
+                        FullIntersect = RecalculateInsertionPointAndFaceForNotFullIntersection(intersectingFaces, intersectingPoints, ref insertionPoint, ref insertionFace);
+                    }
+                    else
+                    {
+                        insertionPoint = InsertedPoint.GetXYZ();
+                    }
 
                     // The point is projected onto the chosen face, because face-based placement
                     // expects a point on that face.
@@ -3321,10 +3330,10 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                             }
                             else
                             {
-                                // A round opening for a rectangular cut takes the larger
+                                // A round opening for a rectangular cut takes twice the larger
                                 // half-size. For a round cut it takes the cut's own first
                                 // dimension.
-                                double diameterImperial = ElementForm == OpeningShape.Rectangle ? Math.Max(object_width, object_height) : Dimentions.ActualDim1;
+                                double diameterImperial = ElementForm == OpeningShape.Rectangle ? Math.Max(object_width, object_height) * 2 : Dimentions.ActualDim1;
                                 d.Set(diameterImperial);
                                 if (InsertedDimentions == null)
                                 {
@@ -3651,7 +3660,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
         {
             if ((horizontal_delta > 0.001 || vertical_d > 0.001))
             {
-                if (CurrentElementForm == OpeningShape.Round && CurrentElementForm == OpeningShape.Round)
+                if (ElementForm == OpeningShape.Round && CurrentElementForm == OpeningShape.Round)
                 {
                     // Any slant or height difference makes a round cut use its radius as the
                     // half-width, instead of a value from GetWH.
@@ -3889,8 +3898,12 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                     FullIntersect = RecalculateInsertionPointAndFaceForNotFullIntersection(intersectingFaces, intersectingPoints, ref insertionPoint, ref insertionFace);
                 }
 
-                // The wall sizing still reads both intersection points. An exported pair with
-                // fewer than two hits fails here, and the exception is not caught in this method.
+                // The wall sizing reads both intersection points. An exported pair with fewer
+                // than two hits is sized as a straight crossing at its stored point.
+                if (intersectingPoints == null || intersectingPoints.Count != 2)
+                {
+                    intersectingPoints = new List<XYZ> { insertionPoint, insertionPoint };
+                }
                 XYZ channel1 = new XYZ(intersectingPoints[0].X, intersectingPoints[0].Y, 0);
                 XYZ channel2 = new XYZ(intersectingPoints[1].X, intersectingPoints[1].Y, 0);
                 double hConnectDistance = channel1.DistanceTo(channel2);
@@ -4242,7 +4255,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                                 }
                                 // For sub-pairs, a missing link instance is reported before a
                                 // missing element.
-                                if (cuttingElementDocumentInstance == null)
+                                if (!string.IsNullOrWhiteSpace(pair.CuttingElement.LinkedDocInstancesGUID) && cuttingElementDocumentInstance == null)
                                 {
                                     pair.PairStateType = ElementChangeType.DeletedLinkedFileInstance;
                                 }
@@ -4532,6 +4545,10 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                                         }
                                         catch
                                         {
+                                            if (tmpTrans.GetStatus() == TransactionStatus.Started)
+                                            {
+                                                tmpTrans.RollBack();
+                                            }
                                         }
 
                                         if (newOpening != null)
@@ -4747,7 +4764,8 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                                     ElementInfoCS hostData = ElementInfoCS.GetHostData(oElement);
                                     if (hostData != null && hostData.HostElement != null && HostElement.oElement != null)
                                     {
-                                        HostElement = new HostElement(hostData.HostElement);
+                                        HostElement = new HostElement(hostData.HostElement, HostElement.DocInfo);
+                                        HostElement.PairGuid = PairGuid;
                                     }
                                 }
                             }
