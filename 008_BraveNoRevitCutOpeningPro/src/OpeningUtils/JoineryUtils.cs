@@ -180,6 +180,10 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                     for (int k = i - 1; k >= 0; k--)
                     {
                         ElementPair secondTuple = groupPairs[k];
+                        if (collectedPairs.Any(x => ElementPairUtils.IsEqual(x, secondTuple)))
+                        {
+                            continue;
+                        }
                         // Any exception while comparing one candidate, such as a null outline,
                         // only skips that candidate. The rest of the scan continues.
                         try
@@ -230,10 +234,9 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                                     groupsOnlyOverlaps[groupsOnlyOverlaps.Count - 1].Add(intersectingCut);
                                     collectedPairs.Add(intersectingCut);
                                 }
-                                // The candidate is added to the group, but the inner loop still
-                                // runs. A pair already taken by an earlier group can therefore be
-                                // added again here, because collectedPairs is checked only when
-                                // choosing seeds.
+                                // The candidate is added to the group, and the inner loop still
+                                // runs. Pairs already taken by this or an earlier group are
+                                // skipped before they are compared.
                                 groups[groups.Count - 1].Add(secondTuple);
                                 groupsOnlyOverlaps[groupsOnlyOverlaps.Count - 1].Add(secondTuple);
                                 collectedPairs.Add(secondTuple);
@@ -262,6 +265,7 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
             List<ElementPair> openings)
         {
             ElementPair elementPair = null;
+            SubTransaction subtransJoin = null;
             if (docManager != null
                 && !CollectionUtils.IsNullOrEmpty(openings)
                 && openings.Count > 0)
@@ -406,7 +410,9 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                         familySymbolClosestWindowDoor, widthWoCut, heigthWoCut);
 
                     // The originals are deleted before the replacement is created. If creation
-                    // fails, the originals are gone unless an enclosing transaction rolls back.
+                    // fails, the deletion is rolled back.
+                    subtransJoin = new SubTransaction(docManager.CurrentProjectDocument);
+                    subtransJoin.Start();
                     DocumentUtils.DeleteElements(elementsToDelete, docManager.CurrentProjectDocument);
                     FamilyInstance newFamilyInstance = null;
 
@@ -439,6 +445,10 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                         }
                         catch
                         {
+                            if (subtransDoorWindow.GetStatus() == TransactionStatus.Started)
+                            {
+                                subtransDoorWindow.RollBack();
+                            }
                         }
 
                         if (newFamilyInstance != null)
@@ -494,11 +504,20 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                         });
                         resultOpeningInfo.SubElementPairs = subPairs;
 
+                        subtransJoin.Commit();
                         elementPair = resultOpeningInfo;
+                    }
+                    else
+                    {
+                        subtransJoin.RollBack();
                     }
                 }
                 catch
                 {
+                    if (subtransJoin != null && subtransJoin.GetStatus() == TransactionStatus.Started)
+                    {
+                        subtransJoin.RollBack();
+                    }
                 }
             }
             return elementPair;
@@ -515,6 +534,7 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
             List<ElementPair> openings)
         {
             ElementPair elementPair = null;
+            SubTransaction subtransJoin = null;
             if (docManager != null
                 && !CollectionUtils.IsNullOrEmpty(openings)
                 && openings.Count > 0)
@@ -766,6 +786,8 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
 
                     // The originals are deleted before the new instance is placed, so the
                     // placement geometry relies only on the points captured above.
+                    subtransJoin = new SubTransaction(docManager.CurrentProjectDocument);
+                    subtransJoin.Start();
                     DocumentUtils.DeleteElements(elementsToDelete, docManager.CurrentProjectDocument);
                     FamilyInstance familyInstance = null;
                     // Without a host face, the opening is placed by level, and the elevation is
@@ -810,8 +832,8 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                             width2);
 
                         // These parameters are dereferenced without null checks. A family lacking
-                        // any of them throws here, after the originals were deleted, and the
-                        // method returns null.
+                        // any of them throws here, the deletion of the originals is rolled back,
+                        // and the method returns null.
                         Parameter parameterCutOffset = familyInstance
                                     .GetMultiLanguageParameter(GlobalParametersOpenings.ParameterName_CutOffset);
                         Parameter parameterDepthOffset = familyInstance
@@ -975,11 +997,20 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                         {
                         }
 
+                        subtransJoin.Commit();
                         elementPair = resultOpeningInfo;
+                    }
+                    else
+                    {
+                        subtransJoin.RollBack();
                     }
                 }
                 catch
                 {
+                    if (subtransJoin != null && subtransJoin.GetStatus() == TransactionStatus.Started)
+                    {
+                        subtransJoin.RollBack();
+                    }
                 }
             }
             return elementPair;
