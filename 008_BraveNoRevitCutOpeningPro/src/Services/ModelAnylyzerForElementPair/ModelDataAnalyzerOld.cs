@@ -776,7 +776,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair
                         && hostTransform == null
                         && CollectorUtils.GetElement(docInfo.Doc, oElementPair.HostElement.Id) != null)
                         {
-                            hostTransform = docInfo.LinkDocInst.GetTransform();
+                            hostTransform = docInfo.LinkDocInst?.GetTransform();
                         }
                         if (docInfo.LinkDocInst != null
                             && oElementPair.CuttingElement.oElement.Document.Title.ToLower() == docInfo.DocTitle.ToLower())
@@ -1484,12 +1484,12 @@ namespace BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair
         
                             XYZ origin = wOBBoxMin.GetMiddlePoint(wOBBoxMax);
                             XYZ wOFacingOrientature = (cuttingWindow as FamilyInstance).FacingOrientation;
-                            wOFacingOrientature = wOTransform?.OfVector(wOFacingOrientature);
+                            wOFacingOrientature = wOTransform?.OfVector(wOFacingOrientature) ?? wOFacingOrientature;
                             origin = ProjectionUtils.PointProjectionOnPlane(PlaneUtils.NewPlane(wOFacingOrientature, wOLocationPointTransformed), origin);
 
                             XYZ wOHandVector = (cuttingWindow as FamilyInstance).HandOrientation;
 
-                            wOHandVector = wOTransform?.OfVector(wOHandVector);
+                            wOHandVector = wOTransform?.OfVector(wOHandVector) ?? wOHandVector;
 
                             // The search box is rebuilt around the window centre, projected onto
                             // the wall plane through the location point: it spans 0.32 either side
