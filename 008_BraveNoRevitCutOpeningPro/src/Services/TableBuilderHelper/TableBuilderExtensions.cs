@@ -47,11 +47,11 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
                             // A fresh guid on every call, so rerunning this replaces the row's
                             // pseudo id.
                             r["COPseudoUID"] = Guid.NewGuid().ToString();
-                            // Reads PairGuid through an "as" cast without a null check, so a row
-                            // whose AdditionalData is not an ElementPair throws here and stops the
-                            // whole loop.
+                            // Reads PairGuid through an "as" cast, so a row whose AdditionalData
+                            // is not an ElementPair gets an empty pair guid and the loop goes on
+                            // with the next row.
                             r[GlobalParametersOpenings.ColumnName_PairGuid] =
-                                (oElementInfoCS.AdditionalData as ElementPair).PairGuid;
+                                (object)(oElementInfoCS.AdditionalData as ElementPair)?.PairGuid ?? DBNull.Value;
 
                             if (oElementInfoCS.AdditionalElement is CuttingElement)
                             {
@@ -93,7 +93,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
                         {
                             r["COPseudoUID"] = Guid.NewGuid().ToString();
                             r[GlobalParametersOpenings.ColumnName_PairGuid] =
-                                (oElementInfoCS.AdditionalData as ElementPair).PairGuid;
+                                (object)(oElementInfoCS.AdditionalData as ElementPair)?.PairGuid ?? DBNull.Value;
                         }
                     }
                 }
@@ -124,7 +124,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.TableBuilderHelper
                         {
                             r["COPseudoUID"] = Guid.NewGuid().ToString();
                             r[GlobalParametersOpenings.ColumnName_PairGuid] =
-                                (oElementInfoCS.AdditionalData as ElementPair).PairGuid;
+                                (object)(oElementInfoCS.AdditionalData as ElementPair)?.PairGuid ?? DBNull.Value;
 
                             if (oElementInfoCS.AdditionalElement is CuttingElement)
                             {
