@@ -464,7 +464,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
         /// </summary>
         public static HashSet<string> NodesWithChangesForDampers = new HashSet<string>()
         {
-            Localization.GetString("globalCaptionCreateNew"),
+            Localization.GetString("globalCaptionCreateNewDamper"),
             Localization.GetString("globalCaptionChangePosition"),
             Localization.GetString("globalCaptionChangeDimension"),
             Localization.GetString("globalCaptionChangedType")
