@@ -117,7 +117,10 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
                                 return param;
                             }
                         }
-                        return param;
+                        if (IsValidSizeParameter(param))
+                        {
+                            return param;
+                        }
                     }
                 }
             }
