@@ -119,6 +119,8 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
                           MessageBoxIcon.Error);
                         // Errors here are shown and not rethrown, so the caller still reports
                         // Succeeded.
+                        if (trSetScaleAndDetail.GetStatus() == TransactionStatus.Started)
+                            trSetScaleAndDetail.RollBack();
                         return;
                     }
 
@@ -135,6 +137,8 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
                           ex.Message, CurrentComponent.Component.DisplayName,
                           MessageBoxButtons.OK,
                           MessageBoxIcon.Error);
+                        if (trSetScaleAndDetail.GetStatus() == TransactionStatus.Started)
+                            trSetScaleAndDetail.RollBack();
                         return;
                     }
 
