@@ -214,13 +214,16 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 					{
 						this._materials = _materials.OrderBy(x => x.Name, new AlphanumComparatorIvariantCultureInfo<string>()).ToList();
 					}
-					if (closeDocument)
-					{
-						doc.Close(false);
-					}
 				}
 			}
 			catch { }
+			finally
+			{
+				if (closeDocument)
+				{
+					doc.Close(false);
+				}
+			}
 		}
 
 		/// <summary>
@@ -247,7 +250,11 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 
 		private void textBoxFilter_TextChanged(object sender, TextChangedEventArgs e)
 		{
-			CollectionViewSource.GetDefaultView(this.listViewMaterials.ItemsSource).Refresh();
+			var oView = CollectionViewSource.GetDefaultView(this.listViewMaterials.ItemsSource);
+			if (oView != null)
+			{
+				oView.Refresh();
+			}
 		}
 
 		/// <summary>
