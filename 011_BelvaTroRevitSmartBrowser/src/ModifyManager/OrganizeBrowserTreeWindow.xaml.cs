@@ -135,13 +135,13 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
 		}
 
 		/// <summary>
-		/// Takes every row the view shows, in display order, checked or not; rows hidden by either
-		/// filter are left out.
+		/// Takes every row in list order, checked or not; rows hidden by either filter are kept
+		/// too.
 		/// </summary>
 		private List<TreeViewConfigurationData> CollectSelctedItems()
 		{
 			List<TreeViewConfigurationData> oSelectedItems = new List<TreeViewConfigurationData>();
-			foreach (var item in this.listViewFields.Items)
+			foreach (var item in this._cofigurationFields)
 			{
 				TreeViewConfigurationData oItem = item as TreeViewConfigurationData;
 				if (oItem != null)
