@@ -356,7 +356,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                     {
                         foreach (DataGridViewRow row in dataGridView.Rows)
                         {
-                            FamilyTypeInfo oType = (FamilyTypeInfo)row.Cells[SBGlobalConstants.ColumnName_AGACurrentFamilyTypeInfo].Value;
+                            FamilyTypeInfo oType = row.Cells[SBGlobalConstants.ColumnName_AGACurrentFamilyTypeInfo].Value as FamilyTypeInfo;
                             if (oType != null && oType.createSubcategories)
                             {
                                 // Grouping columns of a type that creates subcategories get this
@@ -374,7 +374,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                                 && !col.Name.Equals(SBGlobalConstants.ColumnName_FamilyName)
                                 && !col.Name.Equals(SBGlobalConstants.ColumnName_Category))
                             {
-                                ParameterData tmpParameter = oType.typeParamsCurrent.Find(x => x.ParameterName == col.Name
+                                ParameterData tmpParameter = oType == null ? null : oType.typeParamsCurrent.Find(x => x.ParameterName == col.Name
                                 || x.ParameterNameGuid == col.Name);
                                 if (tmpParameter != null)
                                 {
@@ -405,7 +405,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                                             tmpParameter = listSummaryParam.Find(x => x.ParameterName == col.Name
                                             || x.ParameterNameGuid == col.Name);
                                         }
-                                        if (tmpParameter == null)
+                                        if (tmpParameter == null && oType != null)
                                         {
                                             tmpParameter = oType.typeParamsCurrent.Find(x => x.ParameterNameGuid == col.Name);
                                         }
@@ -613,21 +613,21 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                                 // podbarveni pro zmenene parametry
                                 if (col.Name.Equals(SBGlobalConstants.ColumnName_FamilyName))
                                 {
-                                    if (oType.renamedFamily)
+                                    if (oType != null && oType.renamedFamily)
                                     {
                                         row.Cells.Cell(col.Name, true).Style.ForeColor = SBGlobalConstants.Color_changedValue;
                                     }
                                 }
                                 if (col.Name.Equals(SBGlobalConstants.ColumnName_Category))
                                 {
-                                    if (oType.changeCategory)
+                                    if (oType != null && oType.changeCategory)
                                     {
                                         row.Cells.Cell(col.Name, true).Style.ForeColor = SBGlobalConstants.Color_changedValue;
                                     }
                                 }
                                 if (col.Name.Equals(SBGlobalConstants.ColumnName_TypeName))
                                 {
-                                    if (oType.renamedType)
+                                    if (oType != null && oType.renamedType)
                                     {
                                         row.Cells.Cell(col.Name, true).Style.ForeColor = SBGlobalConstants.Color_changedValue;
                                     }
