@@ -164,7 +164,6 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                         {
                             if (typesForDelete.Value.Count != fulfilTypesCount[typesForDelete.Key].Types.Count)
                             {
-                                if (!userSelectDeleteAllTypes)
                                 {
                                     IEnumerable<oFamily> families = UserFamilies.Family.Where(f => f.Path.Equals(typesForDelete.Key));
 
