@@ -257,13 +257,12 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager {
                             bool parameterFound = false;
                             if (family.Types != null) {
                                 foreach (oType type in family.Types) {
-                                    // Each type is searched by the name or GUID of the first
-                                    // selected cell's column. paramData supplies only the name
-                                    // used in the note text.
+                                    // Each type is searched by paramData's column name (GUID if
+                                    // shared, else name); paramData also names it in the note.
                                     if (type.Parameters is null) continue;
                                     // Ищем параметр в типе
-                                    ParameterData targetParam = type.Parameters.Find(parameter => parameter.ParameterName == dataGridView.SelectedCells[0].OwningColumn.Name ||
-                                                                                                     parameter.ParameterNameGuid == dataGridView.SelectedCells[0].OwningColumn.Name);
+                                    ParameterData targetParam = type.Parameters.Find(parameter => parameter.ParameterName == paramData.ParameterNameGuid ||
+                                                                                                     parameter.ParameterNameGuid == paramData.ParameterNameGuid);
                                     // Если параметр найден - обновляем его состояние
                                     if (targetParam != null) {
                                         // The state is created the first time a parameter is
@@ -466,7 +465,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager {
 
             DataTable dataTable = DataManager.BuildDataTableWithoutWorker(new Families { Family = families }, parameters, _uiApp.ActiveUIDocument.Document,
                 this.FormModifyFamilies.FamilyTypesAndParameters);
-            if (UserFamilies.Family != null) {
+            if (UserFamilies.Family != null && !ReferenceEquals(UserFamilies.Family, families)) {
                 UserFamilies.Family.Clear();
             }
             UserFamilies.Family = families;
