@@ -158,7 +158,10 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                     if (fams == null || fams != null && fams.XmlInformation == null)
                     {
                         if (!XmlInformationDataFill(ref xmlInformation))
+                        {
+                            UIApp.DialogBoxShowing -= DialogWindowsManager.Application_DialogBoxShowing;
                             return false;
+                        }
                     }
                     fams.XmlInformation = xmlInformation;
                 }
@@ -549,9 +552,8 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                         }
                     }
                     UIApp.DialogBoxShowing -= DialogWindowsManager.Application_DialogBoxShowing;
-                    // Needs at least one update. A run that removed missing entries but updated
-                    // none writes nothing here.
-                    if (!cancellationSelected && (isNewUpdated) && fams != null && fams.Family != null && fams.Family.Count > 0)
+                    // Needs at least one update or one removed missing entry.
+                    if (!cancellationSelected && (isNewUpdated || notFoundCount > 0) && fams != null && fams.Family != null && fams.Family.Count > 0)
                     {
                         if (needToUpdateXMLVerion)
                         {

@@ -608,8 +608,8 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders.OldeVersionReader
 
                     _docH.UiApp.DialogBoxShowing -= new EventHandler<DialogBoxShowingEventArgs>(DialogWindowsManager.Application_DialogBoxShowing);
 
-                    if (!synchronizationCancelled && mustBeWritten && families != null && families.Family != null && families.Family.Count > 0)
-                    {  // если было считано не менее одного файла.
+                    if (!synchronizationCancelled && (mustBeWritten || removedFromLibraryCount > 0) && families != null && families.Family != null && families.Family.Count > 0)
+                    {  // если было считано не менее одного файла или удалены ненайденные.
                         #region ЗАПИСЬ ДАННЫХ
                         if (newXmlVersion)
                         {
