@@ -156,6 +156,11 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
 
                             }
                         }
+                        _uiApp.DialogBoxShowing -= new EventHandler<DialogBoxShowingEventArgs>(DialogWindowsManager.Application_DialogBoxShowing);
+
+                        ///We delete the familytoFix.rfa file we created
+                        InputOutputUtilities.DeleteFile(SBGlobalConstants.fullPathTemplateToCopy);
+
                         // Collected families have already been saved above; the remaining files
                         // are not read.
                         return;
@@ -495,6 +500,11 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                     // opened for editing, so its types are read from mydoc2.
                                     newFamDoc.LoadFamily(family.Path, out newFam);
 
+                                    if (trans2.GetStatus() == TransactionStatus.Started)
+                                    {
+                                        trans2.Commit();
+                                    }
+
                                     mydoc2 = newFamDoc.EditFamily(newFam);
 
                                     FamilyManager newFamManager = mydoc2.FamilyManager;
@@ -763,7 +773,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                             // next save point moves ahead by localSaveProcess.
                             if (i == localIncrement)
                             {
-                                //I serialize. If a problem happens the same file is read again
+                                //I serialize. If a problem happens the save is tried again with the next file
 
                                 try
                                 {
@@ -775,10 +785,9 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                 }
                                 catch
                                 {
-                                    // Stepping i back means the shared increment at the end of the
-                                    // loop revisits this same index. localIncrement is left
-                                    // unchanged, so the save is tried again there.
-                                    i--;
+                                    // The save point moves to the next index, so the save is
+                                    // tried again there without reading this file twice.
+                                    localIncrement = i + 1;
                                 }
                             }
 
