@@ -109,6 +109,7 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering
 							string numKey = GenerateKey(config.ParamsNumberBy, item);
 							int number = group_num[groupKey][numKey];
 							string calculatedMark = GenerateMark(config, number, item);
+							if (calculatedMark == null) continue;
 							var elementAndCalculatedNumber = new ElementAndCalculatedNumber<oType>(number,calculatedMark, item);
 							markedItems.Add(elementAndCalculatedNumber);
 						}
@@ -261,8 +262,8 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering
 					}
 				}
 			}
-			catch { }
-			// Any exception leaves the mark built up to that point.
+			catch { return null; }
+			// Any exception gives no mark, so the type is left out rather than given a partial mark.
 			return mark;
 		}
 		/// <summary>
