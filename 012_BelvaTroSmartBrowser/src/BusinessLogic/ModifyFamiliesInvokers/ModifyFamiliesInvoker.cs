@@ -281,9 +281,9 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.ModifyFamiliesInvokers {
                             allFilesForTheCurrentJob.Add(sjFullPath);
                             int corrector = 0;
                             bool haveOneUpdate = false;
-                            // Files that are missing, fail to load, or fail to save are skipped
-                            // without a message. Only successful saves count toward the result
-                            // dialog.
+                            Exception fileError = null;
+                            // Files that are missing, fail to load, or fail to save are skipped.
+                            // Only successful saves count toward the result dialog.
                             foreach (string file in allFilesForTheCurrentJob) {
                                 if (InputOutputUtilities.FileExists(file)) {
                                     Families familiesTmp = new Families();
@@ -307,21 +307,24 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.ModifyFamiliesInvokers {
                                                     repositoryTmp.Save(familiesTmp);
                                                     if (!haveOneUpdate) { haveOneUpdate = true; }
                                                 }
-                                                catch { }
+                                                catch (Exception saveEx) { fileError = saveEx; }
                                             }
                                         }
                                     }
-                                    catch (Exception) {
+                                    catch (Exception loadEx) {
+                                        fileError = loadEx;
                                     }
                                 }
                             }
                             if (haveOneUpdate) {
                                 // More than one addition uses the plural message. Otherwise the
-                                // singular message is shown. If no file was changed, the user is
-                                // told the families are already in the job.
+                                // singular message is shown. If no file was changed, a file error
+                                // is shown if one occurred; otherwise the user is told the
+                                // families are already in the job.
                                 if (corrector > 1) { _messageDialogService.ShowOkDialog(CurrentComponent.Component.DisplayName, string.Format(SmartBrowserMui.GetString("messageElementsAddedSuccessfully", ""), corrector), MessageDialogResult.Ok); }
                                 else { _messageDialogService.ShowOkDialog(CurrentComponent.Component.DisplayName, string.Format(SmartBrowserMui.GetString("messageElementAdded", ""), corrector), MessageDialogResult.Ok); }
                             }
+                            else if (fileError != null) { _messageDialogService.ShowOkDialog(CurrentComponent.Component.DisplayName, fileError.Message, MessageDialogResult.Ok); }
                             else { _messageDialogService.ShowOkDialog(CurrentComponent.Component.DisplayName, string.Format(SmartBrowserMui.GetString("messageElementsAlreadyIsAdded", ""), System.IO.Path.GetFileName(sjFullPath)), MessageDialogResult.Ok); }
                         }
                     }
