@@ -111,6 +111,7 @@ namespace BelvaTro.SmartBrowser.Menu
             MenuHelp.Definition.Text = SmartBrowserMui.GetString("labelHelp", "Help");
             MenuHelp.MenuItems.Add(commandHelp);
             MenuHelp.MenuItems.Add(commandAbout);
+            extensionMenu.MenuGroups.Add(MenuHelp);
 
             return extensionMenu;
         }
