@@ -308,7 +308,8 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
         }
         /// <summary>
         /// Removes entries whose files are gone, then updates the rest. Returns false without
-        /// UIApp, with an empty catalogue, or if the details form is cancelled. wasTerminated is
+        /// UIApp, with an empty catalogue, if the details form is cancelled, or on Cancel at the
+        /// permission prompt. wasTerminated is
         /// assigned only after those early returns.
         /// </summary>
         public bool SynchriniseFamilies(ref bool wasTerminated, bool deleteBackups, bool updateThumbnails,bool onlyRemoveFromXML, bool newFileAdditionWillbeProceedNext)
@@ -584,7 +585,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                     }
 
                     ufFamily?.DisposeThumCreator();
-                    return true;
+                    return !cancellationSelected;
                 }
             }
             return false;

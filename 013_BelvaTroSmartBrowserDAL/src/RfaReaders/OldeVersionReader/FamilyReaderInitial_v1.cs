@@ -139,19 +139,22 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders.OldeVersionReader
                 }
 
                 // The dialog handler stays attached for the whole read loop and is detached before
-                // the final save. The early returns below skip that detach.
+                // the final save. The early return for a missing header detaches it as well.
                 _docH.UiApp.DialogBoxShowing += new EventHandler<DialogBoxShowingEventArgs>(DialogWindowsManager.Application_DialogBoxShowing);
 
                 if (willHeaderBeChanged)
                 {
                     // Определить версию приложения.
-                    XmlInformation librarySettings = families.XmlInformation;
+                    XmlInformation librarySettings = families != null ? families.XmlInformation : null;
 
                     if (families == null || families != null && families.XmlInformation == null)
                     {  // Если дескрипторы файла не найдены (новый файл).
 
                         if (!FillXmlInformation(ref librarySettings))
+                        {
+                            _docH.UiApp.DialogBoxShowing -= new EventHandler<DialogBoxShowingEventArgs>(DialogWindowsManager.Application_DialogBoxShowing);
                             return false;
+                        }
                     }
 
                     families.XmlInformation = librarySettings;
@@ -333,8 +336,8 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders.OldeVersionReader
         /// <returns>Была ли выполнена перезапись.</returns>
         public bool SynchriniseFamilies(ref bool wasTerminated, bool deleteBackups, bool updateThumbnails, bool onlyRemoveFromXML, bool newFileAdditionWillbeProceedNext, bool showMessage = true)
         {
-            // Returns true only when a non-empty catalogue was processed. A missing container or
-            // an empty catalogue gives false.
+            // Returns true only when a non-empty catalogue was processed and not cancelled at the
+            // write-permission prompt. A missing container or an empty catalogue gives false.
             if (_docH != null)
             {
                 List<string> skippedRfaFiles = new List<string>();
@@ -644,7 +647,7 @@ namespace BelvaTro.SmartBrowser.DAL.RfaReaders.OldeVersionReader
                     if (fUtility != null)
                         fUtility.DisposeThumCreator();
 
-                    return true;
+                    return !synchronizationCancelled;
                 }
             }
 
