@@ -30,7 +30,7 @@ namespace BelvaTro.SmartBrowser.DAL.XmlLibraryReaders
                 }
                 else
                 {
-                    using (Stream stream = new FileStream(args.Path, FileMode.Open))
+                    using (Stream stream = new FileStream(args.Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     {
                         using (XmlReader Reader = XmlReader.Create(stream))
                         {

@@ -33,7 +33,7 @@ namespace BelvaTro.SmartBrowser.DAL.XmlLibraryReaders
         private List<RootAndExternalDir> ReadXml(string fullPath)
         {
             List<RootAndExternalDir> outputList = new List<RootAndExternalDir>();
-            using (Stream stream = File.OpenRead(fullPath))
+            using (Stream stream = new FileStream(fullPath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 byte[] bt = null;
                 bt = new byte[stream.Length];
