@@ -38,9 +38,9 @@ namespace BelvaTro.SmartBrowser.DAL.XmlLibraryReaders
                 byte[] bt = null;
                 bt = new byte[stream.Length];
                 stream.Read(bt, 0, bt.Length);
-                // Bytes are decoded with the system ANSI code page and CheckCharacters is off, so
+                // Bytes are decoded as UTF-8, or as any byte-order mark says, and CheckCharacters is off, so
                 // files with characters invalid in XML can still be read.
-                StringReader sr = new StringReader(Encoding.Default.GetString(bt));
+                StringReader sr = new StringReader(new StreamReader(new MemoryStream(bt), Encoding.UTF8, true).ReadToEnd());
                 XmlReaderSettings settings = new XmlReaderSettings();
                 settings.CheckCharacters = false;
                 using (XmlReader Reader = XmlReader.Create(sr, settings))
