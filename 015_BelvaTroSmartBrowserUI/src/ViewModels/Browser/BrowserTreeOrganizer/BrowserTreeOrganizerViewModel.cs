@@ -91,6 +91,10 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
             get => _treeFilterFactories;
             set 
             { 
+                if(_treeFilterFactories != null)
+                {
+                    _treeFilterFactories.ItemPropertyChanged -= TreeFilterFactoriesOnItemPropertyChanged;
+                }
                 SetProperty(ref _treeFilterFactories, value);
                 if(_treeFilterFactories != null)
                 {
@@ -330,8 +334,8 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
 
                     // Setting the property to null before assigning the reordered list means the
                     // view always sees a new collection, even when it would hold the same items.
-                    // The setter subscribes to the new collection only, so the old one keeps its
-                    // handler until it is collected.
+                    // The setter detaches the handler from the old collection and subscribes to
+                    // the new one only.
                     TreeFilterFactories = null;
                     TreeFilterFactories = new ObservableCollectionWithItemChangeEvent<FilterFactoryDisplayModel>(list);
                 }
@@ -430,10 +434,10 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
         {
             TreeFiltersConfiguration dto = new TreeFiltersConfiguration();
 
-            // Only entries in the visible list are saved, in their displayed order. An entry in
-            // use that is hidden by the search text is therefore left out of the saved
-            // configuration.
+            // Entries in the visible list are saved first, in their displayed order. An entry in
+            // use that is hidden by the search text is saved after them.
             List<FilterFactoryDisplayModel> filters = TreeFilterFactories.ToList().FindAll(x => x.Use);
+            filters.AddRange(_treeFiltersCombined.FindAll(x => x.Use && !filters.Contains(x)));
             foreach(FilterFactoryDisplayModel f in filters)
             {
                 dto.TreeFilters.Add(new TreeFilter(f.GUID, f.Source));
@@ -453,9 +457,9 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
         /// </summary>
         private void FillTreeFilters()
         {
-            // When no parameter factories exist, the visible list is not rebuilt at all, even if
-            // the predefined list is not empty.
-            if (!_treeFiltersByParametersFactories.IsNullOrEmptyIList())
+            // When neither predefined nor parameter factories exist, the visible list is not
+            // rebuilt at all.
+            if (!_treeFilterFactoriesCached.IsNullOrEmptyIList() || !_treeFiltersByParametersFactories.IsNullOrEmptyIList())
             {
                 List<FilterFactoryDisplayModel> list = new List<FilterFactoryDisplayModel>();
 
