@@ -450,7 +450,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
 													 _eventAggregator.GetEvent<FamilyLoadingFinishedEvent>().Publish();
 
 													 ContructTreeByFilters(false);
-												 });
+												 }, System.Threading.SynchronizationContext.Current != null ? TaskScheduler.FromCurrentSynchronizationContext() : TaskScheduler.Current);
 				}
 				else
 					ContructTreeByFilters(false);
@@ -591,7 +591,9 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
 			// Searches the whole library when all catalogs are requested or no branch is selected.
 			// Otherwise only the families under the selected branches are searched.
 			if (searchData.Settings.SearchInAllCatalogs || SelectedTreeFilters == null)
-				typesObjects		= searchData.Searcher.Search(_lib.Load(false));
+				typesObjects		= _lib == null
+											? new List<oFamily>()
+											: searchData.Searcher.Search(_lib.Load(false));
 			else
 			{
 				var	fams				= SelectedTreeFilters == null
