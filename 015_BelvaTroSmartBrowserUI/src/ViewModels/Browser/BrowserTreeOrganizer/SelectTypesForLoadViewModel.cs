@@ -126,7 +126,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer
         private bool IsAnySelected(object obj)
         {
            // Load is enabled only when at least one type, not merely a family, is selected.
-           return FamilyTypes.Any(x => x.FamilyTypes.Any(y => y.IsSelected));
+           return FamilyTypes != null && FamilyTypes.Any(x => x.FamilyTypes.Any(y => y.IsSelected));
         }
 
         private void ExecuteLoadCommand(object obj)
