@@ -661,8 +661,11 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
                     LoadSettings();
                 }
             }
-            catch
+            catch (Exception e)
             {
+                _messageService.ShowOkDialog(ConfigAppDomain.GetComponentDisplayName(),
+                    string.Format(SmartBrowserMui.GetString("messageUnexpectedError"), e.ToString()),
+                    MessageDialogResult.Ok);
             }
         }
 
