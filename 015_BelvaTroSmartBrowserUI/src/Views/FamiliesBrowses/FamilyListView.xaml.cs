@@ -44,10 +44,10 @@ namespace BelvaTro.SmartBrowser.UI.Views.FamiliesBrowses
 				else if (!CollectionUtils.IsNullOrEmptyIList(e.RemovedItems) &&
 					!CollectionUtils.IsNullOrEmptyIList(e.AddedItems))
 				{
-					// Items both removed and added, as on a single click: Selected becomes only
-					// the added items.
+					// Items both removed and added, as on a single click: Selected is rebuilt
+					// from the list's current selection.
 					familyListViewModel.Selected = new ObservableCollection<oFamily>
-						(e.AddedItems.Cast<oFamily>().ToList());
+						(lvFamilies.SelectedItems.Cast<oFamily>().ToList());
 				}
 				else if (CollectionUtils.IsNullOrEmptyIList(e.RemovedItems) &&
 					!CollectionUtils.IsNullOrEmptyIList(e.AddedItems))
