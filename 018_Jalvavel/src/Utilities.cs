@@ -59,9 +59,15 @@ internal class ProbingPathSource : IAssemblyProvider
         yield return Map(baseDirectory);
 
         var relativeSearchPath = domain.RelativeSearchPath;
-        // RelativeSearchPath is used unchanged; it can be relative to the base directory and can
-        // hold more than one path.
-        if(relativeSearchPath != null) { yield return Map(relativeSearchPath); }
+        // RelativeSearchPath can be relative to the base directory and can hold more than one
+        // path separated by semicolons; each is resolved against the base directory.
+        if(relativeSearchPath != null)
+        {
+            foreach(var path in relativeSearchPath.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                yield return Map(System.IO.Path.Combine(baseDirectory, path));
+            }
+        }
 
         var codeBaseSelf = new Uri(typeof(ProbingPathSource).Assembly.CodeBase).LocalPath;
         var directorySelf = System.IO.Path.GetDirectoryName(codeBaseSelf);
