@@ -24,9 +24,9 @@ namespace BraveNo.ElementUtils
             bool valid = true;
 
             // The check is exact apart from these two casings: "Stamm" in the list is not matched
-            // by "stamm" or "STAMM", and mixed-case input only matches a fully lower or fully
+            // by "stamm" or "STAMM", and mixed-case input matches itself or a fully lower or fully
             // upper entry.
-            if (listOfDims.Contains(symbolToCheck.ToLower()))
+            if (listOfDims.Contains(symbolToCheck) || listOfDims.Contains(symbolToCheck.ToLower()))
             {
                 valid = false;
             }
