@@ -83,11 +83,11 @@ namespace BraveNo.BimCore.Filtering
                     }
                     case ParameterType.Integer: {
 
-                        // This scans the output list, not parameterFilterBy, so an int filter is
-                        // added to the multi-value list only if the output already holds one.
-                        foreach(var availableFilterBy in availableFiltersByParamInfo)
+                        // This scans parameterFilterBy and adds its int filter to the multi-value
+                        // list once.
+                        foreach(var availableFilterBy in parameterFilterBy)
                         {
-                            if(availableFilterBy is IntFilterBy<Element, Parameter>)
+                            if(availableFilterBy is IntFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);                            
                         }
                         break;
@@ -96,11 +96,11 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.Number: {
 
-                        // As with integers, only double filters already in the output list are
-                        // taken over.
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        // As with integers, the double filter from parameterFilterBy is taken
+                        // over once.
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -108,9 +108,9 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.Length:
                     {
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -118,9 +118,9 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.Angle: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -128,9 +128,9 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.Currency: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -138,9 +138,9 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.Area: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -148,9 +148,9 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.Volume: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -165,9 +165,9 @@ namespace BraveNo.BimCore.Filtering
                     }
                     case ParameterType.HVACPower: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -175,9 +175,9 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.HVACPowerDensity: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -185,18 +185,18 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.HVACPressure: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
                     }
                     case ParameterType.HVACRoughness: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -204,9 +204,9 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.HVACTemperature: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -214,9 +214,9 @@ namespace BraveNo.BimCore.Filtering
 
                     case ParameterType.HVACVelocity: {
 
-                        foreach (var availableFilterBy in availableFiltersByParamInfo)
+                        foreach (var availableFilterBy in parameterFilterBy)
                         {
-                            if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                            if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                 multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                         }
                         break;
@@ -230,13 +230,13 @@ namespace BraveNo.BimCore.Filtering
                         {
                             if (p.ParamStorageType == StorageType.Integer)
                             {
-                                // Raw integers without a converter take only int filters already
-                                // in the output list.
+                                // Raw integers without a converter take the int filter of
+                                // parameterFilterBy once.
                                 if (p.ValueConverterFromApi is EmptyValueConverter)
                                 {
-                                    foreach (var availableFilterBy in availableFiltersByParamInfo)
+                                    foreach (var availableFilterBy in parameterFilterBy)
                                     {
-                                        if (availableFilterBy is IntFilterBy<Element, Parameter>)
+                                        if (availableFilterBy is IntFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                             multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                                     }
 
@@ -275,9 +275,9 @@ namespace BraveNo.BimCore.Filtering
                             {
                                 if (p.ValueConverterFromApi is EmptyValueConverter)
                                 {
-                                    foreach (var availableFilterBy in availableFiltersByParamInfo)
+                                    foreach (var availableFilterBy in parameterFilterBy)
                                     {
-                                        if (availableFilterBy is DoubleFilterBy<Element, Parameter>)
+                                        if (availableFilterBy is DoubleFilterBy<Element, Parameter> && multiValuesFilterBy.AvailableFiltersByParamInfo.Contains(availableFilterBy) == false)
                                             multiValuesFilterBy.AvailableFiltersByParamInfo.Add(availableFilterBy);
                                     }
 
@@ -372,6 +372,11 @@ namespace BraveNo.BimCore.Filtering
             }
             else
             {
+                if (availableFiltersByParamInfo.Contains(multiValuesFilterBy) == false)
+                {
+                    availableFiltersByParamInfo.Add(multiValuesFilterBy);
+                }
+
                 // A non-empty multi-value filter always offers the empty filter as one of its
                 // options.
                 if (multiValuesFilterBy.AvailableFiltersByParamInfo.Exists(x => x.Name == parameterFilterBy.Last().Name) == false)
