@@ -12,7 +12,7 @@ namespace BraveNo.BimCore.Services.ElementPropertiesProviders
 {
     /// <summary>
     /// Returns the name of the level that matches an element's height. Levels are read from the
-    /// first element's document and cached for the lifetime of this instance.
+    /// host document of the first element and cached for the lifetime of this instance.
     /// </summary>
     public class LevelNamebyZProvider : IValueProvider<IBimElement, Object>
     {
@@ -20,7 +20,7 @@ namespace BraveNo.BimCore.Services.ElementPropertiesProviders
 
         public object Provide(IBimElement item)
         {
-            _levels = _levels ?? AcL.GetAllLevels(item?.E?.Document) ?? new List<Level>();
+            _levels = _levels ?? AcL.GetAllLevels(item?.DocInst?.Document ?? item?.E?.Document) ?? new List<Level>();
 
             XYZ location = item?.E.GetLocationPointPoint();
 
