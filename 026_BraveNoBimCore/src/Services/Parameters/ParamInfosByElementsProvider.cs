@@ -137,14 +137,16 @@ namespace BraveNo.BimCore.Services.Parameters
                             }
                         }
 
-                        // Family parameters are read from the type of the element's type.
+                        // Family parameters are read from the type of the element's type, or from
+                        // the family when that type has no type of its own.
                         if (ConsiderTypeParams && bimE.E.Document.GetElement(bimE.E.GetTypeId())?.Id != bimE.E.Id)
                         {
                             Element E = bimE.E.Document.GetElement(bimE.E.GetTypeId());
 
                             if (E != null)
                             {
-                                IEnumerable<Parameter> familyElementParams = ParamUtils.GetAll(bimE.E.Document.GetElement(E.GetTypeId()), ParameterSource.Family, "Family Parameters");
+                                Element familyE = bimE.E.Document.GetElement(E.GetTypeId()) ?? (E as FamilySymbol)?.Family;
+                                IEnumerable<Parameter> familyElementParams = familyE == null ? Enumerable.Empty<Parameter>() : ParamUtils.GetAll(familyE, ParameterSource.Family, "Family Parameters");
                                 if (familyElementParams.Any())
                                     familyParams = familyElementParams.Where(x => FilterParameter(x)).Select(x => Init(x, bimE));
 
