@@ -41,7 +41,7 @@ namespace BraveNo.BimCore.Services.SortingByGrouping
 
         /// <summary>
         /// Reads from item.E, so an item whose element is null fails here; Sorter catches that and
-        /// returns nothing for the level.
+        /// returns that level's items in their original order.
         /// </summary>
         public object Provide(IBimElement item)
         {
@@ -141,9 +141,10 @@ namespace BraveNo.BimCore.Services.SortingByGrouping
             }
             catch
             {
+                return items;
             }
-            // If any step throws, the items added so far are returned and the rest are dropped, so
-            // the result can be shorter than the input.
+            // If any step throws, the items are returned in their original order, so no item is
+            // dropped from the result.
             return sortedItems;
         }
     }
