@@ -48,9 +48,8 @@ namespace Norrovo.Distributor.Contracts
 
         public override int GetHashCode()
         {
-            // This throws NullReferenceException if Name or Version is null, even though Equals
-            // accepts nulls.
-            return Name.GetHashCode() ^ Version.GetHashCode();
+            // A null Name or Version hashes as zero, consistent with Equals accepting nulls.
+            return (Name == null ? 0 : Name.GetHashCode()) ^ (Version == null ? 0 : Version.GetHashCode());
         }
 
         public static bool operator ==(ProductId left, ProductId right)
