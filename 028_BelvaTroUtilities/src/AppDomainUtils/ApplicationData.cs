@@ -257,7 +257,8 @@ namespace BelvaTro.Utilities.AppDomainUtils
             if (!Directory.Exists (root)) {
                 string[] source = FileName.Split ('\\');
                 string str = Folder;
-                for (int index = 0; index <= source.Length - 1; ++index) {
+                Directory.CreateDirectory (str);
+                for (int index = 0; index <= source.Length - 2; ++index) {
                     str = str + "\\" + source[index];
                     if (!Directory.Exists (str)) {
                         Directory.CreateDirectory (str);
