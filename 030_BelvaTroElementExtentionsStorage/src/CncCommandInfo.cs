@@ -40,27 +40,27 @@ public class CncCommandInfo : INotifyPropertyChanged
 	public CncCommand Command
 	{
 		get => command;
-		set => command = value;
+		set { command = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(Command))); }
 	}
 	public string CommandCode
 	{
 		get => commandCode;
-		set => commandCode = value;
+		set { commandCode = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CommandCode))); }
 	}
 	public double DimensionFromStartEnd
 	{
 		get => dimensionFromStartEnd;
-		set => dimensionFromStartEnd = value;
+		set { dimensionFromStartEnd = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(DimensionFromStartEnd))); }
 	}
 	public double CommandTolerance
 	{
 		get => commandTolerance;
-		set => commandTolerance = value;
+		set { commandTolerance = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CommandTolerance))); }
 	}
 	public double CommandLength
 	{
 		get => commandLength;
-		set => commandLength = value;
+		set { commandLength = value; PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(nameof(CommandLength))); }
 	}
 	#endregion
 
