@@ -16,6 +16,7 @@ using BelvaTro.SmartBrowser.Models.FamiliesRepresentation.TypesSearching.Reposit
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser;
 using BelvaTro.SmartBrowser.UI.ViewModels.Browser.BrowserTreeOrganizer;
+using BelvaTro.SmartBrowser.UI.ViewModels.Browser.HelperViewModels;
 using BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel;
 using BraveNo.Common.Excecutors.Interfaces;
 using BraveNo.Repository.Repositories.Implementations;
@@ -111,6 +112,21 @@ namespace Tests.Browser
                 File.Delete(treeFile);
                 if (kept != null) File.WriteAllBytes(treeFile, kept);
             }
+        }
+
+        [Fact]
+        public void The_tree_organizer_offers_the_predefined_levels_for_a_library_without_type_parameters()
+        {
+            _lib.WriteFamily("Chair.rfa", "OST_Furniture");
+            _lib.Run(ReaderMode.Read);
+            var repository = new LibraryRepositoryViewModel(_lib.Location, new FamiliesXmlLibraryRepositoryFactory().Construct(_lib.Location));
+            repository.Load(true);
+            var organizer = new BrowserTreeOrganizerViewModel(SmartBrowserType.Free, _lib.DocH, new EventAggregator(), new Executor(), _lib.Dialogs,
+                new BrowserLibraryFixture.Progress(), new FilterFactoryDisplayModelRepository(_lib.DocH));
+
+            organizer.ChangeRepository(repository);
+            Assert.NotNull(organizer.TreeFilterFactories);
+            Assert.Contains(organizer.TreeFilterFactories, f => f.GUID == FilterFactoryDisplayModelRepository.CategoryFilterFactoryGUID);
         }
 
         [Fact]

@@ -214,6 +214,26 @@ namespace Tests.Browser
         }
 
         [Fact]
+        public void TypesOfOtherFamiliesAreMarkedDeletedWhenTheUserGoesOnPastAFamilyWithEveryTypeSelected()
+        {
+            RunEditor(editor =>
+            {
+                SB_BidBrowser2 grid = editor.bidBrowser;
+                grid.dataGridView.ClearSelection();
+                Row(grid, "Door", "600 mm").Cells[SBGlobalConstants.ColumnName_TypeName].Selected = true;
+                Row(grid, "Gate", "900 mm").Cells[SBGlobalConstants.ColumnName_TypeName].Selected = true;
+                grid.cmGrid.Items["menuItemDeleteType"].PerformClick();
+                Assert.Equal(ActionStatus.Delete, grid.UserFamilies.Family.Single(f => f.FamilyName == "Door").Types.Single(t => t.Name == "600 mm").TypeStatus?.action);
+                Assert.Null(grid.UserFamilies.Family.Single(f => f.FamilyName == "Gate").Types.Single().TypeStatus);
+            }, dialog =>
+            {
+                if (dialog.GetType().Name != "MessageBoxForm") return false;
+                dialog.DialogResult = Forms.DialogResult.Yes; // go on with the other families
+                return true;
+            });
+        }
+
+        [Fact]
         public void EditsOfFormulaDrivenParametersAndValuesThatAreNoLengthAreRefused()
         {
             RunEditor(editor =>

@@ -136,6 +136,27 @@ namespace Tests.Browser
             Assert.Equal(new[] { "D-2", "D-1" }, _lib.Load().Family.Single().Types.Select(t => t.Parameters.Single(p => p.ParameterName == "Mark").ParameterValue));
         }
 
+        [Fact]
+        public void SortMark_gives_no_mark_to_a_type_lacking_a_value_of_a_mark_part_and_numbers_the_others()
+        {
+            _lib.WriteFamily("Narrow door.rfa", "OST_Doors", 600);
+            _lib.WriteFamily("Wide door.rfa", "OST_Doors", 900);
+            _lib.Run(ReaderMode.Read);
+            List<oFamily> doors = _lib.Load().Family;
+            ParameterData width = doors[0].Types[0].Parameters.Single(p => p.ParameterName == "Width");
+            ParameterData code = new ParameterData("Code", "W", false, false) { BuiltInStorageType = StorageType.String };
+            doors.Single(f => f.FamilyName == "Wide door").Types[0].Parameters.Add(code);
+            ParameterData mark = new ParameterData("Mark", null, false, false) { BuiltInStorageType = StorageType.String };
+            var config = new SBSortMarkConfiguration { MarkParameter = mark, ParamsSortBy = { width }, ParamsNumberBy = { width } };
+            config.SortMarkParts.Add(new NumberingPart<ParameterData>(code) { Suffix = "-" });
+            config.SortMarkParts.Add(new NumberingPart<ParameterData>(AdditionalCalculatedParameterDataUtils.ConstructSortMarkNumberParameterData(), true) { Prefix = "D" });
+            var marks = new LibraryFamiliesRenumberer(_lib.DocH, _lib.Dialogs, new BrowserLibraryFixture.Progress())
+                .RenumberElements(config, doors, new AvailableTypeFiltersByParameterDataProvider(_lib.DocH).Provide(new[] { width, code, mark }));
+
+            // The narrow door has no Code: it gets no mark rather than a cut-off one.
+            Assert.Equal(new[] { "900 mm W-D2" }, marks.MarkedItems.Select(m => m.Element.Name + " " + m.CalculatedMark));
+        }
+
         private static object Invoke(object target, string method, params object[] args)
         {
             return target.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, args);

@@ -119,6 +119,7 @@ namespace Tests.Dock
                 Assert.Equal(AppStoreStatus.NewVersionAvailable, apps.Single(a => a.Guid == B).AppInstallStatus);
                 Assert.Equal(AppStoreStatus.NotInstalled, apps.Single(a => a.Guid == C).AppInstallStatus);
                 Assert.False(all.GetProductByName(null, "Tool C").IsInstalled());
+                Assert.Equal(10, all.GetProductByName(null, "Tool C").Size);
                 Assert.True(all.GetProductByName(null, "Tool B").IsInstalled());
             }
         }

@@ -92,5 +92,22 @@ namespace Tests.Dock
                 Assert.True(Directory.Exists(kept));
             }
         }
+
+        [Fact]
+        public void A_tool_with_a_blank_name_is_uninstalled_without_the_other_tools()
+        {
+            using (var env = new DockEnvironment())
+            {
+                const string guid = "cccccccc-0000-0000-0000-000000000003";
+                env.RegisterApp(guid, "", "Tool C", "h3");
+                string kept = env.RegisterApp("cccccccc-0000-0000-0000-000000000002", "Tool B", "Tool B", "h2");
+                var aggregator = new EventAggregator();
+
+                new UninstallAppController(new InstalledAppRepository(aggregator), aggregator).UninstallApp(guid);
+
+                Assert.Null(env.OpenAppKey(guid));
+                Assert.True(Directory.Exists(kept));
+            }
+        }
     }
 }

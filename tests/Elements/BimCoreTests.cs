@@ -6,6 +6,7 @@ using BraveNo.BimCore.Filtering;
 using BraveNo.BimCore.Models.BimElement;
 using BraveNo.BimCore.Models.Parameters;
 using BraveNo.BimCore.Services.ElementFilterProviders;
+using BraveNo.BimCore.Services.ElementPropertiesProviders;
 using BraveNo.BimCore.Services.ElementProviders;
 using BraveNo.BimCore.Services.GroupingKeys;
 using BraveNo.BimCore.Services.Parameters;
@@ -88,6 +89,15 @@ namespace Tests.Elements
                 new ElementInstanceParametersProvider(), new ElementTypeParametersProvider(), new FamilyParametersProvider()).Provide(elements).ToList();
 
             AssertFilteredAndGrouped(elements, columns, new[] { e[0], e[2] }, new[] { "-3", "-4", "-2.5" });
+        }
+
+        [Fact]
+        public void Levels_by_height_are_the_project_s_when_the_first_element_is_from_a_link()
+        {
+            var elements = DoorsAndWindows(out _, out _).OrderBy(x => x.DocInst == null).ToList();
+            var levelName = new LevelNamebyZProvider();
+
+            Assert.Equal(new object[] { "First", "Ground", "First" }, elements.Select(levelName.Provide));
         }
     }
 }

@@ -1,5 +1,6 @@
 extern alias Dock;
 using System;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using BraveNo.Revit.Extentions.Licencing;
@@ -37,6 +38,30 @@ namespace Tests.Licensing
             AssertRefused(() => SpAgent.Product.Licenses.Valid().ToList());
             AssertRefused(() => SpAgent.Product.Activation.IsWellFormedKey("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE"));
             AssertRefused(() => SpAgent.Product.Stores.Delete("AAAAA-BBBBB-CCCCC-DDDDD-EEEEE"));
+        }
+
+        [Fact]
+        public void Core_parts_are_found_with_several_private_bin_paths()
+        {
+            string baseDirectory = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(baseDirectory, "probe1"));
+            Directory.CreateDirectory(Path.Combine(baseDirectory, "probe2"));
+            AppDomain domain = AppDomain.CreateDomain("probing", null, new AppDomainSetup { ApplicationBase = baseDirectory, PrivateBinPath = "probe1;probe2" });
+            try
+            {
+                domain.DoCallBack(CallTheCore);
+                Assert.Contains(Refusal, (string)domain.GetData("error"));
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private static void CallTheCore()
+        {
+            Exception e = Record.Exception(() => SpAgent.Product.Licenses.Valid().ToList());
+            AppDomain.CurrentDomain.SetData("error", e == null ? null : e.ToString());
         }
 
         [Fact]

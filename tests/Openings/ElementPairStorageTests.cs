@@ -32,6 +32,42 @@ namespace Tests.Openings
             Assert.Equal(new[] { pairs[0].PairGuid }, ElementPairCollection.ReadElementPairCollectionForDocument(doc).Select(p => p.PairGuid));
         }
 
+        [Fact]
+        public void Damper_pairs_stored_in_a_form_this_version_cannot_read_are_kept_when_new_pairs_are_saved()
+        {
+            var doc = new Document();
+            const string stored = "<DampersCollection><ElementPairs><ElementPair><Id>first</Id></ElementPair></ElementPairs></DampersCollection>";
+            using (var t = new Transaction(doc, "pairs"))
+            {
+                t.Start();
+                var entity = new Entity(DampersCollection.GetOrCreateSchema());
+                entity.Set(DampersCollection.FieldName, stored);
+                DataStorage.Create(doc).SetEntity(entity);
+                DampersCollection.SaveElementPairs(doc, new List<ElementPair> { new ElementPair(new Duct(doc), new Wall(doc)) });
+                t.Commit();
+            }
+
+            Assert.Equal(stored, DampersCollection.GetSchemaEntity(doc).Get<string>(DampersCollection.FieldName));
+        }
+
+        [Fact]
+        public void Opening_pairs_stored_in_a_form_this_version_cannot_read_are_kept_when_changed_pairs_are_saved()
+        {
+            var doc = new Document();
+            const string stored = "<ElementPairCollection><ElementPairs><ElementPair><Id>first</Id></ElementPair></ElementPairs></ElementPairCollection>";
+            using (var t = new Transaction(doc, "pairs"))
+            {
+                t.Start();
+                var entity = new Entity(ElementPairCollection.GetOrCreateSchema());
+                entity.Set(ElementPairCollection.FieldName, stored);
+                DataStorage.Create(doc).SetEntity(entity);
+                ElementPairCollection.SaveElementPairsWithUpdateExisting(doc, new List<ElementPair> { new ElementPair(new Duct(doc), new Wall(doc)) });
+                t.Commit();
+            }
+
+            Assert.Equal(stored, Assert.Single(new FilteredElementCollector(doc).OfClass(typeof(DataStorage))).GetEntity(ElementPairCollection.GetOrCreateSchema()).Get<string>(ElementPairCollection.FieldName));
+        }
+
         private static void Save(Document doc, List<ElementPair> pairs)
         {
             using (var t = new Transaction(doc, "pairs"))

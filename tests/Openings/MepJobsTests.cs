@@ -313,6 +313,32 @@ namespace Tests.Openings
         }
 
         /// <summary>
+        /// The updaters take the opening out only while they measure: after revision of a duct
+        /// resized or moved, its opening is the one inserted, and no other is left beside it.
+        /// </summary>
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void Revision_keeps_the_opening_of_a_resized_or_moved_duct(bool moved)
+        {
+            var opening = Insert(ReadReport())[0].oElement;
+            using (var t = new Transaction(_doc, "Change"))
+            {
+                t.Start();
+                if (moved) ((LocationCurve)_duct.Location).Curve = Line.CreateBound(new XYZ(6, -5, 5), new XYZ(6, 5, 5));
+                else Size(_duct, 3, 1.5);
+                t.Commit();
+            }
+
+            var show = ShowForm(string.Empty, true);
+            Told(() => show.formInsertModify.buttonAgreeAndProceed_Click(null, EventArgs.Empty));
+            show.formInsertModify.Dispose();
+
+            Assert.True(opening.IsValidObject);
+            Assert.Equal(4, new FilteredElementCollector(_doc).OfClass(typeof(FamilyInstance)).Count());
+        }
+
+        /// <summary>
         /// Job 4 through Core, behind the licence gate, on the openings selected in the model.
         /// Gives the stored openings' pairs.
         /// </summary>

@@ -6,10 +6,14 @@ using Autodesk.Revit.UI;
 using BraveNo.CommonControls.UI.RepositoriesUI.RepositoryPath.ModelView;
 using BraveNo.CommonControls.UI.TreeConfiguration.Configuration;
 using BraveNo.ElementExtentions;
+using BraveNo.Global;
 using BraveNo.Revit.CutOpeningPro.Enums;
 using BraveNo.Revit.CutOpeningPro.Forms.StructuralOpening.ViewModels;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig;
 using BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig.ConfigClassesVM;
+using BraveNo.Revit.CutOpeningPro.Models.CuttingElements;
+using BraveNo.Revit.CutOpeningPro.Models.Dimensions;
+using BraveNo.Revit.CutOpeningPro.Models.Pair;
 using BraveNo.Revit.CutOpeningPro.Persistance.StructuralOpeningsConfig;
 using BraveNo.Utilities.AppDomainUtils;
 using Xunit;
@@ -95,6 +99,21 @@ namespace Tests.Openings
                 if (kept != null) File.WriteAllBytes(pathFile, kept);
                 if (Directory.Exists(folder)) Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void A_rule_spanning_an_element_with_thicker_insulation_keeps_its_range_when_the_preview_creates_rules()
+        {
+            var rules = new OffsetsCollectionVM();
+            rules.Offsets.Add(new OffsetsVM(OpeningShape.Rectangle, 0, 5, 0.1, 0, 0));
+            var pair = new ElementPair { CuttingElement = new CuttingElement { InsulationThickness = 0.1 }, Dimentions = new DimensionsInfo { Dim1 = 1, Dim2 = 2 } };
+            var reason = ExcludeReason.NotExcluded;
+
+            rules.ProceedCutElement(pair, RecDimmensionPriority.Both, ref reason, PerformAction.Preview);
+
+            OffsetsVM rule = Assert.Single(rules.Offsets);
+            Assert.Equal(0, rule.From);
+            Assert.Equal(5, rule.To);
         }
     }
 }
