@@ -65,7 +65,7 @@ namespace BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.MortiseCuts.C
                                 var orientationPlane = element.BP.FindPlaneByNormal(eDirection, false);
                                 if (cutPlane != null && orientationPlane != null)
                                 {
-                                    // The face farther from the element point becomes the cut
+                                    // The face nearer to the element point becomes the cut
                                     // face, as in the side parser.
                                     if (orientationPlane.DistanceTo(originPoint) < cutPlane.DistanceTo(originPoint))
                                         (cutPlane, orientationPlane) = (orientationPlane, cutPlane);
@@ -86,7 +86,7 @@ namespace BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.MortiseCuts.C
                                         // The point is moved half the depth along the orientation
                                         // normal. The cut plane is then chosen again among the end
                                         // faces along the facing direction, again keeping the
-                                        // farther one.
+                                        // nearer one.
                                         originPoint += orientationPlane.Normal * d;
                                         cutPlane = element.BP.FindPlaneByNormal(endSidePlaneNormalInFacingDirection, false);
                                         orientationPlane = element.BP.FindPlaneByNormal(endSidePlaneNormalInFacingDirection.Negate(), false);

@@ -75,7 +75,7 @@ namespace BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.MortiseCuts.C
                                 if (cutPlane != null && orientationPlane != null)
                                 {
                                     // Of the two opposite faces along the element normal, the one
-                                    // farther from the element point becomes the cut face.
+                                    // nearer to the element point becomes the cut face.
                                     if (orientationPlane.DistanceTo(originPoint) < cutPlane.DistanceTo(originPoint))
                                         (cutPlane, orientationPlane) = (orientationPlane, cutPlane);
 
