@@ -40,7 +40,7 @@ namespace DranoVio.Data.Repositories
                                     .FirstOrDefault(x => x.Guid == appGuid);
                 if (app != null)
                 {
-                    List<string> subRegForDeleting = new List<string>();
+                    List<string> foldersForDeleting = new List<string>();
 
                     // The folder root depends on where apps are installed: common program data or
                     // the per-user roaming folder, both under the tools folder and Revit version.
@@ -49,7 +49,7 @@ namespace DranoVio.Data.Repositories
                         var toolsFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), AppInstallConstants.FolderDockTools, AppInstallConstants.CurrentRevitVersion);
                         var appFolder = Path.Combine(toolsFolder, app.Name);
                         if (!string.IsNullOrWhiteSpace(app.Name) && Directory.Exists(appFolder))
-                            subRegForDeleting.Add(appFolder);
+                            foldersForDeleting.Add(appFolder);
 
                         try
                         {
@@ -67,7 +67,7 @@ namespace DranoVio.Data.Repositories
                                 {
                                     var configFolder = Path.Combine(toolsFolder, pathParts[toolsIndex + 2]);
                                     if (Directory.Exists(configFolder))
-                                        subRegForDeleting.Add(configFolder);
+                                        foldersForDeleting.Add(configFolder);
                                 }
                             }
                         }
@@ -83,9 +83,9 @@ namespace DranoVio.Data.Repositories
                         // Revit version, so both variants are collected.
                         var appVersionFolder = Path.Combine(toolsFolder, app.Name + " " + AppInstallConstants.CurrentRevitVersion);
                         if (!string.IsNullOrWhiteSpace(app.Name) && Directory.Exists(appFolder))
-                            subRegForDeleting.Add(appFolder);
+                            foldersForDeleting.Add(appFolder);
                         if (Directory.Exists(appVersionFolder))
-                            subRegForDeleting.Add(appVersionFolder);
+                            foldersForDeleting.Add(appVersionFolder);
 
                         try
                         {
@@ -97,7 +97,7 @@ namespace DranoVio.Data.Repositories
                                 {
                                     var configFolder = Path.Combine(toolsFolder, pathParts[toolsIndex + 2]);
                                     if (Directory.Exists(configFolder))
-                                        subRegForDeleting.Add(configFolder);
+                                        foldersForDeleting.Add(configFolder);
                                 }
                             }
                         }
@@ -106,17 +106,17 @@ namespace DranoVio.Data.Repositories
                         }
                     }
 
-                    // Any non-empty text in fResult means the registry lookup failed; the
+                    // Any non-empty text in registryKeyError means the registry lookup failed; the
                     // uninstall stops before anything is deleted.
-                    var fResult = "";
-                    RegistryUtils.GetAppsRegistryKey(SettingsModel.GetRegistryHive(), app.RevitVersion, false, ref fResult);
-                    if (!string.IsNullOrWhiteSpace(fResult))
+                    var registryKeyError = "";
+                    RegistryUtils.GetAppsRegistryKey(SettingsModel.GetRegistryHive(), app.RevitVersion, false, ref registryKeyError);
+                    if (!string.IsNullOrWhiteSpace(registryKeyError))
                     {
                         // there is error in the registry for sure
                         if(!string.IsNullOrWhiteSpace(app.Name))
-                            _eventAggregator.GetEvent<ErrorOccuredEvent>().Publish(new ErrorOccuredEventArgs() { Message = string.Format(MuiHelper.TranslateText("messageUninstallError", "Unexpected app's {0} uninstall error occurred:\n{1}"), app.Name, fResult) });
+                            _eventAggregator.GetEvent<ErrorOccuredEvent>().Publish(new ErrorOccuredEventArgs() { Message = string.Format(MuiHelper.TranslateText("messageUninstallError", "Unexpected app's {0} uninstall error occurred:\n{1}"), app.Name, registryKeyError) });
                         else
-                            _eventAggregator.GetEvent<ErrorOccuredEvent>().Publish(new ErrorOccuredEventArgs() { Message = string.Format(MuiHelper.TranslateText("messageUnexpectedUninstallError", "Unexpected app uninstall error occurred:\n{0}"), fResult) });
+                            _eventAggregator.GetEvent<ErrorOccuredEvent>().Publish(new ErrorOccuredEventArgs() { Message = string.Format(MuiHelper.TranslateText("messageUnexpectedUninstallError", "Unexpected app uninstall error occurred:\n{0}"), registryKeyError) });
                         return;
                     }
 
@@ -147,7 +147,7 @@ namespace DranoVio.Data.Repositories
                         applicationKeysForDeleting,
                         subRegistryKeysForDeleting) == InstallResult.Ok)
                     {
-                        DeleteFolders(subRegForDeleting, true);
+                        DeleteFolders(foldersForDeleting, true);
                     }
                 }
             }
