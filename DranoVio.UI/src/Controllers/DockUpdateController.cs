@@ -68,11 +68,11 @@ namespace DranoVio.UI.Controllers
         {
             if (_latestDock != null)
             {
-                Version app = null;
-                Version assembly = null;
-                if (Version.TryParse(_latestDock.Version, out app) && Version.TryParse(_currentDock.Version, out assembly))
+                Version latestVersion = null;
+                Version currentVersion = null;
+                if (Version.TryParse(_latestDock.Version, out latestVersion) && Version.TryParse(_currentDock.Version, out currentVersion))
                 {
-                    if (assembly.CompareTo(app) != 0)
+                    if (currentVersion.CompareTo(latestVersion) != 0)
                         DockUpdateAvailable = true;
                 }
             }
