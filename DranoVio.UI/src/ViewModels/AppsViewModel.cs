@@ -226,19 +226,19 @@ namespace DranoVio.UI.ViewModels
                         _activationViewModel.SetAppActivationStatus(packProduct);
                     });
 
-                    foreach (var app in product.Products)
+                    foreach (var packProduct in product.Products)
                     {
-                        if (app.IsInstalled())
+                        if (packProduct.IsInstalled())
                         {
-                            foreach (var app2 in app.Features)
+                            foreach (var app in packProduct.Features)
                             {
-                                if (app2.IsInstalled() && app2.CreateRevitToolbar && app2.Name != "Smart Browser Free" && app2.Name != "Smart Assemblies"
-                                    && app2.CreateRevitToolbar)
+                                if (app.IsInstalled() && app.CreateRevitToolbar && app.Name != "Smart Browser Free" && app.Name != "Smart Assemblies"
+                                    && app.CreateRevitToolbar)
                                 {
                                     // No try/catch here, so an exception thrown while building one
                                     // of these toolbars leaves LoadAllAppsView and propagates to
                                     // the caller.
-                                    _revitToolbarController.CreateToolbarWithoutActivatingTab(app2);
+                                    _revitToolbarController.CreateToolbarWithoutActivatingTab(app);
                                 }
                             }
                         }
