@@ -231,20 +231,20 @@ namespace DranoVio.Data.Repositories
 
             // One product per distinct name across all apps; an app listed under several products
             // becomes a feature of each.
-            var appNames = apps.SelectMany(p => p.BelongsToProducts).Distinct().ToList();
+            var productNames = apps.SelectMany(p => p.BelongsToProducts).Distinct().ToList();
 
             var appProducts = new List<ProductModel>();
 
             try
             {
-                foreach (var product in appNames)
+                foreach (var product in productNames)
                 {
                     var singleProduct = new ProductModel();
                     singleProduct.Name = product;
 
-                    var belongsToProducts = apps.Where(p => p.BelongsToProducts.Any(n => n == product));
+                    var productApps = apps.Where(p => p.BelongsToProducts.Any(n => n == product));
 
-                    singleProduct.Features.AddRange(belongsToProducts);
+                    singleProduct.Features.AddRange(productApps);
                     singleProduct.Type = ProductType.Product;
 
                     // The icon is taken only from the product's .png in the shared icon folder,
@@ -293,7 +293,7 @@ namespace DranoVio.Data.Repositories
         {
             LoggerInternal.WriteLine("Collecting product groups for offline");
 
-            var appNames = apps.SelectMany(p => p.BelongsToProductGroups).Distinct().ToList();
+            var groupNames = apps.SelectMany(p => p.BelongsToProductGroups).Distinct().ToList();
 
             var appProducts = new List<ProductModel>();
 
@@ -301,7 +301,7 @@ namespace DranoVio.Data.Repositories
             {
                 var offlineProducts = GetProductsOffline(apps);
 
-                foreach (var group in appNames)
+                foreach (var group in groupNames)
                 {
                     var productGroup = new ProductModel();
                     productGroup.Name = group;
@@ -343,10 +343,10 @@ namespace DranoVio.Data.Repositories
                     // A group's date is the newest parsed product date; a member whose Date was
                     // never set is skipped.
                     var dates = new List<DateTime>();
-                    foreach (var feature in productGroup.Products)
+                    foreach (var product in productGroup.Products)
                     {
                         DateTime productDate;
-                        if (DateTime.TryParse(feature.Date, out productDate))
+                        if (DateTime.TryParse(product.Date, out productDate))
                         {
                             dates.Add(productDate);
                         }
