@@ -5,10 +5,7 @@ namespace DranoVio.Data.Interfaces
 {
     public interface IAllAppsRepository : IAppRepository
     {
-        /// <summary>
-        /// The parameter is named feature but is used as an app short name.
-        /// </summary>
-        List<AppModel> GetAppsByAppShortName(string feature);
+        List<AppModel> GetAppsByAppShortName(string appShortName);
         /// <summary>
         /// Looks up a product from a guid and a name given in that order.
         /// </summary>

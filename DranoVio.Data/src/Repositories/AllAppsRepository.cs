@@ -49,14 +49,14 @@ namespace DranoVio.Data.Repositories
             GetAllProducts();
         }
 
-        public List<AppModel> GetAppsByAppShortName(string feature)
+        public List<AppModel> GetAppsByAppShortName(string appShortName)
         {
             var installedApps = new List<AppModel>();
             try
             {
                 // Any exception from the lookup is logged and an empty list comes back, so callers
                 // never get null.
-                var findings = AllProducts?.GetAppsByAppShortNames(new List<string> { feature });
+                var findings = AllProducts?.GetAppsByAppShortNames(new List<string> { appShortName });
 
                 if (findings == null) findings = new List<AppModel>();
 

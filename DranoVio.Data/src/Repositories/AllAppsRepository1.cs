@@ -65,17 +65,17 @@ namespace DranoVio.Data.Repositories
         /// Short names are compared lowercased; apps in several products appear once per product.
         /// Errors yield an empty list.
         /// </summary>
-        public List<AppModel> GetAppsByAppShortName(string feature)
+        public List<AppModel> GetAppsByAppShortName(string appShortName)
         {
             List<AppModel> apps = new List<AppModel>();
             try
             {
-                var resultProds = AllProducts?.Where(p => p.Features.Any(f => f.AppShortNameInternal == feature?.ToLower())).ToList();
+                var resultProds = AllProducts?.Where(p => p.Features.Any(f => f.AppShortNameInternal == appShortName?.ToLower())).ToList();
                 if (resultProds != null && resultProds.Count > 0)
                 {
                     foreach (var product in resultProds)
                     {
-                        apps.AddRange(product.Features.FindAll(f => f.AppShortNameInternal == feature?.ToLower()));
+                        apps.AddRange(product.Features.FindAll(f => f.AppShortNameInternal == appShortName?.ToLower()));
                     }
                 }
             }
