@@ -22,11 +22,11 @@ namespace DranoVio.UI.AppExternalBehaviour
             {
                 if (appAssembly != null)
                 {
-                    var msConfigType = appAssembly.FindType("DockStartupShutDown");
-                    if (msConfigType != null)
+                    var startupShutdownType = appAssembly.FindType("DockStartupShutDown");
+                    if (startupShutdownType != null)
                     {
-                        _onStartupMethod = msConfigType.GetMethod("OnStartup");
-                        _onShutdownMethod = msConfigType.GetMethod("OnShutdown");
+                        _onStartupMethod = startupShutdownType.GetMethod("OnStartup");
+                        _onShutdownMethod = startupShutdownType.GetMethod("OnShutdown");
                     }
                 }
             }
