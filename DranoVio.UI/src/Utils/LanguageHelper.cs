@@ -18,7 +18,7 @@ namespace DranoVio.UI.Utils
             {
                 // This is the theme's language, used whenever the saved setting is not one of the
                 // offered languages.
-                string LanguageTwoLetters = ThemeManager.GetValue(nameof(DockSettingsModel.LanguageTwoLetters));
+                string themeLanguageTwoLetters = ThemeManager.GetValue(nameof(DockSettingsModel.LanguageTwoLetters));
                 DockSettingsProvider dsp = DockSettingsProvider.ConstructRepository().Load();
                 // Missing settings give an empty string, which matches no language, so the theme
                 // value is used.
@@ -35,7 +35,7 @@ namespace DranoVio.UI.Utils
 
                 language = availableLanguages.Any(x => x.Key.Equals( languageTwoLetters ,System.StringComparison.OrdinalIgnoreCase))
                     ? languageTwoLetters 
-                    : LanguageTwoLetters;
+                    : themeLanguageTwoLetters;
 
 
             }
