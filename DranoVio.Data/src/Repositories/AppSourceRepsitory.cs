@@ -1,6 +1,5 @@
 using System;
 
-using Ac21.AppRemover.Model;
 using DranoVio.Data.Interfaces;
 using DranoVio.Themes;
 using Ac21.T4RDock.Models.DTO;
@@ -24,8 +23,6 @@ namespace DranoVio.Data.Repositories
             {
                 LoggerInternal.WriteLine($"Appstore source retrieve started.");
 
-                var vendorName = ThemeManager.GetVendorValue();
-                var armUrl = RegistyConstants.CurrentRevitVersion;
                 string appstoreUrl = AppStoreSourceConstants.GetAppStoreSourceUrl();
 
                 // The catalogue is fetched only when the server connection check passes, and any
