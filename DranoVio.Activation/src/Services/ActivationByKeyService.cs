@@ -74,7 +74,7 @@ namespace DranoVio.Activation.Services
             }
             catch (Exception ex)
             {
-                LoggerInternal.WriteLine("Activating apps failure", ex, 1);
+                LoggerInternal.WriteLine("Activating apps failure", ex, (int)ErrorSeverityLevel.Warning);
             }
 
             // The rewrite runs after the catch, so it also applies to text collected before a

@@ -108,7 +108,7 @@ namespace DranoVio.UI.ViewModels
 
                 // Any failure during fetch or parsing is logged and swallowed, leaving whatever
                 // items were added before the exception.
-                LoggerInternal.WriteLine("News load failure.", ex, 1);
+                LoggerInternal.WriteLine("News load failure.", ex, (int)ErrorSeverityLevel.Warning);
             }
         }
 
