@@ -66,7 +66,7 @@ public class HelpAndSupportTemplateSelector : DataTemplateSelector
             _handlers.Add(container, Tuple.Create(viewModel, handler));
         }
 
-        switch ((item as HelpAndSupportViewModel).CurrentViewTemplate)
+        switch (viewModel.CurrentViewTemplate)
         {
             case HelpSupportTemplate.Main:
                 return HelpSupportMain;
