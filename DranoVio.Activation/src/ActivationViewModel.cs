@@ -1080,15 +1080,12 @@ namespace DranoVio.Activation
 
         private void BorrowLicense(BorrowLicenseEventArgs obj)
         {
-            ProductModel product = obj.ProductToBorrow;
-            AvailableCheckoutsViewModel availableCheckoutVm = new AvailableCheckoutsViewModel(_eventAggregator, product);
-            CurrentContentTemplate = availableCheckoutVm;
+            CurrentContentTemplate = new AvailableCheckoutsViewModel(_eventAggregator, obj.ProductToBorrow);
         }
 
         private void SetCurrentTemplate(OpenActivationViewEventArgs args)
         {
-            Type type = args.ViewModelType;
-            SetCurrentTemplateInternal(type);
+            SetCurrentTemplateInternal(args.ViewModelType);
         }
 
         /// <summary>
@@ -1108,16 +1105,12 @@ namespace DranoVio.Activation
 
                 if (type == typeof(AvailableCheckoutsViewModel))
                 {
-                    AvailableCheckoutsViewModel acv = new AvailableCheckoutsViewModel(_eventAggregator, _allAppsRepo);
-
-                    CurrentContentTemplate = acv;
+                    CurrentContentTemplate = new AvailableCheckoutsViewModel(_eventAggregator, _allAppsRepo);
                 }
 
                 if (type == typeof(CurrentCheckoutViewModel))
                 {
-                    CurrentCheckoutViewModel ccv = new CurrentCheckoutViewModel(_eventAggregator);
-
-                    CurrentContentTemplate = ccv;
+                    CurrentContentTemplate = new CurrentCheckoutViewModel(_eventAggregator);
                 }
 
                 if (type == typeof(ClientInfoViewModel))

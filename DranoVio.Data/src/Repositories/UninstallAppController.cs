@@ -123,11 +123,9 @@ namespace DranoVio.Data.Repositories
 
                     UninstallService service = new UninstallService();
 
-                    string guidForDelete = app.Guid;
-
                     List<string> applicationKeysForDeleting = new List<string>
                     {
-                        guidForDelete
+                        app.Guid
                     };
 
                     // The registry path is built in this order: software, owner, launcher, apps,

@@ -42,8 +42,7 @@ namespace DranoVio.UI.Controllers
 
             _currentDock = new DockModel();
             _currentDock.Version = AssemblyAttributeUtils.AssemblyVersion;
-            var mgr = new AppSourceRepsitory();
-            AppStoreSource ss = mgr.GetAppStoreSource();
+            AppStoreSource ss = new AppSourceRepsitory().GetAppStoreSource();
             if (ss != null)
             {
                 _latestDock = ss.Dock;
