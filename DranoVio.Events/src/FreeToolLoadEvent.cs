@@ -3,7 +3,7 @@ using Prism.Events;
 namespace DranoVio.Events
 {
     /// <summary>
-    /// The type name differs from the file name; subscribers must use FreeToolLoadEvent.
+    /// Published once the network licences are released; the dock then reloads its products.
     /// </summary>
     public class FreeToolLoadEvent : PubSubEvent
     {

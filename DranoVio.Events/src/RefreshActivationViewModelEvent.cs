@@ -3,7 +3,7 @@ using Prism.Events;
 namespace DranoVio.Events
 {
     /// <summary>
-    /// Signal-only; the activation view model reloads its own state when this arrives.
+    /// Signal-only; nothing publishes or subscribes to it.
     /// </summary>
     public class RefreshActivationViewModelEvent : PubSubEvent
     {

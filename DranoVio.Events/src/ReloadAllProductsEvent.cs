@@ -3,8 +3,7 @@ using Prism.Events;
 namespace DranoVio.Events
 {
     /// <summary>
-    /// Defined in StopDownloadEvent.cs but the type is ReloadAllProductsEvent; subscribe by type
-    /// name.
+    /// Signal-only; the dock reloads its products, then its list of tools and its licence list.
     /// </summary>
     public class ReloadAllProductsEvent : PubSubEvent
     {
