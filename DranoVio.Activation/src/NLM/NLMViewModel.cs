@@ -475,7 +475,7 @@ namespace DranoVio.Activation.NLM
                 l.ExpirationDate = checkout.AvailableUntil.ToString("dd MMM yyyy");
                 var days = (date - DateTime.Now).TotalDays;
                 // Anything valid for more than 365 days from now counts as perpetual. For example,
-                // a checkout available until a date 400 days ahead is shown as ActivatedPerpetual,
+                // a checkout available until a date 400 days ahead is shown as ActivatedUnlimited,
                 // and one 30 days ahead as ActivatedTimeLimited.
                 l.ActivationStatus = days > 365 ? AppActivationStatus.ActivatedUnlimited : AppActivationStatus.ActivatedTimeLimited;
             }

@@ -250,8 +250,8 @@ namespace DranoVio.UI.ViewModels
 
             var sortedProducts = from a in AllProducts select a;
             // Sorts by Type descending, then puts names without "Framing" (false) before names
-            // with it (true), then sorts by name. Within one type, A and B come before "X
-            // Framing", even though X sorts after them by name.
+            // with it (true), then sorts by name. Within one type, B comes before "A
+            // Framing", even though A sorts before B by name.
             sortedProducts = sortedProducts.OrderByDescending(a => a.Type).ThenBy(x => x.Name.Contains("Framing")).ThenBy(a => a.Name);
 
 
