@@ -12,7 +12,7 @@ using System.IO;
 namespace DranoVio.Data.DataProviders
 {
     /// <summary>
-    /// Stores the news IDs already seen. The file name differs from the class name.
+    /// Stores the news IDs already seen, in newsids.xml.
     /// </summary>
     public class NewsFeedIdProvider
     {

@@ -4,7 +4,7 @@ using Prism.Events;
 namespace DranoVio.Events
 {
     /// <summary>
-    /// Lives in ActivationCompletedEvent.cs; opens product details once activation completes.
+    /// Opens a product's page from a licence list (a licence's Details).
     /// </summary>
     public class OpenProductDetailsFromActivationEvent : PubSubEvent<OpenProductDetailsFromActivationEventArgs>
     {
