@@ -33,7 +33,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.I
                 HostElement originalHostElement = elementPairs.Where(x => x.HostElement?.oElement != null).Select(x => x.HostElement).FirstOrDefault();
                 if (originalHostElement != null)
                 {
-                    List<XYZ> оpeningsLocationPoints = new List<XYZ>();
+                    List<XYZ> openingsLocationPoints = new List<XYZ>();
                     Face hostElementFace = null;
                     Reference hostElementFaceReference = null;
                     XYZ nFace = null;
@@ -44,7 +44,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.I
                             var opennigLp = elementPair.CurrentLP;
                             if (opennigLp != null)
                             {
-                                оpeningsLocationPoints.Add(opennigLp);
+                                openingsLocationPoints.Add(opennigLp);
                                 // Only the first pair that has a location point is used for the
                                 // face; the later pairs add only their points to the average.
                                 if (hostElementFace == null)
@@ -64,11 +64,11 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.I
                             }
                         }
                     }
-                    if (!оpeningsLocationPoints.IsNullOrEmptyIList())
+                    if (!openingsLocationPoints.IsNullOrEmptyIList())
                     {
                         // The level comes from the mean Z of the opening points, e.g. Z values 3,
                         // 4 and 5 give an elevation of 4.
-                        var avrg = оpeningsLocationPoints.Sum(p => p.Z) / оpeningsLocationPoints.Count;
+                        var avrg = openingsLocationPoints.Sum(p => p.Z) / openingsLocationPoints.Count;
                         var l = LevelUtils.GetLevelByElevation(avrg, false, originalHostElement.oElement.Document, true);
                         joinOpeningInsertionDataProvided = new JoinOpeningInsertionData
                         {
