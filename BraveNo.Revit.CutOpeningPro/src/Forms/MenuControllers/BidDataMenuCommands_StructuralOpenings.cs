@@ -163,8 +163,8 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.MenuControllers
 
                     // Both flags start false, so when the try block throws or finds no candidates,
                     // Join and Unjoin end up disabled.
-                    bool joinDisabled = false;
-                    bool unjoinDisabled = false;
+                    bool joinEnabled = false;
+                    bool unjoinEnabled = false;
 
                     try
                     {
@@ -195,7 +195,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.MenuControllers
                             {
                                 // Likewise, Unjoin is enabled when at least one remaining opening
                                 // is already joined.
-                                unjoinDisabled = selectedElementsInfoCS
+                                unjoinEnabled = selectedElementsInfoCS
                                             .Any(x => ElementPairUtils.IsOpeningJoined((x.AdditionalData as ElementPair)));
                                 // Host of the first remaining opening; if any remaining pair has a
                                 // null HostElement or host oElement, the exception lands in the
@@ -204,11 +204,10 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.MenuControllers
                                 // these are structural rectangular openings, but hey may be in more than one host
                                 if (selectedElementsInfoCS.Count > 1)
                                 {
-                                    // Despite its name, joinDisabled is passed to EnableCommand
-                                    // as-is, so Join is enabled only when two or more unchanged
-                                    // openings all share this host. A single opening, or openings
-                                    // in different hosts, leaves Join off.
-                                    joinDisabled = selectedElementsInfoCS.All(x => (x.AdditionalData as ElementPair).HostElement.oElement.UniqueId == hostGuid);
+                                    // Join is enabled only when two or more unchanged openings
+                                    // all share this host. A single opening, or openings in
+                                    // different hosts, leaves Join off.
+                                    joinEnabled = selectedElementsInfoCS.All(x => (x.AdditionalData as ElementPair).HostElement.oElement.UniqueId == hostGuid);
                                 }
                             }
                         }
@@ -219,8 +218,8 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.MenuControllers
                         // structural openings and arch openings are not mixed, this happens only in this case
                         EnableCommand(GlobalParametersOpenings.menuItemInsertUpdate, false);
                     }
-                    EnableCommand(GlobalParametersOpenings.menuItemJoinOpenings, joinDisabled);
-                    EnableCommand(GlobalParametersOpenings.menuItemUnjoinOpenings, unjoinDisabled);
+                    EnableCommand(GlobalParametersOpenings.menuItemJoinOpenings, joinEnabled);
+                    EnableCommand(GlobalParametersOpenings.menuItemUnjoinOpenings, unjoinEnabled);
                 }
                 else
                 {
