@@ -961,18 +961,18 @@ namespace BraveNo.Revit.CutOpeningPro.OpeningUtils
                                     minCut,    maxCut
                                 };
 
-                                // Despite their names, these lines run from minCut along X and Y
-                                // and from maxCut along X and Y. Their crossings give the two
-                                // remaining corners of the rectangle.
+                                // These lines run from minCut along X and Y and from maxCut along
+                                // X and Y. Their crossings give the two remaining corners of the
+                                // rectangle.
                                 Line minCutLineX = LineUtils.NewLine(minCut, plane.XVec);
-                                Line maxCutLineY = LineUtils.NewLine(minCut, plane.YVec);
-                                Line minCutLineY = LineUtils.NewLine(maxCut, plane.XVec);
-                                Line maxCutLineX = LineUtils.NewLine(maxCut, plane.YVec);
+                                Line minCutLineY = LineUtils.NewLine(minCut, plane.YVec);
+                                Line maxCutLineX = LineUtils.NewLine(maxCut, plane.XVec);
+                                Line maxCutLineY = LineUtils.NewLine(maxCut, plane.YVec);
 
                                 XYZ leftTop = minCutLineX
+                                    .GetCurvesIntersectionPoint(maxCutLineY);
+                                XYZ rightBot = minCutLineY
                                     .GetCurvesIntersectionPoint(maxCutLineX);
-                                XYZ rightBot = maxCutLineY
-                                    .GetCurvesIntersectionPoint(minCutLineY);
 
                                 slopePoints.Add(leftTop);
                                 slopePoints.Add(rightBot);
