@@ -47,16 +47,14 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimension
             }
             else
             {
-                double  a = 0, b = 0;
-                // Note the out order: GetWH fills b first and a second, and a later feeds H while
-                // b feeds W.
-                DimensionsAndShape.GetWH(item.Pair, out b, out a);
+                double  halfHeight = 0, halfWidth = 0;
+                DimensionsAndShape.GetWH(item.Pair, out halfWidth, out halfHeight);
 
                 if (item.Pair.OpeningDimensionsType == OpeningSizeType.DefinedSize)
                 {
-                    // a and b are doubled, so they act as half-sizes: a = 0.25 gives H = 0.5.
-                    result.H = a * 2;
-                    result.W = b * 2;
+                    // The half sizes are doubled: a half height of 0.25 gives H = 0.5.
+                    result.H = halfHeight * 2;
+                    result.W = halfWidth * 2;
                 }
                 else
                 {
@@ -64,8 +62,8 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningDimension
 
                     double w, h;
                     DimensionsAndShape.GetWHRecalculated(
-                        b,
-                        a,
+                        halfWidth,
+                        halfHeight,
                         delta.W,
                         delta.H,
                         (double)(item.InsertionData.HostDatum.AdditionalData?["HostThickness"] ?? 0.0),
