@@ -411,10 +411,8 @@ namespace BraveNo.Revit.CutOpeningPro
                     return Result.Cancelled;
                 }
 
-                // The path comes from the XML browse dialog even though the property name mentions
-                // HTML.
-                string htmlFilePath = browseIFileForm.HtmlFilePath;
-                InsertModifyOpeningsShowManger manager = new InsertModifyOpeningsShowManger(uiApp, config, htmlFilePath);
+                string xmlFilePath = browseIFileForm.FilePath;
+                InsertModifyOpeningsShowManger manager = new InsertModifyOpeningsShowManger(uiApp, config, xmlFilePath);
                 if (manager.InitFormData(selectedFamilyNames, pathToLibrary, false))
                 {
                     browseIFileForm = null;

@@ -6,7 +6,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile
 {
     /// <summary>
     /// Picks the interference report file (FileFilter); closes with DialogResult true and the
-    /// chosen path in HtmlFilePath once an existing file is given.
+    /// chosen path in FilePath once an existing file is given.
     /// </summary>
     public class BrowseInterferenceFile : Window
     {
@@ -46,7 +46,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile
             set { _header.Content = value; }
         }
 
-        public string HtmlFilePath { get; private set; }
+        public string FilePath { get; private set; }
 
         private void Browse()
         {
@@ -57,7 +57,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.BrowseForFile
         {
             if (System.IO.File.Exists(_path.Text))
             {
-                HtmlFilePath = _path.Text;
+                FilePath = _path.Text;
                 DialogResult = true;
             }
         }
