@@ -283,7 +283,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
             {
                 if (el is FamilyInstance)
                 {
-                    FamilySymbol Symbol = (((FamilyInstance)el) as FamilyInstance).Symbol;
+                    FamilySymbol Symbol = ((FamilyInstance)el).Symbol;
                     if (Symbol != null)
                     {
                         // Type values win over the instance so the write lands where the family
@@ -302,7 +302,7 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
                 }
                 else if (el is FamilySymbol)
                 {
-                    FamilySymbol Symbol = ((el as FamilySymbol) as FamilySymbol);
+                    FamilySymbol Symbol = el as FamilySymbol;
                     if (Symbol != null)
                     {
                         Symbol.SetParameterValue(BuiltInParameter.GENERIC_HEIGHT, apiHeigth);
@@ -674,8 +674,8 @@ namespace BraveNo.Revit.CutOpeningPro.Utils
 
             foreach (FamilySymbol fsFilter in assemblyFamily.Symbols)
             {
-                double symbolWidth = (double)fsFilter.GetParameterValueAsDoubleNotNullable(BuiltInParameter.GENERIC_WIDTH);
-                double symbolHeight = (double)fsFilter.GetParameterValueAsDoubleNotNullable(BuiltInParameter.GENERIC_HEIGHT);
+                double symbolWidth = fsFilter.GetParameterValueAsDoubleNotNullable(BuiltInParameter.GENERIC_WIDTH);
+                double symbolHeight = fsFilter.GetParameterValueAsDoubleNotNullable(BuiltInParameter.GENERIC_HEIGHT);
 
                 FilteredElementCollector collector = new FilteredElementCollector(doc);
 
