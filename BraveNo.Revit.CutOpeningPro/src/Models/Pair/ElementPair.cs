@@ -2229,7 +2229,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                                 // wall face: sqrt(h² − t²). For example, h = 0.5 and t = 0.3 give
                                 // 0.4. The 0.001 margin keeps a perpendicular crossing at zero and
                                 // avoids taking the root of a tiny negative number.
-                                if (hConnectDistance - hostThickness > (double)0.001)
+                                if (hConnectDistance - hostThickness > 0.001)
                                 {
                                     // A2 = (B2 - C2) ^ 0.5
                                     // A2 = C1
@@ -3625,7 +3625,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                             vertical_d = hospl0.DistanceTo(hospl1);
 
                             horizontal_delta = 0;
-                            if (horizontal_d - hostThickness > (double)0.001)
+                            if (horizontal_d - hostThickness > 0.001)
                             {
                                 // Beam variant of the same triangle: horizontal_delta =
                                 // sqrt(horizontal_d² − hostThickness²). It stays zero when the cut
@@ -3689,7 +3689,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                         double hh = object_height * vertical_d / hostThickness;
                         // The level threshold here is 0.001, not the 0.01 used for walls, so small
                         // slopes grow the height earlier in beams.
-                        if ((double)vertical_d > 0.001)
+                        if (vertical_d > 0.001)
                         {
                             hImprecise = Math.Sqrt(Math.Pow(object_height, 2) + Math.Pow(hh, 2));
                         }
@@ -3916,7 +3916,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                 // Same right-triangle step as in the update path. With a plan hit distance of 0.5
                 // and a wall thickness of 0.3, the opening has to grow by 0.4 along the wall face.
                 // A perpendicular crossing, within 0.001, adds nothing.
-                if (hConnectDistance - hostThickness > (double)0.001)
+                if (hConnectDistance - hostThickness > 0.001)
                 {
                     // A2 = (B2 - C2) ^ 0.5
                     // A2 = C1
@@ -4082,7 +4082,7 @@ namespace BraveNo.Revit.CutOpeningPro.Models.Pair
                             // stays unscaled. Exported pairs always take the scaled branch, but
                             // for them b and h are written from InsertedDimentions below and this
                             // value is not used.
-                            if ((double)vertical_d > 0.01 || OpeningStatus == OpeningType.Exported)
+                            if (vertical_d > 0.01 || OpeningStatus == OpeningType.Exported)
                             {
                                 hImprecise = Math.Sqrt(Math.Pow(object_height, 2) + Math.Pow(hh, 2));
                             }
