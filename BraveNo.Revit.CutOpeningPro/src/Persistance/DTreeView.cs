@@ -49,7 +49,7 @@ namespace BraveNo.Revit.CutOpeningPro.Persistance
         /// </summary>
         public static InsertDampersLastTreeViewController GetLastSettings()
         {
-            InsertDampersLastTreeViewController settings = DeSerialize() as InsertDampersLastTreeViewController;
+            InsertDampersLastTreeViewController settings = DeSerialize();
 
             if (settings == null)
             {
@@ -116,7 +116,7 @@ namespace BraveNo.Revit.CutOpeningPro.Persistance
 
         public static InsertElementsLastTreeViewController GetLastSettings()
         {
-            InsertElementsLastTreeViewController settings = DeSerialize() as InsertElementsLastTreeViewController;
+            InsertElementsLastTreeViewController settings = DeSerialize();
 
             if (settings == null)
             {
@@ -178,7 +178,7 @@ namespace BraveNo.Revit.CutOpeningPro.Persistance
 
         public static InsertStructuralLastTreeViewController GetLastSettings()
         {
-            InsertStructuralLastTreeViewController settings = DeSerialize() as InsertStructuralLastTreeViewController;
+            InsertStructuralLastTreeViewController settings = DeSerialize();
 
             if (settings == null)
             {
@@ -240,7 +240,7 @@ namespace BraveNo.Revit.CutOpeningPro.Persistance
 
         public static ReadElementsLastTreeViewController GetLastSettings()
         {
-            ReadElementsLastTreeViewController settings = DeSerialize() as ReadElementsLastTreeViewController;
+            ReadElementsLastTreeViewController settings = DeSerialize();
 
             if (settings == null)
             {
