@@ -24,7 +24,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningInsertion
       IntersectionsResult result = new IntersectionsResult();
       // The location curve is cloned before being made unbound, so the element's own curve keeps
       // its ends; the result is intersected as an infinite line.
-      Curve curve = lc.Clone().Clone();
+      Curve curve = lc.Clone();
       curve.MakeUnbound();
       var interiorIntersections = new List<Tuple<FaceInfo, List<XYZ>>>();
       var exteriorIntersections = new List<Tuple<FaceInfo, List<XYZ>>>();
