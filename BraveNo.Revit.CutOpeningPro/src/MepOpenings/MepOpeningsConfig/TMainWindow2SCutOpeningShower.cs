@@ -54,8 +54,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.MepOpeningsConfig
                 // The handler is attached before ShowDialog so the window settings are saved
                 // however the dialog is closed.
                 mainWindow.Form.Closing += BraveNo.Common.UI.ConfigurableWindowSettings.formCutOpeningConfiguration_Closing;
-                bool? osfrm = mainWindow.Form.ShowDialog();
-                return osfrm;
+                return mainWindow.Form.ShowDialog();
             }
             return null;
         }

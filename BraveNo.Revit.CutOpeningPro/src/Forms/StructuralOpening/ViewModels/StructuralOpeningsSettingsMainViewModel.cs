@@ -89,8 +89,7 @@ public class StructuralOpeningsSettingsMainViewModel : ViewModelBaseWithUIValida
     /// </summary>
     private bool CanExecuteOkCommand(object obj)
     {
-        var errors = this._uiErrors.Any();
-        return !errors;
+        return !this._uiErrors.Any();
     }
 
     /// <summary>

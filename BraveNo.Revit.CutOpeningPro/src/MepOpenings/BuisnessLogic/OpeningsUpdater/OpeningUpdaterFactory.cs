@@ -70,9 +70,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 
             changeUpdaters.Add(new OpeningElevationUpdater(_docH, undo, new List<ChangesDetection.Provider.IChangesProvider>() { new ChangesDetection.Provider.ElevationChanges.ElevationChangeProvider(_docH) }));
 
-            IValueProvider<ElementPair, IOpeningUpdateResult> val = new OpeningUpdater(_docH, _changesProvider, _mainChangeDefiner, changeUpdaters);
-
-            return val;
+            return new OpeningUpdater(_docH, _changesProvider, _mainChangeDefiner, changeUpdaters);
         }
     }
 }

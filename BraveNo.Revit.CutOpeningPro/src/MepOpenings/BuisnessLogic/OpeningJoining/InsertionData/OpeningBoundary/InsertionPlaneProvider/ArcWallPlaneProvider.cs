@@ -105,9 +105,7 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.I
         /// </summary>
         public XYZ CalculateOpeningBoundaryPointsMidlePoint(List<OpeningBoundaryPoints> boundaryPoints)
         {
-            XYZ vert = boundaryPoints.SelectMany(x => x.InsertionSide.AllPoints).ToList().GetDistinctPoints().GetMiddlePoint();
-
-            return vert;
+            return boundaryPoints.SelectMany(x => x.InsertionSide.AllPoints).ToList().GetDistinctPoints().GetMiddlePoint();
         }
     }
 }
