@@ -282,7 +282,7 @@ namespace BraveNo.Revit.CutOpeningPro
                 // set is ignored by the HashSet.
                 foreach (var categoryId in PredefinedColumnCategoriesToCut())
                 {
-                    resultHashSet.Add((int)categoryId);
+                    resultHashSet.Add(categoryId);
                 }
 
                 resultHashSet.Add((int)Autodesk.Revit.DB.BuiltInCategory.OST_StructuralFoundation);

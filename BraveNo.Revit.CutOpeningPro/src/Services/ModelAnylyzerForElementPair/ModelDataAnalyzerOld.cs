@@ -1656,7 +1656,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair
 
                             BoundingBoxIntersectsFilter intersectFilter = new BoundingBoxIntersectsFilter(bBoxOutline);
 
-                            List<Wall> intersectingWalls = new FilteredElementCollector(currentDocument as Autodesk.Revit.DB.Document).OfCategory(BuiltInCategory.OST_Walls).WhereElementIsNotElementType().WherePasses(intersectFilter).Cast<Wall>().ToList();
+                            List<Wall> intersectingWalls = new FilteredElementCollector(currentDocument).OfCategory(BuiltInCategory.OST_Walls).WhereElementIsNotElementType().WherePasses(intersectFilter).Cast<Wall>().ToList();
                            
                             if (!CollectionUtils.IsNullOrEmptyIList(intersectingWalls))
                             {
@@ -1670,7 +1670,7 @@ namespace BraveNo.Revit.CutOpeningPro.Services.ModelAnylyzerForElementPair
 
                                 if (!CollectionUtils.IsNullOrEmpty(intersectingWalls))
                                 {
-                                    IList<Element> structuralOpeningsOfPotentialWallIntersections =  new FilteredElementCollector(currentDocument as Autodesk.Revit.DB.Document).OfCategory(BuiltInCategory.OST_Windows).WherePasses(intersectFilter).ToList();
+                                    IList<Element> structuralOpeningsOfPotentialWallIntersections =  new FilteredElementCollector(currentDocument).OfCategory(BuiltInCategory.OST_Windows).WherePasses(intersectFilter).ToList();
                                   
                                     XYZ hostLocationPoint = null;
                                     Line windowOriginLine = null;
