@@ -18,8 +18,7 @@ namespace BraveNo.Revit.CutOpeningPro.Commands
             _core.message = message;
             _core.elements = elements;
 
-            // The key says insert and update while the file name says insert only. Core sees only
-            // this string.
+            // Dispatch key for Core. It must stay identical to the name Core matches on.
             _core.action = "commandInsertUpdateFireDampers";
             _core.actionParam = string.Empty;
 

@@ -6,8 +6,7 @@ using Autodesk.Revit.Attributes;
 namespace BraveNo.Revit.CutOpeningPro.Commands
 {
     /// <summary>
-    /// The class and action are named revision while the file is named update. Core sees only the
-    /// action string.
+    /// Forwards to Core under the action string below; Core sees only that string.
     /// </summary>
     [Transaction(TransactionMode.Manual)]
     public class commandMepOpeningsRevision : IExternalCommand, IExternalCommandAvailability
