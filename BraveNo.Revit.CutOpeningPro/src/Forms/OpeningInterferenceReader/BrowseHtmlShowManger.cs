@@ -25,7 +25,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.OpeningInterferenceReader
     /// </summary>
     public class BrowseHtmlShowManger
     {
-        #region Fílds
+        #region Fields
         public static BrowseInterferenceFileWithDetailedReportExec fBIF;
         private UIApplication revitApp;
         private string _libraryLocation;
