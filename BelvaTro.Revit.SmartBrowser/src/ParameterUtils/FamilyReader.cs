@@ -351,8 +351,8 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                     var skipPermissionMessage = false;
                     var cancellationSelected = false;
                     wasTerminated = false;
-                    var foldersCheckedForWritePermissions = new List<string>();
                     var noPermissionsFolders = new List<string>();
+                    var foldersCheckedForWritePermissions = new List<string>();
                     var notFoundCount = 0;
                     var notFoundFamilies = new List<oFamily>();
                     // Missing entries are collected first and removed afterwards, so indices do
@@ -430,12 +430,12 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                 {
                                     var dir = Path.GetDirectoryName(fams.Family[n].Path);
                                     // A folder that passes the check is added to
-                                    // noPermissionsFolders and not checked again. A folder that
-                                    // fails is not recorded, so the next entry in it prompts again
-                                    // unless Yes was chosen.
-                                    if (!noPermissionsFolders.Contains(dir))
+                                    // foldersCheckedForWritePermissions and not checked again. A
+                                    // folder that fails is not recorded, so the next entry in it
+                                    // prompts again unless Yes was chosen.
+                                    if (!foldersCheckedForWritePermissions.Contains(dir))
                                     {
-                                        if (!foldersCheckedForWritePermissions.Contains(dir) && !ApplicationData.CheckWritePermissionsInApplicationDataFolder(dir))
+                                        if (!noPermissionsFolders.Contains(dir) && !ApplicationData.CheckWritePermissionsInApplicationDataFolder(dir))
                                         {
                                             if (Ac.ProgressBar.Progress.IsShown)
                                                 Ac.ProgressBar.Progress.Hide(false);
@@ -464,7 +464,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                         }
                                         else
                                         {
-                                            noPermissionsFolders.Add(dir);
+                                            foldersCheckedForWritePermissions.Add(dir);
                                         }
                                     }
 

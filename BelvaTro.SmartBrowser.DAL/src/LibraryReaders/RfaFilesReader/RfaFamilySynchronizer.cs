@@ -64,10 +64,10 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
                     // below compares its index against _whenToSerialize.
                     CorrectWhenToSerialize(count);
                     bool modificationsMade = false;
-                    bool showProgressFlag = false;
+                    bool skipPermissionMessage = false;
                     bool noPermissionsToCopyThumbnails = false;
-                    List<string> okDirs = new();
                     List<string> noOkDirs = new();
+                    List<string> okDirs = new();
                     //Delete not existing families
                     int notExistingCount = 0;
                     // Missing entries are collected first and removed afterwards, so removal
@@ -127,7 +127,7 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
                             {
                                 string familyPath = families.Family[i].Path;
                                 //Create extra files if deleted
-                                if (!showProgressFlag && (string.IsNullOrEmpty(families.Family[i].PNGPath) ||
+                                if (!skipPermissionMessage && (string.IsNullOrEmpty(families.Family[i].PNGPath) ||
                                     (!string.IsNullOrEmpty(families.Family[i].PNGPath) &&
                                      !InputOutputUtilities.FileExists(families.Family[i].PNGPath)))
                                 )
@@ -136,9 +136,9 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
                                     // whose PNG is unset or missing, since only those need new
                                     // preview files.
                                     string extraFileDir = Path.GetDirectoryName(families.Family[i].Path);
-                                    if (!noOkDirs.Contains(extraFileDir))
+                                    if (!okDirs.Contains(extraFileDir))
                                     {
-                                        if (!okDirs.Contains(extraFileDir) &&
+                                        if (!noOkDirs.Contains(extraFileDir) &&
                                             !ApplicationData.CheckWritePermissionsInApplicationDataFolder(extraFileDir))
                                         {
                                             // The progress window is hidden while the dialog is
@@ -149,12 +149,12 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
                                                 string.Format(SmartBrowserMui.GetString("messageNoPermissionsForSave"), extraFileDir)
                                                 + "\n" + SmartBrowserMui.GetString("messagePNGDWFWillNotBeSaved")
                                                 + "\n" + SmartBrowserMui.GetString("messageSkipMessage"));
-                                            // Yes sets showProgressFlag, which suppresses this
+                                            // Yes sets skipPermissionMessage, which suppresses this
                                             // check for the rest of the run. No continues, and the
                                             // same folder can be asked about again.
                                             if (choice == MessageDialogResult.Yes)
                                             {
-                                                showProgressFlag = true;
+                                                skipPermissionMessage = true;
                                             }
                                             else if (choice == MessageDialogResult.Cancel)
                                             {
@@ -169,7 +169,7 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
                                         }
                                         else
                                         {
-                                            noOkDirs.Add(extraFileDir);
+                                            okDirs.Add(extraFileDir);
                                         }
                                     }
                                 }
