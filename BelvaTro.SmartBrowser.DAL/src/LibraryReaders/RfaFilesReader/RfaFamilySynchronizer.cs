@@ -48,7 +48,7 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
                     AssignHandlers();
                     families.XmlInformation = args.XmlInfo;
                     int count = families.Family.Count;
-                    int updatedUpdated = 0;
+                    int updatedCount = 0;
                     var family_utility = new FamilyUtility(_docH.UiApp)
                     {
                         Count = count,
@@ -196,7 +196,7 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
                                 if (updateFamily && fam is not null)
                                 {
                                     families.Family[i] = fam;
-                                    updatedUpdated++;
+                                    updatedCount++;
                                     modified = true;
                                     modificationsMade = true;
                                 }
@@ -272,7 +272,7 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
                             // For example, 5 updated out of 20 remaining entries gives "5/20"
                             // followed by the localized text. Removed entries are not part of
                             // either number.
-                            var resultText = $"{updatedUpdated}/{families.Family.Count}{SmartBrowserMui.GetString("messageElementsWereUpdatedSuccessfully")}";
+                            var resultText = $"{updatedCount}/{families.Family.Count}{SmartBrowserMui.GetString("messageElementsWereUpdatedSuccessfully")}";
                             if (notExistingCount > 0)
                             {
                                 resultText += "\n" + string.Format(SmartBrowserMui.GetString("messageRemovedElementsFromLibrary"),
