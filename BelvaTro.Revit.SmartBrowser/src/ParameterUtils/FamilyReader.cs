@@ -237,11 +237,11 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                         if (n == WhenToSerialize)
                         {
                             var serializeFails = 0;
-                            var neededToSerialize = false;
+                            var serialized = false;
                             var failMessage = string.Empty;
                             // At most three attempts, and only while there are additions not yet
                             // saved.
-                            while (isToSerialize && !neededToSerialize && serializeFails < 3)
+                            while (isToSerialize && !serialized && serializeFails < 3)
                             {
                                 try
                                 {
@@ -249,7 +249,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                     {
                                         ApplicationData.SerializeXmlWithPath(fams, _XML);
                                         isToSerialize = false;
-                                        neededToSerialize = true;
+                                        serialized = true;
                                     }
                                 }
                                 catch (System.Exception exception)
@@ -513,9 +513,9 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                 if (n == WhenToSerialize)
                                 {
                                     var serializeFails = 0;
-                                    var neededToSerialize = false;
+                                    var serialized = false;
                                     var failMessage = string.Empty;
-                                    while (isNew && !neededToSerialize && serializeFails < 3)
+                                    while (isNew && !serialized && serializeFails < 3)
                                     {
                                         try
                                         {
@@ -523,7 +523,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                             {
                                                 ApplicationData.SerializeXmlWithPath(fams, _XML);
                                                 isNew = false;
-                                                neededToSerialize = true;
+                                                serialized = true;
                                             }
                                         }
                                         catch (System.Exception exception)
