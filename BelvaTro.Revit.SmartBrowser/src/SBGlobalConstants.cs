@@ -454,12 +454,12 @@ namespace BelvaTro.Revit.SmartBrowser
 		/// Reading CurrentComponent.InstalledComponent runs CurrentComponent's static constructor,
 		/// which can throw, and that failure also breaks setup of every static field here.
 		/// </summary>
-		public static string s = System.IO.Path.Combine(BraveNo.Revit.Extentions.Utilities.LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent), libraryName);
+		public static string libraryPath = System.IO.Path.Combine(BraveNo.Revit.Extentions.Utilities.LibraryUtilities.GetInstalledLibraryLocation(CurrentComponent.InstalledComponent), libraryName);
 
 		/// <summary>
-		/// This must stay below s, which it reads, and the file name matches File_templatefile.
+		/// This must stay below libraryPath, which it reads, and the file name matches File_templatefile.
 		/// </summary>
-		public static string FilePath_RfaTemplate = System.IO.Path.Combine(s, "tmpForLoading.rvt");
+		public static string FilePath_RfaTemplate = System.IO.Path.Combine(libraryPath, "tmpForLoading.rvt");
 
 		public static string ApplicationDataPath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 		/// <summary>
