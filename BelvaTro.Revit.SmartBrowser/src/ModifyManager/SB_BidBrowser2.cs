@@ -208,7 +208,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                     {
                         // When the display unit id is -2, ParameterApiValue is left as it was and
                         // only the text value is updated below.
-                        if ((int)parameterData.DisplayUnitTypeParameter != -2)
+                        if (parameterData.DisplayUnitTypeParameter != DisplayUnitType.DUT_UNDEFINED)
                         {
                             if (this.dataGridView.Columns[e.ColumnIndex].ValueType == typeof(double))
                             {
@@ -293,7 +293,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                                         catch { }
                                     }
                                 }
-                                else if ((int)parameterData.DisplayUnitTypeParameter != -2 && (int)parameterData.DisplayUnitTypeParameter != -1)
+                                else if (parameterData.DisplayUnitTypeParameter != DisplayUnitType.DUT_UNDEFINED && (int)parameterData.DisplayUnitTypeParameter != -1)
                                 {
                                     // For unit-bearing numbers, the text is rebuilt from the
                                     // converted API value and written back, so the cell shows the
