@@ -114,7 +114,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
                 FamiliesLocations = _activeLibraryLocation?.FamiliesLocations;
                 // Without a status provider, the status falls back to enum value 0. The provider
                 // is asked with a false flag here and with a true flag after synchronising.
-                LibrarySynchronizationStatus = (LibraryStatus)(_librarySyncStatusProvider?.Provide(new LibraryStatusProviderArgs(value, false)) ?? 0);
+                LibrarySynchronizationStatus = _librarySyncStatusProvider?.Provide(new LibraryStatusProviderArgs(value, false)) ?? 0;
             }
         }
 
@@ -650,8 +650,8 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
                         // After synchronising, the status is read again with the true flag so the
                         // screen shows the result.
                         LibrarySynchronizationStatus =
-                            (LibraryStatus) (_librarySyncStatusProvider?.Provide(
-                                new LibraryStatusProviderArgs(currentLibrary, true)) ?? 0);
+                            _librarySyncStatusProvider?.Provide(
+                                new LibraryStatusProviderArgs(currentLibrary, true)) ?? 0;
                     }
 
                     // The settings are saved before reloading, so the reload reselects this
