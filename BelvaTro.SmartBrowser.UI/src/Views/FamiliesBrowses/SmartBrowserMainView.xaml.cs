@@ -49,7 +49,7 @@ namespace BelvaTro.SmartBrowser.UI.Views.FamiliesBrowses
 
 		public void SetupDockablePane(DockablePaneProviderData data)
 		{
-			data.FrameworkElement = (System.Windows.FrameworkElement)this;
+			data.FrameworkElement = this;
 			// The 600 by 420 size matches the floating rectangle below, whose corners are 600
 			// apart horizontally and 420 vertically.
 			data.FrameworkElement.Width = 600.0;
