@@ -218,8 +218,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
                 // This returns false, rather than throwing, when there is no active library or the
                 // file check throws. Both the remove and edit-description commands are gated on
                 // this result.
-                var r = InputOutputUtilities.FileExists(ActiveLibraryLocation?.StorageLocation);
-                return r;
+                return InputOutputUtilities.FileExists(ActiveLibraryLocation?.StorageLocation);
              }
             catch { }
 

@@ -82,8 +82,7 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewModelsProviders
         /// </summary>
         public BrowserLibrariesConfiguration Provide()
         {
-            BrowserLibrariesConfiguration tResult = GetSettingsRepository().Load();
-            return tResult;
+            return GetSettingsRepository().Load();
         }
 
         /// <summary>

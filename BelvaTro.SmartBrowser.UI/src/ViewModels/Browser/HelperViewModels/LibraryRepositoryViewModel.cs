@@ -91,8 +91,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.Browser.HelperViewModels
                 if (DateTime.Compare(_lastWriteTimeDate, DateTime.MinValue) == 0)
                     _lastWriteTimeDate = lastWr;
 
-                var result = DateTime.Compare(_lastWriteTimeDate, lastWr);
-                return result != 0;
+                return DateTime.Compare(_lastWriteTimeDate, lastWr) != 0;
             }
             catch
             {
