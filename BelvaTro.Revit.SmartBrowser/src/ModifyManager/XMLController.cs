@@ -260,8 +260,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
         {
             for (int i = 0; i < count; i++)
             {
-                int asd = (int)((((double)i + 1) / count) * 100);
-                worker.ReportProgress(asd);
+                worker.ReportProgress((int)((((double)i + 1) / count) * 100));
 
                 BelvaTro.SmartBrowser.Models.FamilyLibrary.oFamily currentFamily = data.families[i] as BelvaTro.SmartBrowser.Models.FamilyLibrary.oFamily;
 
