@@ -158,7 +158,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                         }
                         _uiApp.DialogBoxShowing -= new EventHandler<DialogBoxShowingEventArgs>(DialogWindowsManager.Application_DialogBoxShowing);
 
-                        ///We delete the familytoFix.rfa file we created
+                        ///We delete the template copy (tmpForLoading.rvt) we created
                         InputOutputUtilities.DeleteFile(SBGlobalConstants.fullPathTemplateToCopy);
 
                         // Collected families have already been saved above; the remaining files
@@ -710,7 +710,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                             Ac.ProgressBar.Progress.Hide(true);
                                         }
 
-                                        ///We delete the familytoFix.rfa file we created
+                                        ///We delete the template copy (tmpForLoading.rvt) we created
                                         InputOutputUtilities.DeleteFile(SBGlobalConstants.fullPathTemplateToCopy);
 
                                         return;
@@ -759,7 +759,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
 
                                 _uiApp.DialogBoxShowing -= new EventHandler<DialogBoxShowingEventArgs>(DialogWindowsManager.Application_DialogBoxShowing);
 
-                                ///We delete the familytoFix.rfa file we created
+                                ///We delete the template copy (tmpForLoading.rvt) we created
                                 InputOutputUtilities.DeleteFile(SBGlobalConstants.fullPathTemplateToCopy);
 
                                 if (Ac.ProgressBar.Progress.IsShown)
@@ -910,7 +910,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
                                     Ac.ProgressBar.Progress.Hide(true);
                                 }
 
-                                ///We delete the familytoFix.rfa file we created
+                                ///We delete the template copy (tmpForLoading.rvt) we created
                                 InputOutputUtilities.DeleteFile(SBGlobalConstants.fullPathTemplateToCopy);
 
                                 return;
@@ -976,7 +976,7 @@ namespace BelvaTro.Revit.SmartBrowser.ParameterUtils
 
                 }
 
-                ///We delete the familytoFix.rfa file we created
+                ///We delete the template copy (tmpForLoading.rvt) we created
                 if (InputOutputUtilities.FileExists(SBGlobalConstants.fullPathTemplateToCopy))
                 {
                     InputOutputUtilities.DeleteFile(SBGlobalConstants.fullPathTemplateToCopy);
