@@ -234,7 +234,7 @@ namespace BelvaTro.SmartBrowser.Menu
                     // Uses a fixed GUID as the button name instead of the type name, because the
                     // About command added later already uses typeof(cAbout).FullName and Revit
                     // button names must be unique within a panel.
-                    Command createUpdateFromSelectedText = new Command(
+                    Command hiddenAbout = new Command(
                         "2566018E-EAA8-40EC-BF88-14AF1CA08026",
                         SmartBrowserMui.GetString("commandAbout", ""),
                         path,
@@ -251,7 +251,7 @@ namespace BelvaTro.SmartBrowser.Menu
 
                     // The second stacked button is the About duplicate that is hidden below; it
                     // keeps the stack at two items while only the library update shows.
-                    mainPanel.CreatedPanel.AddStackedItems(GetDataFromCreatedMenuItem(updateFamiliesFromLibrary), GetDataFromCreatedMenuItem(createUpdateFromSelectedText));
+                    mainPanel.CreatedPanel.AddStackedItems(GetDataFromCreatedMenuItem(updateFamiliesFromLibrary), GetDataFromCreatedMenuItem(hiddenAbout));
                     mainPanel.CreatedPanel.AddSeparator();
                 }
 
