@@ -69,7 +69,6 @@ namespace BelvaTro.Revit.SmartBrowser.ExternalCommands
                 StartUp.CheckForReviewShow();
             }
 
-            Assembly asmthis = Assembly.GetExecutingAssembly();
             // Search if form is already opened
             foreach (Form frm in System.Windows.Forms.Application.OpenForms)
             {
