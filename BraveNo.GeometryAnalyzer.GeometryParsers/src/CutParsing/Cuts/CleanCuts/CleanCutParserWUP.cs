@@ -79,8 +79,8 @@ namespace BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.CleanCuts
                         MyUnit.ConvertFromApiWithRounding(cut1.Bevel, Autodesk.Revit.DB.DisplayUnitType.DUT_DECIMAL_DEGREES, Autodesk.Revit.DB.UnitType.UT_Angle, beamM.E.Document, true, true);
                         if (cut.Position == CutPosition.Left)
                         {
-                            // This value is always overwritten at line 91 when the method reaches
-                            // that line.
+                            // This value is always overwritten further down, by the distance of
+                            // the top-side insertion point, when the method gets that far.
                             cut1.DistanceFromStart1 = beamM.L_by_Solids;
                         }
 
