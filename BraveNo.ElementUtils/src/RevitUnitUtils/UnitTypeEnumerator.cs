@@ -33,7 +33,8 @@ namespace BraveNo.ElementUtils.RevitUnitUtils
                 {
                     // The unit-type enum name is split on '_', the first piece is dropped, and the
                     // rest is joined. For example, "UT_HVAC_Density" becomes "HVACDensity", which
-                    // line 92 can then match case-insensitively against ParameterType.HVACDensity.
+                    // the data-type loop below can then match case-insensitively against
+                    // ParameterType.HVACDensity.
                     // A name with no '_' gives an empty string, which matches no data type.
                     var utNameParts = ut.ToString().Split('_').ToList();
                     utNameParts.RemoveAt(0);
@@ -70,9 +71,9 @@ namespace BraveNo.ElementUtils.RevitUnitUtils
                     continue;
                 }
             }
-            // The list is sorted by label (current-culture string order). Line 92 takes the first
-            // match, so when two unit types reduce to the same joined name, the one whose label
-            // sorts first decides the group.
+            // The list is sorted by label (current-culture string order). The match below takes
+            // the first hit, so when two unit types reduce to the same joined name, the one whose
+            // label sorts first decides the group.
             unitGroups = unitGroups.OrderBy(x => x.Item1).ToList();
 
             var parameterTypes = ParameterUtils.GetParameterTypesList();
