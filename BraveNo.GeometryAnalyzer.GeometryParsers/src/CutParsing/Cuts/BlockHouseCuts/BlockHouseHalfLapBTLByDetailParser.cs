@@ -35,12 +35,12 @@ namespace BraveNo.GeometryAnalyzer.GeometryParsers.CutParsing.Cuts.BlockHouseCut
                     XYZ pointByConnectPosition = detail.GetLocationPointByConnector();
                     if (pointByConnectPosition != null)
                     {
-                        var isSubcomponent = element.E as FamilyInstance;
+                        var beamInstance = element.E as FamilyInstance;
                         // The detail counts when its connector point lies inside the beam bounds
                         // within a 0.017 tolerance, or when it is a subcomponent of the beam. The
                         // second test runs only when the first fails, and it throws if the beam
                         // element is not a FamilyInstance, which yields an empty list.
-                        if (element.BP.IsPointInside(pointByConnectPosition, true, 0.017) || isSubcomponent.IsSubcomponent(detail))
+                        if (element.BP.IsPointInside(pointByConnectPosition, true, 0.017) || beamInstance.IsSubcomponent(detail))
                         {
                             XYZ detailLenghtDir = detail.GetDetailLenghtDirection();
                             XYZ detailWidthDir = detail.GetDetailWidthDirection();
