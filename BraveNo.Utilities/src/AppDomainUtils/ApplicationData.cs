@@ -90,18 +90,18 @@ namespace BraveNo.Utilities.AppDomainUtils
 		public static string GetApplicationDataAndToolFolder()
 		{
 			string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			string mAD = Resources.ApplicationData_ProductC22;
-			string mAD2 = Resources.ApplicationData_SubProductC22;
+			string productResource = Resources.ApplicationData_ProductC22;
+			string subProductResource = Resources.ApplicationData_SubProductC22;
 
 			// The AppDomain values are read after the resources, so a value set through
 			// ConfigAppDomain wins. The _HACK key is read last and wins over both sub product
 			// values.
-			string mAD22 = ConfigAppDomain.GetValue("ApplicationData_ProductC22", mAD);
-			string mAD2222 = ConfigAppDomain.GetValue("ApplicationData_SubProductC22", mAD2);
-			mAD2222 = ConfigAppDomain.GetValue("ApplicationData_SubProductC22_HACK", mAD2222);
+			string product = ConfigAppDomain.GetValue("ApplicationData_ProductC22", productResource);
+			string subProduct = ConfigAppDomain.GetValue("ApplicationData_SubProductC22", subProductResource);
+			subProduct = ConfigAppDomain.GetValue("ApplicationData_SubProductC22_HACK", subProduct);
 			
-			string unitTo = System.IO.Path.Combine(mAD22, mAD2222);
-			return System.IO.Path.Combine(appData, unitTo);
+			string relativeFolder = System.IO.Path.Combine(product, subProduct);
+			return System.IO.Path.Combine(appData, relativeFolder);
 		}
 		
 		/// <summary>
@@ -129,11 +129,10 @@ namespace BraveNo.Utilities.AppDomainUtils
 		public static string GetApplicationDataAndToolFolder(string toolName, bool createIfNotExist = false)
 		{
 			string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			string mAD22= Resources.ApplicationData_ProductC22;
-			string mAD2222 = ConfigAppDomain.GetValue("ApplicationData_ProductC22", 
-			                                          mAD22);
-			string t4B = toolName;
-			string tools = System.IO.Path.Combine(mAD2222, t4B);
+			string productResource= Resources.ApplicationData_ProductC22;
+			string product = ConfigAppDomain.GetValue("ApplicationData_ProductC22", 
+			                                          productResource);
+			string tools = System.IO.Path.Combine(product, toolName);
 			string desired = System.IO.Path.Combine(appData, tools);
 			if (createIfNotExist) 
 			{
@@ -162,10 +161,10 @@ namespace BraveNo.Utilities.AppDomainUtils
 		public static string GetApplicationData()
 		{
 			string appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-			string mAD22= Resources.ApplicationData_ProductC22;
-			string mAD2222 = ConfigAppDomain.GetValue("ApplicationData_ProductC22", 
-			                                          mAD22);
-			return System.IO.Path.Combine(appData, mAD2222);
+			string productResource= Resources.ApplicationData_ProductC22;
+			string product = ConfigAppDomain.GetValue("ApplicationData_ProductC22", 
+			                                          productResource);
+			return System.IO.Path.Combine(appData, product);
 		}
 		
 		/// <summary>
@@ -185,13 +184,13 @@ namespace BraveNo.Utilities.AppDomainUtils
 			// the prepared name.
 			FileName = StringUtils.PrepareFileName(FileName);
 
-			var isolatedStorage=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-			string mAD22= Resources.ApplicationData_ProductC22;
-			string mAD2222 = Resources.ApplicationData_SubProductC22;
-			string mAD22222 = ConfigAppDomain.GetValue("ApplicationData_ProductC22", mAD22);
-			string mAD222222 = ConfigAppDomain.GetValue("ApplicationData_SubProductC22", mAD2222);
-			mAD222222 = ConfigAppDomain.GetValue("ApplicationData_SubProductC22_HACK", mAD222222);
-			var path = System.IO.Path.Combine(mAD22222, mAD222222);
+			var appData=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+			string productResource= Resources.ApplicationData_ProductC22;
+			string subProductResource = Resources.ApplicationData_SubProductC22;
+			string product = ConfigAppDomain.GetValue("ApplicationData_ProductC22", productResource);
+			string subProduct = ConfigAppDomain.GetValue("ApplicationData_SubProductC22", subProductResource);
+			subProduct = ConfigAppDomain.GetValue("ApplicationData_SubProductC22_HACK", subProduct);
+			var path = System.IO.Path.Combine(product, subProduct);
 			
 			
 			// FileName may carry sub folders. Splitting the combined path moves them into the
@@ -202,14 +201,14 @@ namespace BraveNo.Utilities.AppDomainUtils
 			path=System.IO.Path.GetDirectoryName( fullPath );
 			
 			
-			var unitTo=System.IO.Path.Combine(isolatedStorage, path);
+			var fullFolder=System.IO.Path.Combine(appData, path);
 			
-			if (!Directory.Exists(unitTo))
+			if (!Directory.Exists(fullFolder))
 			{
 				// Each level is created in turn, starting from the roaming folder. The split is on
 				// backslashes only.
 				var folders=path.Split('\\');
-				string tmp = isolatedStorage;
+				string tmp = appData;
 				foreach(var altName in folders)
 				{
 					tmp=System.IO.Path.Combine(tmp, altName);
@@ -220,7 +219,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 				}
 			}
 			
-			string outputFilePath=unitTo + "\\" + fileName;
+			string outputFilePath=fullFolder + "\\" + fileName;
 			
 			if (File.Exists(outputFilePath))
 			{
@@ -244,9 +243,9 @@ namespace BraveNo.Utilities.AppDomainUtils
 							do
 							{
 								// The index goes before the extension. GetFileNameWithoutExtension
-								// drops any sub folder, and unitTo already contains it.
+								// drops any sub folder, and fullFolder already contains it.
 								string fileName2=System.IO.Path.GetFileNameWithoutExtension(FileName) + index + System.IO.Path.GetExtension(FileName);
-								outputFilePath = System.IO.Path.Combine(unitTo, fileName2);
+								outputFilePath = System.IO.Path.Combine(fullFolder, fileName2);
 								index++;
 							} while(File.Exists(outputFilePath));
 						}
@@ -257,7 +256,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 								do
 								{
 									string fileName2=System.IO.Path.GetFileNameWithoutExtension(FileName) + indexA + System.IO.Path.GetExtension(FileName);
-									outputFilePath = System.IO.Path.Combine(unitTo, fileName2);
+									outputFilePath = System.IO.Path.Combine(fullFolder, fileName2);
 									indexA++;
 								} while(File.Exists(outputFilePath));
 						
@@ -280,14 +279,14 @@ namespace BraveNo.Utilities.AppDomainUtils
 
 			// Uses the local application data folder, not the roaming one. Only Delete is acted
 			// on; every other action returns an existing file's path unchanged.
-			var isLocal=Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
+			var localAppData=Environment.GetFolderPath(System.Environment.SpecialFolder.LocalApplicationData);
 
-			var unitTo=System.IO.Path.Combine(isLocal, Folder);
+			var fullFolder=System.IO.Path.Combine(localAppData, Folder);
 			
-			if (!Directory.Exists(unitTo))
+			if (!Directory.Exists(fullFolder))
 			{
 				var folders=Folder.Split('\\');
-				string tmp = isLocal;
+				string tmp = localAppData;
 				foreach(var altName in folders)
 				{
 					// Joining with "\\" keeps the path relative to the local folder even when a
@@ -300,7 +299,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 				}
 			}
 			
-			string outputFilePath=System.IO.Path.Combine(unitTo, FileName);
+			string outputFilePath=System.IO.Path.Combine(fullFolder, FileName);
 			
 			if (File.Exists(outputFilePath) && fileExistsAction== FileExistsAction.Delete)
 			{
@@ -321,9 +320,9 @@ namespace BraveNo.Utilities.AppDomainUtils
 		public static string GetFileNameInFolder(string FileName,string Folder, FileExistsAction fileExistsAction)
 		{
 			// Folder is used as given and should be a full path.
-			var unitTo=Folder;
+			var fullFolder=Folder;
 			
-			if (!Directory.Exists(unitTo))
+			if (!Directory.Exists(fullFolder))
 			{
 				// When FileName has no folder part, the split yields one empty segment. tmp then
 				// becomes Folder + "\", and creating that creates Folder itself. Sub folders in
@@ -341,7 +340,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 				}
 			}
 			
-			string outputFilePath=unitTo + "\\" + FileName;
+			string outputFilePath=fullFolder + "\\" + FileName;
 			
 			if (File.Exists(outputFilePath))
 			{
@@ -389,10 +388,10 @@ namespace BraveNo.Utilities.AppDomainUtils
 		/// </summary>
 		public static string GetToolNameFolderName()
 		{
-			string mAD22= Resources.ApplicationData_ProductC22;
-			string mAD2222 = ConfigAppDomain.GetValue("ApplicationData_ProductC22", 
-			                                          mAD22);
-			return mAD2222;
+			string productResource= Resources.ApplicationData_ProductC22;
+			string product = ConfigAppDomain.GetValue("ApplicationData_ProductC22", 
+			                                          productResource);
+			return product;
 		}
 		
 		/// <summary>
@@ -401,9 +400,9 @@ namespace BraveNo.Utilities.AppDomainUtils
 		/// </summary>
 		public static string GetFolderNameInFolder(string FolderName, string Folder, FileExistsAction fileExistsAction)
 		{
-			var unitTo= System.IO.Path.Combine(Folder, FolderName);
+			var fullFolder= System.IO.Path.Combine(Folder, FolderName);
 			
-			if (!Directory.Exists(unitTo))
+			if (!Directory.Exists(fullFolder))
 			{
 				var folders=FolderName.Split('\\');
 				
@@ -417,7 +416,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 					}
 				}
 			}
-			return unitTo;
+			return fullFolder;
 		}
 		
 		
@@ -430,18 +429,18 @@ namespace BraveNo.Utilities.AppDomainUtils
 		public static string GetFileNameInToolsFolder(string FileName, FileExistsAction fileExistsAction)
 		{
 
-			var isolatedStorage=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-			string mAD22= Resources.ApplicationData_ProductC22;
-			string mAD2222 = ConfigAppDomain.GetValue("ApplicationData_ProductC22", 
-			                                          mAD22);
+			var appData=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+			string productResource= Resources.ApplicationData_ProductC22;
+			string product = ConfigAppDomain.GetValue("ApplicationData_ProductC22", 
+			                                          productResource);
 
-			var unitTo=System.IO.Path.Combine(isolatedStorage, mAD2222);
+			var fullFolder=System.IO.Path.Combine(appData, product);
 			
-			if (!Directory.Exists(unitTo))
+			if (!Directory.Exists(fullFolder))
 			{
 				// The product name may itself contain backslashes. Each level is created in turn.
-				var folders=mAD2222.Split('\\');
-				string tmp = isolatedStorage;
+				var folders=product.Split('\\');
+				string tmp = appData;
 				foreach(var altName in folders)
 				{
 					tmp = tmp + "\\" + altName;
@@ -452,7 +451,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 				}
 			}
 			
-			string outputFilePath=unitTo + "\\" + FileName;
+			string outputFilePath=fullFolder + "\\" + FileName;
 			
 			if (File.Exists(outputFilePath))
 			{
@@ -472,7 +471,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 							do
 							{
 								string fileName2=System.IO.Path.GetFileNameWithoutExtension(FileName) + index + System.IO.Path.GetExtension(FileName);
-								outputFilePath = System.IO.Path.Combine(unitTo, fileName2);
+								outputFilePath = System.IO.Path.Combine(fullFolder, fileName2);
 								index++;
 							} while(File.Exists(outputFilePath));
 						}
@@ -483,7 +482,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 								do
 								{
 									string fileName2=System.IO.Path.GetFileNameWithoutExtension(FileName) + indexA + System.IO.Path.GetExtension(FileName);
-									outputFilePath = System.IO.Path.Combine(unitTo, fileName2);
+									outputFilePath = System.IO.Path.Combine(fullFolder, fileName2);
 									indexA++;
 								} while(File.Exists(outputFilePath));
 						
@@ -510,14 +509,14 @@ namespace BraveNo.Utilities.AppDomainUtils
 			// Uses the given folder names as they are; resources and AppDomain overrides play no
 			// part here.
 			var folderPath=System.IO.Path.Combine(productFolder, subProductFolder);
-			var isolatedStorage=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-			var unitTo=System.IO.Path.Combine(isolatedStorage, folderPath);
+			var appData=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+			var fullFolder=System.IO.Path.Combine(appData, folderPath);
 			
 			
-			if (!Directory.Exists(unitTo))
+			if (!Directory.Exists(fullFolder))
 			{
 				var folders=folderPath.Split('\\');
-				string tmp = isolatedStorage;
+				string tmp = appData;
 				foreach(var altName in folders)
 				{
 					tmp = tmp + "\\" + altName;
@@ -529,7 +528,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 			}
 			
 			// Delete clears any earlier file before writing.
-			var filePath = GetFullPath(unitTo, sFileName, FileExistsAction.Delete);
+			var filePath = GetFullPath(fullFolder, sFileName, FileExistsAction.Delete);
 			Serializer.SerializeXml(oSerializationObject, filePath);
 		}
 		
@@ -557,10 +556,10 @@ namespace BraveNo.Utilities.AppDomainUtils
 		                                    string subProductFolder)
 		{
 			var folderPath=System.IO.Path.Combine(productFolder, subProductFolder);
-			var isolatedStorage=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-			var unitTo=System.IO.Path.Combine(isolatedStorage, folderPath);
+			var appData=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+			var fullFolder=System.IO.Path.Combine(appData, folderPath);
 			// No folders are created here. Returns null when the file does not exist.
-			string filePath = GetFullPath(unitTo,sFileName, FileExistsAction.None);
+			string filePath = GetFullPath(fullFolder,sFileName, FileExistsAction.None);
 			if (File.Exists(filePath))
 			{
 				return Serializer.DeserializeXml(oSerializationClass, filePath);
@@ -575,10 +574,10 @@ namespace BraveNo.Utilities.AppDomainUtils
 		                                 string subProductFolder)
 		{
 			var folderPath=System.IO.Path.Combine(productFolder, subProductFolder);
-			var isolatedStorage=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-			var unitTo=System.IO.Path.Combine(isolatedStorage, folderPath);
+			var appData=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+			var fullFolder=System.IO.Path.Combine(appData, folderPath);
 			// Neither creates folders nor touches an existing file.
-			var filePath = GetFullPath(unitTo,sFileName, FileExistsAction.None);
+			var filePath = GetFullPath(fullFolder,sFileName, FileExistsAction.None);
 			return filePath;
 		}
 		
@@ -643,14 +642,14 @@ namespace BraveNo.Utilities.AppDomainUtils
 		/// </summary>
 		public static bool CheckWritePermissionsInApplicationDataFolder()
 		{
-			var isolatedStorage=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+			var appData=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
 			var path = System.IO.Path.Combine(Resources.ApplicationData_ProductC22,
 			                                  Resources.ApplicationData_SubProductC22);
 			
-			var unitTo=System.IO.Path.Combine(isolatedStorage, path);
+			var fullFolder=System.IO.Path.Combine(appData, path);
 			
-			var filePath=unitTo + "\\test_Permissions.txt";
-			if (System.IO.Directory.Exists( unitTo ))
+			var filePath=fullFolder + "\\test_Permissions.txt";
+			if (System.IO.Directory.Exists( fullFolder ))
 			{
 		        try 
 		        {
@@ -676,7 +675,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 			}
 			else
 			{
-				filePath=isolatedStorage + "\\test_Permissions.txt";
+				filePath=appData + "\\test_Permissions.txt";
 				try 
 		        {
 		            using (System.IO.FileStream fs = new System.IO.FileStream(filePath, System.IO.FileMode.Create)) 
@@ -806,10 +805,10 @@ namespace BraveNo.Utilities.AppDomainUtils
 		public static string GetFolderPath(string productFolder, string subProductFolder)
 		{
 			var folderPath=System.IO.Path.Combine(productFolder, subProductFolder);
-			var isolatedStorage=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
-			var unitTo=System.IO.Path.Combine(isolatedStorage, folderPath);
+			var appData=Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData);
+			var fullFolder=System.IO.Path.Combine(appData, folderPath);
 				
-			return unitTo;
+			return fullFolder;
 		}
 		
 		public static void DeleteFileByFullPath(string fullPath)
@@ -850,9 +849,9 @@ namespace BraveNo.Utilities.AppDomainUtils
 			// Clears entries under the plain name and under the "T4B " and "T4R " prefixes before
 			// adding. The dictionary is then read again, so it reflects that removal.
 			RemoveFromLibraryPath( application,  displayName);
-			var ifcLibraryPaths=application.ControlledApplication.GetLibraryPaths();
+			var libraryPaths=application.ControlledApplication.GetLibraryPaths();
 			displayName="T4B " + displayName;
-			foreach(var kp in ifcLibraryPaths)
+			foreach(var kp in libraryPaths)
 			{
 				// An entry that is still present is replaced only when its path differs. The host
 				// is then updated and the method returns.
@@ -860,10 +859,10 @@ namespace BraveNo.Utilities.AppDomainUtils
 				{
 					if (!kp.Value.Equals(libraryPath))
 					{
-						ifcLibraryPaths.Remove(kp);
+						libraryPaths.Remove(kp);
 
-						ifcLibraryPaths.Add(displayName, libraryPath);
-						application.ControlledApplication.SetLibraryPaths(ifcLibraryPaths);
+						libraryPaths.Add(displayName, libraryPath);
+						application.ControlledApplication.SetLibraryPaths(libraryPaths);
 					}
 					return;
 				}
@@ -871,8 +870,8 @@ namespace BraveNo.Utilities.AppDomainUtils
 			
 			// The entry is stored under the "T4B " prefixed name, and the whole dictionary is
 			// handed back to the host.
-			ifcLibraryPaths.Add(displayName, libraryPath);
-			application.ControlledApplication.SetLibraryPaths(ifcLibraryPaths);
+			libraryPaths.Add(displayName, libraryPath);
+			application.ControlledApplication.SetLibraryPaths(libraryPaths);
 		}
 		
 		
@@ -885,26 +884,26 @@ namespace BraveNo.Utilities.AppDomainUtils
 		public static void RemoveFromLibraryPath(Autodesk.Revit.UI.UIControlledApplication application, string displayName)
 		{
 			try{
-			var ifcLibraryPaths=application.ControlledApplication.GetLibraryPaths();
+			var libraryPaths=application.ControlledApplication.GetLibraryPaths();
 			string t4bdisplayNeme="T4B " + displayName;
 			bool isModified=false;
 			// Three names are checked: the plain one, and the ones with the "T4B " and "T4R "
 			// prefixes.
-			if (ifcLibraryPaths.ContainsKey( displayName))
+			if (libraryPaths.ContainsKey( displayName))
 			{
-				ifcLibraryPaths.Remove(displayName);
+				libraryPaths.Remove(displayName);
 				isModified=true;
 			}
-			if (ifcLibraryPaths.ContainsKey( t4bdisplayNeme))
+			if (libraryPaths.ContainsKey( t4bdisplayNeme))
 			{
-				ifcLibraryPaths.Remove(t4bdisplayNeme);
+				libraryPaths.Remove(t4bdisplayNeme);
 				isModified=true;
 			}
 			
 		    t4bdisplayNeme="T4R " + displayName;
-			if (ifcLibraryPaths.ContainsKey( t4bdisplayNeme))
+			if (libraryPaths.ContainsKey( t4bdisplayNeme))
 			{
-				ifcLibraryPaths.Remove(t4bdisplayNeme);
+				libraryPaths.Remove(t4bdisplayNeme);
 				isModified=true;
 			}
 			
@@ -914,7 +913,7 @@ namespace BraveNo.Utilities.AppDomainUtils
 			// library paths as they were.
 			if (isModified)
 			{
-				application.ControlledApplication.SetLibraryPaths(ifcLibraryPaths);
+				application.ControlledApplication.SetLibraryPaths(libraryPaths);
 			}
 
 			}catch
