@@ -197,10 +197,10 @@ namespace BraveNo.BimCore.Services.Parameters
 
                 // The link transform is taken from the first element only and is applied to the
                 // X/Y/Z columns of every element.
-                var kInfo = input.FirstOrDefault()?.DocInst;
-                var kTransform = kInfo == null ? Transform.Identity : kInfo.GetTransform();
+                var linkInstance = input.FirstOrDefault()?.DocInst;
+                var linkTransform = linkInstance == null ? Transform.Identity : linkInstance.GetTransform();
 
-                var unitsProvider = new ParamInfosByElementsUiParamProvider(kInfo, _docH.Document);
+                var unitsProvider = new ParamInfosByElementsUiParamProvider(linkInstance, _docH.Document);
 
                 // These are added after Distinct, so they are not deduplicated against the
                 // collected parameters.
@@ -215,9 +215,9 @@ namespace BraveNo.BimCore.Services.Parameters
 
                     parameters = parameters.Concat(new[]
                     {
-                        typeB.GetParameterForPoint(xyz => kTransform.OfPoint(xyz).X, "X (Linked Model x)", BuiltInCategory.INVALID),
-                        typeB.GetParameterForPoint(xyz => kTransform.OfPoint(xyz).Y,  "Y (Linked Model x)", BuiltInCategory.INVALID),
-                        typeB.GetParameterForPoint(xyz => kTransform.OfPoint(xyz).Z,  "Z (Linked Model x)", BuiltInCategory.INVALID)
+                        typeB.GetParameterForPoint(xyz => linkTransform.OfPoint(xyz).X, "X (Linked Model x)", BuiltInCategory.INVALID),
+                        typeB.GetParameterForPoint(xyz => linkTransform.OfPoint(xyz).Y,  "Y (Linked Model x)", BuiltInCategory.INVALID),
+                        typeB.GetParameterForPoint(xyz => linkTransform.OfPoint(xyz).Z,  "Z (Linked Model x)", BuiltInCategory.INVALID)
                     });
                     
                 }
