@@ -281,7 +281,7 @@ namespace BraveNo.BimCore.Services.Parameters
         /// </summary>
         private string ConstructParameterGuid(Parameter p, ParameterSource parameterSource, BuiltInParameter bip)
         {
-            var name = (int)bip == -1 ? p.Definition.Name : bip.ToString();
+            var name = bip == BuiltInParameter.INVALID ? p.Definition.Name : bip.ToString();
             var shared = p.IsShared ? p.GUID.ToString() : "-1";
             return string.Format("{0}-{1}-{2}-{3}", name, parameterSource.ToString(), shared, (int)bip);
         }
@@ -292,7 +292,7 @@ namespace BraveNo.BimCore.Services.Parameters
             Common.ValueProviders.Interfaces.IValueProvider<Element, Parameter> parameterProvider = new EmptyParameterProvider();
             // Built-in parameters are looked up by enum. Only the plain Type and Family sources
             // pick their own providers; every other source uses the instance lookup.
-            if ((int)bip != -1)
+            if (bip != BuiltInParameter.INVALID)
             {
                 if (source == ParameterSource.Type)
                 {
