@@ -45,9 +45,9 @@ namespace BraveNo.ElementUtils.RevitUnitUtils
                     });
                     try
                     {
-                        // These two raw values go straight to Common without asking the API for a
-                        // label or group. The enum name stands in as their display name.
-                        if ((int)ut == -2 || (int)ut == -1)
+                        // UT_Undefined and UT_Custom go straight to Common without asking the API
+                        // for a label or group. The enum name stands in as their display name.
+                        if (ut == UnitType.UT_Undefined || ut == UnitType.UT_Custom)
                         {
                             unitGroups.Add(new Tuple<string, UnitType, UnitGroup, string>(ut.ToString(), ut, UnitGroup.Common, utNameFromParts));
                         }
