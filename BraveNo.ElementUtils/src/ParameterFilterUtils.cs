@@ -8,14 +8,14 @@ namespace BraveNo.ElementUtils
         /// <summary>
         /// Get ElementParameterFilter for BuiltInParameter and boolean value.
         /// </summary>
-        /// <param name="bic">Built-in parameter to filter.</param>
+        /// <param name="bip">Built-in parameter to filter.</param>
         /// <param name="value">Boolean value to filter.</param>
         /// <returns>ElementParameterFilter used to create filtered element collector.</returns>
-        public static ElementParameterFilter CreateEqualsFilter(BuiltInParameter bic, bool value)
+        public static ElementParameterFilter CreateEqualsFilter(BuiltInParameter bip, bool value)
         {
             return new ElementParameterFilter
                 (ParameterFilterRuleFactory.CreateEqualsRule
-                    (new ElementId(bic), GetIntFromBool(value)));
+                    (new ElementId(bip), GetIntFromBool(value)));
         }
 
 
@@ -23,11 +23,11 @@ namespace BraveNo.ElementUtils
         /// Matches elements whose built-in id parameter equals value, for example a level or type
         /// id.
         /// </summary>
-        public static ElementParameterFilter CreateEqualsFilter(BuiltInParameter bic, ElementId value)
+        public static ElementParameterFilter CreateEqualsFilter(BuiltInParameter bip, ElementId value)
         {
             return new ElementParameterFilter
                 (ParameterFilterRuleFactory.CreateEqualsRule
-                    (new ElementId(bic), value));
+                    (new ElementId(bip), value));
         }
 
         private static int GetIntFromBool(bool value)
