@@ -23,9 +23,7 @@ namespace BraveNo.BimCore.Services.ElementFilterProviders
         {
             var filter1 = new ElementIsElementTypeFilter(_inverted);
             var filter2 = new ElementMulticategoryFilter(categories);
-            var logicalAndFilter = new LogicalAndFilter(filter1, filter2);
-
-            return logicalAndFilter;
+            return new LogicalAndFilter(filter1, filter2);
         }
     }
 }
