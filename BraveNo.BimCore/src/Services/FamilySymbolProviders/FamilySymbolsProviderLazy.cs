@@ -13,14 +13,14 @@ namespace BraveNo.BimCore.Services.FamilySymbolProviders
         public IEnumerable<FamilySymbol>
             Provide(Family f)
         {
-            var familySymbols = f?.GetFamilySymbolIds();
-            if (familySymbols != null)
+            var symbolIds = f?.GetFamilySymbolIds();
+            if (symbolIds != null)
             {
-                foreach (var gotIdsToFs in familySymbols)
+                foreach (var symbolId in symbolIds)
                 {
                     // An id that does not resolve to a FamilySymbol yields a null entry rather
                     // than being skipped.
-                    yield return (f.Document.GetElement(gotIdsToFs) as FamilySymbol);
+                    yield return (f.Document.GetElement(symbolId) as FamilySymbol);
                 }
             }
         }
