@@ -19,17 +19,6 @@ namespace BelvaTro.SmartBrowser.DAL.LibraryReaders.RfaFilesReader
         }
 
         /// <summary>
-        /// Конструктор.
-        /// </summary>
-        /// <param name="state"></param>
-        /// <param name="libraryFamilies"></param>
-        public RfaReaderResult(ReadStatus state, Families libraryFamilies)
-            : this(state)
-        {
-            LibraryFamilies = libraryFamilies;
-        }
-
-        /// <summary>
         /// Статус чтения данных.
         /// </summary>
         public ReadStatus State { get; private set; }
