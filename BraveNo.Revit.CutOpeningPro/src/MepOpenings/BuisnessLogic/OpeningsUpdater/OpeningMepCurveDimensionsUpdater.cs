@@ -79,13 +79,12 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningsUpdater
 				// The existing opening is deleted and the document regenerated inside a
 				// subtransaction before the intersection is calculated, so the old opening's own
 				// cut does not affect the result.
-				var subTransaction = new SubTransaction(_docH.Doc);
-				subTransaction.Start();
+				_docH.StartSubTransaction(null);
                 DocumentUtils.DeleteElement(_docH.Doc, item.oElement);
 				_docH.RegenerateDocument();
 
                 var insertionData = _insertionDataProvider.Provide(toCalculate);
-				subTransaction.RollBack();
+				_docH.CommitSubTransaction(true);
                 if (insertionData != null &&
 					insertionData.InsertionStatus == ExcludeReason.NotExcluded &&
 					insertionData.IntersectionPoint != null)
