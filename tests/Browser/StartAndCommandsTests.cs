@@ -143,6 +143,12 @@ namespace Tests.Browser
                 Assert.Equal(browsers.Concat(new[] { "CommandUpdateFamiliesFromLibrary", "CommandBrowserOptions", "CommandSubCategoriesDataLoadConfiguration",
                     "CommandModifyFamilies", "CommandOpenAndModifyFamilies", "CommandCreateSharedParameters", "CommandTransferUnits",
                     "CommandUpgradeFamilies", "CommandUpgradeProjects", "EHelpWeb", "CommandGeneralConfiguration" }), menus["Power"]);
+
+                // With no help address set, the Power edition, started last, gets its own help page.
+                var helpAddress = CurrentComponent.Component.Parameters.Find(p => p.Key == "EHelpUrl");
+                CurrentComponent.Component.Parameters.Remove(helpAddress);
+                try { Assert.EndsWith("/smart-browser-power/e-help", EHelpWeb.GetHelpURL()); }
+                finally { CurrentComponent.Component.Parameters.Add(helpAddress); }
             }
             finally
             {

@@ -37,9 +37,9 @@ namespace BelvaTro.Revit.SmartBrowser.Commands
 			if (!String.IsNullOrWhiteSpace(ConfigAppDomain.GetHelpAdress(CurrentComponent.Component))) return ConfigAppDomain.GetHelpAdress(CurrentComponent.Component);
 			// Get Old One - Values from MASTER.xML
 			if (CurrentComponent.Component.Parameters.GetValue("EHelpUrl") != null)  return CurrentComponent.Component.Parameters.GetValue("EHelpUrl");
-			// ProSB is checked first and stays true for the Power edition, so Power installs
-			// return this page.
-			if (StartUp.ProSB)  return "http://www.vendor.example/products/bim-solutions/smart-browser-manage/e-help"; 
+			// ProSB stays true for the Power edition too, so Power is excluded here and gets its
+			// own page below.
+			if (StartUp.ProSB && !StartUp.Power)  return "http://www.vendor.example/products/bim-solutions/smart-browser-manage/e-help"; 
 			if (StartUp.Free)  return "http://www.vendor.example/products/tools4revit/smart-browser-free/e-help";
 			if (StartUp.Power)  return "http://www.vendor.example/products/tools4revit/smart-browser-power/e-help";
 			if (StartUp.Simple)  return "http://www.vendor.example/products/tools4revit/smart-browser-simple/e-help";
