@@ -84,9 +84,9 @@ public class FamilyCleaner
         }
 
         // One outer transaction wraps every deletion, so an unexpected failure below rolls back
-        // all changes at once.
+        // all changes at once. It starts after the in-use lookups are filled, because a nested
+        // family cannot be opened for editing while a transaction is open.
         Transaction trans = new Transaction(familyDoc);
-        trans.Start(BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName());
 
         try
         {
@@ -120,6 +120,7 @@ public class FamilyCleaner
                     categoryElementsFromInst = new HashSet<string>();
                 }
             }
+            trans.Start(BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName());
 
             if (cleanSettings.Materials)
             {
@@ -295,7 +296,12 @@ public class FamilyCleaner
             }
             System.Windows.Forms.MessageBox.Show(Localization.GetString("messageCleanFamilyFail") + e.Message,
                 BraveNo.Utilities.AppDomainUtils.ConfigAppDomain.GetComponentDisplayName(), MessageBoxButtons.OK, MessageBoxIcon.Warning);
-            trans.RollBack();
+            // Only a started transaction is rolled back; one already committed keeps its
+            // deletions when the save or close after it fails.
+            if (trans.GetStatus() == TransactionStatus.Started)
+            {
+                trans.RollBack();
+            }
         }
     }
 
@@ -418,14 +424,12 @@ public class FamilyCleaner
                         try
                         {
                             ElementId lineCt = ctLinePar.AsElementId();
-                            // This id is recorded in fillPatterns, not linePatterns, so it
-                            // protects an item only during the fill pattern pass.
-                            if (lineCt != null && !fillPatterns.ContainsKey(lineCt.IntegerValue))
+                            if (lineCt != null && !linePatterns.ContainsKey(lineCt.IntegerValue))
                             {
                                 var elem = CollectorUtils.GetElement(FamilyDocument, lineCt);
                                 if (elem != null)
                                 {
-                                    fillPatterns.Add(lineCt.IntegerValue, elem);
+                                    linePatterns.Add(lineCt.IntegerValue, elem);
                                 }
                             }
                         }

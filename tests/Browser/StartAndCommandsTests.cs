@@ -194,7 +194,14 @@ namespace Tests.Browser
         [Fact]
         public void Purge_deletes_unused_materials_and_patterns_and_keeps_used_ones()
         {
-            UIApplication uiApp = Open(CopyExample("Chair.rfa"));
+            // The seat also takes a line pattern as its cut line pattern.
+            string path = CopyExample("Chair.rfa");
+            XDocument chair = XDocument.Load(path);
+            chair.Root.Add(new XElement("element", new XAttribute("class", "LinePatternElement"), new XAttribute("id", 1031), new XAttribute("name", "Dash")));
+            chair.Root.Elements("element").Single(e => (string)e.Attribute("name") == "Seat").Add(new XElement("parameter", new XAttribute("name", "Cut Line Pattern"),
+                new XAttribute("storage", "ElementId"), new XAttribute("builtIn", "-1002101"), new XAttribute("value", 1031)));
+            chair.Save(path);
+            UIApplication uiApp = Open(path);
             using (var answers = new DialogAnswers(f => Answer<CleanSettingsForm>(f, form =>
             {
                 form.checkBoxMaterials.Checked = form.checkBoxFillPatterns.Checked = form.checkBoxLinePatterns.Checked = true;
@@ -210,7 +217,7 @@ namespace Tests.Browser
             Document doc = uiApp.ActiveUIDocument.Document;
             Assert.Equal(new[] { "Oak" }, new FilteredElementCollector(doc).OfClass(typeof(Material)).Select(e => e.Name));
             Assert.Equal(new[] { "Wood grain" }, new FilteredElementCollector(doc).OfClass(typeof(FillPatternElement)).Select(e => e.Name));
-            Assert.Empty(new FilteredElementCollector(doc).OfClass(typeof(LinePatternElement)));
+            Assert.Equal(new[] { "Dash" }, new FilteredElementCollector(doc).OfClass(typeof(LinePatternElement)).Select(e => e.Name));
         }
 
         [Fact]
