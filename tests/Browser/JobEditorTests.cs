@@ -214,6 +214,21 @@ namespace Tests.Browser
         }
 
         [Fact]
+        public void SelectedCellsEditedTogetherAreLoggedAsOneChange()
+        {
+            RunEditor(editor =>
+            {
+                SB_BidBrowser2 grid = editor.bidBrowser;
+                Forms.DataGridViewCell narrow = Row(grid, "Door", "300 mm").Cells["Width"], wide = Row(grid, "Door", "600 mm").Cells["Width"];
+                grid.dataGridView.ClearSelection();
+                narrow.Selected = wide.Selected = true;
+                narrow.Value = ""; // cleared: stored and shown as 0
+                wide.Value = "650";
+                Assert.Contains("Door:300 mm - Width: 300 -> , Door:600 mm - Width: 600 -> 650", editor.XmlController.XmlInformation.ModificationDescription);
+            }, dialog => false);
+        }
+
+        [Fact]
         public void TypesOfOtherFamiliesAreMarkedDeletedWhenTheUserGoesOnPastAFamilyWithEveryTypeSelected()
         {
             RunEditor(editor =>

@@ -297,9 +297,11 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                                 {
                                     // For unit-bearing numbers, the text is rebuilt from the
                                     // converted API value and written back, so the cell shows the
-                                    // normalised display form.
+                                    // normalised display form. The write is ignored by this handler,
+                                    // so it does not count as another cell of the batch.
                                     parameterData.ParameterValue = MyUnit.ConvertFromApiToVisibleStringValue(parameterData.ParameterApiValue, this._document,
                                     parameterData.UnitTypeByDisplayUnitType);
+                                    this._formulaDelete = true;
                                     this.dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = parameterData.ParameterValue;
 
                                 }
@@ -307,10 +309,11 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                                 {
                                     // Blank numeric input is stored as "0". The cell is reset to
                                     // match its column type: numeric 0 for double columns, "0" for
-                                    // string columns.
+                                    // string columns; this handler ignores that write as well.
                                     parameterData.ParameterValue = string.IsNullOrWhiteSpace(paramValue) ? "0" : paramValue;
                                     if (string.IsNullOrWhiteSpace(paramValue))
                                     {
+                                        this._formulaDelete = true;
                                         if (this.dataGridView.Columns[e.ColumnIndex].ValueType == typeof(double))
                                         {
                                             this.dataGridView.Rows[e.RowIndex].Cells[e.ColumnIndex].Value = 0;
@@ -329,6 +332,7 @@ namespace BelvaTro.Revit.SmartBrowser.ModifyManager
                             }
                         }
                         catch { }
+                        this._formulaDelete = false;
                         if (parameterData.parameterState == null)
                         {
                             // The state is created lazily so the changed flag can be recorded on
