@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading;
 using Autodesk.Revit.UI;
 using BelvaTro.SmartBrowser.BusinessLogic.SmartBrowserViewModelsProviders;
+using BelvaTro.SmartBrowser.DAL.XmlInformationReaders;
 using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.BrowserSettings;
@@ -170,6 +171,26 @@ namespace Tests.Browser
             // Its confirmations (backup, delete) show texts, no bare keys.
             Assert.Contains("Make a backup copy of the library?", _lib.Dialogs.Shown);
             Assert.DoesNotContain(_lib.Dialogs.Shown, BrowserLibraryFixture.IsBareKey);
+        }
+
+        [Fact]
+        public void The_company_librarys_description_is_opened_for_editing()
+        {
+            _lib.WriteFamily("Door.rfa", "OST_Doors", 600);
+            _lib.Run(ReaderMode.Read);
+            var description = new DescriptionDialog();
+            var company = new CompanyLibraryRepositoryVM(null, null, description, _lib.Dialogs) { ActiveLibraryLocation = _lib.Location };
+            company.ShowEditDescriptionCommand.Execute(null);
+            Assert.Equal(BraveNo.Global.FormState.Edit, description.Mode);
+        }
+
+        /// <summary>
+        /// The library description dialog (WPF), which notes the mode it is opened in.
+        /// </summary>
+        private class DescriptionDialog : IXmlInformationProvider
+        {
+            public BraveNo.Global.FormState? Mode;
+            public XmlInformation Provide(XmlInformationProviderArgs args) { Mode = args.UiMode; return null; }
         }
 
         [Fact]

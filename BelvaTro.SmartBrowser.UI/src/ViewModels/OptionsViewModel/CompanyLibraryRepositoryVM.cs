@@ -182,8 +182,7 @@ namespace BelvaTro.SmartBrowser.UI.ViewModels.OptionsViewModel
 
         private void ExecuteShowEditDescriptionCommand(object obj)
         {
-            // The description is opened read-only, so this command never saves edits to it.
-            _xmlInformationProvider.Provide(new XmlInformationProviderArgs(ActiveLibraryLocation.StorageLocation,BraveNo.Global.FormState.ReadOnly,RepositoryMode.Create));
+            _xmlInformationProvider.Provide(new XmlInformationProviderArgs(ActiveLibraryLocation.StorageLocation,BraveNo.Global.FormState.Edit,RepositoryMode.Create));
         }
 
         private void ExecuteCloseCommand(object obj)
