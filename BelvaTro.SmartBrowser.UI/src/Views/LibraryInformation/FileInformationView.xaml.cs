@@ -53,12 +53,12 @@ namespace BelvaTro.SmartBrowser.UI.Views.LibraryInformation
         /// <param name="b"><c>True</c> or <c> False</c> for Revit's dialog result</param>
         private void CloseView(bool b)
         {
+            // Closing is unhooked first: setting DialogResult closes the window, which must not
+            // ask the view model CanClose again or send it a second close request.
+            Closing -= ViewClosing;
             DialogResult = b;
             if (DataContext is ViewModelBase viewModel)
                 viewModel.Close -= CloseView;
-            // Closing is unhooked first so Close below does not ask the view model CanClose again
-            // or send it a second close request.
-            Closing -= ViewClosing;
             Close();
         }
         //---------------------------------------------------------------------
