@@ -382,6 +382,27 @@ namespace Tests.Openings
         }
 
         /// <summary>
+        /// An unjoin that cannot insert one of the parts again (its duct moved off the wall) keeps
+        /// the joined opening and its parts.
+        /// </summary>
+        [Fact]
+        public void A_joined_opening_is_kept_when_a_part_cannot_be_inserted_again()
+        {
+            var joined = Assert.Single(JoinUnjoin(Insert(ReadReport()).Take(2).Select(p => p.oElement).ToArray()), p => p.IsJoined);
+            using (var t = new Transaction(_doc, "Move"))
+            {
+                t.Start();
+                ((LocationCurve)_duct2.Location).Curve = Line.CreateBound(new XYZ(0, -5, 5), new XYZ(20, -5, 5));
+                t.Commit();
+            }
+
+            _uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { joined.oElement.Id });
+            Assert.Empty(Told(new Core { uiApp = _uiApp, action = "CommandJoinUnjoinOpenings", actionParam = "" }.StartWithProtection));
+            Assert.True(joined.oElement.IsValidObject);
+            Assert.Equal(2, Assert.Single(ElementPairCollection.ReadElementPairCollectionForDocument(_doc), p => p.IsJoined).SubElementPairs.Count);
+        }
+
+        /// <summary>
         /// Job 5 through Core, behind the licence gate, the user confirming: every stored opening
         /// deleted, then the stored pairs.
         /// </summary>

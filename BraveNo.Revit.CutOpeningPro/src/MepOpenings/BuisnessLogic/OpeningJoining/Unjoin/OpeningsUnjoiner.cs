@@ -44,6 +44,12 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.U
                 {
                     // The joined opening is deleted and the document regenerated before
                     // reinsertion, so the new openings are not placed against the old merged cut.
+                    // If any sub-opening cannot be inserted, the sub-transaction is rolled back and
+                    // the joined opening stays, so no cut is lost.
+                    var subTransaction = new Autodesk.Revit.DB.SubTransaction(_docH.Doc);
+                    subTransaction.Start();
+                    int firstNewPair = newPairs.Count;
+                    bool inserted = true;
                     ElementUtils.DocumentUtils.DeleteElement(pair.oElement);
                     _docH.RegenerateDocument();
 
@@ -96,8 +102,17 @@ namespace BraveNo.Revit.CutOpeningPro.MepOpenings.BuisnessLogic.OpeningJoining.U
 
                                 newPairs.Add(elementPair);
                             }
+                            else
+                                inserted = false;
                         }
                     }
+                    if (!inserted)
+                    {
+                        subTransaction.RollBack();
+                        newPairs.RemoveRange(firstNewPair, newPairs.Count - firstNewPair);
+                        continue;
+                    }
+                    subTransaction.Commit();
                     // The joined pair is returned emptied and marked Delete so callers drop it by
                     // GUID.
                     pair.oElement = null;
