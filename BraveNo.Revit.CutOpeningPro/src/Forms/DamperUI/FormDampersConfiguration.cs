@@ -105,7 +105,8 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
                     }
 
                     // The write must happen between start and commit. If anything throws before
-                    // the commit, the catch turns the result into Cancel.
+                    // the commit, the catch rolls the transaction back and turns the result into
+                    // Cancel.
                     bidData.BidDataHolder.DocumentHolder.
                         StartTransaction(Text);
 
@@ -125,6 +126,7 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.DamperUI
             }
             catch
             {
+                bidData.BidDataHolder?.DocumentHolder?.CommitTransaction(true);
                 DialogResult = DialogResult.Cancel;
             }
             // Both branches and the catch close the form, so FormClosing always saves the
