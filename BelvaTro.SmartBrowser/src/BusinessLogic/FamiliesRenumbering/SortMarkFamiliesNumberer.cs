@@ -681,10 +681,10 @@ namespace BelvaTro.SmartBrowser.BusinessLogic.FamiliesRenumbering
                                 ParameterData markParameter,
                                 NumberingResult numberingFamiliesResult)
         {
-            // All on an empty sequence is true. A family with no type results therefore counts as
-            // fully successful, and so does an empty result list, which gives the simple OK
-            // message with a count of 0.
-            if (numberingFamiliesResult.RenumberedFamilies.All(x => x.RenumberedTypes.All(t => t.Success)))
+            // All on an empty sequence is true. A family with no type results and no file message
+            // therefore counts as fully successful, and so does an empty result list, which gives
+            // the simple OK message with a count of 0.
+            if (numberingFamiliesResult.RenumberedFamilies.All(x => string.IsNullOrWhiteSpace(x.RenumberingMessage) && x.RenumberedTypes.All(t => t.Success)))
             {
                 _messageDialogService.ShowOkDialog(SmartBrowserMui.GetString("labelSortAndMarkElements", "Sort and Mark Elements"),
                     string.Format(SmartBrowserMui.GetString("messageElementsOfCategoryRenumbered", ""),
