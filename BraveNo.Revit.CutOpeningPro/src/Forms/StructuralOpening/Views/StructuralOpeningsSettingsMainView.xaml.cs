@@ -43,11 +43,13 @@ namespace BraveNo.Revit.CutOpeningPro.Forms.StructuralOpening.Views
         }
 
         /// <summary>
-        /// Unsubscribes before calling Close so that the Closing handler and any later Close event
-        /// do not run this method a second time.
+        /// Unsubscribes before closing so that the Closing handler does not ask CanClose again or
+        /// send a second close request (setting DialogResult closes the window), and a later Close
+        /// event does not run this method a second time.
         /// </summary>
         private void CloseView(bool b)
         {
+            this.Closing -= ViewClosing;
             DialogResult = b;
             ((StructuralOpeningsSettingsMainViewModel)DataContext).Close -= CloseView;
             Close();
