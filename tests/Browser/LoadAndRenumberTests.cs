@@ -12,6 +12,8 @@ using BelvaTro.SmartBrowser.DAL.XmlLibraryReaders;
 using BelvaTro.SmartBrowser.Models;
 using BelvaTro.SmartBrowser.Models.FamilyLibrary;
 using BelvaTro.SmartBrowser.Models.Services.FilterByProviders;
+using BraveNo.CommonControls.Filtering.Implementations.Persistance;
+using BraveNo.Repository.Data.Factory.Implemantations;
 using Prism.Events;
 using Xunit;
 
@@ -155,6 +157,17 @@ namespace Tests.Browser
 
             // The narrow door has no Code: it gets no mark rather than a cut-off one.
             Assert.Equal(new[] { "900 mm W-D2" }, marks.MarkedItems.Select(m => m.Element.Name + " " + m.CalculatedMark));
+        }
+
+        [Fact]
+        public void A_saved_SortMark_configuration_is_read_back_with_its_filters_in_their_slots()
+        {
+            string file = Path.Combine(_lib.Root, "SortMark.xml");
+            var config = new SBSortMarkConfiguration();
+            config.FilterRules.Filters[1] = new PersistedFilterWithBooleanOperation { FilterGuid = "width" };
+            new XmlRepositoryFullReaderFactory<SBSortMarkConfiguration>().Construct(file).Save(config);
+            SBSortMarkConfiguration read = new XmlRepositoryFullReaderFactory<SBSortMarkConfiguration>().Construct(file).Load();
+            Assert.Equal(new[] { null, "width", null }, read.FilterRules.Filters.Select(f => f?.FilterGuid));
         }
 
         private static object Invoke(object target, string method, params object[] args)

@@ -6,11 +6,12 @@ using BraveNo.Common.Filtering.Model;
 namespace BraveNo.CommonControls.Filtering.Implementations.Persistance
 {
     /// <summary>
-    /// The three filter slots of a filtering view as saved in a configuration.
+    /// The three filter slots of a filtering view as saved in a configuration. An array, because
+    /// XmlSerializer would append the read slots to a list that already holds three.
     /// </summary>
     public class FilteringRules
     {
-        public List<PersistedFilterWithBooleanOperation> Filters { get; set; } = new List<PersistedFilterWithBooleanOperation> { null, null, null };
+        public PersistedFilterWithBooleanOperation[] Filters { get; set; } = new PersistedFilterWithBooleanOperation[3];
 
         /// <summary>
         /// True when a slot names a filter.
