@@ -382,7 +382,7 @@ namespace Tests.Openings
         }
 
         /// <summary>
-        /// An unjoin that cannot insert one of the parts again (its duct moved off the wall) keeps
+        /// An unjoin that cannot insert one of the parts again (its duct moved to run beside the wall) keeps
         /// the joined opening and its parts.
         /// </summary>
         [Fact]
